@@ -1,0 +1,7 @@
+public class MessageBaseBean
+{
+    public int code;
+    public string body;
+    public bool fromserver;
+    public long timestamp;
+}

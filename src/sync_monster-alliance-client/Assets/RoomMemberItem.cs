@@ -1,0 +1,88 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RoomMemberItem : MonoBehaviour 
+{
+    [HideInInspector]
+    public RoomMemberData roomMemberData;
+    
+    [SerializeField]
+    private Sprite spriteReady;
+    [SerializeField]
+    private Sprite spriteOffLine;
+
+    [SerializeField]
+    private Sprite spriteMyNumberBg;
+    [SerializeField]
+    private Sprite spriteOtherNumberBg;
+
+    [SerializeField]
+    private int seatID;
+
+    public void OnClick_Avatar()
+    {
+        if (!NetManager.Instance().systemConfigData.isOpenGame)
+        {
+        }
+        //2v2模式上座
+        if (roomMemberData == null)
+        {
+            RoomData roomData = NetManager.Instance().userData.curRoomData;
+            if (roomData.teamMode != 0)
+            {
+                WebSendMessage.Instance().SendSeatChoiceService(roomData.roomid, seatID);
+            }
+            return;
+        }
+
+        GameObject canvas = GameObject.Find("Canvas/Room/ImageGift");
+        if (canvas == null)
+        {
+            return;
+        }
+        GiftDlg dlg = canvas.GetComponent<GiftDlg>();
+        if (dlg != null)
+        {
+            dlg.ShowDialogGift(roomMemberData.userid);
+        }
+    }
+
+    public bool IsMySelf(int userid)
+    {
+        if (roomMemberData == null)
+        {
+            return false;
+        }
+        return roomMemberData.userid == userid;
+    }
+
+    public void SetReadyImage(bool offline, bool readyStatus)
+    {
+        if(offline)
+        {
+            this.transform.Find("ImageReady").gameObject.SetActive(true);
+            this.transform.Find("ImageReady").GetComponent<Image>().sprite = spriteOffLine;
+        }
+        else
+        {
+            this.transform.Find("ImageReady").gameObject.SetActive(readyStatus);
+            if(readyStatus)
+            {
+                this.transform.Find("ImageReady").GetComponent<Image>().sprite = spriteReady;
+            }
+        }
+    }
+
+    public void SetNumBg(bool isMe)
+    {
+        Image imageBg = this.transform.Find("ImageNumBg").GetComponent<Image>();
+        if( isMe)
+        {
+            imageBg.sprite = spriteMyNumberBg;
+        }
+        else
+        {
+            imageBg.sprite = spriteOtherNumberBg;
+        }
+    }
+}
