@@ -4,11 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-using xlHelp;
-using xlData;
-using xlManager;
-using xlController;
-using PackMsg.Packet;
 
 
 namespace Stones

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using XLTimer;
 
 /// <summary>
 /// 各种弹出框的管理器

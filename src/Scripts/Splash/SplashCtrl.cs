@@ -4,7 +4,6 @@ using GangSDKUnity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using XLTimer;
 
 public class SplashCtrl : MonoBehaviour
 {

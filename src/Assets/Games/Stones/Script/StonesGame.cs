@@ -5,7 +5,6 @@ using DG.Tweening;
 using LitJson;
 using System;
 using System.Linq;
-using xlXmpp;
 namespace Stones
 {
     public partial class StonesGame : AlvaraGameControl

@@ -6,8 +6,6 @@ using System;
 using DG.Tweening;
 using LitJson;
 using System.Linq;
-using SydaTia.Game;
-using GameCore;
 namespace Stones
 {
     public partial class StonesGame : AlvaraGameControl

@@ -1,6 +1,6 @@
 using LitJson;
 using System.Collections.Generic;
-using TU;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -4,13 +4,10 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Networking;
-using uAppPush;
 using LitJson;
 using Fabric.Answers;
-using LitGame.UI;
 using System.Text;
 using Stones;
-using uAppPush.mi;
 
 public class WebManager
 {

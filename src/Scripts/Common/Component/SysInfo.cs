@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// 系统相关设置
+/// </summary>
+public static class SysInfo
+{
+    public static void SetScreenOrientation(ScreenOrientation orientation)
+    {
+        Screen.orientation = orientation;
+    }
+}

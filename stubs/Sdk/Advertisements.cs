@@ -1,0 +1,35 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ready once initialized; a shown ad counts as watched to the end.
+// The reward and its daily limits stay with the game's server.
+using System;
+using UnityStandIn;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public static class Advertisement
+    {
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId, bool testMode = false)
+        {
+            isInitialized = true;
+        }
+
+        public static bool IsReady(string placementId = null)
+        {
+            return isInitialized;
+        }
+
+        public static void Show(string placementId = null, ShowOptions options = null)
+        {
+            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            Loop.Post(() => options?.resultCallback?.Invoke(result));
+        }
+    }
+}

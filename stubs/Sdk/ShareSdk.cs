@@ -1,0 +1,70 @@
+// Stand-in for ShareSDK (cn.sharesdk.unity3d): no QQ or WeChat client is installed here, so every request fails on the next frame.
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityStandIn;
+
+namespace cn.sharesdk.unity3d
+{
+    public enum PlatformType { QZone = 6, WeChat = 22, WeChatMoments = 23, QQ = 24 }
+
+    public enum ResponseState { Begin, Success, Fail, Cancel }
+
+    public class ShareContent
+    {
+        readonly Hashtable fields = new Hashtable();
+
+        public void SetText(string t) { fields["text"] = t; }
+        public void SetTitle(string t) { fields["title"] = t; }
+        public void SetTitleUrl(string u) { fields["titleUrl"] = u; }
+        public void SetUrl(string u) { fields["url"] = u; }
+        public void SetImagePath(string p) { fields["imagePath"] = p; }
+        public void SetImageUrl(string u) { fields["imageUrl"] = u; }
+        public void SetComment(string c) { fields["comment"] = c; }
+        public void SetShareType(int type) { fields["type"] = type; }
+    }
+
+    public class ShareSDK : MonoBehaviour
+    {
+        public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
+
+        public EventHandler shareHandler;
+        public EventHandler showUserHandler;
+        int reqID;
+
+        public void InitSDK(string appKey, string appSecret)
+        {
+        }
+
+        public bool IsClientValid(PlatformType platform)
+        {
+            return false;
+        }
+
+        public int GetUserInfo(PlatformType platform)
+        {
+            return Fail(showUserHandler, platform);
+        }
+
+        public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
+        {
+            return Fail(shareHandler, platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat);
+        }
+
+        int Fail(EventHandler handler, PlatformType platform)
+        {
+            int id = ++reqID;
+            Hashtable data = new Hashtable { { "error_code", -1 }, { "error_msg", "no client app installed for " + platform } };
+            Loop.Post(() => handler?.Invoke(id, ResponseState.Fail, platform, data));
+            return id;
+        }
+    }
+
+    public class MiniJSON
+    {
+        public static string jsonEncode(object json)
+        {
+            return SdkStandIn.MiniJson.Write(json);
+        }
+    }
+}
