@@ -13,6 +13,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
@@ -74,13 +75,13 @@ namespace BoardGamePlayer
             {
                 area = "gangsdk";
                 service = path.Substring("gangsdk/api/friend/".Length);
-                decoded = ParseJson(DESEncrypt.GangsdkDecrypt(Form(body).GetValueOrDefault("json", "")));
+                decoded = ParseJson(DESEncrypt.GangsdkDecrypt(QueryHelpers.ParseQuery(body).GetValueOrDefault("json").ToString()));
             }
             else if (path.StartsWith("BoardGame/") || path.StartsWith("mns/"))
             {
                 area = path.Substring(0, path.IndexOf('/'));
                 service = path.Substring(area.Length + 1);
-                decoded = JObject.FromObject(Form(body));
+                decoded = JObject.FromObject(QueryHelpers.ParseQuery(body).ToDictionary(f => f.Key, f => f.Value.ToString()));
             }
             else
             {
@@ -142,18 +143,6 @@ namespace BoardGamePlayer
             {
                 return text;
             }
-        }
-
-        static Dictionary<string, string> Form(string body)
-        {
-            var fields = new Dictionary<string, string>();
-            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
-            {
-                int eq = pair.IndexOf('=');
-                string key = Uri.UnescapeDataString((eq < 0 ? pair : pair.Substring(0, eq)).Replace('+', ' '));
-                fields[key] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
-            }
-            return fields;
         }
 
         public void Dispose()
