@@ -79,7 +79,7 @@ namespace BoardGame.Tests
                 }
                 if (Http.Pending > 0)
                 {
-                    Thread.Sleep(1);
+                    Thread.Sleep(TimeSpan.FromSeconds(Loop.FrameTime));
                 }
                 Loop.Frame();
             }
