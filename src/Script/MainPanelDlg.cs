@@ -30,6 +30,7 @@ public class MainPanelDlg : MonoBehaviour
 
 	void Start()
 	{
+		ShowPage(startPage);
 		if (WebManager.Instance().IsAutoLoginSuccess)
 		{
 			WebManager.Instance().IsAutoLoginSuccess = false;
@@ -45,6 +46,28 @@ public class MainPanelDlg : MonoBehaviour
 			}
 		}
 	}
+	/// <summary>
+	/// 显示指定页面（UpPanel 下同名子节点），隐藏其余页面
+	/// </summary>
+	public void ShowPage(MainPage page)
+	{
+		foreach (Transform child in transform.Find("UpPanel"))
+		{
+			child.gameObject.SetActive(child.name == page.ToString());
+		}
+		shown = page;
+	}
+
+	public void OnClick_PK()
+	{
+		ShowPage(MainPage.PK);
+	}
+
+	public void OnClick_Personal()
+	{
+		ShowPage(MainPage.Personal);
+	}
+
 	private void OnDestroy()
 	{
 		CanvasController.DestoryObjImmediate(SG.ResourceManager.Instance.gameObject);

@@ -232,6 +232,7 @@ public class MainUI_PersonalDlg : ChangeAvatar
 
 	public void Onclick_Setting()
 	{
+		SetupDlg.CreatSetupDlg(UIRootManager.Instance.transMainPanel, UIRootManager.Instance.transReUseUI, UIRootManager.Instance.prefabSetup);
 	}
 
 	public void Onclick_CreatChooseAlbumCamera()

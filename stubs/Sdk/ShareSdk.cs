@@ -1,4 +1,6 @@
-// Stand-in for ShareSDK (cn.sharesdk.unity3d): no QQ or WeChat client is installed here, so every request fails on the next frame.
+// Stand-in for ShareSDK (cn.sharesdk.unity3d): no QQ or WeChat client is installed here, so every share fails on the next
+// frame; an authorization hands back the third-party user that a setting (BOARDGAME_SHARESDK_USER, JSON) or a test gives
+// it, and fails when none is given.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,6 +34,9 @@ namespace cn.sharesdk.unity3d
         public EventHandler showUserHandler;
         int reqID;
 
+        // The user the platform's authorization answers with (openid, nickname, sex …); null: no account.
+        public static Hashtable StandInUser = User(System.Environment.GetEnvironmentVariable("BOARDGAME_SHARESDK_USER"));
+
         public void InitSDK(string appKey, string appSecret)
         {
         }
@@ -43,7 +48,19 @@ namespace cn.sharesdk.unity3d
 
         public int GetUserInfo(PlatformType platform)
         {
-            return Fail(showUserHandler, platform);
+            if (StandInUser == null)
+            {
+                return Fail(showUserHandler, platform);
+            }
+            int id = ++reqID;
+            Hashtable data = new Hashtable(StandInUser);
+            Loop.Post(() => showUserHandler?.Invoke(id, ResponseState.Success, platform, data));
+            return id;
+        }
+
+        static Hashtable User(string json)
+        {
+            return string.IsNullOrEmpty(json) ? null : new Hashtable((IDictionary)SdkStandIn.MiniJson.Parse(json));
         }
 
         public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)

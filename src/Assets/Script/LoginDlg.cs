@@ -1,4 +1,7 @@
+using System.Collections;
+using cn.sharesdk.unity3d;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// 登录界面（Login 场景 UIRoot/ReUseUI/Login）
@@ -7,16 +10,90 @@ public class LoginDlg : MonoBehaviour
 {
     // 打开登录界面的界面
     public Transform transCall;
+    public InputField inputAccount;
+    public InputField inputPassword;
+
+    // 本次登录的账号信息，登录成功后保存，下次启动自动登录
+    private string account;
+    private string password;
+    private string logintype;
+    private int sex;
+    private string thirdLoginName;
+
+    //点击登录（手机号）
+    public void OnClick_Login()
+    {
+        Login(inputAccount.text, inputPassword.text, "1", 0);
+    }
+
+    //点击微信登录
+    public void OnClick_WeChatLogin()
+    {
+        GlobalListener global = GameObject.Find("/GlobalListener").GetComponent<GlobalListener>();
+        global.ShareSDK_Login(PlatformType.WeChat, ShowUserHandler);
+    }
+
+    //第三方授权回调
+    private void ShowUserHandler(int reqID, ResponseState state, PlatformType type, Hashtable data)
+    {
+        if (state != ResponseState.Success || data == null)
+        {
+            CommonFunc.ShowMessage("授权失败，请稍后再试");
+            return;
+        }
+        thirdLoginName = (string)data["nickname"];
+        Login((string)data["openid"], WebManager.DefaultPassword, "2", System.Convert.ToInt32(data["sex"]));
+    }
+
+    private void Login(string strAccount, string strPwd, string strLogintype, int nSex)
+    {
+        account = strAccount;
+        password = strPwd;
+        logintype = strLogintype;
+        sex = nSex;
+        WebManager.Instance().loginType = strLogintype;
+        WebSendMessage.Instance().SendLoginService(strAccount, strPwd, int.Parse(strLogintype), nSex);
+    }
 
     /// <summary>
     /// 登录成功后刷新各模块
     /// </summary>
     public void SetupModules()
     {
+        if (!string.IsNullOrEmpty(account))
+        {
+            PlayerPrefs.SetString("account", account);
+            PlayerPrefs.SetString("password", password);
+            PlayerPrefs.SetString("logintype", logintype);
+        }
+        NetManager.Instance().CheckLoudspeakerClient();
+        Transform pk = UIRootManager.Instance.transMainPanel.Find("UpPanel/PK");
+        pk.GetComponent<PKGameDlg>().RefreshPlayerInfo();
+        if (gameObject.activeSelf)
+        {
+            OnClick_Return();
+        }
     }
 
     public void OnClick_Return()
     {
+        if (transCall)
+        {
+            transCall.gameObject.SetActive(true);
+        }
+        gameObject.SetActive(false);
+    }
+
+    //点击注册
+    public void OnClick_Register()
+    {
+        UIRootManager.Instance.CreatRegist(transform);
+    }
+
+    //点击忘记密码
+    public void OnClick_FindPwd()
+    {
+        UIRootManager.Instance.CreatFindPwd();
     }
 
     /// <summary>
@@ -24,6 +101,12 @@ public class LoginDlg : MonoBehaviour
     /// </summary>
     public void PopSetNicknameWindow()
     {
+        SetNicknameDlg dlg = UIRootManager.Instance.CreatSetNickname();
+        dlg.userAccount = account;
+        dlg.userPwd = password;
+        dlg.logintype = logintype;
+        dlg.thirdSex = sex;
+        dlg.thirdLoginName = thirdLoginName;
     }
 
     /// <summary>
@@ -31,5 +114,7 @@ public class LoginDlg : MonoBehaviour
     /// </summary>
     public void ResetAccountAndPwd()
     {
+        inputAccount.text = PlayerPrefs.GetString("account", string.Empty);
+        inputPassword.text = PlayerPrefs.GetString("password", string.Empty);
     }
 }

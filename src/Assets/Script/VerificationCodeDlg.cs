@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// 需要短信验证码的界面（注册、找回密码、绑定手机）的基类
+/// 手机号、验证码输入框：NavigationBar/InputField/InputFieldMobileNum、VerificationCode
 /// </summary>
 public class VerificationCodeDlg : MonoBehaviour
 {
@@ -29,11 +31,19 @@ public class VerificationCodeDlg : MonoBehaviour
     {
     }
 
+    protected string GetInputText(string name)
+    {
+        return transform.Find("NavigationBar/InputField/" + name).GetComponent<InputField>().text;
+    }
+
     /// <summary>
-    /// 请求发送验证码
+    /// 请求发送验证码（服务名即验证码类型）
     /// </summary>
     protected void GetVerificationCode(CodeType type)
     {
+        WWWForm form = new WWWForm();
+        form.AddField("phonenum", GetInputText("InputFieldMobileNum"));
+        WebSendMessage.Instance().StartCoroutine(WebManager.Instance().SendCodeRequest(form, type.ToString()));
     }
 
     /// <summary>
@@ -41,15 +51,21 @@ public class VerificationCodeDlg : MonoBehaviour
     /// </summary>
     protected void CommitGetVerificationCode(string phone, string code)
     {
+        WWWForm form = new WWWForm();
+        form.AddField("phonenum", phone);
+        form.AddField("checkcode", code);
+        WebSendMessage.Instance().StartCoroutine(WebManager.Instance().SendCodeRequest(form, WebManager.CheckCode));
     }
 
     public void GetVerificationCodeSuccess()
     {
         bRecvedVerificationCode = true;
+        CommonFunc.ShowMessage("验证码已发送");
     }
 
     public void GetVerificationCodeFailed()
     {
+        bRecvedVerificationCode = false;
     }
 
     public void CommitVerificationCodeSuccess()
@@ -59,5 +75,6 @@ public class VerificationCodeDlg : MonoBehaviour
 
     public void CommitVerificationCodeFailed()
     {
+        transform.Find("NavigationBar/InputField/VerificationCode").GetComponent<InputField>().text = string.Empty;
     }
 }

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 绑定邀请人（PopWindow/BindInvitor）
+/// </summary>
+public class BindInvitorDlg : MonoBehaviour
+{
+    public InputField inputCode;
+
+    //点击绑定
+    public void OnClick_Bind()
+    {
+        WebSendMessage.Instance().SendBindInvitationCodeService(inputCode.text);
+    }
+
+    public void OnClick_Close()
+    {
+        Destroy(this.gameObject);
+    }
+}
