@@ -10,13 +10,13 @@ namespace BoardGame.Tests
     // The Login scene as a new user reaches it: the main menu, its login panel and the dialogs it opens.
     public class LoginTests
     {
-        const string UIRoot = "/Canvas/UIRoot";
+        internal const string UIRoot = "/Canvas/UIRoot";
         const string LoginPanel = UIRoot + "/ReUseUI/Login/LoginPanel";
         const string Register = UIRoot + "/ReUseUI/Register/NavigationBar";
         const string Failed = "{\"status\":0,\"msg\":\"密码错误\",\"data\":null}";
         const string CodeOk = "{\"status\":1,\"message\":\"\"}";
 
-        static Session OpenLogin()
+        internal static Session OpenLogin()
         {
             var session = new Session();
             session.Answer("GetSysConfigService", LaunchTests.SysConfig);
@@ -27,18 +27,18 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             Assert.True(Click(GameObject.Find(path)), "nothing to click at " + path);
         }
 
-        static void Write(string path, string text)
+        internal static void Write(string path, string text)
         {
             Assert.True(Type(GameObject.Find(path), text), "no input at " + path);
         }
 
         // Opens the login panel from the PK page's header and logs in with a phone and password.
-        static void LogIn(Session session)
+        internal static void LogIn(Session session)
         {
             session.Answer("LoginService", LaunchTests.Login);
             if (GameObject.Find(LoginPanel) == null)
@@ -212,7 +212,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/FindPwd"));
         }
 
-        static void OpenSetup(Session session)
+        internal static void OpenSetup(Session session)
         {
             LogIn(session);
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Text.RegularExpressions;
+using UnityEngine.SceneManagement;
 
 public class SetupDlg : MonoBehaviour
 {
@@ -54,7 +55,7 @@ public class SetupDlg : MonoBehaviour
     //点击推送设置
     public void OnClick_Push()
     {
-        bool isAudioOn = NetManager.Instance().userData.audioSwitcher;
+        bool isAudioOn = NetManager.Instance().userData.pushSetting;
         NetManager.Instance().userData.pushSetting = !isAudioOn;
         PlayerPrefs.SetInt("push", isAudioOn ? 0 : 1);
     }
@@ -111,6 +112,10 @@ public class SetupDlg : MonoBehaviour
     }
     public void QuitGame()
     {
+        CommonFunc.DeleteAccountInfo();
+        NetManager.Instance().ResetAllClient();
+        NetManager.Instance().userData.ResetData();
+        SceneManager.LoadScene("Login");
     }
 
 

@@ -22,6 +22,17 @@ public class UpdateDlg : MonoBehaviour {
 		Application.OpenURL(NetManager.Instance().systemConfigData.updateInfo.downloadurl);
 	}
 
+	// 服务器上的版本比当前版本新
+	public static bool HasNewVersion(){
+		UpdateInfo info = NetManager.Instance().systemConfigData.updateInfo;
+		return info != null && SplashCtrl.GetVersionnumWithString(info.version) > NetManager.Instance().systemConfigData.version;
+	}
+
+	// 需要强制更新：不自动登录，在登录场景提示更新
+	public static bool IsUpdateMust(){
+		return HasNewVersion() && NetManager.Instance().systemConfigData.updateInfo.ismust == 1;
+	}
+
 	public void OnClick_UpdateLater(){
 		this.gameObject.SetActive (false);
 	}

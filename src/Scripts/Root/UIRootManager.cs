@@ -55,6 +55,16 @@ public class UIRootManager : MonoBehaviour
     public GameObject prefabCheckInOtherGameDlg;
     public GameObject prefabUnlockGameDlg;
 
+    void Start()
+    {
+        if (UpdateDlg.HasNewVersion())
+        {
+            var obj = Instantiate(prefabUpdate);
+            obj.name = "UpdateDlg";
+            obj.transform.SetParent(transform, false);
+        }
+    }
+
     void OnDestroy()
     {
         instance = null;

@@ -61,7 +61,7 @@ public class SplashCtrl : MonoBehaviour
         string account = PlayerPrefs.GetString("account", "defaultValue");
         string password = PlayerPrefs.GetString("password", "defaultValue");
         string loginType = PlayerPrefs.GetString("logintype", "defaultValue");
-        if (account != "defaultValue" && password != "defaultValue" && loginType != "defaultValue")
+        if (account != "defaultValue" && password != "defaultValue" && loginType != "defaultValue" && !UpdateDlg.IsUpdateMust())
         {
 
             WebManager.Instance().IsAutoLogin = true;
@@ -141,7 +141,7 @@ public class SplashCtrl : MonoBehaviour
         Invoke("LoadLogin", int.Parse(NetManager.Instance().systemConfigData.welcome_pic_delay));
     }
 
-    private int GetVersionnumWithString(string str)
+    internal static int GetVersionnumWithString(string str)
     {
         string[] versionArray = str.Split('.');
         string result = string.Empty;
