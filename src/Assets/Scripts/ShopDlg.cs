@@ -40,6 +40,9 @@ public class ShopDlg : MonoBehaviour
 				break;
 			case CallScene.Game:
 				break;
+			case CallScene.Login:
+				SceneManager.LoadScene("Login");
+				break;
 		}
 	}
 	public void OnClick_AddDiamond()

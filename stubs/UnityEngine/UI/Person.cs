@@ -38,7 +38,15 @@ namespace UnityStandIn
             {
                 Selectable s = h as Selectable;
                 handled |= s == null || (s.IsActive() && s.IsInteractable());
-                h.OnPointerClick(data);
+                try
+                {
+                    h.OnPointerClick(data);
+                }
+                catch (System.Exception e)
+                {
+                    // As Unity's event system does: the handler's exception is logged, the app goes on.
+                    Debug.LogException(e);
+                }
             }
             foreach (IPointerExitHandler h in Handlers<IPointerExitHandler>(go))
             {
