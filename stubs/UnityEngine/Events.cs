@@ -11,20 +11,21 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        // Persistent calls come from a view binding: a parameterless method on a target object.
-        internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
+        // Persistent calls come from a view binding: a method on a target object, called with the binding's constant
+        // argument (args), or with the event's own argument when the binding gives none and the method takes one.
+        internal readonly List<(Object target, MethodInfo method, object[] args)> persistent = new List<(Object, MethodInfo, object[])>();
 
-        internal void AddPersistent(Object target, MethodInfo method) => persistent.Add((target, method));
+        internal void AddPersistent(Object target, MethodInfo method, object[] args = null) => persistent.Add((target, method, args));
 
-        protected void InvokePersistent()
+        protected void InvokePersistent(params object[] dynamicArgs)
         {
-            foreach ((Object target, MethodInfo method) in persistent.ToArray())
+            foreach ((Object target, MethodInfo method, object[] args) in persistent.ToArray())
             {
                 if (target)
                 {
                     try
                     {
-                        method.Invoke(target, null);
+                        method.Invoke(target, args ?? (method.GetParameters().Length == 0 ? null : dynamicArgs));
                     }
                     catch (TargetInvocationException e)
                     {
@@ -38,9 +39,9 @@ namespace UnityEngine.Events
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach ((Object target, MethodInfo method) in persistent)
+            foreach ((Object target, MethodInfo method, object[] args) in persistent)
             {
-                copy.persistent.Add((target != null && map.TryGetValue(target, out Object t) ? t : target, method));
+                copy.persistent.Add((target != null && map.TryGetValue(target, out Object t) ? t : target, method, args));
             }
             return copy;
         }
@@ -70,7 +71,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            InvokePersistent();
+            InvokePersistent(arg0);
             foreach (UnityAction<T0> call in calls.ToArray())
             {
                 call(arg0);
