@@ -21,7 +21,7 @@ namespace LitJson
 
     // A JSON value. A fresh one turns into an object when a key is used, into an array when an index is used.
     // Casts need the exact JSON type: (int) an Int, (long) a Long (beyond the int range), (bool) a Boolean, (string) a String.
-    public class JsonData
+    public class JsonData : IDictionary
     {
         JsonType type;
         object value;
@@ -93,6 +93,22 @@ namespace LitJson
         {
             return EnsureObject().ContainsKey(key);
         }
+
+        // IDictionary, as LitJson's JsonData has it (the game casts to IDictionary to ask Contains(key)).
+        bool IDictionary.Contains(object key) { return Contains((string)key); }
+        object IDictionary.this[object key] { get { return this[(string)key]; } set { this[(string)key] = (JsonData)value; } }
+        ICollection IDictionary.Keys { get { return new List<string>(EnsureObject().Keys); } }
+        ICollection IDictionary.Values { get { return new List<JsonData>(EnsureObject().Values); } }
+        bool IDictionary.IsFixedSize { get { return false; } }
+        bool IDictionary.IsReadOnly { get { return false; } }
+        void IDictionary.Add(object key, object value) { EnsureObject().Add((string)key, (JsonData)value); }
+        void IDictionary.Clear() { EnsureObject().Clear(); }
+        void IDictionary.Remove(object key) { EnsureObject().Remove((string)key); }
+        IDictionaryEnumerator IDictionary.GetEnumerator() { return ((IDictionary)EnsureObject()).GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return type == JsonType.Array ? list.GetEnumerator() : ((IDictionary)EnsureObject()).GetEnumerator(); }
+        void ICollection.CopyTo(Array array, int index) { ((ICollection)EnsureObject()).CopyTo(array, index); }
+        bool ICollection.IsSynchronized { get { return false; } }
+        object ICollection.SyncRoot { get { return this; } }
 
         public JsonData this[string prop_name]
         {

@@ -7,11 +7,16 @@ public class HallBottomDlg : MonoBehaviour
 {
     public HallPageEnum ShowingPage;
 
+    // 回到大厅主页（房间列表）
     public void OnClick_Main()
     {
+        ShowingPage = HallPageEnum.main;
+        transform.parent.Find("Hall").gameObject.SetActive(true);
     }
 
+    // 成就按钮上的红点
     public void ShowAchivementRedDot(bool visible)
     {
+        transform.Find("ButtonAchievement/ImageRedDot").gameObject.SetActive(visible);
     }
 }

@@ -1147,6 +1147,10 @@ public class WebManager
         if(item.gameid != NetManager.Instance().userData.DescribeData.gameLaunchId)
         {
             NetManager.Instance().enterRecordMode = false;
+            if (UIRootManager.Instance != null)
+            {
+                UIRootManager.Instance.CreateCheckInOtherGame(item);
+            }
         }
         else
         {
