@@ -201,5 +201,26 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Scene == "Switch"));
             Assert.Equal("Stones", SwitchScene.nextSceneName);
         }
+
+        // J43, another game: the back key leaves the hall for the menu; there the user turns out to be in a room of
+        // another game (the menu's start button is not in a view yet, so the test sends its request); the dialog
+        // offers that room and "进入" re-joins it in that game's hall.
+        [Fact(Skip = "waits for /Canvas/UIRoot in the Login scene (issue 7) with transPopWindow and prefabCheckInOtherGameDlg=@Prefabs/UI/CheckInOtherGameDlg")]
+        public void UserInARoomOfAnotherGameIsOfferedToJoinIt()
+        {
+            using var session = EnterHall();
+            Device.PressKey(KeyCode.Escape);
+            Assert.True(session.RunUntil(() => session.Scene == "Login"));
+            session.Answer("CheckUserInRoomService", Room(2008, 1));
+            session.Answer("JoinRoomService", Room(2008, 1));
+            WebSendMessage.Instance().SendCheckUserInRoomService();
+
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg") != null));
+            Assert.Contains("卡卡城", session.Screen());
+            Click(session, "/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg/ButtonEnter");
+            Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2008")));
+            Assert.Equal(2008, (int)session.Server.Requests.Single(r => r.Service == "JoinRoomService").Body["roomid"]);
+            Assert.Equal(1, NetManager.Instance().userData.gameid);
+        }
     }
 }
