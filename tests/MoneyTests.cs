@@ -113,5 +113,43 @@ namespace BoardGame.Tests
             Assert.Equal("150", Text(UserInfo + "/TextGold"));
             Assert.Equal(150, NetManager.Instance().userData.gold);
         }
+
+        // J22: the VIP packages from the server; cancelled, nothing changes; paid (set by this test alone), the
+        // profile is asked again and the PK page shows the VIP mark.
+        [Fact]
+        public void BuyVipOnlyWhenThePaymentSucceeds()
+        {
+            using var session = OpenLogin();
+            session.Answer("GetVipInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"VIP 30天\",\"iconurl\":\"\",\"costmoney\":18,\"vipdays\":30},"
+                + "{\"id\":2,\"title\":\"VIP 365天\",\"iconurl\":\"\",\"costmoney\":168,\"vipdays\":365}]}");
+            session.Answer("CreateVipPayOrderService", "{\"status\":1,\"msg\":\"\",\"data\":\"VIP-9\"}");
+            session.Answer("QueryUserInfoService", User(10, 100).Replace("\"isvip\":false", "\"isvip\":true"));
+            LogIn(session);
+            Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonSupport");
+            const string Support = UIRoot + "/ReUseUI/Support";
+            Assert.True(session.RunUntil(() => GameObject.Find(Support + "/Scroll View/Viewport/Content/Item2") != null));
+            Assert.Equal("¥168元", Text(Support + "/Scroll View/Viewport/Content/Item2/Button/Text"));
+            Tap(Support + "/Scroll View/Viewport/Content/Item2/ImageBg");
+            Tap(Support + "/ImageTipPrefab(Clone)/ImageTip/ButtonZhifubao");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
+            var order = session.Server.Requests.Last(r => r.Service == "CreateVipPayOrderService").Body;
+            Assert.Equal(new[] { 1, 2, 168 }, new[] { "paytype", "vipid", "paymoney" }.Select(k => (int)order[k]).ToArray());
+            Assert.DoesNotContain("QueryUserInfoService", session.Services);
+
+            Pay.StandInResult = Pay.PayResult.Success;
+            try
+            {
+                Tap(Support + "/Scroll View/Viewport/Content/Item1/ImageBg");
+                Tap(Support + "/ImageTipPrefab(Clone)/ImageTip/ButtonZhifubao");
+                Assert.True(session.RunUntil(() => NetManager.Instance().userData.isvip));
+            }
+            finally
+            {
+                Pay.StandInResult = Pay.PayResult.Cancel;
+            }
+            Assert.Contains("支付成功", session.Screen());
+            Tap(Support + "/ButtonReturn");
+            Assert.NotNull(GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/ImageVIP"));
+        }
     }
 }
