@@ -48,6 +48,7 @@ public class NicknameChangeDlg : MonoBehaviour
 		clone.name = "NicknameChange";
 		clone.transform.SetParent(transParent, false);
 		NicknameChangeDlg cloneDlg = clone.GetComponent<NicknameChangeDlg>();
+		cloneDlg.cost = cost;
 		if (cost == 0)
 		{
 			cloneDlg.diamondCost.gameObject.SetActive(false);

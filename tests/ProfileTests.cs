@@ -1,0 +1,74 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static BoardGame.Tests.LoginTests;
+
+namespace BoardGame.Tests
+{
+    // Profile changes from the Login scene's personal page.
+    public class ProfileTests
+    {
+        const string UserInfo = UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ImageBG/UserInfo";
+
+        static Session OpenPersonal(int diamonds)
+        {
+            var session = OpenLogin();
+            session.Answer("QueryUserInfoService", LaunchTests.Login.Replace("\"stone\":10", "\"stone\":" + diamonds));
+            LogIn(session);
+            Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");
+            Assert.True(session.RunUntil(() => GameObject.Find(UserInfo + "/ButtonTitle") != null));
+            return session;
+        }
+
+        // J16: the price comes from the system config and is checked against my diamonds; an empty name is refused;
+        // a changed name is shown on the page.
+        [Fact]
+        public void NicknameChangeChecksNameAndPrice()
+        {
+            using var session = OpenPersonal(5);
+            session.Answer("ModifyNicknameService", LaunchTests.Empty);
+            const string Dlg = UIRoot + "/PopWindow/NicknameChange";
+            Tap(UserInfo + "/TextName/Button");
+            Assert.Equal("10", GameObject.Find(Dlg + "/DiamondCost/Text").GetComponent<Text>().text);
+            Tap(Dlg + "/ButtonGo");
+            Assert.Contains("昵称不能为空", session.Screen());
+            Write(Dlg + "/InputField", "Carol");
+            Tap(Dlg + "/ButtonGo");
+            Assert.Contains("宝石不足", session.Screen());
+            Assert.DoesNotContain("ModifyNicknameService", session.Services);
+
+            NetManager.Instance().userData.diamond = 10;
+            Tap(Dlg + "/ButtonGo");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("修改成功！")));
+            Assert.Equal("Carol", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
+            Assert.Equal("Carol", GameObject.Find(UserInfo + "/TextName").GetComponent<Text>().text);
+            Assert.Null(GameObject.Find(Dlg));
+        }
+
+        // J18: my titles and "none"; closing sends nothing; a chosen title is set and shown on both pages.
+        [Fact]
+        public void ChooseATitle()
+        {
+            using var session = OpenPersonal(10);
+            session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
+            session.Answer("ActiveUserHonor", LaunchTests.Empty);
+            const string List = UIRoot + "/PopWindow/SetTitleDlg/ImageBG/Loop Vertical Scroll Rect/Content/";
+            Tap(UserInfo + "/ButtonTitle");
+            Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItemInPK 2") != null));
+            Assert.Equal(new[] { "宝石新手", "宝石大亨", "无" }, Enumerable.Range(0, 3)
+                .Select(i => GameObject.Find(List + "TitleItemInPK " + i + "/Text").GetComponent<Text>().text).ToArray());
+            Tap(UIRoot + "/PopWindow/SetTitleDlg/ImageBG/ButtonClose");
+            session.RunFor(0.2f);
+            Assert.DoesNotContain("ActiveUserHonor", session.Services);
+
+            Tap(UserInfo + "/ButtonTitle");
+            Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItemInPK 1") != null));
+            Tap(List + "TitleItemInPK 1");
+            Tap(UIRoot + "/PopWindow/SetTitleDlg/ImageBG/ButtonGo");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
+            Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
+            Assert.Equal("宝石大亨", GameObject.Find(UserInfo + "/ButtonTitle/Text").GetComponent<Text>().text);
+        }
+    }
+}
