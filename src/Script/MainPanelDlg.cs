@@ -55,7 +55,32 @@ public class MainPanelDlg : MonoBehaviour
 		{
 			child.gameObject.SetActive(child.name == page.ToString());
 		}
+		Sprite[] on = { baikeOn, infoOn, pkOn, friendOn, personalOn };
+		Sprite[] off = { baikeOff, infoOff, pkOff, friendOff, personalOff };
+		foreach (MainPage tab in System.Enum.GetValues(typeof(MainPage)))
+		{
+			Transform button = transform.Find("BottomPanel/Button" + tab);
+			if (button != null)
+			{
+				button.GetComponent<Image>().sprite = tab == page ? on[(int)tab] : off[(int)tab];
+			}
+		}
 		shown = page;
+	}
+
+	public void OnClick_Encyclopedia()
+	{
+		ShowPage(MainPage.Encyclopedia);
+	}
+
+	public void OnClick_Info()
+	{
+		ShowPage(MainPage.Info);
+	}
+
+	public void OnClick_Gang()
+	{
+		ShowPage(MainPage.Gang);
 	}
 
 	public void OnClick_PK()

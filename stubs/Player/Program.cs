@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | back | wait <seconds> | post <roomid> <json> | louder <text> | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | quit";
 
         public static int Main(string[] args)
         {
@@ -116,6 +116,10 @@ namespace BoardGamePlayer
                     string path = split < 0 ? rest : rest.Substring(0, split);
                     string text = split < 0 ? "" : rest.Substring(split + 3);
                     Report(Find(path, go => Person.Type(go, text)), "type " + path);
+                    return 0;
+                case "drag":
+                    int space = rest.LastIndexOf(' ');
+                    Report(Find(rest.Substring(0, Math.Max(space, 0)), go => Person.Drag(go, rest.EndsWith(" down") ? -100 : 100)), "drag " + rest);
                     return 0;
                 case "back":
                     Device.PressKey(KeyCode.Escape);

@@ -30,6 +30,11 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
     public class BaseEventData
     {
         private readonly EventSystem m_EventSystem;
@@ -47,6 +52,8 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position { get; set; }
+
+        public Vector2 delta { get; set; }
     }
 
     public class EventSystem : UIBehaviour

@@ -47,6 +47,20 @@ namespace UnityStandIn
             return handled;
         }
 
+        // A swipe on go ending dy units up (down if negative): the end of the drag goes to the nearest object (go or an
+        // ancestor) with a drag handler. True if one took it.
+        public static bool Drag(GameObject go, float dy)
+        {
+            if (go == null || !go.activeInHierarchy)
+            {
+                return false;
+            }
+            var data = new PointerEventData(null) { delta = new Vector2(0, dy) };
+            List<IEndDragHandler> handlers = Handlers<IEndDragHandler>(go);
+            handlers.ForEach(h => h.OnEndDrag(data));
+            return handlers.Count > 0;
+        }
+
         // Types text into the InputField on go (onValueChanged if it changed), then ends the edit (onEndEdit).
         public static bool Type(GameObject go, string text)
         {

@@ -289,7 +289,7 @@ public class PKGameDlg : ChangeAvatar {
         Transform trans = this.transform.Find("Loop Vertical Scroll Rect");
         // 更新页码
         if (gameList.Count >= 0) {
-            page = gameList.Count / 18 + 1;
+            page = gameList.Count / WebManager.BoardGameCountInPage + 1;
         } else {
             page = 1;
         }

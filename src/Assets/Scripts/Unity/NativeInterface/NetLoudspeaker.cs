@@ -241,7 +241,7 @@ public class NetLoudspeaker{
                     Transform TF = UIRootManager.Instance.transMainPanel.Find("UpPanel");
                     Transform result = TF.Find("Encyclopedia");
                     Transform TF1;
-                    TF1 = result.GetComponentInChildren<NotificationAnimation>().transform;
+                    TF1 = result.GetComponentInChildren<NotificationAnimation>(true).transform;
                     if (TF1.gameObject.activeInHierarchy)
                     {
                         NotificationAnimation notify = TF1.GetComponent<NotificationAnimation>();
@@ -253,7 +253,7 @@ public class NetLoudspeaker{
                         break;
                     }
                     Transform TF2 = TF.Find("PK");
-                    Transform result1 = TF2.GetComponentInChildren<NotificationAnimation>().transform;
+                    Transform result1 = TF2.GetComponentInChildren<NotificationAnimation>(true).transform;
                     if (result1.gameObject.activeInHierarchy)
                     {
                         NotificationAnimation notify = result1.GetComponent<NotificationAnimation>();

@@ -274,7 +274,7 @@ public class WebManager
         WebStatus status = (WebStatus)(int)jsonData["status"];
         if (status == WebStatus.Failed)
         {
-            HandleFailedMsg(serviceString, (string)jsonData["msg"], null);
+            HandleFailedMsg(serviceString, (string)jsonData["msg"], panelName);
             return;
         }
         else if (status == WebStatus.UserUnRegist)
@@ -449,7 +449,7 @@ public class WebManager
                 break;
             // -------ACT---------
             case GetBoardGamesInfo:
-                Recv_GetBoardGamesInfo(jsonData);
+                Recv_GetBoardGamesInfo(jsonData, panelName);
                 break;
             case FuzzySearchByName:
                 Recv_FuzzySearchByName(jsonData);
@@ -2406,8 +2406,42 @@ public class WebManager
         }
     }
 
-    private void Recv_GetBoardGamesInfo(JsonData jsData)
+    private void Recv_GetBoardGamesInfo(JsonData jsonData, string panelName)
     {
+        UserData ud = NetManager.Instance().userData;
+        bool isPK = panelName == "PK";
+        if ((int)jsonData["data"]["page"] == 1)
+        {
+            (isPK ? ud.fightList : ud.encyclopediaList).Clear();
+        }
+        JsonData jsData = jsonData["data"]["content"];
+        for (int i = 0; i < jsData.Count; ++i)
+        {
+            GameItemData gameItem = JsonMapper.ToObject<GameItemData>(jsData[i].ToJson());
+            if (isPK)
+            {
+                ud.UpdateFightGameItemData(gameItem);
+            }
+            else
+            {
+                ud.UpdateGameItemData(gameItem);
+            }
+        }
+
+        Transform tran = UIRootManager.Instance != null ? UIRootManager.Instance.transMainPanel.Find("UpPanel/" + panelName) : null;
+        if (tran == null)
+        {
+            return;
+        }
+        if (isPK)
+        {
+            tran.GetComponent<PKGameDlg>().ShowGameList();
+        }
+        else
+        {
+            ud.encyclopediaJsonData = jsonData;
+            tran.GetComponent<EncyclopediaDlg>().ShowGameList();
+        }
     }
 
     private void Recv_FuzzySearchByName(JsonData jsData)
@@ -3001,6 +3035,14 @@ public class WebManager
 
     private void RecvFailed_GetBoardGamesInfo(string panelName)
     {
+        if (panelName == "PK" && UIRootManager.Instance != null)
+        {
+            Transform tran = UIRootManager.Instance.transMainPanel.Find("UpPanel/PK");
+            if (tran != null)
+            {
+                tran.GetComponent<PKGameDlg>().HandleFailedRequest();
+            }
+        }
     }
 
     private void RecvFailed_GetInfomations()
