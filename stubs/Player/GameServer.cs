@@ -104,6 +104,17 @@ namespace BoardGamePlayer
                 return;
             }
             JToken answer = JToken.Parse(File.ReadAllText(answerFile));
+            if (answer is JArray list && list.Count > 0)
+            {
+                // A list of answers: successive calls get successive elements, the last one repeats.
+                int n;
+                lock (calls)
+                {
+                    calls.TryGetValue(answerFile, out n);
+                    calls[answerFile] = n + 1;
+                }
+                answer = list[Math.Min(n, list.Count - 1)];
+            }
             string text;
             if (area == "waoapi")
             {
@@ -126,6 +137,8 @@ namespace BoardGamePlayer
             context.Response.ContentType = "application/json;charset=UTF-8";
             await context.Response.WriteAsync(text, Encoding.UTF8);
         }
+
+        readonly Dictionary<string, int> calls = new Dictionary<string, int>();
 
         void Log(ServerRequest entry)
         {
