@@ -27,18 +27,18 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static void Tap(string path)
+        internal static void Tap(string path)
         {
             Assert.True(Click(GameObject.Find(path)), "nothing to click at " + path);
         }
 
-        static void Write(string path, string text)
+        internal static void Write(string path, string text)
         {
             Assert.True(Type(GameObject.Find(path), text), "no input at " + path);
         }
 
         // Opens the login panel from the PK page's header and logs in with a phone and password.
-        static void LogIn(Session session)
+        internal static void LogIn(Session session)
         {
             session.Answer("LoginService", LaunchTests.Login);
             if (GameObject.Find(LoginPanel) == null)
