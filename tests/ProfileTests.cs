@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using cn.sharesdk.unity3d;
 using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
@@ -69,6 +70,39 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
             Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
             Assert.Equal("宝石大亨", GameObject.Find(UserInfo + "/ButtonTitle/Text").GetComponent<Text>().text);
+        }
+
+        // J20: my invitation code is copied to the clipboard, and shared with the download link when a client is
+        // installed; without one nothing is shared.
+        [Fact]
+        public void CopyAndShareMyInvitationCode()
+        {
+            using var session = OpenLogin();
+            session.Answer("QueryUserInfoService", LaunchTests.Login.Replace("\"isplayer\":false", "\"isplayer\":false,\"promotioncode\":\"AL1001\""));
+            NetManager.Instance().systemConfigData.officialWebsite = "http://www.boardgame.example/";
+            LogIn(session);
+            Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请码：AL1001")));
+            Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ButtonCopy");
+            Assert.Contains("复制成功", session.Screen());
+            Assert.Equal("AL1001", AndroidJavaObject.Clipboard);
+
+            int shared = ShareSDK.Shared.Count;
+            Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ButtonShare");
+            session.RunFor(0.2f);
+            Assert.Equal(shared, ShareSDK.Shared.Count);
+            ShareSDK.StandInClients.Add(PlatformType.WeChat);
+            try
+            {
+                Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ButtonShare");
+                Assert.True(session.RunUntil(() => session.Screen().Contains("分享成功~！")));
+            }
+            finally
+            {
+                ShareSDK.StandInClients.Clear();
+            }
+            Assert.Equal("http://www.boardgame.example/", ShareSDK.Shared.Last()["url"]);
+            Assert.Contains("AL1001", (string)ShareSDK.Shared.Last()["comment"]);
         }
     }
 }

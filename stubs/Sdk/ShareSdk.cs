@@ -1,6 +1,7 @@
-// Stand-in for ShareSDK (cn.sharesdk.unity3d): no QQ or WeChat client is installed here, so every share fails on the next
-// frame; an authorization hands back the third-party user that a setting (BOARDGAME_SHARESDK_USER, JSON) or a test gives
-// it, and fails when none is given.
+// Stand-in for ShareSDK (cn.sharesdk.unity3d): the QQ and WeChat clients are installed only as a setting
+// (BOARDGAME_SHARESDK_CLIENTS, e.g. "WeChat,QQ") or a test says; a share to an installed client succeeds on the next frame
+// (kept in Shared), any other fails. An authorization hands back the third-party user that a setting
+// (BOARDGAME_SHARESDK_USER, JSON) or a test gives it, and fails when none is given.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +15,7 @@ namespace cn.sharesdk.unity3d
 
     public class ShareContent
     {
-        readonly Hashtable fields = new Hashtable();
+        internal readonly Hashtable fields = new Hashtable();
 
         public void SetText(string t) { fields["text"] = t; }
         public void SetTitle(string t) { fields["title"] = t; }
@@ -37,13 +38,17 @@ namespace cn.sharesdk.unity3d
         // The user the platform's authorization answers with (openid, nickname, sex …); null: no account.
         public static Hashtable StandInUser = User(System.Environment.GetEnvironmentVariable("BOARDGAME_SHARESDK_USER"));
 
+        // The installed clients, and every content shared to them (its fields: text, title, url, comment …).
+        public static readonly List<PlatformType> StandInClients = Clients(System.Environment.GetEnvironmentVariable("BOARDGAME_SHARESDK_CLIENTS"));
+        public static readonly List<Hashtable> Shared = new List<Hashtable>();
+
         public void InitSDK(string appKey, string appSecret)
         {
         }
 
         public bool IsClientValid(PlatformType platform)
         {
-            return false;
+            return StandInClients.Contains(platform);
         }
 
         public int GetUserInfo(PlatformType platform)
@@ -63,9 +68,30 @@ namespace cn.sharesdk.unity3d
             return string.IsNullOrEmpty(json) ? null : new Hashtable((IDictionary)SdkStandIn.MiniJson.Parse(json));
         }
 
+        // The person picks the first platform offered.
         public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
         {
-            return Fail(shareHandler, platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat);
+            PlatformType platform = platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat;
+            PlatformType client = platform == PlatformType.WeChatMoments ? PlatformType.WeChat : platform == PlatformType.QZone ? PlatformType.QQ : platform;
+            if (!IsClientValid(client))
+            {
+                return Fail(shareHandler, platform);
+            }
+            int id = ++reqID;
+            Shared.Add(new Hashtable(content.fields) { { "platform", platform } });
+            EventHandler handler = shareHandler;
+            Loop.Post(() => handler?.Invoke(id, ResponseState.Success, platform, new Hashtable()));
+            return id;
+        }
+
+        static List<PlatformType> Clients(string names)
+        {
+            var list = new List<PlatformType>();
+            foreach (string name in (names ?? "").Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+            {
+                list.Add((PlatformType)System.Enum.Parse(typeof(PlatformType), name.Trim()));
+            }
+            return list;
         }
 
         int Fail(EventHandler handler, PlatformType platform)
