@@ -104,5 +104,49 @@ namespace BoardGame.Tests
             Assert.Equal("http://www.boardgame.example/", ShareSDK.Shared.Last()["url"]);
             Assert.Contains("AL1001", (string)ShareSDK.Shared.Last()["comment"]);
         }
+
+        // J17: the picked image is scaled and offered with the price; confirmed, it is uploaded and becomes my avatar;
+        // an image the picker cannot read, or a failed upload, leaves the avatar alone.
+        [Fact]
+        public void ChangeMyAvatar()
+        {
+            using var session = OpenPersonal(10);
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "avatar-" + System.Guid.NewGuid().ToString("N") + ".png");
+            const string Dlg = UIRoot + "/PopWindow/ConfirmChangeAvatar";
+            try
+            {
+                System.IO.File.WriteAllBytes(file, new Texture2D(8, 8).EncodeToPNG());
+                XLPhotos.StandInPhoto = file;
+                Tap(UserInfo + "/Avatar");
+                Assert.True(session.RunUntil(() => session.Screen().Contains("很抱歉图片识别不了")));
+                Assert.Null(GameObject.Find(Dlg));
+
+                System.IO.File.WriteAllBytes(file, new Texture2D(400, 300).EncodeToPNG());
+                Tap(UserInfo + "/Avatar");
+                Assert.True(session.RunUntil(() => GameObject.Find(Dlg) != null));
+                Assert.Contains("<color=#ff0000ff>10</color>", GameObject.Find(Dlg + "/TextCost").GetComponent<Text>().text);
+                Assert.Equal(200, GameObject.Find(Dlg).GetComponent<AvatarChangeDlg>().texture2D.width);
+                Tap(Dlg + "/ButtonConfirm");
+                Assert.True(session.RunUntil(() => GameObject.Find(Dlg) == null));
+                Assert.Contains("访问服务器超时", session.Screen());
+                Assert.DoesNotContain("ModifyIconService", session.Services);
+
+                session.Answer("FileUpload", "{\"status\":1,\"msg\":\"\",\"data\":{\"url\":\"http://img.example/a.png\"}}");
+                session.Answer("ModifyIconService", LaunchTests.Empty);
+                Tap(UserInfo + "/Avatar");
+                Assert.True(session.RunUntil(() => GameObject.Find(Dlg) != null));
+                Tap(Dlg + "/ButtonConfirm");
+                Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
+            }
+            finally
+            {
+                XLPhotos.StandInPhoto = null;
+                System.IO.File.Delete(file);
+            }
+            var upload = session.Server.Requests.Last(r => r.Service == "FileUpload").Body;
+            Assert.Equal(200, new Texture2D(1, 1) is var t && t.LoadImage(System.Convert.FromBase64String((string)upload["file"])) ? t.width : 0);
+            Assert.Equal("http://img.example/a.png", (string)session.Server.Requests.Last(r => r.Service == "ModifyIconService").Body["iconurl"]);
+            Assert.Equal("http://img.example/a.png", NetManager.Instance().userData.iconurl);
+        }
     }
 }

@@ -72,7 +72,7 @@ namespace UnityStandIn
                     {
                         if (file)
                         {
-                            string path = Uri.UnescapeDataString(url.Substring(5).TrimStart('/'));
+                            string path = "/" + Uri.UnescapeDataString(url.Substring(5)).TrimStart('/');
                             result.Data = await File.ReadAllBytesAsync(Path.IsPathRooted(path) ? path : "/" + path, cts.Token);
                         }
                         else
@@ -123,6 +123,12 @@ namespace UnityEngine
         public void AddField(string fieldName, int i)
         {
             AddField(fieldName, i.ToString());
+        }
+
+        // A file in the form: sent as its Base64 text in the form's body (Unity sends multipart; no script sees it).
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+        {
+            AddField(fieldName, Convert.ToBase64String(contents));
         }
 
         internal static string Encode(IEnumerable<KeyValuePair<string, string>> pairs)

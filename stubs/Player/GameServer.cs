@@ -69,7 +69,8 @@ namespace BoardGamePlayer
             {
                 area = "waoapi";
                 service = path.Substring(area.Length + 1);
-                decoded = ParseJson(DESEncrypt.Decrypt(Uri.UnescapeDataString(body)));
+                decoded = request.ContentType?.StartsWith("application/x-www-form-urlencoded") == true
+                    ? Form(body) : ParseJson(DESEncrypt.Decrypt(Uri.UnescapeDataString(body)));
             }
             else if (path.StartsWith("gangsdk/api/friend/"))
             {
@@ -81,7 +82,7 @@ namespace BoardGamePlayer
             {
                 area = path.Substring(0, path.IndexOf('/'));
                 service = path.Substring(area.Length + 1);
-                decoded = JObject.FromObject(QueryHelpers.ParseQuery(body).ToDictionary(f => f.Key, f => f.Value.ToString()));
+                decoded = Form(body);
             }
             else
             {
@@ -144,6 +145,11 @@ namespace BoardGamePlayer
         {
             Requests.Enqueue(entry);
             Received?.Invoke(entry);
+        }
+
+        static JToken Form(string body)
+        {
+            return JObject.FromObject(QueryHelpers.ParseQuery(body).ToDictionary(f => f.Key, f => f.Value.ToString()));
         }
 
         static JToken ParseJson(string text)

@@ -1,4 +1,5 @@
-// Stand-in for the XLPhotos photo-picker plug-in: there is no photo library here, so the picker reports Cancel on the next frame.
+// Stand-in for the XLPhotos photo-picker plug-in: the person picks the image file that a setting (BOARDGAME_PHOTO) or a test
+// names (StandInPhoto); with none the picker reports Cancel. The answer comes on the next frame.
 using System.Collections.Generic;
 using UnityStandIn;
 
@@ -14,8 +15,16 @@ public class XLPhotos
 
     public delegate void PhotoPickerCallback(List<XLPhoto> photos, Result result);
 
+    public static string StandInPhoto = System.Environment.GetEnvironmentVariable("BOARDGAME_PHOTO");
+
     public static void showPhotoPicker(PhotoPickerCallback callback, int maxCount, int cropWidth, int cropHeight)
     {
-        Loop.Post(() => callback?.Invoke(new List<XLPhoto>(), Result.Cancel));
+        string path = StandInPhoto;
+        if (string.IsNullOrEmpty(path))
+        {
+            Loop.Post(() => callback?.Invoke(new List<XLPhoto>(), Result.Cancel));
+            return;
+        }
+        Loop.Post(() => callback?.Invoke(new List<XLPhoto> { new XLPhoto { path = System.IO.Path.GetFullPath(path) } }, Result.Success));
     }
 }
