@@ -87,5 +87,43 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(UIRoot + "/UpdateDlg/ImageBG/Btn/ButtonLater"));
             Assert.Null(GameObject.Find(UIRoot + "/UpdateDlg/BtnClose"));
         }
+
+        // J12 in Login and Shop: the back key closes the top pop-up, then the top page, then the shop; on the main
+        // menu it asks before quitting, and a confirmed quit marks the user away.
+        [Fact]
+        public void BackKeyClosesTheTopPanelThenAsksBeforeQuitting()
+        {
+            using var session = OpenLogin();
+            OpenSetup(session);
+            Tap(Setup + "/ButtonChangePassword");
+            Back(session);
+            Assert.Null(GameObject.Find(UIRoot + "/PopWindow/ChangePasswordDlg"));
+            Assert.NotNull(GameObject.Find(UIRoot + "/ReUseUI/SetupDlg"));
+            Back(session);
+            Assert.Null(GameObject.Find(UIRoot + "/ReUseUI/SetupDlg"));
+
+            session.Answer("GetGoodsListService", "{\"status\":1,\"msg\":\"\",\"data\":[]}");
+            Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ImageBG/UserInfo/ButtonStore");
+            Assert.True(session.RunUntil(() => session.Scene == "Shop"));
+            GameObject.Find("/Canvas").transform.Find("AskBuy").gameObject.SetActive(true);
+            Back(session);
+            Assert.Null(GameObject.Find("/Canvas/AskBuy"));
+            Assert.Equal("Shop", session.Scene);
+            Back(session);
+            Assert.True(session.RunUntil(() => session.Scene == "Login"));
+            session.RunFor(0.2f);
+
+            Back(session);
+            Assert.Contains("确定要退出应用吗？", session.Screen());
+            Tap(UIRoot + "/PopWindow/ConfirmDlg/ButtonOK");
+            Assert.True(session.RunUntil(() => UnityStandIn.Loop.QuitRequested));
+            Assert.True(session.RunUntil(() => session.Server.Requests.Any(r => r.Service == "ChangeActiveService" && (int)r.Body["actived"] == 0)));
+        }
+
+        static void Back(Session session)
+        {
+            Device.PressKey(KeyCode.Escape);
+            session.RunFor(0.1f);
+        }
     }
 }
