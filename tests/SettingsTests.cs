@@ -125,5 +125,70 @@ namespace BoardGame.Tests
             Device.PressKey(KeyCode.Escape);
             session.RunFor(0.1f);
         }
+
+        // J14: the position is reported after the auto-login; the app tells the server when it leaves and comes back;
+        // a dropped connection shows its dialog and is made again after a long pause (the splash's connect callback then
+        // checks the room again), but not when the account logged in elsewhere.
+        [Fact]
+        public void BackgroundServicesReportPresenceLocationAndReconnect()
+        {
+            using var session = new Session();
+            PlayerPrefs.SetString("account", "13800000000");
+            PlayerPrefs.SetString("password", "secret");
+            PlayerPrefs.SetString("logintype", "1");
+            PlayerPrefs.SetInt("StonesGuide", 1);
+            foreach (var (service, answer) in new[] { ("GetSysConfigService", LaunchTests.SysConfig), ("LoginService", LaunchTests.Login),
+                ("ChangeActiveService", LaunchTests.Empty), ("CheckUserInRoomService", LaunchTests.Empty), ("UpdateLocationService", LaunchTests.Empty) })
+            {
+                session.Answer(service, answer);
+            }
+            LocationService.StandIn = new[] { 39.9f, 116.4f, 50f };
+            try
+            {
+                session.Start();
+                Assert.True(session.RunUntil(() => session.Services.Contains("UpdateLocationService")));
+            }
+            finally
+            {
+                LocationService.StandIn = null;
+            }
+            var location = session.Server.Requests.Single(r => r.Service == "UpdateLocationService").Body;
+            Assert.Equal(39.9, (double)location["latitude"], 3);
+            Assert.True(session.RunUntil(() => session.Scene == "Hall" && NetManager.Instance().IsLoudspeakerClientConnected()));
+
+            int active = session.Services.Count(s => s == "ChangeActiveService");
+            Device.Focus(false);
+            Device.Pause(true);
+            Assert.True(session.RunUntil(() => session.Services.Count(s => s == "ChangeActiveService") == active + 1));
+            Assert.Equal(0, (int)session.Server.Requests.Last(r => r.Service == "ChangeActiveService").Body["actived"]);
+            Device.Pause(false);
+            Device.Focus(true);
+            Assert.True(session.RunUntil(() => session.Services.Count(s => s == "ChangeActiveService") == active + 2));
+            Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ChangeActiveService").Body["actived"]);
+
+            XMPP.RoomServer.Drop(XMPP.XMPPClient.DisConnType.SERVERCLOSE);
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/EnsureDlg") != null));
+            Tap("/Canvas/EnsureDlg/ButtonOK");
+            Assert.Null(GameObject.Find("/Canvas/EnsureDlg"));
+            Device.Pause(true);
+            session.RunFor(3);
+            Device.Pause(false);
+            session.RunFor(0.5f);
+            Assert.False(NetManager.Instance().IsLoudspeakerClientConnected());
+            Device.Pause(true);
+            session.RunFor(11);
+            Device.Pause(false);
+            Assert.True(session.RunUntil(() => NetManager.Instance().IsLoudspeakerClientConnected(), 2));
+            Assert.True(session.RunUntil(() => session.Services.Count(s => s == "CheckUserInRoomService") == 2));
+            session.RunFor(1);
+
+            XMPP.RoomServer.Drop(XMPP.XMPPClient.DisConnType.RESOURCECONFLICT);
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/OnlyEnsureDlg") != null));
+            Device.Pause(true);
+            session.RunFor(11);
+            Device.Pause(false);
+            session.RunFor(1);
+            Assert.False(NetManager.Instance().IsLoudspeakerClientConnected());
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict] | quit";
 
         public static int Main(string[] args)
         {
@@ -132,6 +132,17 @@ namespace BoardGamePlayer
                     return 0;
                 case "louder":
                     XMPP.RoomServer.Broadcast(rest);
+                    return 0;
+                case "pause":
+                    Device.Focus(false);
+                    Device.Pause(true);
+                    return 0;
+                case "resume":
+                    Device.Pause(false);
+                    Device.Focus(true);
+                    return 0;
+                case "drop":
+                    XMPP.RoomServer.Drop(rest == "conflict" ? XMPP.XMPPClient.DisConnType.RESOURCECONFLICT : XMPP.XMPPClient.DisConnType.SERVERCLOSE);
                     return 0;
                 case "quit":
                     Application.Quit();

@@ -216,6 +216,26 @@ namespace XMPP
             });
         }
 
+        // The server drops every connected client (a resource conflict when another device logs in with the account);
+        // each hears it through its disconnect callback on the loop.
+        public static void Drop(XMPPClient.DisConnType type)
+        {
+            List<XMPPClient> list;
+            lock (sync)
+            {
+                list = clients.Where(c => c.connectType == XMPPClient.ConnectType.CONNECT).ToList();
+            }
+            foreach (XMPPClient client in list)
+            {
+                client.disConnect();
+                if (type == XMPPClient.DisConnType.RESOURCECONFLICT)
+                {
+                    client.connectType = XMPPClient.ConnectType.DISCONNECT4RESOURCECONFLICT;
+                }
+                Loop.Post(() => client.disConnectCallback?.Invoke(client, type));
+            }
+        }
+
         public static void Reset()
         {
             lock (sync)

@@ -173,21 +173,34 @@ namespace UnityEngine
 
     public struct LocationInfo
     {
-        public float latitude { get; }
-        public float longitude { get; }
-        public float altitude { get; }
+        public float latitude { get; internal set; }
+        public float longitude { get; internal set; }
+        public float altitude { get; internal set; }
     }
 
-    // Location is not enabled by the user: starting it fails.
+    // The device's position is a setting (BOARDGAME_LOCATION "latitude,longitude,altitude", or StandIn in a test);
+    // without one location is not enabled by the user and starting it fails.
     public class LocationService
     {
-        public bool isEnabledByUser => false;
-        public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
-        public LocationInfo lastData => default;
+        public static float[] StandIn = Parse(Environment.GetEnvironmentVariable("BOARDGAME_LOCATION"));
 
-        public void Start() => status = LocationServiceStatus.Failed;
+        public bool isEnabledByUser => StandIn != null;
+        public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
+        public LocationInfo lastData { get; private set; }
+
+        public void Start()
+        {
+            status = StandIn == null ? LocationServiceStatus.Failed : LocationServiceStatus.Running;
+            if (StandIn != null)
+            {
+                lastData = new LocationInfo { latitude = StandIn[0], longitude = StandIn[1], altitude = StandIn[2] };
+            }
+        }
 
         public void Stop() => status = LocationServiceStatus.Stopped;
+
+        static float[] Parse(string text) => string.IsNullOrEmpty(text) ? null
+            : Array.ConvertAll(text.Split(','), v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public class Input

@@ -244,6 +244,7 @@ public class GlobalListener : MonoBehaviour
             if (Time.realtimeSinceStartup - lastPauseRealTime > pauseTimeLimit)
             {
                 lastPauseRealTime = Time.realtimeSinceStartup;
+                HandlePauseAwake();
             }
         }
     }
