@@ -9,7 +9,7 @@ namespace BoardGame.Tests
     // The hall of a game (J43-J47): from Splash with a saved account, on the server stand-in's answers.
     public class HallTests
     {
-        const string Members = "{\"code\":101,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"playerlist\\\":["
+        internal const string Members = "{\"code\":101,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"playerlist\\\":["
             + "{\\\"userid\\\":1001,\\\"nickname\\\":\\\"Alice\\\",\\\"iconurl\\\":\\\"\\\",\\\"seatnum\\\":0,\\\"isready\\\":false,\\\"isonline\\\":true},"
             + "{\\\"userid\\\":1002,\\\"nickname\\\":\\\"Bob\\\",\\\"iconurl\\\":\\\"\\\",\\\"seatnum\\\":1,\\\"isready\\\":true,\\\"isonline\\\":true}]}\"}";
 
@@ -24,7 +24,7 @@ namespace BoardGame.Tests
         }
 
         // The server's answer naming the room to join (create, join, quick join, check user in room).
-        static string Room(int roomid, int gameid = 3)
+        internal static string Room(int roomid, int gameid = 3)
         {
             return "{\"status\":1,\"msg\":\"\",\"data\":{\"roomid\":" + roomid + ",\"title\":\"房间" + (roomid - 2000)
                 + "\",\"nownum\":1,\"maxnum\":2,\"timeout\":45,\"status\":0,\"gameid\":" + gameid + ",\"gamemode\":0,\"teammode\":0,\"chatid\":\""
@@ -32,7 +32,7 @@ namespace BoardGame.Tests
         }
 
         // Starts from Splash with a saved account; the server says whether the user is still in a room.
-        static Session StartLoggedIn(string inRoom, string roomList = null)
+        internal static Session StartLoggedIn(string inRoom, string roomList = null)
         {
             var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
@@ -50,25 +50,25 @@ namespace BoardGame.Tests
         }
 
         // Waits in the hall until its room list is shown.
-        static Session EnterHall()
+        internal static Session EnterHall()
         {
             Session session = StartLoggedIn(LaunchTests.Empty);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null && Time.time > 2.5f));
             return session;
         }
 
-        static void Click(Session session, string path)
+        internal static void Click(Session session, string path)
         {
             Assert.True(Person.Click(session.Find(path)), path);
         }
 
-        static void Type(Session session, string path, string text)
+        internal static void Type(Session session, string path, string text)
         {
             Assert.True(Person.Type(session.Find(path), text), path);
         }
 
         // The room panel is shown with the members the room server posts.
-        static void AssertInRoom(Session session, int roomid)
+        internal static void AssertInRoom(Session session, int roomid)
         {
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room") != null));
             Assert.Contains(roomid.ToString(), XMPP.RoomServer.JoinedRooms);

@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | back | wait <seconds> | post <roomid> <json> | louder <text> | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | back | wait <seconds> | post <roomid> <json> | louder <text> | speak <memberid> on|off | quit";
 
         public static int Main(string[] args)
         {
@@ -128,6 +128,10 @@ namespace BoardGamePlayer
                     return 0;
                 case "louder":
                     XMPP.RoomServer.Broadcast(rest);
+                    return 0;
+                case "speak":
+                    string[] speak = rest.Split(' ');
+                    gcloud_voice.GCloudVoice.Speak(int.Parse(speak[0]), speak.Length < 2 || speak[1] != "off");
                     return 0;
                 case "quit":
                     Application.Quit();

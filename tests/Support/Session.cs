@@ -32,6 +32,7 @@ namespace BoardGame.Tests
             Loop.Reset();
             Http.Pending = 0;
             XMPP.RoomServer.Reset();
+            gcloud_voice.GCloudVoice.Reset();
             Settings.DataFolder = Path.Combine(root, "user");
             Server = new GameServer(Path.Combine(root, "data"));
             Settings.HttpProxy = Server.Proxy;

@@ -83,7 +83,7 @@ public class ConfirmDlg : MonoBehaviour
         return GameObject.Find("Canvas").transform;
     }
 
-    private static void Create(GameObject prefab, Transform parent, string label, ConfirmAction callback)
+    internal static void Create(GameObject prefab, Transform parent, string label, ConfirmAction callback)
     {
         GameObject dlgObj = Instantiate(prefab);
         dlgObj.name = "ConfirmDlg";

@@ -47,6 +47,21 @@ public class RoomMemberItem : MonoBehaviour
         }
     }
 
+    // 踢出座位上的玩家：确认踢人价格（服务器配置）后请求服务器
+    public void OnClick_Kick()
+    {
+        if (roomMemberData == null || IsMySelf(NetManager.Instance().userData.userid))
+        {
+            return;
+        }
+        int kickUserId = roomMemberData.userid;
+        string label = string.Format("踢出{0}需消耗  <color=#ff0000ff>{1}</color> 宝石\n确认踢出", roomMemberData.nickName, NetManager.Instance().systemConfigData.kickUserCost);
+        ConfirmDlg.Create(Resources.Load<GameObject>("Prefabs/UI/ConfirmDlg"), GameObject.Find("Canvas").transform, label, delegate ()
+        {
+            WebSendMessage.Instance().SendKickUserService(kickUserId);
+        });
+    }
+
     public bool IsMySelf(int userid)
     {
         if (roomMemberData == null)

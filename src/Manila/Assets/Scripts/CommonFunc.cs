@@ -825,10 +825,13 @@ public class CommonFunc
     public static void SetChatAlertVisible(bool visible)
     {
         string path = GetChatAlertPathInScene();
-        GameObject chatImageAlertObj = GameObject.Find(path);
+        // 隐藏后的提示图 GameObject.Find 找不到，从聊天按钮下找
+        int slash = path.LastIndexOf('/');
+        GameObject chatButtonObj = slash > 0 ? GameObject.Find(path.Substring(0, slash)) : null;
+        Transform chatImageAlertObj = chatButtonObj != null ? chatButtonObj.transform.Find(path.Substring(slash + 1)) : null;
         if(chatImageAlertObj != null)
         {
-            chatImageAlertObj.SetActive(visible);
+            chatImageAlertObj.gameObject.SetActive(visible);
         }
     }
 
