@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | back | wait <seconds> | post <roomid> <json> | louder <text> | speak <memberid> on|off | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | back | wait <seconds> | post <roomid> <json> | louder <text> | quit";
 
         public static int Main(string[] args)
         {
