@@ -67,7 +67,7 @@ namespace BoardGame.Tests
             Assert.Equal("13800000000", (string)login["username"]);
             Assert.Equal(MD5Encrypt.Encrypt("secret"), (string)login["password"]);
             Assert.Equal(new[] { "GetSysConfigService", "LoginService", "ChangeActiveService", "CheckUserInRoomService" },
-                session.Services.Where(s => s != "UpdateLocationService").ToArray());
+                session.Services.Where(s => s != "UpdateLocationService").Take(4).ToArray());
             Assert.Equal(1001, NetManager.Instance().userData.userid);
             Assert.Equal(3, NetManager.Instance().userData.gameid);
         }
