@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict] | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict] | speak <memberid> on|off | quit";
 
         public static int Main(string[] args)
         {
@@ -143,6 +143,10 @@ namespace BoardGamePlayer
                     return 0;
                 case "drop":
                     XMPP.RoomServer.Drop(rest == "conflict" ? XMPP.XMPPClient.DisConnType.RESOURCECONFLICT : XMPP.XMPPClient.DisConnType.SERVERCLOSE);
+                    return 0;
+                case "speak":
+                    string[] speak = rest.Split(' ');
+                    gcloud_voice.GCloudVoice.Speak(int.Parse(speak[0]), speak.Length < 2 || speak[1] != "off");
                     return 0;
                 case "quit":
                     Application.Quit();
