@@ -68,7 +68,7 @@ public class PersonalDlg : ChangeAvatar {
     /// </summary>
     public void OnClick_ChangeName() {
         AudioManager.Instance().PlayBtnClick();
-        Transform nicknameTransform = GameObject.Find("Canvas/Personal/Nickname").transform;
+        Transform nicknameTransform = transform.Find("Nickname");
         nicknameTransform.gameObject.SetActive(true);
     }
 

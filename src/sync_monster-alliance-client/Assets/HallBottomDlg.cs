@@ -14,6 +14,13 @@ public class HallBottomDlg : MonoBehaviour
         transform.parent.Find("Hall").gameObject.SetActive(true);
     }
 
+    // 打开个人信息页
+    public void OnClick_Personal()
+    {
+        transform.parent.Find("Hall").gameObject.SetActive(false);
+        transform.parent.Find("Personal").gameObject.SetActive(true);
+    }
+
     // 成就按钮上的红点
     public void ShowAchivementRedDot(bool visible)
     {

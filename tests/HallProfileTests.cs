@@ -1,0 +1,142 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static BoardGame.Tests.HallTests;
+
+namespace BoardGame.Tests
+{
+    // The hall's own personal page (Canvas/Personal) and its dialogs.
+    public class HallProfileTests
+    {
+        const string Info = "/Canvas/Personal/Info/";
+
+        static Session OpenPersonal(string user)
+        {
+            Session session = EnterHall();
+            session.Answer("QueryUserInfoService", user);
+            Click(session, "/Canvas/HallBottom/ButtonPersonal");
+            Assert.True(session.RunUntil(() => session.Services.Contains("QueryUserInfoService")));
+            session.RunFor(0.5f);
+            return session;
+        }
+
+        static string Text(string path)
+        {
+            return GameObject.Find(path).GetComponent<Text>().text;
+        }
+
+        // J15, J16: the page shows my profile for this game; a new nickname is sent and shown; return goes back to
+        // the room list.
+        [Fact]
+        public void HallPersonalPageShowsAndRenames()
+        {
+            string user = LaunchTests.Login.Replace("\"gamedatas\":[]", "\"gamedatas\":[{\"gameid\":3,\"userid\":1001,\"gamename\":\"宝石商人\",\"gameiconurl\":\"\","
+                + "\"score\":20,\"exp\":35,\"level\":2,\"totalbout\":10,\"winbout\":4,\"losebout\":5,\"escapebout\":1,\"standings\":1600,\"unlocked\":true}]");
+            using var session = OpenPersonal(user);
+            Assert.Null(GameObject.Find("/Canvas/Hall"));
+            Assert.Equal(new[] { "Alice", "35", "1600", "4", "10", "10%", "Lv:2", "无" },
+                new[] { "TextName", "TextExp", "TextStandings", "TextWin", "TextTotal", "TextEscape", "TextLevel", "ButtonTitle/Text" }.Select(t => Text(Info + t)).ToArray());
+
+            session.Answer("ModifyNicknameService", LaunchTests.Empty);
+            Click(session, Info + "TextName/ButtonChangeName");
+            Type(session, "/Canvas/Personal/Nickname/ImageBG/InputField", "Dora");
+            Click(session, "/Canvas/Personal/Nickname/ImageBG/ButtonOK");
+            Assert.True(session.RunUntil(() => Text(Info + "TextName") == "Dora"));
+            Assert.Equal("Dora", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
+            Assert.Null(GameObject.Find("/Canvas/Personal/Nickname"));
+
+            Click(session, "/Canvas/Personal/Top/ButtonReturn");
+            Assert.Null(GameObject.Find("/Canvas/Personal"));
+            Assert.NotNull(GameObject.Find("/Canvas/Hall"));
+        }
+
+        // J18 in the hall: the titles list, a choice confirmed and shown on the page.
+        [Fact]
+        public void HallTitleIsChosenAndShown()
+        {
+            using var session = OpenPersonal(LaunchTests.Login);
+            session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
+            session.Answer("ActiveUserHonor", LaunchTests.Empty);
+            Click(session, Info + "ButtonTitle");
+            const string List = "/Canvas/TitleOption/Loop Vertical Scroll Rect/Content/";
+            Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItem 2") != null));
+            Assert.Equal("无", Text(List + "TitleItem 2/Text"));
+            Click(session, List + "TitleItem 0");
+            Click(session, "/Canvas/TitleOption/ButtonConfirm");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
+            Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
+            Assert.Equal("宝石新手", Text(Info + "ButtonTitle/Text"));
+        }
+
+        // J11: music and effects switch off and on, are saved, and the buttons show the saved state when the hall is
+        // entered again.
+        [Fact]
+        public void SoundSwitchesAreSavedAndRestored()
+        {
+            using var session = OpenPersonal(LaunchTests.Login);
+            Click(session, "/Canvas/Personal/Setting/ButtonMusic");
+            Assert.Equal(0, PlayerPrefs.GetInt("music"));
+            Assert.False(NetManager.Instance().userData.musicSwitcher);
+            Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);
+            Click(session, "/Canvas/Personal/Setting/ButtonAudio");
+            Click(session, "/Canvas/Personal/Setting/ButtonAudio");
+            Assert.Equal(1, PlayerPrefs.GetInt("audio"));
+            Assert.True(NetManager.Instance().userData.audioSwitcher);
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Hall");
+            session.RunFor(0.5f);
+            Assert.True(NetManager.Instance().userData.audioSwitcher);
+            Assert.False(NetManager.Instance().userData.musicSwitcher);
+            Click(session, "/Canvas/HallBottom/ButtonPersonal");
+            session.RunFor(0.2f);
+            Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);
+            Assert.True(GameObject.Find("/Canvas/Personal/Setting/ButtonAudio").GetComponent<ToggleButtonController>().isOn);
+        }
+
+        // J17, J21, J23 in the hall: the avatar is confirmed in the page's own dialog; diamonds to gold with the
+        // page refreshed; a package paid only when the payment says so (cancelled here).
+        [Fact]
+        public void HallAvatarExchangeAndCharge()
+        {
+            using var session = OpenPersonal(LaunchTests.Login);
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hall-avatar-" + System.Guid.NewGuid().ToString("N") + ".png");
+            session.Answer("FileUpload", "{\"status\":1,\"msg\":\"\",\"data\":{\"url\":\"http://img.example/h.png\"}}");
+            session.Answer("ModifyIconService", LaunchTests.Empty);
+            try
+            {
+                System.IO.File.WriteAllBytes(file, new Texture2D(100, 300).EncodeToPNG());
+                XLPhotos.StandInPhoto = file;
+                Click(session, Info + "ButtonHead");
+                Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ChangeHead") != null));
+                Assert.Contains("<color=#ff0000ff>10</color>", Text("/Canvas/Personal/ChangeHead/TextCost"));
+                Click(session, "/Canvas/Personal/ChangeHead/ButtonConfirm");
+                Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
+            }
+            finally
+            {
+                XLPhotos.StandInPhoto = null;
+                System.IO.File.Delete(file);
+            }
+            Assert.Null(GameObject.Find("/Canvas/Personal/ChangeHead"));
+            Assert.Equal("http://img.example/h.png", NetManager.Instance().userData.iconurl);
+
+            session.Answer("StoneToGoldExchangeService", LaunchTests.Login.Replace("\"gold\":100,\"stone\":10", "\"gold\":130,\"stone\":7"));
+            Click(session, Info + "TextGold/ButtonAddGold");
+            Type(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/InputField", "3");
+            Click(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/ButtonGo");
+            Assert.True(session.RunUntil(() => Text(Info + "TextGold") == "130"));
+            Assert.Null(GameObject.Find("/Canvas/Personal/StoneExchangeGoldDlg"));
+
+            session.Answer("GetChargeInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":6,\"stonenum\":60}]}");
+            session.Answer("CreatePayOrderService", "{\"status\":1,\"msg\":\"\",\"data\":\"ORDER-H\"}");
+            Click(session, Info + "TextDiamond/ButtonAddDiamond");
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ImageCharge/Image/ChargeItems/Item0/TextDiamond")?.GetComponent<Text>().text == "60钻石"));
+            Click(session, "/Canvas/Personal/ImageCharge/Image/ChargeItems/Item0/Button");
+            Click(session, "/Canvas/Personal/ImageTip/ButtonZhifubao");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
+            Assert.Equal("ORDER-H", XLPay.Pay.Orders.Last().order);
+            Assert.Equal("7", Text(Info + "TextDiamond"));
+        }
+    }
+}
