@@ -146,6 +146,37 @@ namespace BoardGame.Tests
             Assert.Equal(3, NetManager.Instance().userData.DescribeData.gameLaunchId);
         }
 
+        // J26: a locked game is bought with diamonds (refused by the server: its message, nothing unlocked) or with
+        // gold (unlocked, the money updated, then the game's hall).
+        [Fact]
+        public void UnlockALockedGameThenEnterItsHall()
+        {
+            using var session = Open(Games);
+            Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
+            LogIn(session);
+            session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"goldprice\":500,"
+                + "\"stoneprice\":50,\"golddiscount\":0.8,\"stonediscount\":1,\"discountcontent\":\"八折\"}}");
+            session.Answer("BuyGameService", "{\"status\":0,\"msg\":\"钻石不足\",\"data\":null}");
+            session.Answer("CheckUserInRoomService", LaunchTests.Empty);
+            Tap(PKList + "/Content/PKGameItem 1");
+            Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg") != null));
+            Tap(UIRoot + "/PopWindow/UnlockGameDlg/StoneOriginButton");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
+            Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "BuyGameService").Body["buytype"]);
+            Assert.DoesNotContain("CheckUserInRoomService", session.Services);
+
+            session.Answer("BuyGameService", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"gamename\":\"卡卡颂\",\"butype\":1,\"gold\":0,\"stone\":10}}");
+            Tap(PKList + "/Content/PKGameItem 1");
+            Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg/GoldButton") != null));
+            Tap(UIRoot + "/PopWindow/UnlockGameDlg/GoldButton");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("卡卡颂已解锁，快去体验吧")));
+            var buy = session.Server.Requests.Last(r => r.Service == "BuyGameService").Body;
+            Assert.Equal(new[] { 1, 1 }, new[] { (int)buy["gamelaunchid"], (int)buy["buytype"] });
+            Assert.Equal(0, NetManager.Instance().userData.gold);
+            Assert.True(session.RunUntil(() => session.Scene == "Hall"));
+            Assert.Equal(1, NetManager.Instance().userData.gameid);
+        }
+
         // J30, the list's rules: a server refusal shows its message and the empty page, whose tap asks again; a full
         // page makes a swipe up ask for the next one; an empty answer says so.
         [Fact]
