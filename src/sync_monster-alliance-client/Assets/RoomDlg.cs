@@ -221,6 +221,7 @@ public class RoomDlg : MonoBehaviour
     {
         AudioManager.Instance().PlayBtnClick();
 
+        globalListener = GameObject.Find("/GlobalListener").GetComponent<GlobalListener>();
         globalListener.ShareSDK_Invite(false);
     }
 
