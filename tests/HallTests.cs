@@ -202,7 +202,7 @@ namespace BoardGame.Tests
             Assert.Equal("Stones", SwitchScene.nextSceneName);
         }
 
-        // J43, another game: the back key leaves the hall for the menu; there the user turns out to be in a room of
+        // J43, another game (and J12 in the hall: the back key asks, then leaves the hall for the menu); there the user turns out to be in a room of
         // another game (the menu's start button is not in a view yet, so the test sends its request); the dialog
         // offers that room and "进入" re-joins it in that game's hall.
         [Fact]
@@ -210,6 +210,8 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             Device.PressKey(KeyCode.Escape);
+            Assert.True(session.RunUntil(() => session.Screen().Contains("确定要退出游戏吗？")));
+            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
             Assert.True(session.RunUntil(() => session.Scene == "Login"));
             session.Answer("CheckUserInRoomService", Room(2008, 1));
             session.Answer("JoinRoomService", Room(2008, 1));

@@ -134,10 +134,13 @@ public class HallDlg : MonoBehaviour
     {
     }
 
-    // 大厅主页按返回键：离开本游戏，回到主界面
+    // 大厅主页按返回键：确认后离开本游戏，回到主界面
     public void OnClick_QuitGame()
     {
-        NetManager.Instance().RequestLeaveRoom();
-        SceneManager.LoadScene("Login");
+        ConfirmDlg.Create(Resources.Load<GameObject>("Prefabs/UI/ConfirmDlg"), transform.parent, "确定要退出游戏吗？", delegate ()
+        {
+            NetManager.Instance().RequestLeaveRoom();
+            SceneManager.LoadScene("Login");
+        });
     }
 }
