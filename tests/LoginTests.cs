@@ -77,7 +77,7 @@ namespace BoardGame.Tests
             Assert.Equal("Alice", GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/TextName").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(new[] { "13800000000", "secret", "1" },
                 new[] { "account", "password", "logintype" }.Select(k => PlayerPrefs.GetString(k)).ToArray());
-            Assert.Contains("ChangeActiveService", session.Services);
+            Assert.True(session.RunUntil(() => session.Services.Contains("ChangeActiveService")));
         }
 
         // J04, the register form's checks, each with its message, in the order the code asks them.
