@@ -31,15 +31,16 @@ namespace BoardGame.Tests
                 + roomid + "\",\"host\":\"localhost\",\"port\":5222,\"nickname\":\"Alice\",\"chatservice\":\"conference.localhost\",\"password\":\"pw\"}}";
         }
 
-        // Starts from Splash with a saved account; the server says whether the user is still in a room.
-        internal static Session StartLoggedIn(string inRoom, string roomList = null)
+        // Starts from Splash with a saved account (the rank prompt seen); the server says whether the user is still in a room.
+        internal static Session StartLoggedIn(string inRoom, string roomList = null, string sysConfig = null)
         {
             var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
             PlayerPrefs.SetString("password", "secret");
             PlayerPrefs.SetString("logintype", "1");
             PlayerPrefs.SetInt("StonesGuide", 1);
-            session.Answer("GetSysConfigService", LaunchTests.SysConfig);
+            PlayerPrefs.SetInt("isShowRankList", 1);
+            session.Answer("GetSysConfigService", sysConfig ?? LaunchTests.SysConfig);
             session.Answer("LoginService", LaunchTests.Login);
             session.Answer("ChangeActiveService", LaunchTests.Empty);
             session.Answer("CheckUserInRoomService", inRoom);

@@ -30,6 +30,11 @@ public class HallDlg : MonoBehaviour
             nm.jumpMode = false;
             SendCanJoinService(rd.roomid, rd.password);
         }
+        else if (PlayerPrefs.GetInt("isShowRankList", 0) == 0)
+        {
+            // 第一次进入大厅：询问是否查看排行榜
+            transform.parent.Find("ConfirmShowRankList").gameObject.SetActive(true);
+        }
     }
 
     void OnEnable()
@@ -39,7 +44,15 @@ public class HallDlg : MonoBehaviour
         {
             NetManager.Instance().netLoudspeaker.PlayLouder();
         }
-        WebSendMessage.Instance().SendGetRoomListService(1);
+        // 比赛模式（赛场观战）：显示比赛房间
+        if (NetManager.Instance().userData.competitionMode)
+        {
+            WebSendMessage.Instance().SendGetRaceRoomListService();
+        }
+        else
+        {
+            WebSendMessage.Instance().SendGetRoomListService(1);
+        }
     }
 
     public void RefreshRooms(int total)
