@@ -243,5 +243,23 @@ namespace BoardGame.Tests
             session.RunFor(1);
             Assert.DoesNotContain("GetRaceRewardService", session.Services);
         }
+
+        // J76 from the menu: the PK page's competition button checks that I am in no room, then shows the competitions
+        // in the menu instead of entering a hall.
+        [Fact]
+        public void MenuCompetitionButtonShowsTheCompetitions()
+        {
+            using var session = EnterHall();
+            Device.PressKey(KeyCode.Escape);
+            Assert.True(session.RunUntil(() => session.Scene == "Login" && session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK") != null));
+            session.Answer("GetRaceListService", Ok + "[" + Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5) + "]}");
+            Click(session, "/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonCompetition");
+            const string Page = "/Canvas/UIRoot/ReUseUI/Competition";
+            Assert.True(session.RunUntil(() => session.Find(Page + "/Loop Vertical Scroll Rect/Content/CompetitionItem 0") != null));
+            Assert.Equal(2, session.Services.Count(s => s == "CheckUserInRoomService"));
+            Assert.Equal("Login", session.Scene);
+            Assert.Null(session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK"));
+            Assert.Equal("比赛501", Text(session, Page + "/Loop Vertical Scroll Rect/Content/CompetitionItem 0/TextTitle"));
+        }
     }
 }

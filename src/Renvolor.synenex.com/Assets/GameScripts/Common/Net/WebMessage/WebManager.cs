@@ -1122,7 +1122,14 @@ public class WebManager
         else
         {
             GameObject ui = GameObject.Find("/Canvas/UIRoot");
-            if (jsData == null)
+            PKGameDlg pk = ui != null ? ui.transform.Find("MainPanel/UpPanel/PK").GetComponent<PKGameDlg>() : null;
+            if (jsData == null && pk != null && pk.bSendCheckFromCompetition)
+            {
+                // 竞技场跳转：不在房间中，显示比赛界面
+                pk.bSendCheckFromCompetition = false;
+                pk.ShowCompetitionDlg();
+            }
+            else if (jsData == null)
             {
                 NetManager.Instance().userData.bIsPlaying = false;
                 NetManager.Instance().joinRoomMode = true;
