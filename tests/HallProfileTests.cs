@@ -138,5 +138,42 @@ namespace BoardGame.Tests
             Assert.Equal("ORDER-H", XLPay.Pay.Orders.Last().order);
             Assert.Equal("7", Text(Info + "TextDiamond"));
         }
+
+        // J19: a player's head in the rank list opens his profile with his unlocked games; adding him as a friend
+        // goes through GangSDK; a profile without a user id is refused; return shows the rank list again.
+        [Fact]
+        public void RankHeadOpensAnotherPlayersProfile()
+        {
+            using var session = EnterHall();
+            session.Answer("GetGameSortedListService", RankTests.Ranks(3, 1002, 1001));
+            string game = "{\"gameid\":3,\"userid\":1002,\"gamename\":\"宝石商人\",\"gameiconurl\":\"\",\"score\":5,\"exp\":0,\"level\":4,"
+                + "\"totalbout\":3,\"winbout\":1,\"losebout\":2,\"escapebout\":0,\"standings\":1800,\"unlocked\":true}";
+            string bob = LaunchTests.Login.Replace("\"userid\":1001,\"nickname\":\"Alice\"", "\"userid\":1002,\"nickname\":\"Bob\"")
+                .Replace("\"gamedatas\":[]", "\"gamedatas\":[" + game + "," + game.Replace("宝石商人", "卡卡城") + "," + game.Replace("\"unlocked\":true", "\"unlocked\":false") + "]");
+            session.Answer("QueryUserInfoService", bob);
+            Click(session, "/Canvas/HallBottom/ButtonRank");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Rank/ScrollView/Content/RankItem 0") != null));
+            Click(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
+            const string Dlg = "/Canvas/OtherPlayer/ImageVBg";
+            Assert.True(session.RunUntil(() => GameObject.Find(Dlg + "/TextName")?.GetComponent<Text>().text == "Bob"));
+            Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
+            Assert.Equal("Alice", NetManager.Instance().userData.nickname);
+            var games = GameObject.Find(Dlg + "/ImageScrollView/Loop Vertical Scroll Rect/Content").GetComponentsInChildren<OtherPlayerItem>();
+            Assert.Equal(new[] { "宝石商人", "卡卡城" }, games.Select(g => g.transform.Find("TextName").GetComponent<Text>().text).ToArray());
+            Assert.Null(GameObject.Find("/Canvas/OtherPlayer/ImageHBg"));
+
+            Click(session, Dlg + "/ButtonAddFriend");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("添加好友成功")));
+            Click(session, Dlg + "/ButtonReturn");
+            Assert.Null(GameObject.Find("/Canvas/OtherPlayer"));
+            Assert.NotNull(GameObject.Find("/Canvas/Rank"));
+
+            session.Answer("QueryUserInfoService", bob.Replace("\"userid\":1002", "\"userid\":0"));
+            Click(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
+            Assert.True(session.RunUntil(() => session.Services.Count(s => s == "QueryUserInfoService") == 2));
+            session.RunFor(0.3f);
+            Click(session, Dlg + "/ButtonAddFriend");
+            Assert.Contains("添加好友异常", session.Screen());
+        }
     }
 }
