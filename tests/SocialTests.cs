@@ -1,0 +1,114 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static BoardGame.Tests.LoginTests;
+
+namespace BoardGame.Tests
+{
+    // Social (J36-J42): friends and chat over the GangSDK friend API, follow, invitations, push, gifts in the room.
+    public class SocialTests
+    {
+        const string ReUseUI = UIRoot + "/ReUseUI";
+        const string FriendList = ReUseUI + "/FriendList(Clone)";
+        const string Chat = ReUseUI + "/FriendChat(Clone)";
+
+        static string Gang(string data, int status = 1, string message = "")
+        {
+            return "{\"status\":" + status + ",\"message\":\"" + message + "\",\"data\":" + data + "}";
+        }
+
+        // Logged in on the Login scene, the friends page opened from the PK page on a chat list of Bob and Carol.
+        static Session OpenFriends()
+        {
+            Session session = OpenLogin();
+            LogIn(session);
+            session.Answer("gangsdk", "GetFriendChatListFromGameService", Gang("[{\"gameuserid\":\"1002\",\"nickname\":\"Bob\",\"message\":\"来一局？\","
+                + "\"messagetype\":1,\"createtime\":1765000000000},{\"gameuserid\":\"1003\",\"nickname\":\"Carol\",\"messagetype\":2,\"createtime\":1765000000000}]"));
+            Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonFriend");
+            Assert.True(session.RunUntil(() => GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 1") != null));
+            return session;
+        }
+
+        static string TextAt(string path)
+        {
+            return GameObject.Find(path).GetComponent<Text>().text;
+        }
+
+        // J36: recent chats (an unsupported message type named so), the friend list grouped by letter, its search.
+        [Fact]
+        public void FriendsShowRecentChatsAndTheGroupedListWithItsSearch()
+        {
+            using var session = OpenFriends();
+            const string Items = ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/";
+            Assert.Equal(new[] { "Bob", "来一局？", "Carol", "[暂不支持的消息]" },
+                new[] { "0/TextName", "0/TextLastMessage", "1/TextName", "1/TextLastMessage" }.Select(p => TextAt(Items + "FriendItem " + p)));
+            Assert.Null(GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK"));
+
+            session.Answer("gangsdk", "GetFriendListFromGameService", Gang("[{\"gameuserid\":\"1004\",\"pinyin\":\"B\",\"nickname\":\"Ben\"},"
+                + "{\"gameuserid\":\"1002\",\"pinyin\":\"B\",\"nickname\":\"Bob\"},{\"gameuserid\":\"1003\",\"pinyin\":\"C\",\"nickname\":\"Carol\"}]"));
+            Tap(ReUseUI + "/Friend/ImageHeader/ButtonFriendList");
+            const string Groups = FriendList + "/Loop Vertical Scroll Rect/Content/";
+            Assert.True(session.RunUntil(() => GameObject.Find(Groups + "FriendTagItem 1") != null));
+            Assert.Null(GameObject.Find(ReUseUI + "/Friend"));
+            Assert.Equal("B", TextAt(Groups + "FriendTagItem 0/TiTle/Text"));
+            Assert.Equal(2, GameObject.Find(Groups + "FriendTagItem 0").transform.Cast<Transform>().Count(t => t.name == "friendItem(Clone)"));
+
+            Tap(FriendList + "/ImageHeader/ButtonSearch");
+            Assert.Contains("搜索内容不能为空", session.Screen());
+            Write(FriendList + "/ImageHeader/InputField", "Zed");
+            Tap(FriendList + "/ImageHeader/ButtonSearch");
+            Assert.Contains("没有符合条件的好友", session.Screen());
+            Write(FriendList + "/ImageHeader/InputField", "Car");
+            Tap(FriendList + "/ImageHeader/ButtonSearch");
+            Assert.True(session.RunUntil(() => GameObject.Find(Groups + "FriendTagItem 1") == null));
+            Assert.Equal("C", TextAt(Groups + "FriendTagItem 0/TiTle/Text"));
+        }
+
+        // J36, error paths: an empty chat list says so; a refused request shows the server's message.
+        [Fact]
+        public void EmptyOrRefusedFriendListsSaySo()
+        {
+            using var session = OpenLogin();
+            LogIn(session);
+            session.Answer("gangsdk", "GetFriendChatListFromGameService", "[" + Gang("[]") + "," + Gang("null", 0, "好友服务维护中") + "]");
+            Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonFriend");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("未检索到好友信息")));
+            Assert.True(UnityStandIn.Person.Drag(GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect"), -100));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("好友服务维护中")));
+        }
+
+        // J37: a recent chat opens the messages with that friend; a sent message is added once the server takes it,
+        // an empty one is not sent, a refused one shows the server's message; return goes back to the chats.
+        [Fact]
+        public void ChatWithAFriendShowsAndSendsMessages()
+        {
+            using var session = OpenFriends();
+            session.Answer("gangsdk", "GetFriendMessageListFromGameService", Gang("[{\"messagetype\":1,\"fromgameuserid\":\"1002\",\"fromnickname\":\"Bob\",\"message\":\"来一局？\"},"
+                + "{\"messagetype\":1,\"fromgameuserid\":\"1001\",\"fromnickname\":\"Alice\",\"message\":\"等我\"}]"));
+            session.Answer("gangsdk", "SendMessageFromGameService", "[" + Gang("null") + "," + Gang("null", 0, "对方已不是你的好友") + "]");
+            Assert.True(UnityStandIn.Person.Click(GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 0")));
+            Assert.True(session.RunUntil(() => GameObject.Find(Chat) != null && TextAt(Chat + "/ImageHeader/TextTitle") == "Bob"));
+            Assert.Null(GameObject.Find(ReUseUI + "/Friend"));
+            Assert.Equal("1002", session.Server.Requests.Last().Body["friendid"].ToString());
+            string Messages() => string.Join("|", GameObject.Find(Chat + "/ChatList/Viewport/Content").transform.Cast<Transform>()
+                .Where(t => t.gameObject.activeSelf).Select(t => t.Find("ImageContent/TextContent").GetComponent<Text>().text));
+            Assert.Equal("来一局？|等我", Messages());
+
+            Tap(Chat + "/ButtonSend");
+            Assert.Contains("发送内容不能为空", session.Screen());
+            Assert.DoesNotContain("gangsdk/SendMessageFromGameService", session.Services);
+            Write(Chat + "/InputField", "好啊");
+            Tap(Chat + "/ButtonSend");
+            Assert.True(session.RunUntil(() => Messages() == "来一局？|等我|好啊"));
+            Assert.Equal("", GameObject.Find(Chat + "/InputField").GetComponent<InputField>().text);
+            Write(Chat + "/InputField", "在吗");
+            Tap(Chat + "/ButtonSend");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("对方已不是你的好友")));
+            Assert.Equal("来一局？|等我|好啊", Messages());
+
+            Tap(Chat + "/ImageHeader/ButtonReturn");
+            Assert.True(session.RunUntil(() => GameObject.Find(Chat) == null && GameObject.Find(ReUseUI + "/Friend") != null));
+        }
+    }
+}
