@@ -110,5 +110,80 @@ namespace BoardGame.Tests
             Tap(Chat + "/ImageHeader/ButtonReturn");
             Assert.True(session.RunUntil(() => GameObject.Find(Chat) == null && GameObject.Find(ReUseUI + "/Friend") != null));
         }
+    
+        // A MiPush notification the person taps: an invitation of Bob (inviteid 7) into room 2001 of Stones.
+        static void PushInvite()
+        {
+            AndroidJavaObject.UnitySendMessage("XLMiPush", "onMessageReceived", "{\"cmd\":10,\"result\":0,\"data\":{\"description\":\"Bob\",\"extra\":"
+                + "{\"pushtype\":\"1001\",\"inviteid\":\"7\",\"gameid\":\"3\",\"roomid\":\"2001\",\"password\":\"pw\"}}}");
+        }
+
+        static string Field(Session session, string service, string field)
+        {
+            return session.Server.Requests.Last(r => r.Service == service).Body[field].ToString();
+        }
+
+        // J40 in the hall: the pushed invitation shows the inviter; go checks the unlock first: locked, it says so and
+        // stays; unlocked, it accepts the invitation and joins the room.
+        [Fact]
+        public void InvitationInTheHallChecksTheUnlockThenJoinsTheRoom()
+        {
+            using var session = HallTests.EnterHall();
+            session.Answer("BoardGame", "encyclopaedia/CheckGameUnlocked", "[{\"status\":1,\"msg\":\"\",\"data\":{\"unLocked\":false}},"
+                + "{\"status\":1,\"msg\":\"\",\"data\":{\"unLocked\":true}}]");
+            session.Answer("UpdateInviteStateService", LaunchTests.Empty);
+            session.Answer("JoinRoomService", HallTests.Room(2001));
+            PushInvite();
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/ReceiveInviteDlg") != null));
+            Assert.Equal("Bob", TextAt("/Canvas/ReceiveInviteDlg/TextName"));
+
+            Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("你没有解锁该游戏，请解锁后加入")));
+            Assert.Equal("3", Field(session, "encyclopaedia/CheckGameUnlocked", "boardGameId"));
+            Assert.DoesNotContain("UpdateInviteStateService", session.Services);
+            Assert.NotNull(GameObject.Find("/Canvas/ReceiveInviteDlg"));
+
+            Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
+            HallTests.AssertInRoom(session, 2001);
+            Assert.Equal(new[] { "7", "1" }, new[] { "inviteid", "invitestate" }.Select(f => Field(session, "UpdateInviteStateService", f)));
+            Assert.Equal("pw", Field(session, "JoinRoomService", "password"));
+        }
+
+        // J40 on the Login scene: before the login an invitation shows nothing; after it, it is a pop-up; declined, the
+        // server is told (state 2) and the pop-up closes.
+        [Fact]
+        public void InvitationOnTheLoginSceneWaitsForTheLoginAndCanBeDeclined()
+        {
+            using var session = OpenLogin();
+            session.Answer("UpdateInviteStateService", LaunchTests.Empty);
+            PushInvite();
+            session.RunFor(0.5f);
+            Assert.Null(GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg"));
+            Assert.Equal("7", NetManager.Instance().userData.pushData.inviteid);
+
+            LogIn(session);
+            PushInvite();
+            Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg") != null));
+            Tap(UIRoot + "/PopWindow/ReceiveInviteDlg/ButtonCancel");
+            Assert.True(session.RunUntil(() => session.Services.Contains("UpdateInviteStateService")));
+            Assert.Equal("2", Field(session, "UpdateInviteStateService", "invitestate"));
+            Assert.Null(GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg"));
+        }
+
+        // J41: the push service registers at start (alias = the device), the previous account is unset, the logged-in
+        // user's id becomes the account and is kept for the next start.
+        [Fact]
+        public void PushRegistrationSetsTheUserAsTheAccount()
+        {
+            AndroidJavaObject.Calls.Clear();
+            using var session = HallTests.StartLoggedIn(LaunchTests.Empty);
+            PlayerPrefs.SetString("XLMiPushAccount", "999");
+            Assert.True(session.RunUntil(() => PlayerPrefs.GetString("XLMiPushAccount") == "1001"));
+            string[] calls = AndroidJavaObject.Calls.Where(c => c.StartsWith("com.xl.mipush")).Select(c => c.Substring(23)).ToArray();
+            Assert.Equal("initMiPush(YOUR_MIPUSH_APP_ID, YOUR_MIPUSH_APP_KEY)", calls[0]);
+            Assert.Contains("setAlias(standin-device-0001)", calls);
+            Assert.True(System.Array.IndexOf(calls, "unsetAccount(999)") < System.Array.IndexOf(calls, "setAccount(1001)"));
+            Assert.True(System.Array.IndexOf(calls, "unsetAccount(999)") >= 0);
+        }
     }
 }

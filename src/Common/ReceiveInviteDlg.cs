@@ -52,7 +52,7 @@ public class ReceiveInviteDlg : MonoBehaviour {
         }
         if (NetManager.Instance().userData.userid == -1)
             return;
-        CheckGameUnlockedSuccess();
+        WebSendMessage.Instance().SendCheckGameUnlocked(gameid);
     }
 
     /// <summary>

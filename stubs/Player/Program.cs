@@ -148,6 +148,9 @@ namespace BoardGamePlayer
                     string[] speak = rest.Split(' ');
                     gcloud_voice.GCloudVoice.Speak(int.Parse(speak[0]), speak.Length < 2 || speak[1] != "off");
                     return 0;
+                case "push":
+                    AndroidJavaObject.UnitySendMessage("XLMiPush", "onMessageReceived", rest);
+                    return 0;
                 case "quit":
                     Application.Quit();
                     return 0;

@@ -1,6 +1,8 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass/AndroidJavaObject) and a small in-process "Android" side:
 // the current activity answers getAppMetaData from AppMetaData, keeps CopyTextToClipboard in Clipboard, and gives a
 // package manager that finds no other app installed. Every call is kept in Calls and others return default.
+// The MiPush plug-in (com.xl.mipush.XLMiPush) answers initMiPush, setAlias and setAccount/unsetAccount with a success
+// to the "XLMiPush" object on the next frame, as the plug-in's UnitySendMessage does; a push message is handed on the same way.
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +50,19 @@ namespace UnityEngine
         {
         }
 
+        const string MiPush = "com.xl.mipush.XLMiPush";
+
+        static void MiPushAnswer(int cmd, string data)
+        {
+            UnitySendMessage("XLMiPush", "onMessageReceived", "{\"cmd\":" + cmd + ",\"result\":0,\"data\":" + data + "}");
+        }
+
+        // The Android side's UnityPlayer.UnitySendMessage: calls the method on the named object on the next frame.
+        public static void UnitySendMessage(string objectName, string methodName, string message)
+        {
+            UnityStandIn.Loop.Post(() => GameObject.Find(objectName)?.SendMessage(methodName, message));
+        }
+
         object Invoke(string member, object[] args)
         {
             lock (Calls)
@@ -65,6 +80,15 @@ namespace UnityEngine
                     return null;
                 case Activity + ".getPackageManager":
                     return new AndroidJavaObject(PackageManager);
+                case MiPush + ".initMiPush":
+                    MiPushAnswer(1, "{}");
+                    return null;
+                case MiPush + ".setAlias":
+                case MiPush + ".setAccount":
+                case MiPush + ".unsetAccount":
+                    int cmd = member == "setAlias" ? 2 : member == "setAccount" ? 4 : 5;
+                    MiPushAnswer(cmd, "{\"account\":\"" + args[0] + "\"}");
+                    return null;
                 default:
                     return null;
             }
