@@ -185,5 +185,82 @@ namespace BoardGame.Tests
             Assert.True(System.Array.IndexOf(calls, "unsetAccount(999)") < System.Array.IndexOf(calls, "setAccount(1001)"));
             Assert.True(System.Array.IndexOf(calls, "unsetAccount(999)") >= 0);
         }
+    
+        const string Invite = "/Canvas/Room/Invite";
+
+        // In room 2001 of the hall, the invitation panel opened on the GangSDK friends the native library hands back.
+        static Session OpenInvite(string gangFriends)
+        {
+            GangSDKUnity.GangUnityStandIn.SetFriends(gangFriends);
+            Session session = HallTests.EnterHall();
+            session.Answer("JoinRoomService", HallTests.Room(2001));
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            HallTests.AssertInRoom(session, 2001);
+            session.Answer("InviteUserService", LaunchTests.Empty);
+            Tap("/Canvas/Room/ImageTop/ButtonInvite");
+            session.RunFor(0.1f);
+            return session;
+        }
+
+        // J39, community friends: none picked is refused; a picked one is invited with the room's data and the panel closes.
+        [Fact]
+        public void InviteCommunityFriendsIntoMyRoom()
+        {
+            using var session = OpenInvite("[{\"friendid\":\"g1002\",\"gameuserid\":\"1002\",\"nickname\":\"Bob\"},{\"friendid\":\"g1003\",\"gameuserid\":\"1003\",\"nickname\":\"Carol\"}]");
+            Assert.Equal("Carol", TextAt(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
+            Tap(Invite + "/ButtonInvite");
+            Assert.Contains("你还没有选择好友~！", session.Screen());
+            Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
+            Tap(Invite + "/ButtonInvite");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
+            Assert.Equal(new[] { "1003", "2001", "pw", "1" },
+                new[] { "targetuserids", "roomid", "password", "invitetype" }.Select(f => Field(session, "InviteUserService", f)));
+            Assert.Null(GameObject.Find(Invite));
+        }
+
+        // J39, error paths and recent players: no community friends says so; no recent players says so; a picked recent
+        // player is invited.
+        [Fact]
+        public void InviteRecentPlayersWhenThereAreNoFriends()
+        {
+            using var session = OpenInvite("[]");
+            Assert.Contains("你还有没添加好友，请前往社群添加", session.Screen());
+            session.Answer("QueryRecentOnlineUsers", "[" + LaunchTests.Empty + ",{\"status\":1,\"msg\":\"\",\"data\":[{\"userid\":1005,\"nickname\":\"Dave\"},"
+                + "{\"userid\":1006,\"nickname\":\"Eve\"}]}]");
+            Tap(Invite + "/Info/ToggleGroup/ToggleRecent");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("暂时没有符合的玩家")));
+            Tap(Invite + "/Info/ToggleGroup/ToggleFriend");
+            Tap(Invite + "/Info/ToggleGroup/ToggleRecent");
+            Assert.True(session.RunUntil(() => GameObject.Find(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1") != null));
+            Assert.Equal("Eve", TextAt(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
+            Tap(Invite + "/ButtonInvite");
+            Assert.Contains("你还没有选择玩家~！", session.Screen());
+            Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
+            Tap(Invite + "/ButtonInvite");
+            Assert.True(session.RunUntil(() => session.Services.Contains("InviteUserService")));
+            Assert.Equal(new[] { "1006", "2" }, new[] { "targetuserids", "invitetype" }.Select(f => Field(session, "InviteUserService", f)));
+        }
+
+        // J39, calling the room's members: done, the button waits out the server's cool-down; a refusal shows the message.
+        [Fact]
+        public void CallRoomMembersCoolsDown()
+        {
+            using var session = OpenInvite("[]");
+            Tap(Invite + "/ButtonClose");
+            session.Answer("InviteRecentService", "[{\"status\":1,\"msg\":\"\",\"data\":{\"delay\":\"20\"}},{\"status\":0,\"msg\":\"召集太频繁\",\"data\":null}]");
+            const string Call = "/Canvas/Room/ImageTop/ButtonCall";
+            Tap(Call);
+            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
+            Assert.Equal("2", Field(session, "InviteRecentService", "invitetype"));
+            Assert.False(GameObject.Find(Call).GetComponent<Button>().interactable);
+            Assert.NotNull(GameObject.Find(Call + "/ImageCoolDown"));
+            session.RunFor(10);
+            Assert.False(GameObject.Find(Call).GetComponent<Button>().interactable);
+            session.RunFor(11);
+            Assert.True(GameObject.Find(Call).GetComponent<Button>().interactable);
+            Assert.Null(GameObject.Find(Call + "/ImageCoolDown"));
+            Tap(Call);
+            Assert.True(session.RunUntil(() => session.Screen().Contains("召集太频繁")));
+        }
     }
 }

@@ -38,6 +38,11 @@ namespace BoardGamePlayer
             using var server = new GameServer(data, port);
             server.Received += r => Console.WriteLine("> request " + r);
             Settings.HttpProxy = server.Proxy;
+            string gangFriends = Path.Combine(server.DataFolder, "gangsdk", "native", "getFriends.json");
+            if (File.Exists(gangFriends))
+            {
+                GangSDKUnity.GangUnityStandIn.SetFriends(File.ReadAllText(gangFriends));
+            }
             XMPP.RoomServer.Sent += (room, msg) => Console.WriteLine("> room " + room + " " + msg);
             Console.WriteLine("game server stand-in on " + server.Proxy + ", data " + server.DataFolder);
             Console.WriteLine(Help);

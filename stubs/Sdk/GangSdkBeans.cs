@@ -59,6 +59,13 @@ namespace GangSDKUnity
         }
     }
 
+    // The native stand-in's own entry (not in the real library): the friends list that getFriends hands back.
+    public static class GangUnityStandIn
+    {
+        [System.Runtime.InteropServices.DllImport("gangunity", EntryPoint = "setFriendsGangSDK")]
+        public static extern void SetFriends(string json);
+    }
+
     internal static class BeanValues
     {
         public static string Text(Dictionary<string, object> dict, string key)

@@ -1,6 +1,9 @@
 /* Stand-in for the native GangSDK library (libgangunity.so): the entry points GangSDK.cs imports with DllImport("gangunity").
-   No community service exists here: login succeeds, the friends list is empty, add/invite report success, the community
-   pages open and close at once, and no push ever arrives. Callbacks are called before the function returns and never kept. */
+   No community service exists here: login succeeds, the friends list is what setFriendsGangSDK was handed (empty until then),
+   add/invite report success, the community pages open and close at once, and no push ever arrives. Callbacks are called
+   before the function returns and never kept. */
+#include <stdlib.h>
+#include <string.h>
 
 typedef void (*VoidCallback)(void);
 typedef void (*StringCallback)(const char *text);
@@ -46,9 +49,18 @@ void exitGangSDK(int isUnityMain)
 {
 }
 
+static char *friends;
+
+/* Not in the real library: the player (or a test) hands in the friends list, a JSON list of {friendid, gameuserid, nickname, iconurl}. */
+void setFriendsGangSDK(const char *json)
+{
+    free(friends);
+    friends = json ? strdup(json) : 0;
+}
+
 void getFriends(StringCallback success, StringCallback failure)
 {
-    if (success) success("[]");
+    if (success) success(friends ? friends : "[]");
 }
 
 void addFriend(const char *userid, StringCallback success, StringCallback failure)
