@@ -262,5 +262,28 @@ namespace BoardGame.Tests
             Tap(Call);
             Assert.True(session.RunUntil(() => session.Screen().Contains("召集太频繁")));
         }
+    
+        // J38: following a friend asks for his room: none, or a game this version lacks, says so; in a room, the hall
+        // opens and joins it.
+        [Fact]
+        public void FollowAFriendIntoHisRoom()
+        {
+            using var session = OpenFriends();
+            session.Answer("GetUserRoomInfoService", "[" + LaunchTests.Empty + ",{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":20,\"roomid\":2009,\"password\":\"\"}},"
+                + "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":3,\"roomid\":2001,\"password\":\"pw\"}}]");
+            session.Answer("GetRoomListService", "{\"status\":1,\"msg\":\"\",\"data\":{\"page\":1,\"total\":0,\"content\":[]}}");
+            session.Answer("JoinRoomService", HallTests.Room(2001));
+            const string Follow = ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 0/ButtonFollow";
+            Tap(Follow);
+            Assert.True(session.RunUntil(() => session.Screen().Contains("当前用户不在游戏房间")));
+            Assert.Equal("1002", Field(session, "GetUserRoomInfoService", "targetuserid"));
+            Tap(Follow);
+            Assert.True(session.RunUntil(() => session.Screen().Contains("当前版本不支持,请更新")));
+            Assert.Equal("Login", session.Scene);
+            Tap(Follow);
+            Assert.True(session.RunUntil(() => session.Scene == "Hall"));
+            HallTests.AssertInRoom(session, 2001);
+            Assert.Equal("pw", Field(session, "JoinRoomService", "password"));
+        }
     }
 }
