@@ -285,5 +285,44 @@ namespace BoardGame.Tests
             HallTests.AssertInRoom(session, 2001);
             Assert.Equal("pw", Field(session, "JoinRoomService", "password"));
         }
+    
+        static void PostGift(int from, int to, int giftid)
+        {
+            XMPP.RoomServer.Post("2001", "{\"code\":107,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"userid\\\":" + from
+                + ",\\\"targetuserid\\\":" + to + ",\\\"giftid\\\":" + giftid + "}\"}");
+        }
+
+        // J42 in the room: a tap on a member lists the server's gifts with their prices; a tap on one sends it to him
+        // and closes the list; the room's 107 plays the gift flying (mine and another's); a refused send shows the message.
+        [Fact]
+        public void SendAGiftInTheRoom()
+        {
+            using var session = OpenInvite("[]");
+            Tap(Invite + "/ButtonClose");
+            session.Answer("GetGiftListService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10},"
+                + "{\"id\":3,\"title\":\"跑车\",\"info\":\"\",\"iconurl\":\"\",\"meili\":10,\"stone\":5,\"gold\":0}]}");
+            session.Answer("SendGiftService", "[" + LaunchTests.Empty + ",{\"status\":0,\"msg\":\"钻石不足\",\"data\":null}]");
+            const string Gifts = "/Canvas/Room/ImageGift/ImageBg/Content/";
+            Tap("/Canvas/Room/PlayerInfoRoot/Seat1/ButtonAvatar");
+            Assert.True(session.RunUntil(() => GameObject.Find(Gifts + "GiftItem3") != null));
+            Assert.Equal(new[] { "鲜花", "10金币", "跑车", "5钻石" },
+                new[] { "GiftItem1/TextTitle", "GiftItem1/TextCost", "GiftItem3/TextTitle", "GiftItem3/TextCost" }.Select(p => TextAt(Gifts + p)));
+            Tap(Gifts + "GiftItem3");
+            Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
+            Assert.Equal(new[] { "3", "1002", "2001" }, new[] { "giftid", "targetuserid", "roomid" }.Select(f => Field(session, "SendGiftService", f)));
+            Assert.Null(GameObject.Find("/Canvas/Room/ImageGift/ImageBg"));
+
+            PostGift(1001, 1002, 3);
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/ImageGift3(Clone)") != null));
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/ImageGift3(Clone)") == null, 4));
+            PostGift(1002, 1001, 1);
+            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/ImageGift1(Clone)") != null));
+
+            Tap("/Canvas/Room/PlayerInfoRoot/Seat1/ButtonAvatar");
+            Assert.True(session.RunUntil(() => GameObject.Find(Gifts + "GiftItem3") != null));
+            Assert.Single(GameObject.Find("/Canvas/Room/ImageGift/ImageBg/Content").transform.Cast<Transform>(), t => t.gameObject.activeSelf && t.name == "GiftItem3");
+            Tap(Gifts + "GiftItem3");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
+        }
     }
 }
