@@ -38,6 +38,11 @@ namespace BoardGamePlayer
             using var server = new GameServer(data, port);
             server.Received += r => Console.WriteLine("> request " + r);
             Settings.HttpProxy = server.Proxy;
+            string gangFriends = Path.Combine(server.DataFolder, "gangsdk", "native", "getFriends.json");
+            if (File.Exists(gangFriends))
+            {
+                GangSDKUnity.GangUnityStandIn.SetFriends(File.ReadAllText(gangFriends));
+            }
             XMPP.RoomServer.Sent += (room, msg) => Console.WriteLine("> room " + room + " " + msg);
             Console.WriteLine("game server stand-in on " + server.Proxy + ", data " + server.DataFolder);
             Console.WriteLine(Help);
@@ -147,6 +152,9 @@ namespace BoardGamePlayer
                 case "speak":
                     string[] speak = rest.Split(' ');
                     gcloud_voice.GCloudVoice.Speak(int.Parse(speak[0]), speak.Length < 2 || speak[1] != "off");
+                    return 0;
+                case "push":
+                    AndroidJavaObject.UnitySendMessage("XLMiPush", "onMessageReceived", rest);
                     return 0;
                 case "quit":
                     Application.Quit();
