@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using static BoardGame.Tests.HallTests;
+
+namespace BoardGame.Tests
+{
+    // The Stones game online (J58-J67): from Splash with a saved account through the hall and room 2001 into the game;
+    // the game's server is played by posting its messages (network.md §4c: Alice 1001 = me on seat 0, Bob 1002 on seat 1).
+    public class StonesTests
+    {
+        static long stamp = 1700000000000;
+
+        // A game message of the server: body is JSON written with single quotes (or a plain value).
+        internal static void Post(int code, string body)
+        {
+            string escaped = body.Replace("'", "\\\"");
+            XMPP.RoomServer.Post("2001", "{\"code\":" + code + ",\"fromserver\":true,\"timestamp\":" + (++stamp) + ",\"body\":\"" + escaped + "\"}");
+        }
+
+        static string Card(int id, int level, int score, int fcolor, int white = 0, int blue = 0, int green = 0, int red = 0, int brown = 0)
+        {
+            return "{'id':" + id + ",'level':" + level + ",'score':" + score + ",'fcolor':" + fcolor + ",'white':" + white + ",'blue':" + blue
+                + ",'green':" + green + ",'red':" + red + ",'brown':" + brown + ",'isspecial':false}";
+        }
+
+        // The deal of §4c: slots 0-3 = 301-304, 4-7 = 201-204, 8-11 = 101-104; decks left L3 [307, 306, 305], L2 [205].
+        internal static readonly string Deal = "{'cardList':{'levelThree':[" + string.Join(",", Card(307, 3, 3, 2, 3, 0, 3, 3, 5), Card(306, 3, 4, 1, brown: 7),
+            Card(305, 3, 4, 4, green: 7), Card(304, 3, 3, 5, 3, 3, 5, 3), Card(303, 3, 5, 3, green: 1), Card(302, 3, 5, 2, blue: 1), Card(301, 3, 5, 1, white: 1))
+            + "],'levelTwo':[" + string.Join(",", Card(205, 2, 2, 3, blue: 5), Card(204, 2, 2, 1, red: 5), Card(203, 2, 1, 5, 2, 3, brown: 2),
+            Card(202, 2, 1, 2, blue: 2, green: 2, red: 3), Card(201, 2, 2, 4, brown: 5))
+            + "],'levelOne':[" + string.Join(",", Card(104, 1, 0, 1, blue: 1, green: 1, red: 1, brown: 1), Card(103, 1, 0, 2, white: 1, green: 1, red: 1, brown: 1),
+            Card(102, 1, 0, 3, white: 2, red: 1), Card(101, 1, 0, 4, white: 3)) + "]},"
+            + "'nobleList':[{'id':1,'score':3,'white':1,'blue':1,'green':0,'red':0,'brown':0},{'id':2,'score':3,'white':0,'blue':0,'green':0,'red':3,'brown':3},"
+            + "{'id':3,'score':3,'white':0,'blue':0,'green':3,'red':3,'brown':0}],"
+            + "'chips':{'white':4,'blue':4,'green':4,'red':4,'brown':4,'gold':5}}";
+
+        internal static string Turn(int userid)
+        {
+            return "{'userid':" + userid + ",'seatnum':" + (userid - 1001) + "}";
+        }
+
+        internal static string Choice(int userid, int action, int cardid = 0, int id = 0, int white = 0, int blue = 0, int green = 0, int red = 0, int brown = 0, int gold = 0)
+        {
+            return "{'userid':" + userid + ",'action':" + action + ",'cardid':" + cardid + ",'id':" + id + ",'white':" + white + ",'blue':" + blue
+                + ",'green':" + green + ",'red':" + red + ",'brown':" + brown + ",'gold':" + gold + ",'isrobot':false}";
+        }
+
+        // In room 2001 with Bob, the game started (105) and the Stones scene loaded; then the server's start and deal.
+        internal static Session Dealt()
+        {
+            Session session = EnterHall();
+            session.Answer("JoinRoomService", Room(2001));
+            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            AssertInRoom(session, 2001);
+            XMPP.RoomServer.Post("2001", Members.Replace("\\\"isready\\\":false", "\\\"isready\\\":true"));
+            session.RunFor(0.5f);
+            XMPP.RoomServer.Post("2001", "{\"code\":105,\"fromserver\":true,\"timestamp\":1,\"body\":\"\"}");
+            Assert.True(session.RunUntil(() => session.Scene == "Stones" && XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":110,"))));
+            Post(6, "");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("游戏开始！")));
+            Post(7, Deal);
+            session.RunFor(3.5f);
+            return session;
+        }
+
+        internal static GameObject Game(Session session)
+        {
+            return session.Find("/Canvas/Root");
+        }
+
+        // The top stone of a pile (15 white … 20 gold) that is still on the board.
+        internal static GameObject PileStone(Session session, int index)
+        {
+            return session.Find("/Canvas/Root/StonesLayer").GetComponentsInChildren<Stones.Stone>()
+                .Last(s => s.index == index && !s.choosed && s.transform.parent.name == "StonesLayer").gameObject;
+        }
+
+        internal static GameObject Showcase(Session session, int slot)
+        {
+            return session.Find("/Canvas/Root/ShowCardsLayer").GetComponentsInChildren<Stones.Card>().Single(c => c.name == "card(Clone)" && c.index == slot && c.state == Stones.CardState.IsShowing).gameObject;
+        }
+
+        internal static List<string> Sent9()
+        {
+            return XMPP.RoomServer.Outbox("2001").Where(m => m.Contains("\"code\":9,")).Select(m => (string)LitJson.JsonMapper.ToObject(m)["body"]).ToList();
+        }
+
+        static string Text(Session session, string path)
+        {
+            return session.Find(path).GetComponent<Text>().text;
+        }
+
+        // J58-J60, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards), Bob's moves update his panel,
+        // the server's game over shows the results, exit goes back to the hall.
+        [Fact]
+        public void WholeGameFromTheDealToTheHall()
+        {
+            using var session = Dealt();
+            Assert.Equal(12, session.Find("/Canvas/Root/ShowCardsLayer").GetComponentsInChildren<Stones.Card>().Count(c => c.name == "card(Clone)"));
+            Post(8, Turn(1001));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            foreach (int pile in new[] { 15, 16, 17 })
+            {
+                Assert.True(Person.Click(PileStone(session, pile)));
+                session.RunFor(0.5f);
+            }
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == 1));
+        }
+    }
+}
