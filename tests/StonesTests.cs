@@ -110,6 +110,34 @@ namespace BoardGame.Tests
             }
             Click(session, "/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 1));
+            Assert.Equal(Choice(1001, 2, white: 1, blue: 1, green: 1).Replace("'", "\""), Sent9()[0]);
+            Assert.Equal("3/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
+            Post(9, Choice(1001, 2, white: 1, blue: 1, green: 1));
+            session.RunFor(0.5f);
+            Post(8, Turn(1002));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("等待2号玩家选!")));
+            session.RunFor(1);
+            Post(9, Choice(1002, 2, white: 1, red: 1, brown: 1));
+            session.RunFor(3);
+            const string bob = "/Canvas/Root/PlayersLayer/Player1/Info/Counters/";
+            Assert.Equal("1", Text(session, bob + "Red/Stones/Text"));
+            Assert.NotNull(session.Find(bob + "White/Stones"));
+            Assert.Null(session.Find(bob + "Blue/Stones"));
+
+            // My turn: 301 (one white) is affordable; bought, it pays the white stone back, scores 5, and 305 takes its slot.
+            Post(8, Turn(1001));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            Assert.True(Showcase(session, 0).transform.GetChild(5).gameObject.activeSelf);
+            Assert.False(Showcase(session, 3).transform.GetChild(5).gameObject.activeSelf);
+            Assert.True(Person.Click(Showcase(session, 0)));
+            session.RunFor(0.5f);
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == 2));
+            Assert.Equal(Choice(1001, 1, 0, 301).Replace("'", "\""), Sent9()[1]);
+            session.RunFor(2);
+            Assert.Equal("得分:5", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+            Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
+            Assert.Equal("2/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
         }
     }
 }

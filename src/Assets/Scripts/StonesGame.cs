@@ -200,6 +200,7 @@ namespace Stones {
                                             s.Append(t7);
                                         }
                                         s.onComplete = () => {
+                                            PlayerPlaceStone(thePlayer, pickResult.cardid);
                                             InvokeCompleteMessage(1f);
                                             if (thePlayer == me)
                                             {
@@ -248,6 +249,7 @@ namespace Stones {
                                         s.Append(t7);
                                     }
                                     s.onComplete = () => {
+                                        PlayerPlaceStone(thePlayer, pickResult.cardid);
                                         InvokeCompleteMessage(1f);
                                         if (thePlayer == me)
                                         {
@@ -332,6 +334,7 @@ namespace Stones {
                                             if (pickResult.gold>0) {
                                                 playerChooseStone(thePlayer, 20);//拿金币
                                             }
+                                            PlayerPlaceStone(thePlayer, pickResult.cardid);
                                             InvokeCompleteMessage(1f);
                                         };
                                     };
@@ -369,6 +372,7 @@ namespace Stones {
                                         {
                                             playerChooseStone(thePlayer, 20);//拿金币
                                         }
+                                        PlayerPlaceStone(thePlayer, pickResult.cardid);
                                         InvokeCompleteMessage(1f);
                                     };
                                 }
@@ -437,6 +441,7 @@ namespace Stones {
                                             playerChooseStone(thePlayer, 20);
                                         }
                                         seq.onComplete = () => {
+                                            PlayerPlaceStone(thePlayer, pickResult.cardid);
                                             InvokeCompleteMessage(2f);
                                             if (thePlayer == me)
                                             {
@@ -452,6 +457,7 @@ namespace Stones {
                                         playerChooseStone(thePlayer, 20);
                                     }
                                     seq.onComplete = () => {
+                                        PlayerPlaceStone(thePlayer, pickResult.cardid);
                                         InvokeCompleteMessage(2f);
                                         if (thePlayer == me)
                                         {
