@@ -138,6 +138,24 @@ namespace BoardGame.Tests
             Assert.Equal("得分:5", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
             Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
             Assert.Equal("2/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
+
+            // The server's game over: the result screen with its time, rounds and my gains; exit asks for my data and goes to the hall.
+            Post(12, "{'surrenderPlayerId':0,'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','isvip':false,'seatnum':0,'isonline':true,'isready':true,'score':5,'exp':20,'gold':50,'standings':15},"
+                + "{'userid':1002,'nickname':'Bob','iconurl':'','isvip':false,'seatnum':1,'isonline':true,'isready':true,'score':0,'exp':5,'gold':10,'standings':-15}],'gamecosttime':185,'countor':4}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver") != null));
+            const string over = "/Canvas/Root/GameOver/Panel/";
+            Assert.Equal("本局游戏历时3分钟5秒   4轮次", Text(session, over + "Time"));
+            Assert.Equal("20", Text(session, over + "Gains/Exp"));
+            Assert.Equal("50", Text(session, over + "Gains/Gold"));
+            Assert.Equal("+15", Text(session, over + "Gains/Rank"));
+            Assert.Equal("Alice", Text(session, over + "Results/Row0/Name"));
+            Assert.Equal("5分", Text(session, over + "Results/Row0/Score"));
+            Assert.Equal("Bob", Text(session, over + "Results/Row1/Name"));
+            Assert.Null(session.Find(over + "Results/Row2"));
+            session.Answer("QueryUserInfoService", LaunchTests.Login);
+            Click(session, over + "ButtonExit");
+            Assert.True(session.RunUntil(() => session.Scene == "Hall"));
+            Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
         }
     }
 }
