@@ -157,5 +157,44 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
         }
+    
+
+        static int Chosen(Session session, int index)
+        {
+            return session.Find("/Canvas/Root").GetComponentsInChildren<Stones.Stone>().Count(s => s.index == index && s.choosed);
+        }
+
+        // J59 rules (JudgeStone): two of one colour only from a pile of four, then no third stone; from a pile of two, one.
+        [Fact]
+        public void APairOnlyFromAPileOfFour()
+        {
+            using var session = Dealt();
+            Post(8, Turn(1001));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            foreach (int pile in new[] { 15, 15, 16 })
+            {
+                Person.Click(PileStone(session, pile));
+                session.RunFor(0.5f);
+            }
+            Assert.Equal(2, Chosen(session, 15));
+            Assert.Equal(0, Chosen(session, 16));
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == 1));
+            Assert.Equal(Choice(1001, 2, white: 2).Replace("'", "\""), Sent9()[0]);
+            session.RunFor(2);
+
+            Post(8, Turn(1001));
+            Assert.True(session.RunUntil(() => Time.time > 0 && Chosen(session, 15) == 0));
+            session.RunFor(1.5f);
+            foreach (int pile in new[] { 15, 15, 16, 17 })
+            {
+                Person.Click(PileStone(session, pile));
+                session.RunFor(0.5f);
+            }
+            Assert.Equal(1, Chosen(session, 15));
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == 2));
+            Assert.Equal(Choice(1001, 2, white: 1, blue: 1, green: 1).Replace("'", "\""), Sent9()[1]);
+        }
     }
 }
