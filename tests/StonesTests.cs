@@ -196,5 +196,55 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Sent9().Count == 2));
             Assert.Equal(Choice(1001, 2, white: 1, blue: 1, green: 1).Replace("'", "\""), Sent9()[1]);
         }
+    
+
+        // The face-down top card of a deck.
+        static GameObject DeckTop(Session session, int id)
+        {
+            return session.Find("/Canvas/Root/ShowCardsLayer").GetComponentsInChildren<Stones.Card>().Single(c => c.name == "cards(Clone)" && c.bean.id == id).gameObject;
+        }
+
+        static void MyTurn(Session session)
+        {
+            Post(8, Turn(1001));
+            session.RunFor(1.5f);
+        }
+
+        static void Choose(Session session, GameObject card, int sent)
+        {
+            Assert.True(Person.Click(card));
+            session.RunFor(1);
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == sent));
+            session.RunFor(2.5f);
+        }
+
+        // J61 and J60 rules: an unaffordable showcase card and a deck's top card are reserved, each with a gold stone; a fourth
+        // reservation is refused; gold covers what an affordable card lacks and goes back to its pile.
+        [Fact]
+        public void ReservationsTakeGoldAndGoldPaysAShortfall()
+        {
+            using var session = Dealt();
+            MyTurn(session);
+            Choose(session, Showcase(session, 4), 1);
+            Assert.Equal(Choice(1001, 3, 4, 201, gold: 1).Replace("'", "\""), Sent9()[0]);
+            Assert.Equal("1", Text(session, "/Canvas/Root/CardGroup/MyPanel/Gold/Stones"));
+            MyTurn(session);
+            Choose(session, DeckTop(session, 305), 2);
+            Assert.Equal(Choice(1001, 7, 3, 305, gold: 1).Replace("'", "\""), Sent9()[1]);
+            MyTurn(session);
+            Choose(session, Showcase(session, 3), 3);
+            Assert.Equal(Choice(1001, 3, 3, 304, gold: 1).Replace("'", "\""), Sent9()[2]);
+            Assert.Equal("3", Text(session, "/Canvas/Root/CardGroup/MyPanel/Gold/Stones"));
+
+            MyTurn(session);
+            Assert.True(Person.Click(Showcase(session, 5)));
+            session.RunFor(0.5f);
+            Assert.Null(session.Find("/Canvas/Root/ButtonSubmit"));
+            Choose(session, Showcase(session, 1), 4);
+            Assert.Equal(Choice(1001, 1, 1, 302).Replace("'", "\""), Sent9()[3]);
+            Assert.Equal("2", Text(session, "/Canvas/Root/CardGroup/MyPanel/Gold/Stones"));
+            Assert.Equal("得分:5", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+        }
     }
 }
