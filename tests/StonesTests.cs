@@ -214,6 +214,12 @@ namespace BoardGame.Tests
         {
             Assert.True(Person.Click(card));
             session.RunFor(1);
+            Submit(session, sent);
+        }
+
+        // Submits my choice: it is the room's sent-th code 9.
+        static void Submit(Session session, int sent)
+        {
             Click(session, "/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == sent));
             session.RunFor(2.5f);
@@ -245,6 +251,47 @@ namespace BoardGame.Tests
             Assert.Equal(Choice(1001, 1, 1, 302).Replace("'", "\""), Sent9()[3]);
             Assert.Equal("2", Text(session, "/Canvas/Root/CardGroup/MyPanel/Gold/Stones"));
             Assert.Equal("得分:5", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+        }
+    
+
+        static void TakeStones(Session session, int sent, params int[] piles)
+        {
+            MyTurn(session);
+            foreach (int pile in piles)
+            {
+                Person.Click(PileStone(session, pile));
+                session.RunFor(0.5f);
+            }
+            Submit(session, sent);
+        }
+
+        // J62: with twelve stones the server asks me to return two: taps on a pile I hold none of do nothing, two taps on
+        // my piles bring me to ten, a third is not taken, and the submit sends the returned stones (action 6).
+        [Fact]
+        public void StonesAboveTenAreReturned()
+        {
+            using var session = Dealt();
+            TakeStones(session, 1, 15, 16, 17);
+            TakeStones(session, 2, 18, 19, 15);
+            TakeStones(session, 3, 16, 17, 18);
+            TakeStones(session, 4, 19, 15, 16);
+            Assert.Equal("12/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
+
+            Post(11, "1001");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("请退还多余的宝石")));
+            Assert.NotNull(session.Find("/Canvas/Root/CardGroup/PileWhite/Arrow"));
+            Assert.Null(session.Find("/Canvas/Root/CardGroup/PileGold/Arrow"));
+            Click(session, "/Canvas/Root/CardGroup/PileGold");
+            Click(session, "/Canvas/Root/CardGroup/PileWhite");
+            session.RunFor(0.5f);
+            Assert.Null(session.Find("/Canvas/Root/ButtonSubmit"));
+            Click(session, "/Canvas/Root/CardGroup/PileBlue");
+            session.RunFor(0.5f);
+            Click(session, "/Canvas/Root/CardGroup/PileBlue");
+            Click(session, "/Canvas/Root/ButtonSubmit");
+            Assert.True(session.RunUntil(() => Sent9().Count == 5));
+            Assert.Equal(Choice(1001, 6, white: 1, blue: 1).Replace("'", "\""), Sent9()[4]);
+            Assert.Equal("10/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
         }
     }
 }
