@@ -94,7 +94,7 @@ namespace BoardGame.Tests
             return session.Find(path).GetComponent<Text>().text;
         }
 
-        // J58-J60, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards), Bob's moves update his panel,
+        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards and a noble), Bob's moves update his panel,
         // the server's game over shows the results, exit goes back to the hall.
         [Fact]
         public void WholeGameFromTheDealToTheHall()
@@ -139,8 +139,22 @@ namespace BoardGame.Tests
             Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
             Assert.Equal("2/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
 
+            // Bob reserves 201 with a gold stone; then my 302 (one blue) brings noble 1 (a white and a blue card) by itself: 5 + 5 + 3.
+            Post(8, Turn(1002));
+            session.RunFor(1.5f);
+            Post(9, Choice(1002, 3, 4, 201, gold: 1));
+            session.RunFor(3);
+            Assert.Equal("1", Text(session, bob + "Gold/Stones/Text"));
+            Assert.NotNull(session.Find(bob + "Gold/Reserved0"));
+            Assert.Equal(205, Showcase(session, 4).GetComponent<Stones.Card>().bean.id);
+            MyTurn(session);
+            Choose(session, Showcase(session, 1), 3);
+            session.RunFor(3);
+            Assert.Equal("得分:13", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+            Assert.Equal(2, session.Find("/Canvas/Root/StonesLayer").GetComponentsInChildren<Stones.Noble>().Length);
+
             // The server's game over: the result screen with its time, rounds and my gains; exit asks for my data and goes to the hall.
-            Post(12, "{'surrenderPlayerId':0,'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','isvip':false,'seatnum':0,'isonline':true,'isready':true,'score':5,'exp':20,'gold':50,'standings':15},"
+            Post(12, "{'surrenderPlayerId':0,'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','isvip':false,'seatnum':0,'isonline':true,'isready':true,'score':13,'exp':20,'gold':50,'standings':15},"
                 + "{'userid':1002,'nickname':'Bob','iconurl':'','isvip':false,'seatnum':1,'isonline':true,'isready':true,'score':0,'exp':5,'gold':10,'standings':-15}],'gamecosttime':185,'countor':4}");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver") != null));
             const string over = "/Canvas/Root/GameOver/Panel/";
@@ -149,7 +163,7 @@ namespace BoardGame.Tests
             Assert.Equal("50", Text(session, over + "Gains/Gold"));
             Assert.Equal("+15", Text(session, over + "Gains/Rank"));
             Assert.Equal("Alice", Text(session, over + "Results/Row0/Name"));
-            Assert.Equal("5分", Text(session, over + "Results/Row0/Score"));
+            Assert.Equal("13分", Text(session, over + "Results/Row0/Score"));
             Assert.Equal("Bob", Text(session, over + "Results/Row1/Name"));
             Assert.Null(session.Find(over + "Results/Row2"));
             session.Answer("QueryUserInfoService", LaunchTests.Login);
