@@ -49,8 +49,8 @@ namespace BoardGame.Tests
                 + ",'green':" + green + ",'red':" + red + ",'brown':" + brown + ",'gold':" + gold + ",'isrobot':false}";
         }
 
-        // In room 2001 with Bob, the game started (105) and the Stones scene loaded; then the server's start and deal.
-        internal static Session Dealt()
+        // In room 2001 with Bob, the game started (105) and the Stones scene loaded.
+        internal static Session InGame()
         {
             Session session = EnterHall();
             session.Answer("JoinRoomService", Room(2001));
@@ -60,6 +60,13 @@ namespace BoardGame.Tests
             session.RunFor(0.5f);
             XMPP.RoomServer.Post("2001", "{\"code\":105,\"fromserver\":true,\"timestamp\":1,\"body\":\"\"}");
             Assert.True(session.RunUntil(() => session.Scene == "Stones" && XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":110,"))));
+            return session;
+        }
+
+        // Then the server's start and deal.
+        internal static Session Dealt()
+        {
+            Session session = InGame();
             Post(6, "");
             Assert.True(session.RunUntil(() => session.Screen().Contains("游戏开始！")));
             Post(7, Deal);
@@ -306,6 +313,45 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Sent9().Count == 5));
             Assert.Equal(Choice(1001, 6, white: 1, blue: 1).Replace("'", "\""), Sent9()[4]);
             Assert.Equal("10/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
+        }
+    
+
+        static string Player(int userid, string cards, string chips, string book = "")
+        {
+            return "{'userid':" + userid + ",'seatnum':" + (userid - 1001) + ",'score':" + (userid == 1001 ? 10 : 0) + "," + cards
+                + ",'nobleList':[],'chips':{" + chips + "},'book':[" + book + "]}";
+        }
+
+        // J58 resync and J63 by choice: after the scene loads, the server's data sync (100) rebuilds the board and both panels;
+        // its action 10 asks me to choose between the two nobles my cards reach; the one I tap is mine (action 5).
+        [Fact]
+        public void DataSyncRebuildsTheBoardAndAsksForANoble()
+        {
+            using var session = InGame();
+            string red = string.Join(",", Enumerable.Range(1, 3).Select(i => Card(110 + i, 1, 0, 4, white: 1)));
+            string brown = string.Join(",", Enumerable.Range(1, 3).Select(i => Card(120 + i, 1, 0, 5, blue: 1)));
+            string mine = "'white':[" + Card(301, 3, 5, 1, white: 1) + "],'blue':[" + Card(302, 3, 5, 2, blue: 1) + "],'green':[],'red':[" + red + "],'brown':[" + brown + "]";
+            string front = string.Join(",", Card(305, 3, 4, 4, green: 7), Card(306, 3, 4, 1, brown: 7), Card(303, 3, 5, 3, green: 1), Card(304, 3, 3, 5, 3, 3, 5, 3),
+                Card(205, 2, 2, 3, blue: 5), Card(202, 2, 1, 2, blue: 2, green: 2, red: 3), Card(203, 2, 1, 5, 2, 3, brown: 2), Card(204, 2, 2, 1, red: 5),
+                Card(101, 1, 0, 4, white: 3), Card(102, 1, 0, 3, white: 2, red: 1), Card(103, 1, 0, 2, white: 1, green: 1, red: 1, brown: 1), Card(104, 1, 0, 1, blue: 1, green: 1, red: 1, brown: 1));
+            string game = Deal.Substring(0, Deal.IndexOf("'levelThree':[") + 14) + Card(307, 3, 3, 2, 3, 0, 3, 3, 5) + "],'levelTwo':[],'levelOne':[]},"
+                + Deal.Substring(Deal.IndexOf("'nobleList'")).TrimEnd('}').Replace("'white':4,'blue':4", "'white':3,'blue':4") + "},'frontCard':[" + front + "]}";
+            Post(100, "{'game':" + game + ",'players':[" + Player(1001, mine, "'white':0,'blue':1,'green':1,'red':0,'brown':0,'gold':0") + ","
+                + Player(1002, "'white':[],'blue':[],'green':[],'red':[],'brown':[]", "'white':1,'blue':0,'green':0,'red':1,'brown':1,'gold':1", Card(201, 2, 2, 4, brown: 5))
+                + "],'player':{'userid':1001,'seatnum':0},'timeout':40,'action':10,'firstseat':0,'userid':1001}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/ChooseNoble") != null));
+            Assert.Equal("得分:10", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+            Assert.Equal("3", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Counters/Red/Cards/Text"));
+            Assert.NotNull(session.Find("/Canvas/Root/PlayersLayer/Player1/Info/Counters/Gold/Reserved0"));
+            Assert.Equal(12, session.Find("/Canvas/Root/ShowCardsLayer").GetComponentsInChildren<Stones.Card>().Count(c => c.name == "card(Clone)"));
+            var nobles = session.Find("/Canvas/Root/ChooseNoble").GetComponentsInChildren<Stones.Noble>();
+            Assert.Equal(new[] { 1, 2 }, nobles.Select(n => n.bean.id));
+
+            Assert.True(Person.Click(nobles[1].gameObject));
+            Assert.True(session.RunUntil(() => Sent9().Count == 1));
+            Assert.Equal(Choice(1001, 5, 1).Replace("'", "\""), Sent9()[0]);
+            Assert.Null(session.Find("/Canvas/Root/ChooseNoble"));
+            Assert.True(session.RunUntil(() => Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text") == "得分:13"));
         }
     }
 }
