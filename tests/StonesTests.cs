@@ -353,5 +353,53 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Root/ChooseNoble"));
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text") == "得分:13"));
         }
+    
+
+        // J64: the turn ring runs down the room's 45 s; 5 s before the end a warning; at the end my chosen stone goes back
+        // and nothing is sent. The cancel button puts a chosen card back.
+        [Fact]
+        public void TurnTimerWarnsThenCancelsMyChoice()
+        {
+            using var session = Dealt();
+            MyTurn(session);
+            Assert.True(Person.Click(Showcase(session, 0)));
+            session.RunFor(1);
+            Assert.NotNull(session.Find("/Canvas/Root/ButtonSubmit"));
+            Click(session, "/Canvas/Root/ButtonCancel");
+            session.RunFor(1);
+            Assert.Null(session.Find("/Canvas/Root/ButtonSubmit"));
+
+            Person.Click(PileStone(session, 15));
+            session.RunFor(0.5f);
+            Assert.Equal(1, Chosen(session, 15));
+            Image ring = session.Find("/Canvas/Root/PlayersLayer/Player0/Turn").GetComponent<Image>();
+            Assert.InRange(ring.fillAmount, 0.8f, 0.99f);
+            session.RunFor(36);
+            Assert.DoesNotContain("只剩5秒执行时间了!", session.Screen());
+            Assert.True(session.RunUntil(() => session.Screen().Contains("只剩5秒执行时间了!"), 3));
+            Assert.True(session.RunUntil(() => Chosen(session, 15) == 0, 6));
+            Assert.Equal(0, ring.fillAmount);
+            Assert.Empty(Sent9());
+        }
+
+        // J65: in a two-player game the surrender button shows (the exit button does not); it sends 13; the server's refusal
+        // says how long to wait; its game over with my surrender says so on the result screen.
+        [Fact]
+        public void SurrenderIsSentAndItsAnswersShown()
+        {
+            using var session = Dealt();
+            Assert.Null(session.Find("/Canvas/Root/ButtonExit"));
+            Click(session, "/Canvas/Root/ButtonSurrender");
+            Assert.True(session.RunUntil(() => XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":13,"))));
+            Assert.Equal("1001", (string)LitJson.JsonMapper.ToObject(XMPP.RoomServer.Outbox("2001").Single(m => m.Contains("\"code\":13,")))["body"]);
+            Post(13, "{'playerId':1001,'leftTime':3725}");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("1小时2分5秒才允许认输")));
+            Post(12, "{'surrenderPlayerId':1001,'playerlist':[{'userid':1002,'nickname':'Bob','iconurl':'','seatnum':1,'score':0,'exp':5,'gold':10,'standings':15},"
+                + "{'userid':1001,'nickname':'Alice','iconurl':'','seatnum':0,'score':0,'exp':1,'gold':0,'standings':-15}],'gamecosttime':30,'countor':1}");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("你认输了")));
+            Assert.NotNull(session.Find("/Canvas/Root/GameOver"));
+            Assert.Equal("-15", Text(session, "/Canvas/Root/GameOver/Panel/Gains/Rank"));
+            Assert.Equal("Bob", Text(session, "/Canvas/Root/GameOver/Panel/Results/Row0/Name"));
+        }
     }
 }
