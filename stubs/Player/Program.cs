@@ -157,9 +157,17 @@ namespace BoardGamePlayer
             }
         }
 
+        // "<path>#n" names the n-th (from 0) of the active same-named objects under one parent, as "show" lists them.
         static bool Find(string path, Func<GameObject, bool> act)
         {
-            GameObject go = GameObject.Find(path);
+            int hash = path.LastIndexOf('#');
+            GameObject go = GameObject.Find(hash < 0 ? path : path.Substring(0, hash));
+            if (go != null && hash >= 0 && go.transform.parent != null && int.TryParse(path.Substring(hash + 1), out int n))
+            {
+                Transform parent = go.transform.parent;
+                go = Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).gameObject)
+                    .Where(g => g.name == go.name && g.activeInHierarchy).ElementAtOrDefault(n);
+            }
             return go != null && act(go);
         }
 
