@@ -401,5 +401,31 @@ namespace BoardGame.Tests
             Assert.Equal("-15", Text(session, "/Canvas/Root/GameOver/Panel/Gains/Rank"));
             Assert.Equal("Bob", Text(session, "/Canvas/Root/GameOver/Panel/Results/Row0/Name"));
         }
+    
+
+        // Another player's moves update his model, not only the animation (network.md §3.1): Bob takes stones (2), buys a
+        // showcase card (1), reserves one with gold (3), buys it (4) and reserves a deck's top card (7).
+        [Fact]
+        public void BobsMovesUpdateHisPanelAndTheBoard()
+        {
+            using var session = Dealt();
+            foreach (string move in new[] { Choice(1002, 2, white: 1, green: 1, red: 1), Choice(1002, 1, 0, 301), Choice(1002, 3, 2, 303, gold: 1),
+                Choice(1002, 4, 0, 303), Choice(1002, 7, 3, 307, gold: 1) })
+            {
+                Post(9, move);
+                session.RunFor(4);
+            }
+            const string bob = "/Canvas/Root/PlayersLayer/Player1/Info/";
+            Assert.Equal("得分:10", Text(session, bob + "Score/Text"));
+            Assert.Equal("1", Text(session, bob + "Counters/White/Cards/Text"));
+            Assert.Equal("1", Text(session, bob + "Counters/Green/Cards/Text"));
+            Assert.Null(session.Find(bob + "Counters/Green/Stones"));
+            Assert.Equal("1", Text(session, bob + "Counters/Red/Stones/Text"));
+            Assert.Equal("2", Text(session, bob + "Counters/Gold/Stones/Text"));
+            Assert.NotNull(session.Find(bob + "Counters/Gold/Reserved0"));
+            Assert.Null(session.Find(bob + "Counters/Gold/Reserved1"));
+            Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
+            Assert.Equal(306, Showcase(session, 2).GetComponent<Stones.Card>().bean.id);
+        }
     }
 }
