@@ -101,7 +101,7 @@ namespace BoardGame.Tests
             return session.Find(path).GetComponent<Text>().text;
         }
 
-        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards and a noble), Bob's moves update his panel,
+        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round at 15), Bob's moves update his panel,
         // the server's game over shows the results, exit goes back to the hall.
         [Fact]
         public void WholeGameFromTheDealToTheHall()
@@ -160,8 +160,23 @@ namespace BoardGame.Tests
             Assert.Equal("得分:13", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
             Assert.Equal(2, session.Find("/Canvas/Root/StonesLayer").GetComponentsInChildren<Stones.Noble>().Length);
 
+            // 303 (one green) brings me to 18: the final round, my seat covered; Bob's last move covers his.
+            Post(8, Turn(1002));
+            session.RunFor(1.5f);
+            Post(9, Choice(1002, 2, green: 1, red: 1, brown: 1));
+            session.RunFor(3);
+            MyTurn(session);
+            Choose(session, Showcase(session, 2), 4);
+            Assert.Equal("得分:18", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
+            Assert.NotNull(session.Find("/Canvas/Root/PlayersLayer/Player0/Cover"));
+            Assert.Null(session.Find("/Canvas/Root/PlayersLayer/Player1/Cover"));
+            Post(8, Turn(1002));
+            session.RunFor(1.5f);
+            Post(9, Choice(1002, 2, white: 1, blue: 1, green: 1));
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/PlayersLayer/Player1/Cover") != null, 4));
+
             // The server's game over: the result screen with its time, rounds and my gains; exit asks for my data and goes to the hall.
-            Post(12, "{'surrenderPlayerId':0,'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','isvip':false,'seatnum':0,'isonline':true,'isready':true,'score':13,'exp':20,'gold':50,'standings':15},"
+            Post(12, "{'surrenderPlayerId':0,'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','isvip':false,'seatnum':0,'isonline':true,'isready':true,'score':18,'exp':20,'gold':50,'standings':15},"
                 + "{'userid':1002,'nickname':'Bob','iconurl':'','isvip':false,'seatnum':1,'isonline':true,'isready':true,'score':0,'exp':5,'gold':10,'standings':-15}],'gamecosttime':185,'countor':4}");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver") != null));
             const string over = "/Canvas/Root/GameOver/Panel/";
@@ -170,7 +185,7 @@ namespace BoardGame.Tests
             Assert.Equal("50", Text(session, over + "Gains/Gold"));
             Assert.Equal("+15", Text(session, over + "Gains/Rank"));
             Assert.Equal("Alice", Text(session, over + "Results/Row0/Name"));
-            Assert.Equal("13分", Text(session, over + "Results/Row0/Score"));
+            Assert.Equal("18分", Text(session, over + "Results/Row0/Score"));
             Assert.Equal("Bob", Text(session, over + "Results/Row1/Name"));
             Assert.Null(session.Find(over + "Results/Row2"));
             session.Answer("QueryUserInfoService", LaunchTests.Login);
