@@ -50,16 +50,17 @@ namespace BoardGame.Tests
         }
 
         // In room 2001 with Bob, the game started (105) and the Stones scene loaded.
-        internal static Session InGame()
+        internal static Session InGame(string members = Members)
         {
             Session session = EnterHall();
             session.Answer("JoinRoomService", Room(2001));
             Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
-            XMPP.RoomServer.Post("2001", Members.Replace("\\\"isready\\\":false", "\\\"isready\\\":true"));
+            XMPP.RoomServer.Post("2001", members.Replace("\\\"isready\\\":false", "\\\"isready\\\":true"));
             session.RunFor(0.5f);
             XMPP.RoomServer.Post("2001", "{\"code\":105,\"fromserver\":true,\"timestamp\":1,\"body\":\"\"}");
-            Assert.True(session.RunUntil(() => session.Scene == "Stones" && XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":110,"))));
+            Assert.True(session.RunUntil(() => session.Scene == "Stones" && session.Find("/Canvas/Root") != null));
+            session.RunFor(1);
             return session;
         }
 
@@ -101,8 +102,8 @@ namespace BoardGame.Tests
             return session.Find(path).GetComponent<Text>().text;
         }
 
-        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round at 15), Bob's moves update his panel,
-        // the server's game over shows the results, exit goes back to the hall.
+        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round
+        // at 15), Bob's moves update his panel, the server's game over shows the results, exit goes back to the hall.
         [Fact]
         public void WholeGameFromTheDealToTheHall()
         {
@@ -441,6 +442,25 @@ namespace BoardGame.Tests
             Assert.Null(session.Find(bob + "Counters/Gold/Reserved1"));
             Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
             Assert.Equal(306, Showcase(session, 2).GetComponent<Stones.Card>().bean.id);
+        }
+    
+
+        // J67: a watcher (not seated) has the exit button; its question can be cancelled; confirmed, he leaves the room and
+        // is back in the hall with his data asked for again.
+        [Fact]
+        public void WatcherExitsTheGameToTheHall()
+        {
+            using var session = InGame(Members.Replace("1001,\\\"nickname\\\":\\\"Alice", "1003,\\\"nickname\\\":\\\"Carol"));
+            Assert.Null(session.Find("/Canvas/Root/ButtonSurrender"));
+            Click(session, "/Canvas/Root/ButtonExit");
+            Click(session, "/Canvas/Root/SureExit/ButtonCancel");
+            Assert.Null(session.Find("/Canvas/Root/SureExit"));
+            Click(session, "/Canvas/Root/ButtonExit");
+            session.Answer("QueryUserInfoService", LaunchTests.Login);
+            Click(session, "/Canvas/Root/SureExit/ButtonSure");
+            Assert.True(session.RunUntil(() => session.Scene == "Hall"));
+            Assert.Empty(XMPP.RoomServer.JoinedRooms);
+            Assert.Contains("QueryUserInfoService", session.Services);
         }
     }
 }
