@@ -420,7 +420,8 @@ namespace BoardGame.Tests
     
 
         // Another player's moves update his model, not only the animation (network.md §3.1): Bob takes stones (2), buys a
-        // showcase card (1), reserves one with gold (3), buys it (4) and reserves a deck's top card (7).
+        // showcase card (1), reserves one with gold (3), buys it (4) and reserves a deck's top card (7); offline (31), his
+        // seat is marked.
         [Fact]
         public void BobsMovesUpdateHisPanelAndTheBoard()
         {
@@ -442,6 +443,11 @@ namespace BoardGame.Tests
             Assert.Null(session.Find(bob + "Counters/Gold/Reserved1"));
             Assert.Equal(305, Showcase(session, 0).GetComponent<Stones.Card>().bean.id);
             Assert.Equal(306, Showcase(session, 2).GetComponent<Stones.Card>().bean.id);
+
+            Assert.Null(session.Find("/Canvas/Root/PlayersLayer/Player1/Offline"));
+            Post(31, "{'userid':1002,'nickname':'Bob','iconurl':'','isvip':false,'seatnum':1,'isonline':false,'isready':true}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/PlayersLayer/Player1/Offline") != null));
+            Assert.Equal("Bob", Text(session, bob + "Head/Name/Text"));
         }
     
 
