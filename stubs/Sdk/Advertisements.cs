@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): ready once initialized; a shown ad counts as watched to the end.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ready once initialized; a shown ad ends as a setting
+// (BOARDGAME_AD_RESULT: Finished, Skipped or Failed) or a test (StandInResult) says, watched to the end by default.
 // The reward and its daily limits stay with the game's server.
 using System;
 using UnityStandIn;
@@ -16,6 +17,8 @@ namespace UnityEngine.Advertisements
     {
         public static bool isInitialized { get; private set; }
 
+        public static ShowResult StandInResult = (ShowResult)Enum.Parse(typeof(ShowResult), Environment.GetEnvironmentVariable("BOARDGAME_AD_RESULT") ?? "Finished");
+
         public static void Initialize(string gameId, bool testMode = false)
         {
             isInitialized = true;
@@ -28,7 +31,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId = null, ShowOptions options = null)
         {
-            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            ShowResult result = isInitialized ? StandInResult : ShowResult.Failed;
             Loop.Post(() => options?.resultCallback?.Invoke(result));
         }
     }

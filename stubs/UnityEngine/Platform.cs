@@ -266,10 +266,14 @@ namespace UnityEngine
         public static bool ClearCache() => true;
     }
 
+    // Nothing is drawn here: a screenshot is a blank PNG of the screen's size, written at the end of the frame where Unity
+    // writes it on a phone (persistentDataPath for a relative name).
     public static class ScreenCapture
     {
         public static void CaptureScreenshot(string filename)
         {
+            string path = Path.Combine(Application.persistentDataPath, filename);
+            UnityStandIn.Loop.Post(() => File.WriteAllBytes(path, new Texture2D(Screen.width, Screen.height).EncodeToPNG()));
         }
     }
 }

@@ -132,6 +132,7 @@ public class NetRecvMessage
 	private void Recv_GameStart()
 	{
 		UnityEngine.Handheld.Vibrate ();
+		WebSendMessage.Instance ().SendAdGetCount ();
 
 		string sceneName = ((GameType)NetManager.Instance ().userData.gameid).ToString ();
 		SwitchScene.nextSceneName = sceneName;

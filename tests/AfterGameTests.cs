@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using cn.sharesdk.unity3d;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.StonesTests;
+
+namespace BoardGame.Tests
+{
+    // What the result screen of an online game offers: rewarded ads (J27) and sharing the result (J28).
+    public class AfterGameTests
+    {
+        // From the hall into room 2001, the game started (the day's ad counts asked for then), dealt and won by me.
+        static Session WonGame(string adCounts)
+        {
+            Session session = EnterHall();
+            session.Answer("AdGetCount", "{\"status\":1,\"msg\":\"\",\"data\":" + adCounts + "}");
+            session.Answer("JoinRoomService", Room(2001));
+            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            AssertInRoom(session, 2001);
+            XMPP.RoomServer.Post("2001", "{\"code\":105,\"fromserver\":true,\"timestamp\":1,\"body\":\"\"}");
+            Assert.True(session.RunUntil(() => session.Scene == "Stones" && session.Find("/Canvas/Root") != null));
+            Assert.True(session.RunUntil(() => session.Services.Contains("AdGetCount")));
+            Post(6, "");
+            Post(7, Deal);
+            session.RunFor(3.5f);
+            Post(12, "{'playerlist':[{'userid':1001,'nickname':'Alice','iconurl':'','seatnum':0,'score':15,'exp':20,'gold':50,'standings':15},"
+                + "{'userid':1002,'nickname':'Bob','iconurl':'','seatnum':1,'score':3,'exp':5,'gold':10,'standings':-15}],'gamecosttime':185,'countor':4}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver/Panel/ButtonShare") != null, 20));
+            session.RunFor(0.5f);
+            return session;
+        }
+
+        // J27: the winner is offered the diamond ad while the day's count lasts; a skipped ad gives nothing, a watched
+        // one the server's reward, and the offer is spent.
+        [Fact]
+        public void WinnerWatchesAnAdForExtraDiamonds()
+        {
+            using var session = WonGame("{\"stonecountlimit\":3,\"stonecount\":1,\"standingscountlimit\":3,\"standingscount\":0}");
+            session.Answer("AdGetStone", "{\"status\":1,\"msg\":\"\",\"data\":{\"stone\":5}}");
+            const string Double = "/Canvas/Root/GameOver/Panel/ButtonDouble";
+            Assert.NotNull(session.Find(Double));
+            Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/ButtonReverse"));
+            Advertisement.StandInResult = ShowResult.Skipped;
+            try
+            {
+                Click(session, Double);
+                Assert.True(session.RunUntil(() => session.Screen().Contains("检测到跳过播放广告，无法获得奖励")));
+            }
+            finally
+            {
+                Advertisement.StandInResult = ShowResult.Finished;
+            }
+            Assert.DoesNotContain("AdGetStone", session.Services);
+            Click(session, Double);
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/AdReward/Diamond/Text") != null));
+            Assert.Equal("钻石：+5", session.Find("/Canvas/Root/AdReward/Diamond/Text").GetComponent<Text>().text);
+            Assert.False(session.Find(Double).GetComponent<Button>().interactable);
+        }
+
+        // J27, the day's limit spent: no ad offered. J28: the result is shared as a picture of the screen; with no
+        // client installed the share fails, with WeChat it succeeds and the server's reward is claimed.
+        [Fact]
+        public void ShareTheResultForAReward()
+        {
+            using var session = WonGame("{\"stonecountlimit\":3,\"stonecount\":0,\"standingscountlimit\":3,\"standingscount\":0}");
+            Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/ButtonDouble"));
+            session.Answer("ShareRewardService", "{\"status\":1,\"msg\":\"\",\"data\":{\"isreward\":true}}");
+            Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("分享失败~！")));
+            Assert.DoesNotContain("ShareRewardService", session.Services);
+            try
+            {
+                ShareSDK.StandInClients.Add(PlatformType.WeChat);
+                Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+                Assert.True(session.RunUntil(() => session.Screen().Contains("获取奖励成功!")));
+            }
+            finally
+            {
+                ShareSDK.StandInClients.Clear();
+            }
+            string image = (string)ShareSDK.Shared.Last()["imagePath"];
+            Assert.EndsWith("/Share/1.jpg", image);
+            Assert.True(File.Exists(image));
+        }
+    }
+}
