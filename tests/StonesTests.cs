@@ -49,6 +49,9 @@ namespace BoardGame.Tests
                 + ",'green':" + green + ",'red':" + red + ",'brown':" + brown + ",'gold':" + gold + ",'isrobot':false}";
         }
 
+        // The room's members when I only watch: Carol (1003) on seat 0, Bob on seat 1.
+        internal static readonly string Watched = Members.Replace("1001,\\\"nickname\\\":\\\"Alice", "1003,\\\"nickname\\\":\\\"Carol");
+
         // In room 2001 with Bob, the game started (105) and the Stones scene loaded.
         internal static Session InGame(string members = Members)
         {
@@ -97,7 +100,7 @@ namespace BoardGame.Tests
             return XMPP.RoomServer.Outbox("2001").Where(m => m.Contains("\"code\":9,")).Select(m => (string)LitJson.JsonMapper.ToObject(m)["body"]).ToList();
         }
 
-        static string Text(Session session, string path)
+        internal static string Text(Session session, string path)
         {
             return session.Find(path).GetComponent<Text>().text;
         }
@@ -332,18 +335,16 @@ namespace BoardGame.Tests
         }
     
 
-        static string Player(int userid, string cards, string chips, string book = "")
+        static string Player(int userid, int seat, string cards, string chips, string book = "")
         {
-            return "{'userid':" + userid + ",'seatnum':" + (userid - 1001) + ",'score':" + (userid == 1001 ? 10 : 0) + "," + cards
+            return "{'userid':" + userid + ",'seatnum':" + seat + ",'score':" + (seat == 0 ? 10 : 0) + "," + cards
                 + ",'nobleList':[],'chips':{" + chips + "},'book':[" + book + "]}";
         }
 
-        // J58 resync and J63 by choice: after the scene loads, the server's data sync (100) rebuilds the board and both panels;
-        // its action 10 asks me to choose between the two nobles my cards reach; the one I tap is mine (action 5).
-        [Fact]
-        public void DataSyncRebuildsTheBoardAndAsksForANoble()
+        // The server's data sync (100) for me (1001): the board of §4c with seat 0 (`first`) holding 301, 302, three red and three brown
+        // cards (score 10) and seat 1 (`second`) Bob's stones and reservation; `action` 8 pick, 10 noble, 11 return stones for seat 0.
+        internal static string Sync(int action, int first = 1001, int second = 1002)
         {
-            using var session = InGame();
             string red = string.Join(",", Enumerable.Range(1, 3).Select(i => Card(110 + i, 1, 0, 4, white: 1)));
             string brown = string.Join(",", Enumerable.Range(1, 3).Select(i => Card(120 + i, 1, 0, 5, blue: 1)));
             string mine = "'white':[" + Card(301, 3, 5, 1, white: 1) + "],'blue':[" + Card(302, 3, 5, 2, blue: 1) + "],'green':[],'red':[" + red + "],'brown':[" + brown + "]";
@@ -352,9 +353,18 @@ namespace BoardGame.Tests
                 Card(101, 1, 0, 4, white: 3), Card(102, 1, 0, 3, white: 2, red: 1), Card(103, 1, 0, 2, white: 1, green: 1, red: 1, brown: 1), Card(104, 1, 0, 1, blue: 1, green: 1, red: 1, brown: 1));
             string game = Deal.Substring(0, Deal.IndexOf("'levelThree':[") + 14) + Card(307, 3, 3, 2, 3, 0, 3, 3, 5) + "],'levelTwo':[],'levelOne':[]},"
                 + Deal.Substring(Deal.IndexOf("'nobleList'")).TrimEnd('}').Replace("'white':4,'blue':4", "'white':3,'blue':4") + "},'frontCard':[" + front + "]}";
-            Post(100, "{'game':" + game + ",'players':[" + Player(1001, mine, "'white':0,'blue':1,'green':1,'red':0,'brown':0,'gold':0") + ","
-                + Player(1002, "'white':[],'blue':[],'green':[],'red':[],'brown':[]", "'white':1,'blue':0,'green':0,'red':1,'brown':1,'gold':1", Card(201, 2, 2, 4, brown: 5))
-                + "],'player':{'userid':1001,'seatnum':0},'timeout':40,'action':10,'firstseat':0,'userid':1001}");
+            return "{'game':" + game + ",'players':[" + Player(first, 0, mine, "'white':0,'blue':1,'green':1,'red':0,'brown':0,'gold':0") + ","
+                + Player(second, 1, "'white':[],'blue':[],'green':[],'red':[],'brown':[]", "'white':1,'blue':0,'green':0,'red':1,'brown':1,'gold':1", Card(201, 2, 2, 4, brown: 5))
+                + "],'player':{'userid':" + first + ",'seatnum':0},'timeout':40,'action':" + action + ",'firstseat':0,'userid':1001}";
+        }
+
+        // J58 resync and J63 by choice: after the scene loads, the server's data sync (100) rebuilds the board and both panels;
+        // its action 10 asks me to choose between the two nobles my cards reach; the one I tap is mine (action 5).
+        [Fact]
+        public void DataSyncRebuildsTheBoardAndAsksForANoble()
+        {
+            using var session = InGame();
+            Post(100, Sync(10));
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/ChooseNoble") != null));
             Assert.Equal("得分:10", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text"));
             Assert.Equal("3", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Counters/Red/Cards/Text"));
@@ -456,7 +466,7 @@ namespace BoardGame.Tests
         [Fact]
         public void WatcherExitsTheGameToTheHall()
         {
-            using var session = InGame(Members.Replace("1001,\\\"nickname\\\":\\\"Alice", "1003,\\\"nickname\\\":\\\"Carol"));
+            using var session = InGame(Watched);
             Assert.Null(session.Find("/Canvas/Root/ButtonSurrender"));
             Click(session, "/Canvas/Root/ButtonExit");
             Click(session, "/Canvas/Root/SureExit/ButtonCancel");

@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict] | speak <memberid> on|off | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict|reconnect] | speak <memberid> on|off | quit";
 
         public static int Main(string[] args)
         {
@@ -147,7 +147,7 @@ namespace BoardGamePlayer
                     Device.Focus(true);
                     return 0;
                 case "drop":
-                    XMPP.RoomServer.Drop(rest == "conflict" ? XMPP.XMPPClient.DisConnType.RESOURCECONFLICT : XMPP.XMPPClient.DisConnType.SERVERCLOSE);
+                    XMPP.RoomServer.Drop(rest == "conflict" ? XMPP.XMPPClient.DisConnType.RESOURCECONFLICT : rest == "reconnect" ? XMPP.XMPPClient.DisConnType.NONE : XMPP.XMPPClient.DisConnType.SERVERCLOSE);
                     return 0;
                 case "speak":
                     string[] speak = rest.Split(' ');

@@ -217,7 +217,8 @@ namespace XMPP
         }
 
         // The server drops every connected client (a resource conflict when another device logs in with the account);
-        // each hears it through its disconnect callback on the loop.
+        // each hears it through its disconnect callback on the loop. NONE: the network is lost for a moment and the library
+        // connects again by itself (reconnecting, then connected).
         public static void Drop(XMPPClient.DisConnType type)
         {
             List<XMPPClient> list;
@@ -228,6 +229,11 @@ namespace XMPP
             foreach (XMPPClient client in list)
             {
                 client.disConnect();
+                if (type == XMPPClient.DisConnType.NONE)
+                {
+                    Loop.Post(() => { client.reConnectingCallback?.Invoke(client); client.connect(); });
+                    continue;
+                }
                 if (type == XMPPClient.DisConnType.RESOURCECONFLICT)
                 {
                     client.connectType = XMPPClient.ConnectType.DISCONNECT4RESOURCECONFLICT;

@@ -89,6 +89,15 @@ public class HallDlg : MonoBehaviour
     }
 
     /// <summary>
+    /// 人机对战：快速加入房间，进房后请求机器人开局
+    /// </summary>
+    public void OnClick_AIGame()
+    {
+        onlineAIGame = true;
+        OnClick_FastJoin();
+    }
+
+    /// <summary>
     /// 创建房间
     /// </summary>
     public void OnClick_CreateRoom()
