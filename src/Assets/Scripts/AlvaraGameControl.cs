@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum GameMode { Online, History, Watch, Guide, Single, AI, Hotseat };
+public enum GameMode { Online, History, Watch, Guide, Single, AI = Single, Hotseat = Single };
 
 public class AlvaraGameControl : AlvaraBaseControl {
 
