@@ -24,7 +24,7 @@ namespace BoardGame.Tests
             session.RunFor(3);
         }
 
-        // J68: the first start runs the guide page by page, a tap outside the step is ignored; it ends with the result screen and the hall.
+        // J68: the first start runs the guide page by page, a tap outside the step is ignored; it ends with the result screen (no sharing) and the hall.
         [Fact]
         public void TheFirstStartRunsTheGuideToTheResultAndTheHall()
         {
@@ -59,6 +59,8 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Root/GuideView"));
             Assert.Equal("Alice", session.Find("/Canvas/Root/GameOver/Panel/Results/Row0/Name").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("15分", session.Find("/Canvas/Root/GameOver/Panel/Results/Row0/Score").GetComponent<UnityEngine.UI.Text>().text);
+            Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+            Assert.Contains("此模式不支持分享", session.Screen());
             Click(session, "/Canvas/Root/GameOver/Panel/ButtonExit");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
         }
