@@ -165,10 +165,14 @@ namespace BoardGamePlayer
             }
         }
 
-        // "<path>#n" names the n-th (from 0) of the active same-named objects under one parent, as "show" lists them.
+        // "<path>#n" names the n-th (from 0) of the active same-named objects under one parent, as "show" lists them;
+        // "<path>#n/<below>" an object below it.
         static bool Find(string path, Func<GameObject, bool> act)
         {
             int hash = path.LastIndexOf('#');
+            int slash = hash < 0 ? -1 : path.IndexOf('/', hash);
+            string below = slash < 0 ? null : path.Substring(slash + 1);
+            path = slash < 0 ? path : path.Substring(0, slash);
             GameObject go = GameObject.Find(hash < 0 ? path : path.Substring(0, hash));
             if (go != null && hash >= 0 && go.transform.parent != null && int.TryParse(path.Substring(hash + 1), out int n))
             {
@@ -176,6 +180,8 @@ namespace BoardGamePlayer
                 go = Enumerable.Range(0, parent.childCount).Select(i => parent.GetChild(i).gameObject)
                     .Where(g => g.name == go.name && g.activeInHierarchy).ElementAtOrDefault(n);
             }
+            Transform child = go != null && below != null ? go.transform.Find(below) : null;
+            go = below == null ? go : child != null && child.gameObject.activeInHierarchy ? child.gameObject : null;
             return go != null && act(go);
         }
 

@@ -22,9 +22,27 @@ namespace UnityEngine.UI
     }
 
     // Nothing scrolls by itself here, so the velocity only changes when set.
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IEndDragHandler
     {
+        public class ScrollRectEvent : UnityEngine.Events.UnityEvent<Vector2>
+        {
+        }
+
         private float m_VerticalNormalizedPosition = 1f;
+        private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        // A swipe pulls the list past its end (up: below 0, down: above 1) and reports that position.
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            float y = eventData.delta.y > 0 ? -eventData.delta.y / 500f : 1f - eventData.delta.y / 500f;
+            m_OnValueChanged.Invoke(new Vector2(0f, y));
+        }
 
         public Vector2 velocity { get; set; }
 

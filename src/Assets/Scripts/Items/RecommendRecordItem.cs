@@ -53,6 +53,7 @@ public class RecommendRecordItem : MonoBehaviour {
             CommonFunc.ShowMessage("点击过快，请稍候", 0f, null);
             return ;
         }
+        dlg.lastClickTime = Time.realtimeSinceStartup;
 
         List<RecommendRecord> recordList = NetManager.Instance().userData.recommendRecordList;
         if (id >= recordList.Count || id < 0) {
