@@ -13,7 +13,7 @@ namespace BoardGame.Tests
     public class CompetitionTests
     {
         const string Item = "/Canvas/Competition/Loop Vertical Scroll Rect/Content/CompetitionItem ";
-        const string Ok = "{\"status\":1,\"msg\":\"\",\"data\":";
+        internal const string Ok = "{\"status\":1,\"msg\":\"\",\"data\":";
         const long Past = 1764547200000;
 
         // A time as the server sends it (milliseconds; the client shows it in UTC+8) that is `from` the device's now.
@@ -244,16 +244,23 @@ namespace BoardGame.Tests
             Assert.DoesNotContain("GetRaceRewardService", session.Services);
         }
 
+        // From the hall, the back key and its confirm lead to the menu's PK page.
+        internal static Session OpenMenu()
+        {
+            Session session = EnterHall();
+            Device.PressKey(KeyCode.Escape);
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/ConfirmDlg") != null));
+            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
+            Assert.True(session.RunUntil(() => session.Scene == "Login" && session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK") != null));
+            return session;
+        }
+
         // J76 from the menu: the PK page's competition button checks that I am in no room, then shows the competitions
         // in the menu instead of entering a hall.
         [Fact]
         public void MenuCompetitionButtonShowsTheCompetitions()
         {
-            using var session = EnterHall();
-            Device.PressKey(KeyCode.Escape);
-            Assert.True(session.RunUntil(() => session.Find("/Canvas/ConfirmDlg") != null));
-            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
-            Assert.True(session.RunUntil(() => session.Scene == "Login" && session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK") != null));
+            using var session = OpenMenu();
             session.Answer("GetRaceListService", Ok + "[" + Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5) + "]}");
             Click(session, "/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonCompetition");
             const string Page = "/Canvas/UIRoot/ReUseUI/Competition";

@@ -11,7 +11,7 @@ namespace BoardGame.Tests
     {
         const string Info = "/Canvas/Personal/Info/";
 
-        static Session OpenPersonal(string user)
+        internal static Session OpenPersonal(string user)
         {
             Session session = EnterHall();
             session.Answer("QueryUserInfoService", user);
