@@ -117,10 +117,12 @@ namespace BoardGame.Tests
         }
 
         // J69: the offline entry needs a login; logged in, a game against the AI runs to its result, again starts a new one, exit returns.
+        // The deal and the seats are random: a fixed seed gives a game that this simple player finishes.
         [Fact]
         public void ASingleGameAgainstTheAIRunsToItsEndAgainAndExit()
         {
             using var session = LoginTests.OpenLogin();
+            UnityEngine.Random.InitState(7);
             const string entry = LoginTests.UIRoot + "/MainPanel/UpPanel/PK/iOSTempList/ButtonStones";
             LoginTests.Tap(entry);
             Assert.NotNull(session.Find(LoginTests.UIRoot + "/ReUseUI/Login/LoginPanel"));

@@ -3,6 +3,7 @@ using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
 using static BoardGame.Tests.StonesTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {

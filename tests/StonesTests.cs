@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -98,11 +99,6 @@ namespace BoardGame.Tests
         internal static List<string> Sent9()
         {
             return XMPP.RoomServer.Outbox("2001").Where(m => m.Contains("\"code\":9,")).Select(m => (string)LitJson.JsonMapper.ToObject(m)["body"]).ToList();
-        }
-
-        internal static string Text(Session session, string path)
-        {
-            return session.Find(path).GetComponent<Text>().text;
         }
 
         // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round
