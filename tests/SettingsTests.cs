@@ -132,26 +132,12 @@ namespace BoardGame.Tests
         [Fact]
         public void BackgroundServicesReportPresenceLocationAndReconnect()
         {
-            using var session = new Session();
-            PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", "secret");
-            PlayerPrefs.SetString("logintype", "1");
-            PlayerPrefs.SetInt("StonesGuide", 1);
-            foreach (var (service, answer) in new[] { ("GetSysConfigService", LaunchTests.SysConfig), ("LoginService", LaunchTests.Login),
-                ("ChangeActiveService", LaunchTests.Empty), ("CheckUserInRoomService", LaunchTests.Empty), ("UpdateLocationService", LaunchTests.Empty) })
-            {
-                session.Answer(service, answer);
-            }
             LocationService.StandIn = new[] { 39.9f, 116.4f, 50f };
-            try
-            {
-                session.Start();
-                Assert.True(session.RunUntil(() => session.Services.Contains("UpdateLocationService")));
-            }
-            finally
-            {
-                LocationService.StandIn = null;
-            }
+            using var session = HallTests.StartLoggedIn(LaunchTests.Empty);
+            session.Answer("UpdateLocationService", LaunchTests.Empty);
+            bool located = session.RunUntil(() => session.Services.Contains("UpdateLocationService"));
+            LocationService.StandIn = null;
+            Assert.True(located);
             var location = session.Server.Requests.Single(r => r.Service == "UpdateLocationService").Body;
             Assert.Equal(39.9, (double)location["latitude"], 3);
             Assert.True(session.RunUntil(() => session.Scene == "Hall" && NetManager.Instance().IsLoudspeakerClientConnected()));
