@@ -9,7 +9,7 @@ using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
 {
-    // What the result screen of an online game offers: rewarded ads (J27) and sharing the result (J28).
+    // An online game's extras: rewarded ads (J27) and sharing the result (J28) on the result screen, gifts in the game (J42).
     public class AfterGameTests
     {
         // From the hall into room 2001, the game started (the day's ad counts asked for then), dealt and won by me.
@@ -84,6 +84,30 @@ namespace BoardGame.Tests
             string image = (string)ShareSDK.Shared.Last()["imagePath"];
             Assert.EndsWith("/Share/1.jpg", image);
             Assert.True(File.Exists(image));
+        }
+
+        // J42 in the game: a tap on Bob lists the server's gifts; the one chosen is sent to him and flies from the list
+        // (my 107); Bob's gift to me flies too.
+        [Fact]
+        public void SendAGiftInTheGame()
+        {
+            using var session = Dealt();
+            session.Answer("GetGiftListService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":2,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10}]}");
+            session.Answer("SendGiftService", LaunchTests.Empty);
+            Click(session, "/Canvas/Root/PlayersLayer/Player1");
+            const string Gift = "/Canvas/Root/ImageGift/Panel/Content/GiftItem2";
+            Assert.True(session.RunUntil(() => session.Find(Gift) != null));
+            Assert.Equal("10金币", session.Find(Gift + "/TextCost").GetComponent<Text>().text);
+            Click(session, Gift);
+            Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
+            Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "SendGiftService").Body["targetuserid"]);
+            foreach (var (from, to) in new[] { (1001, 1002), (1002, 1001) })
+            {
+                XMPP.RoomServer.Post("2001", "{\"code\":107,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"userid\\\":" + from
+                    + ",\\\"targetuserid\\\":" + to + ",\\\"giftid\\\":2}\"}");
+                Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift2(Clone)") != null));
+                Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift2(Clone)") == null, 5));
+            }
         }
     }
 }

@@ -81,8 +81,12 @@ public class GiftDlg : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// 游戏内自己送出的礼物：从礼物面板飞向收礼人
+    /// </summary>
     public void StartStonesSendGiftAnim(Vector3 startPosition, int giftid)
     {
+        GiftAnimUtil.Instance().PlaySendGiftAnim(transform.GetChild(0).position, startPosition, giftid);
     }
 
     public void StopSendAinm()
