@@ -35,16 +35,16 @@ public class MemoryCacheManager
 
     public void RequestLoadImage(string url, Image image, LoadFunc<Image> loader)
     {
-        Sprite sprite;
-        if (resourcesCacheSprite.cacheDic.TryGetValue(url.GetHashCode(), out sprite))
-        {
-            image.sprite = sprite;
-            return;
-        }
-        StartLoad(loader, loader(url, image));
+        RequestLoadSprite(url, image, loader);
     }
 
     public void RequestLoadCircleImage(string url, CircleImage image, LoadFunc<CircleImage> loader)
+    {
+        RequestLoadSprite(url, image, loader);
+    }
+
+    // 内存中已有该图片的 Sprite 时直接显示，否则交给加载方法
+    private void RequestLoadSprite<T>(string url, T image, LoadFunc<T> loader) where T : Image
     {
         Sprite sprite;
         if (resourcesCacheSprite.cacheDic.TryGetValue(url.GetHashCode(), out sprite))
