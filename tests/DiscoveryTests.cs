@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.LoginTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -52,10 +53,6 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static string TextAt(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
 
         static int Count(string path, string name)
         {
@@ -81,7 +78,7 @@ namespace BoardGame.Tests
             Tap(Bottom + "/ButtonEncyclopedia");
             Assert.True(session.RunUntil(() => Count(Up + "/Encyclopedia/ScrollRect", "GameItem") == 2));
             Assert.Null(GameObject.Find(Up + "/PK"));
-            Assert.Equal("宝石商人", TextAt(Up + "/Encyclopedia/ScrollRect/GameItem/TextName"));
+            Assert.Equal("宝石商人", Text(session, Up + "/Encyclopedia/ScrollRect/GameItem/TextName"));
             Assert.Equal(new[] { "Textures/Main/baikeOn", "Textures/Main/pkOff" },
                 new[] { "ButtonEncyclopedia", "ButtonPK" }.Select(b => GameObject.Find(Bottom + "/" + b).GetComponent<Image>().sprite.name).ToArray());
             Tap(Up + "/Encyclopedia/FilterGroup/Dropdown");
@@ -93,9 +90,9 @@ namespace BoardGame.Tests
             Tap(Bottom + "/ButtonInfo");
             const string content = Up + "/Info/ScrollRect/Viewport/Content";
             Assert.True(session.RunUntil(() => GameObject.Find(content + "/Ads(Clone)/Ad2") != null));
-            Assert.Equal(new[] { "上新", "礼包" }, new[] { "Ad1", "Ad2" }.Select(a => TextAt(content + "/Ads(Clone)/" + a + "/Text")).ToArray());
-            Assert.Equal("新手攻略", TextAt(content + "/InfoItem0/TextTitle"));
-            Assert.Equal("0条评论", TextAt(content + "/InfoItem1/TextComment"));
+            Assert.Equal(new[] { "上新", "礼包" }, new[] { "Ad1", "Ad2" }.Select(a => Text(session, content + "/Ads(Clone)/" + a + "/Text")).ToArray());
+            Assert.Equal("新手攻略", Text(session, content + "/InfoItem0/TextTitle"));
+            Assert.Equal("0条评论", Text(session, content + "/InfoItem1/TextComment"));
             Assert.Null(GameObject.Find(Up + "/Encyclopedia"));
         }
 
@@ -127,7 +124,7 @@ namespace BoardGame.Tests
         {
             using var session = Open(Games);
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
-            Assert.Equal("12人在玩", TextAt(PKList + "/Content/PKGameItem 1/TextPlayerCount"));
+            Assert.Equal("12人在玩", Text(session, PKList + "/Content/PKGameItem 1/TextPlayerCount"));
             Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "gameType"));
             LogIn(session);
             session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"goldprice\":500,"
@@ -137,7 +134,7 @@ namespace BoardGame.Tests
             Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg") != null));
             Assert.Equal("1", Field(session, "encyclopaedia/GetGameUnlockCost", "boardGameId"));
-            Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => TextAt(UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
+            Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => Text(session, UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
             Assert.DoesNotContain("CheckUserInRoomService", session.Services);
             Tap(UIRoot + "/PopWindow/UnlockGameDlg/ButtonCancel");
 
@@ -253,11 +250,11 @@ namespace BoardGame.Tests
             session.RunFor(0.1f);
             Assert.Equal("11", Field(session, "encyclopaedia/GetBoardGameInfo", "boardGameId"));
             Assert.Equal(new[] { "卡卡颂", "解锁", "2-4（推荐3人）" },
-                new[] { "NavigationBar/TextTitle", "ButtonStart/Text", "TextNum" }.Select(p => TextAt(Details + "/" + p)).ToArray());
+                new[] { "NavigationBar/TextTitle", "ButtonStart/Text", "TextNum" }.Select(p => Text(session, Details + "/" + p)).ToArray());
 
             Tap(Details + "/ButtonRule");
             session.RunFor(0.1f);
-            Assert.Equal("规 则 说 明", TextAt(WebView + "/NavBar/TextTitle"));
+            Assert.Equal("规 则 说 明", Text(session, WebView + "/NavBar/TextTitle"));
             Assert.Equal("http://r.example/12.html", GameObject.Find(WebView + "/WebView").GetComponent<WebViewObject>().Url);
             Tap(WebView + "/NavBar/ButtonReturn");
             Tap(Details + "/ButtonVideo");
@@ -271,10 +268,10 @@ namespace BoardGame.Tests
             Tap(Details + "/ButtonRecommend");
             LogIn(session);
             Tap(Details + "/ButtonRecommend");
-            Assert.True(session.RunUntil(() => TextAt(Details + "/ButtonRecommend/Num") == "21"));
+            Assert.True(session.RunUntil(() => Text(session, Details + "/ButtonRecommend/Num") == "21"));
             Tap(Details + "/ButtonNotRecommend");
-            Assert.True(session.RunUntil(() => TextAt(Details + "/ButtonNotRecommend/Num") == "4"));
-            Assert.Equal("20", TextAt(Details + "/ButtonRecommend/Num"));
+            Assert.True(session.RunUntil(() => Text(session, Details + "/ButtonNotRecommend/Num") == "4"));
+            Assert.Equal("20", Text(session, Details + "/ButtonRecommend/Num"));
             Assert.Equal(new[] { "1", "2" }, session.Server.Requests.Where(r => r.Service == "encyclopaedia/RecommendBoardGame")
                 .Select(r => (string)r.Body["recommend"]).ToArray());
         }
@@ -287,7 +284,7 @@ namespace BoardGame.Tests
             using var session = Open(Games);
             session.Answer("SendLouderService", LaunchTests.Empty);
             Tap(Up + "/PK/TopRoot/ButtonTrump");
-            Assert.Equal("2", TextAt(Notification + "/detail/DiamondCount"));
+            Assert.Equal("2", Text(session, Notification + "/detail/DiamondCount"));
             Tap(Notification + "/ButtonSend");
             LogIn(session);
 
@@ -300,11 +297,11 @@ namespace BoardGame.Tests
 
             XMPP.RoomServer.Broadcast("{\"data\":\"{\\\"nickname\\\":\\\"Bob\\\",\\\"msg\\\":\\\"来一局\\\"}\"}");
             Assert.True(session.RunUntil(() => GameObject.Find(Notification + "/ScrollView/Viewport/Content/NotificationItem") != null));
-            Assert.Equal("[Bob]来一局", TextAt(Notification + "/ScrollView/Viewport/Content/NotificationItem"));
-            Assert.Equal("[Bob]来一局", TextAt("/Canvas/LoudspeakerInGame/Text"));
+            Assert.Equal("[Bob]来一局", Text(session, Notification + "/ScrollView/Viewport/Content/NotificationItem"));
+            Assert.Equal("[Bob]来一局", Text(session, "/Canvas/LoudspeakerInGame/Text"));
             Tap(Bottom + "/ButtonInfo");
             Tap(Bottom + "/ButtonPK");
-            Assert.Equal("[Bob]来一局", TextAt(Up + "/PK/TopRoot/Notification/Text"));
+            Assert.Equal("[Bob]来一局", Text(session, Up + "/PK/TopRoot/Notification/Text"));
         }
     }
 }

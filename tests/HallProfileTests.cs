@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -21,10 +22,6 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static string Text(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
 
         // J15, J16: the page shows my profile for this game; a new nickname is sent and shown; return goes back to
         // the room list.
@@ -36,13 +33,13 @@ namespace BoardGame.Tests
             using var session = OpenPersonal(user);
             Assert.Null(GameObject.Find("/Canvas/Hall"));
             Assert.Equal(new[] { "Alice", "35", "1600", "4", "10", "10%", "Lv:2", "无" },
-                new[] { "TextName", "TextExp", "TextStandings", "TextWin", "TextTotal", "TextEscape", "TextLevel", "ButtonTitle/Text" }.Select(t => Text(Info + t)).ToArray());
+                new[] { "TextName", "TextExp", "TextStandings", "TextWin", "TextTotal", "TextEscape", "TextLevel", "ButtonTitle/Text" }.Select(t => Text(session, Info + t)).ToArray());
 
             session.Answer("ModifyNicknameService", LaunchTests.Empty);
             Click(session, Info + "TextName/ButtonChangeName");
             Type(session, "/Canvas/Personal/Nickname/ImageBG/InputField", "Dora");
             Click(session, "/Canvas/Personal/Nickname/ImageBG/ButtonOK");
-            Assert.True(session.RunUntil(() => Text(Info + "TextName") == "Dora"));
+            Assert.True(session.RunUntil(() => Text(session, Info + "TextName") == "Dora"));
             Assert.Equal("Dora", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
             Assert.Null(GameObject.Find("/Canvas/Personal/Nickname"));
 
@@ -61,12 +58,12 @@ namespace BoardGame.Tests
             Click(session, Info + "ButtonTitle");
             const string List = "/Canvas/TitleOption/Loop Vertical Scroll Rect/Content/";
             Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItem 2") != null));
-            Assert.Equal("无", Text(List + "TitleItem 2/Text"));
+            Assert.Equal("无", Text(session, List + "TitleItem 2/Text"));
             Click(session, List + "TitleItem 0");
             Click(session, "/Canvas/TitleOption/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
             Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
-            Assert.Equal("宝石新手", Text(Info + "ButtonTitle/Text"));
+            Assert.Equal("宝石新手", Text(session, Info + "ButtonTitle/Text"));
         }
 
         // J11: music and effects switch off and on, are saved, and the buttons show the saved state when the hall is
@@ -109,7 +106,7 @@ namespace BoardGame.Tests
                 XLPhotos.StandInPhoto = file;
                 Click(session, Info + "ButtonHead");
                 Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ChangeHead") != null));
-                Assert.Contains("<color=#ff0000ff>10</color>", Text("/Canvas/Personal/ChangeHead/TextCost"));
+                Assert.Contains("<color=#ff0000ff>10</color>", Text(session, "/Canvas/Personal/ChangeHead/TextCost"));
                 Click(session, "/Canvas/Personal/ChangeHead/ButtonConfirm");
                 Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
             }
@@ -125,7 +122,7 @@ namespace BoardGame.Tests
             Click(session, Info + "TextGold/ButtonAddGold");
             Type(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/InputField", "3");
             Click(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/ButtonGo");
-            Assert.True(session.RunUntil(() => Text(Info + "TextGold") == "130"));
+            Assert.True(session.RunUntil(() => Text(session, Info + "TextGold") == "130"));
             Assert.Null(GameObject.Find("/Canvas/Personal/StoneExchangeGoldDlg"));
 
             session.Answer("GetChargeInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":6,\"stonenum\":60}]}");
@@ -136,7 +133,7 @@ namespace BoardGame.Tests
             Click(session, "/Canvas/Personal/ImageTip/ButtonZhifubao");
             Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
             Assert.Equal("ORDER-H", XLPay.Pay.Orders.Last().order);
-            Assert.Equal("7", Text(Info + "TextDiamond"));
+            Assert.Equal("7", Text(session, Info + "TextDiamond"));
         }
 
         // J19: a player's head in the rank list opens his profile with his unlocked games; adding him as a friend

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using XLPay;
 using static BoardGame.Tests.LoginTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -21,10 +22,6 @@ namespace BoardGame.Tests
                 .Replace("\"gamedatas\":[]", "\"gamedatas\":[" + Game + "," + Game.Replace("宝石商人", "卡卡城").Replace("\"gameid\":3", "\"gameid\":1") + "]");
         }
 
-        static string Text(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
 
         static Session OpenPersonal(string user)
         {
@@ -43,8 +40,8 @@ namespace BoardGame.Tests
         {
             using var session = OpenPersonal(User(10, 100).Replace("\"nickname\":\"Alice\"", "\"nickname\":\"Alice2\""));
             Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
-            Assert.Equal("Alice2", Text(UserInfo + "/TextName"));
-            Assert.Equal("未获得称号", Text(UserInfo + "/ButtonTitle/Text"));
+            Assert.Equal("Alice2", Text(session, UserInfo + "/TextName"));
+            Assert.Equal("未获得称号", Text(session, UserInfo + "/ButtonTitle/Text"));
             var games = GameObject.Find(Personal + "/Info/ScrollRect/Viewport/Content").GetComponentsInChildren<GameItem>();
             Assert.Equal(new[] { "宝石商人", "卡卡城" }, games.Select(g => g.transform.Find("TextName").GetComponent<Text>().text).ToArray());
             Assert.Equal("战力：1600", games[0].transform.Find("TextStandings").GetComponent<Text>().text);
@@ -62,7 +59,7 @@ namespace BoardGame.Tests
             Tap(UserInfo + "/ButtonDiamond");
             const string Items = UIRoot + "/PopWindow/ImageCharge/Image/ChargeItems/";
             Assert.True(session.RunUntil(() => GameObject.Find(Items + "Item1/TextDiamond")?.GetComponent<Text>().text == "300钻石"));
-            Assert.Equal("¥30元", Text(Items + "Item1/Button/Text"));
+            Assert.Equal("¥30元", Text(session, Items + "Item1/Button/Text"));
             Assert.Null(GameObject.Find(Items + "Item2"));
 
             Tap(Items + "Item1/Button");
@@ -86,7 +83,7 @@ namespace BoardGame.Tests
                 Pay.StandInResult = Pay.PayResult.Cancel;
             }
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/ImageCharge"));
-            Assert.True(session.RunUntil(() => Text(UserInfo + "/TextDiamond") == "310"));
+            Assert.True(session.RunUntil(() => Text(session, UserInfo + "/TextDiamond") == "310"));
         }
 
         // J23: the exchange's checks, then an exchange that refreshes the page and the PK page.
@@ -105,12 +102,12 @@ namespace BoardGame.Tests
             }
             Assert.DoesNotContain("StoneToGoldExchangeService", session.Services);
             Write(Dlg + "/ImageBG/InputField", "5");
-            Assert.Equal("可兑换的金币数：50", Text(Dlg + "/ImageBG/TextNum"));
+            Assert.Equal("可兑换的金币数：50", Text(session, Dlg + "/ImageBG/TextNum"));
             Tap(Dlg + "/ImageBG/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("金币兑换成功")));
             Assert.Equal(5, (int)session.Server.Requests.Last(r => r.Service == "StoneToGoldExchangeService").Body["stonenum"]);
             Assert.Null(GameObject.Find(Dlg));
-            Assert.Equal("150", Text(UserInfo + "/TextGold"));
+            Assert.Equal("150", Text(session, UserInfo + "/TextGold"));
             Assert.Equal(150, NetManager.Instance().userData.gold);
         }
 
@@ -128,7 +125,7 @@ namespace BoardGame.Tests
             Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonSupport");
             const string Support = UIRoot + "/ReUseUI/Support";
             Assert.True(session.RunUntil(() => GameObject.Find(Support + "/Scroll View/Viewport/Content/Item2") != null));
-            Assert.Equal("¥168元", Text(Support + "/Scroll View/Viewport/Content/Item2/Button/Text"));
+            Assert.Equal("¥168元", Text(session, Support + "/Scroll View/Viewport/Content/Item2/Button/Text"));
             Tap(Support + "/Scroll View/Viewport/Content/Item2/ImageBg");
             Tap(Support + "/ImageTipPrefab(Clone)/ImageTip/ButtonZhifubao");
             Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -38,10 +39,6 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static string Text(Session session, string path)
-        {
-            return session.Find(path).GetComponent<Text>().text;
-        }
 
         static bool Sent(int code)
         {

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.LoginTests;
+using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
@@ -30,10 +31,6 @@ namespace BoardGame.Tests
             return session;
         }
 
-        static string TextAt(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
 
         // J36: recent chats (an unsupported message type named so), the friend list grouped by letter, its search.
         [Fact]
@@ -42,7 +39,7 @@ namespace BoardGame.Tests
             using var session = OpenFriends();
             const string Items = ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/";
             Assert.Equal(new[] { "Bob", "来一局？", "Carol", "[暂不支持的消息]" },
-                new[] { "0/TextName", "0/TextLastMessage", "1/TextName", "1/TextLastMessage" }.Select(p => TextAt(Items + "FriendItem " + p)));
+                new[] { "0/TextName", "0/TextLastMessage", "1/TextName", "1/TextLastMessage" }.Select(p => Text(session, Items + "FriendItem " + p)));
             Assert.Null(GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK"));
 
             session.Answer("gangsdk", "GetFriendListFromGameService", Gang("[{\"gameuserid\":\"1004\",\"pinyin\":\"B\",\"nickname\":\"Ben\"},"
@@ -51,7 +48,7 @@ namespace BoardGame.Tests
             const string Groups = FriendList + "/Loop Vertical Scroll Rect/Content/";
             Assert.True(session.RunUntil(() => GameObject.Find(Groups + "FriendTagItem 1") != null));
             Assert.Null(GameObject.Find(ReUseUI + "/Friend"));
-            Assert.Equal("B", TextAt(Groups + "FriendTagItem 0/TiTle/Text"));
+            Assert.Equal("B", Text(session, Groups + "FriendTagItem 0/TiTle/Text"));
             Assert.Equal(2, GameObject.Find(Groups + "FriendTagItem 0").transform.Cast<Transform>().Count(t => t.name == "friendItem(Clone)"));
 
             Tap(FriendList + "/ImageHeader/ButtonSearch");
@@ -62,7 +59,7 @@ namespace BoardGame.Tests
             Write(FriendList + "/ImageHeader/InputField", "Car");
             Tap(FriendList + "/ImageHeader/ButtonSearch");
             Assert.True(session.RunUntil(() => GameObject.Find(Groups + "FriendTagItem 1") == null));
-            Assert.Equal("C", TextAt(Groups + "FriendTagItem 0/TiTle/Text"));
+            Assert.Equal("C", Text(session, Groups + "FriendTagItem 0/TiTle/Text"));
         }
 
         // J36, error paths: an empty chat list says so; a refused request shows the server's message.
@@ -88,7 +85,7 @@ namespace BoardGame.Tests
                 + "{\"messagetype\":1,\"fromgameuserid\":\"1001\",\"fromnickname\":\"Alice\",\"message\":\"等我\"}]"));
             session.Answer("gangsdk", "SendMessageFromGameService", "[" + Gang("null") + "," + Gang("null", 0, "对方已不是你的好友") + "]");
             Assert.True(UnityStandIn.Person.Click(GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 0")));
-            Assert.True(session.RunUntil(() => GameObject.Find(Chat) != null && TextAt(Chat + "/ImageHeader/TextTitle") == "Bob"));
+            Assert.True(session.RunUntil(() => GameObject.Find(Chat) != null && Text(session, Chat + "/ImageHeader/TextTitle") == "Bob"));
             Assert.Null(GameObject.Find(ReUseUI + "/Friend"));
             Assert.Equal("1002", session.Server.Requests.Last().Body["friendid"].ToString());
             string Messages() => string.Join("|", GameObject.Find(Chat + "/ChatList/Viewport/Content").transform.Cast<Transform>()
@@ -135,7 +132,7 @@ namespace BoardGame.Tests
             session.Answer("JoinRoomService", HallTests.Room(2001));
             PushInvite();
             Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/ReceiveInviteDlg") != null));
-            Assert.Equal("Bob", TextAt("/Canvas/ReceiveInviteDlg/TextName"));
+            Assert.Equal("Bob", Text(session, "/Canvas/ReceiveInviteDlg/TextName"));
 
             Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("你没有解锁该游戏，请解锁后加入")));
@@ -207,7 +204,7 @@ namespace BoardGame.Tests
         public void InviteCommunityFriendsIntoMyRoom()
         {
             using var session = OpenInvite("[{\"friendid\":\"g1002\",\"gameuserid\":\"1002\",\"nickname\":\"Bob\"},{\"friendid\":\"g1003\",\"gameuserid\":\"1003\",\"nickname\":\"Carol\"}]");
-            Assert.Equal("Carol", TextAt(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
+            Assert.Equal("Carol", Text(session, Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
             Tap(Invite + "/ButtonInvite");
             Assert.Contains("你还没有选择好友~！", session.Screen());
             Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
@@ -232,7 +229,7 @@ namespace BoardGame.Tests
             Tap(Invite + "/Info/ToggleGroup/ToggleFriend");
             Tap(Invite + "/Info/ToggleGroup/ToggleRecent");
             Assert.True(session.RunUntil(() => GameObject.Find(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1") != null));
-            Assert.Equal("Eve", TextAt(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
+            Assert.Equal("Eve", Text(session, Invite + "/Info/ScrollView/Content/InvitePlayerItem 1/Head/Nickname"));
             Tap(Invite + "/ButtonInvite");
             Assert.Contains("你还没有选择玩家~！", session.Screen());
             Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
@@ -306,7 +303,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Room/PlayerInfoRoot/Seat1/ButtonAvatar");
             Assert.True(session.RunUntil(() => GameObject.Find(Gifts + "GiftItem3") != null));
             Assert.Equal(new[] { "鲜花", "10金币", "跑车", "5钻石" },
-                new[] { "GiftItem1/TextTitle", "GiftItem1/TextCost", "GiftItem3/TextTitle", "GiftItem3/TextCost" }.Select(p => TextAt(Gifts + p)));
+                new[] { "GiftItem1/TextTitle", "GiftItem1/TextCost", "GiftItem3/TextTitle", "GiftItem3/TextCost" }.Select(p => Text(session, Gifts + p)));
             Tap(Gifts + "GiftItem3");
             Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
             Assert.Equal(new[] { "3", "1002", "2001" }, new[] { "giftid", "targetuserid", "roomid" }.Select(f => Field(session, "SendGiftService", f)));
