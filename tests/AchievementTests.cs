@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
@@ -34,7 +35,7 @@ namespace BoardGame.Tests
         {
             Session session = EnterHall();
             session.Answer("GetAllUserAchievement", answer);
-            Click(session, "/Canvas/HallBottom/ButtonAchievement");
+            Tap("/Canvas/HallBottom/ButtonAchievement");
             Assert.True(session.RunUntil(() => session.Find(Cell + "0") != null));
             return session;
         }
@@ -58,7 +59,7 @@ namespace BoardGame.Tests
             Assert.Equal("Prefabs/UI/Image/btnAchievementUndraw", Sprite(session, Cell + "0/ButtonGet"));
 
             session.Answer("ActiveAchievement", LaunchTests.Empty);
-            Click(session, Cell + "0/ButtonGet");
+            Tap(Cell + "0/ButtonGet");
             Assert.True(session.RunUntil(() => session.Screen().Contains("成就奖励领取成功")));
             Assert.Equal(301, (int)session.Server.Requests.Single(r => r.Service == "ActiveAchievement").Body["achievementid"]);
             Assert.True(session.RunUntil(() => session.Find(Cell + "0") != null && Sprite(session, Cell + "0/ButtonGet") == "Prefabs/UI/Image/btnAchievementDrawn"));
@@ -78,10 +79,10 @@ namespace BoardGame.Tests
             Assert.Equal("Prefabs/UI/Image/iconHonor", Sprite(session, Cell + "1/ImageReward"));
             Assert.Equal(296f, session.Find(Cell + "1/ImageProgress/ImageBar").GetComponent<RectTransform>().sizeDelta.x);
 
-            Click(session, Cell + "0/ButtonGet");
+            Tap(Cell + "0/ButtonGet");
             Assert.True(session.RunUntil(() => session.Screen().Contains("请完成后再来领取")));
             session.RunFor(3);
-            Click(session, Cell + "1/ButtonGet");
+            Tap(Cell + "1/ButtonGet");
             session.RunFor(1);
             Assert.DoesNotContain("ActiveAchievement", session.Services);
             Assert.DoesNotContain("请完成后再来领取", session.Screen());

@@ -5,6 +5,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
@@ -18,7 +19,7 @@ namespace BoardGame.Tests
             Session session = EnterHall();
             session.Answer("AdGetCount", "{\"status\":1,\"msg\":\"\",\"data\":" + adCounts + "}");
             session.Answer("JoinRoomService", Room(2001));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
             XMPP.RoomServer.Post("2001", "{\"code\":105,\"fromserver\":true,\"timestamp\":1,\"body\":\"\"}");
             Assert.True(session.RunUntil(() => session.Scene == "Stones" && session.Find("/Canvas/Root") != null));
@@ -46,7 +47,7 @@ namespace BoardGame.Tests
             Advertisement.StandInResult = ShowResult.Skipped;
             try
             {
-                Click(session, Double);
+                Tap(Double);
                 Assert.True(session.RunUntil(() => session.Screen().Contains("检测到跳过播放广告，无法获得奖励")));
             }
             finally
@@ -54,7 +55,7 @@ namespace BoardGame.Tests
                 Advertisement.StandInResult = ShowResult.Finished;
             }
             Assert.DoesNotContain("AdGetStone", session.Services);
-            Click(session, Double);
+            Tap(Double);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/AdReward/Diamond/Text") != null));
             Assert.Equal("钻石：+5", session.Find("/Canvas/Root/AdReward/Diamond/Text").GetComponent<Text>().text);
             Assert.False(session.Find(Double).GetComponent<Button>().interactable);
@@ -68,13 +69,13 @@ namespace BoardGame.Tests
             using var session = WonGame("{\"stonecountlimit\":3,\"stonecount\":0,\"standingscountlimit\":3,\"standingscount\":0}");
             Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/ButtonDouble"));
             session.Answer("ShareRewardService", "{\"status\":1,\"msg\":\"\",\"data\":{\"isreward\":true}}");
-            Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+            Tap("/Canvas/Root/GameOver/Panel/ButtonShare");
             Assert.True(session.RunUntil(() => session.Screen().Contains("分享失败~！")));
             Assert.DoesNotContain("ShareRewardService", session.Services);
             try
             {
                 ShareSDK.StandInClients.Add(PlatformType.WeChat);
-                Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+                Tap("/Canvas/Root/GameOver/Panel/ButtonShare");
                 Assert.True(session.RunUntil(() => session.Screen().Contains("获取奖励成功!")));
             }
             finally
@@ -94,11 +95,11 @@ namespace BoardGame.Tests
             using var session = Dealt();
             session.Answer("GetGiftListService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":2,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10}]}");
             session.Answer("SendGiftService", LaunchTests.Empty);
-            Click(session, "/Canvas/Root/PlayersLayer/Player1");
+            Tap("/Canvas/Root/PlayersLayer/Player1");
             const string Gift = "/Canvas/Root/ImageGift/Panel/Content/GiftItem2";
             Assert.True(session.RunUntil(() => session.Find(Gift) != null));
             Assert.Equal("10金币", session.Find(Gift + "/TextCost").GetComponent<Text>().text);
-            Click(session, Gift);
+            Tap(Gift);
             Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
             Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "SendGiftService").Body["targetuserid"]);
             foreach (var (from, to) in new[] { (1001, 1002), (1002, 1001) })

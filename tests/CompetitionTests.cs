@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
@@ -45,7 +46,7 @@ namespace BoardGame.Tests
         {
             Session session = EnterHall();
             session.Answer("GetRaceListService", Ok + "[" + string.Join(",", races) + "]}");
-            Click(session, "/Canvas/HallBottom/ButtonCompetition");
+            Tap("/Canvas/HallBottom/ButtonCompetition");
             Assert.True(session.RunUntil(() => session.Find(Item + (races.Length - 1)) != null));
             return session;
         }
@@ -70,7 +71,7 @@ namespace BoardGame.Tests
             Assert.Equal("本轮时间已截止", Text(session, Item + "3/TextTime"));
             Assert.Equal("领取奖励", Text(session, Item + "3/ButtonAction/Text"));
 
-            Click(session, Item + "3/ButtonDetail");
+            Tap(Item + "3/ButtonDetail");
             const string Detail = "/Canvas/Competition/Detail Scroll View/Viewport/Content/";
             Assert.Equal("P1002", Text(session, Detail + "Result/ImageBg/Player1/TextName"));
             Assert.Equal("50", Text(session, Detail + "Result/ImageBg/Player2/TextDiamondNum"));
@@ -78,11 +79,11 @@ namespace BoardGame.Tests
             Assert.Equal("亚军奖励: 500金币", Text(session, Detail + "Reward/Text2"));
             Assert.Contains("[颁奖] 开始时间: 2025/12/01 08:00:00", Text(session, Detail + "Arrange/Text"));
             Assert.Equal("三局两胜", Text(session, Detail + "Rule/Text"));
-            Click(session, "/Canvas/Competition/ImageTitleBg/ButtonReturn");
+            Tap("/Canvas/Competition/ImageTitleBg/ButtonReturn");
             Assert.Null(session.Find("/Canvas/Competition/Detail Scroll View"));
             Assert.NotNull(session.Find("/Canvas/Competition"));
 
-            Click(session, "/Canvas/Competition/ImageTitleBg/ButtonReturn");
+            Tap("/Canvas/Competition/ImageTitleBg/ButtonReturn");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null));
             Assert.Null(session.Find("/Canvas/Competition"));
         }
@@ -97,7 +98,7 @@ namespace BoardGame.Tests
             Assert.Equal("比赛进度：赛事准备中", Text(session, Item + "0/TextProcess"));
             Assert.False(session.Find(Item + "0/ButtonAction").GetComponent<Button>().interactable);
             Assert.False(Person.Click(session.Find(Item + "0/ButtonAction")));
-            Click(session, Item + "0/ButtonDetail");
+            Tap(Item + "0/ButtonDetail");
             Assert.Null(session.Find("/Canvas/Competition/Detail Scroll View/Viewport/Content/Result"));
 
             Assert.True(Person.Drag(session.Find("/Canvas/Competition/Loop Vertical Scroll Rect"), -100));
@@ -109,10 +110,10 @@ namespace BoardGame.Tests
         public void SignUpAsksForTheFeeThenSignsUp()
         {
             using var session = OpenCompetitions(Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5));
-            Click(session, Item + "0/ButtonAction");
+            Tap(Item + "0/ButtonAction");
             Assert.Equal("需要花费5钻石，确定报名？", Text(session, "/Canvas/Competition/AskSignUp/TextContent"));
             session.Answer("SignUpRaceService", Ok + Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5, me: "已报名") + "}");
-            Click(session, "/Canvas/Competition/AskSignUp/ButtonConfirm");
+            Tap("/Canvas/Competition/AskSignUp/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("报名成功")));
             Assert.True(session.RunUntil(() => session.Find(Item + "0") != null && Text(session, Item + "0/TextMyStatus") == "我的状态：已报名"));
             var signUp = session.Server.Requests.Single(r => r.Service == "SignUpRaceService").Body;
@@ -127,15 +128,15 @@ namespace BoardGame.Tests
         public void SignUpFeeDecidesTheCurrencyAndARefusalIsShown()
         {
             using var session = OpenCompetitions(Race(501, 0, In(TimeSpan.FromDays(1)), gold: 100), Race(502, 0, In(TimeSpan.FromDays(1))));
-            Click(session, Item + "1/ButtonAction");
+            Tap(Item + "1/ButtonAction");
             Assert.Equal("不需要花费任何钻石、金币，确定报名？", Text(session, "/Canvas/Competition/AskSignUp/TextContent"));
-            Click(session, "/Canvas/Competition/AskSignUp/ButtonCancel");
+            Tap("/Canvas/Competition/AskSignUp/ButtonCancel");
             Assert.Null(session.Find("/Canvas/Competition/AskSignUp"));
 
-            Click(session, Item + "0/ButtonAction");
+            Tap(Item + "0/ButtonAction");
             Assert.Equal("需要花费100金币，确定报名？", Text(session, "/Canvas/Competition/AskSignUp/TextContent"));
             session.Answer("SignUpRaceService", "{\"status\":0,\"msg\":\"金币不足，报名失败\",\"data\":null}");
-            Click(session, "/Canvas/Competition/AskSignUp/ButtonConfirm");
+            Tap("/Canvas/Competition/AskSignUp/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("金币不足，报名失败")));
             Assert.Equal(1, (int)session.Server.Requests.Single(r => r.Service == "SignUpRaceService").Body["costtype"]);
             Assert.Equal("我的状态：未参赛", Text(session, Item + "0/TextMyStatus"));
@@ -153,7 +154,7 @@ namespace BoardGame.Tests
             session.Answer("GetRaceGroupService", Ok + "[{\"groupid\":1,\"groupname\":\"A组\",\"isend\":false,\"raceteams\":[" + Team(0, 1, Player(1001, "Alice")) + ","
                 + Team(0, 0, Player(1002, "Bob")) + "]},{\"groupid\":2,\"groupname\":\"B组\",\"isend\":true,\"raceteams\":[" + Team(0, 1, Player(1003, "Carol")) + ","
                 + Team(1, 2, Player(1004, "Dave")) + "]}]}");
-            Click(session, Item + "0/ButtonSchedule");
+            Tap(Item + "0/ButtonSchedule");
             const string Group = "/Canvas/Competition/Schedule/Loop Vertical Scroll Rect/Content/CompetitionSubScheduleItem ";
             Assert.True(session.RunUntil(() => session.Find(Group + "1") != null));
             Assert.Equal(502, (int)session.Server.Requests.Single(r => r.Service == "GetRaceGroupService").Body["raceid"]);
@@ -163,11 +164,11 @@ namespace BoardGame.Tests
             Assert.Equal("1:2", Text(session, Group + "1/TextScore"));
             Assert.Equal("Prefabs/UI/Image/competitionLose", session.Find(Group + "1/ImageResult1").GetComponent<Image>().sprite.name);
             Assert.Equal("Prefabs/UI/Image/competitionWin", session.Find(Group + "1/ImageResult2").GetComponent<Image>().sprite.name);
-            Click(session, "/Canvas/Competition/ImageTitleBg/ButtonReturn");
+            Tap("/Canvas/Competition/ImageTitleBg/ButtonReturn");
             Assert.Null(session.Find("/Canvas/Competition/Schedule"));
 
             session.Answer("GetRaceGroupService", Ok + "[]}");
-            Click(session, Item + "0/ButtonSchedule");
+            Tap(Item + "0/ButtonSchedule");
             Assert.True(session.RunUntil(() => session.Screen().Contains("等待其他选手报名中，当前对阵未安排")));
         }
 
@@ -179,7 +180,7 @@ namespace BoardGame.Tests
             using var session = OpenCompetitions(Race(502, 1, In(TimeSpan.FromDays(1)), me: "比赛中"));
             session.Answer("StartRaceService", Ok + "{\"roomid\":2101}}");
             session.Answer("JoinRoomService", Room(2101));
-            Click(session, Item + "0/ButtonAction");
+            Tap(Item + "0/ButtonAction");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2101") && session.Find("/Canvas/Room") != null));
             Assert.Equal(502, (int)session.Server.Requests.Single(r => r.Service == "StartRaceService").Body["raceid"]);
             Assert.Equal(2101, (int)session.Server.Requests.Last(r => r.Service == "JoinRoomService").Body["roomid"]);
@@ -205,13 +206,13 @@ namespace BoardGame.Tests
             using var session = OpenCompetitions(Race(503, 1, In(TimeSpan.FromDays(1))));
             session.Answer("GetRaceRoomListService", Ok + "{\"page\":1,\"total\":1,\"custom\":null,\"content\":[{\"roomid\":2102,\"title\":\"决赛\","
                 + "\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gamemode\":0,\"teammode\":0}]}}");
-            Click(session, Item + "0/ButtonAction");
+            Tap(Item + "0/ButtonAction");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null
                 && Text(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0/TextTitle") == "决赛"));
             Assert.Equal(0, (int)session.Server.Requests.Single(r => r.Service == "GetRaceRoomListService").Body["roomclassid"]);
 
             session.Answer("JoinRoomService", Room(2102).Replace("\"status\":0", "\"status\":1"));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             Assert.True(session.RunUntil(() => session.Scene == "Switch"));
             Assert.Contains("2102", XMPP.RoomServer.JoinedRooms);
             Assert.True(NetManager.Instance().userData.competitionMode);
@@ -223,7 +224,7 @@ namespace BoardGame.Tests
         {
             using var session = OpenCompetitions(Race(504, 2, Past, me: "亚军", placed: new[] { 1002, 1001 }));
             session.Answer("GetRaceRewardService", LaunchTests.Empty);
-            Click(session, Item + "0/ButtonAction");
+            Tap(Item + "0/ButtonAction");
             Assert.True(session.RunUntil(() => session.Screen().Contains("成功领取奖励")));
             var claim = session.Server.Requests.Single(r => r.Service == "GetRaceRewardService").Body;
             Assert.Equal(504, (int)claim["raceid"]);
@@ -250,7 +251,7 @@ namespace BoardGame.Tests
             Session session = EnterHall();
             Device.PressKey(KeyCode.Escape);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/ConfirmDlg") != null));
-            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
+            Tap("/Canvas/ConfirmDlg/ButtonOK");
             Assert.True(session.RunUntil(() => session.Scene == "Login" && session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK") != null));
             return session;
         }
@@ -262,7 +263,7 @@ namespace BoardGame.Tests
         {
             using var session = OpenMenu();
             session.Answer("GetRaceListService", Ok + "[" + Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5) + "]}");
-            Click(session, "/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonCompetition");
+            Tap("/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonCompetition");
             const string Page = "/Canvas/UIRoot/ReUseUI/Competition";
             Assert.True(session.RunUntil(() => session.Find(Page + "/Loop Vertical Scroll Rect/Content/CompetitionItem 0") != null));
             Assert.Equal(2, session.Services.Count(s => s == "CheckUserInRoomService"));

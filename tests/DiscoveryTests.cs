@@ -117,8 +117,8 @@ namespace BoardGame.Tests
             Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "page"));
         }
 
-        // J30: the PK list shows the online games; for a user who logged in, a locked game offers its unlock at the
-        // server's prices, an unlocked one checks for a running game and enters the hall.
+        // J30: the PK list shows the online games; for a user who logged in, an unlocked one checks for a running game
+        // and enters the hall (a locked one: UnlockALockedGameThenEnterItsHall).
         [Fact]
         public void PKListUnlocksOrStartsAGame()
         {
@@ -127,17 +127,8 @@ namespace BoardGame.Tests
             Assert.Equal("12人在玩", Text(session, PKList + "/Content/PKGameItem 1/TextPlayerCount"));
             Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "gameType"));
             LogIn(session);
-            session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"goldprice\":500,"
-                + "\"stoneprice\":50,\"golddiscount\":0.8,\"stonediscount\":1,\"discountcontent\":\"八折\"}}");
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
-
-            Tap(PKList + "/Content/PKGameItem 1");
-            Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg") != null));
-            Assert.Equal("1", Field(session, "encyclopaedia/GetGameUnlockCost", "boardGameId"));
-            Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => Text(session, UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
-            Assert.DoesNotContain("CheckUserInRoomService", session.Services);
-            Tap(UIRoot + "/PopWindow/UnlockGameDlg/ButtonCancel");
-
+            session.RunFor(0.5f);
             Tap(PKList + "/Content/PKGameItem 0");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Equal(3, NetManager.Instance().userData.DescribeData.gameLaunchId);
@@ -157,6 +148,8 @@ namespace BoardGame.Tests
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
             Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg") != null));
+            Assert.Equal("1", Field(session, "encyclopaedia/GetGameUnlockCost", "boardGameId"));
+            Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => Text(session, UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
             Tap(UIRoot + "/PopWindow/UnlockGameDlg/StoneOriginButton");
             Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
             Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "BuyGameService").Body["buytype"]);

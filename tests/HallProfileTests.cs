@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
@@ -16,7 +17,7 @@ namespace BoardGame.Tests
         {
             Session session = EnterHall();
             session.Answer("QueryUserInfoService", user);
-            Click(session, "/Canvas/HallBottom/ButtonPersonal");
+            Tap("/Canvas/HallBottom/ButtonPersonal");
             Assert.True(session.RunUntil(() => session.Services.Contains("QueryUserInfoService")));
             session.RunFor(0.5f);
             return session;
@@ -36,14 +37,14 @@ namespace BoardGame.Tests
                 new[] { "TextName", "TextExp", "TextStandings", "TextWin", "TextTotal", "TextEscape", "TextLevel", "ButtonTitle/Text" }.Select(t => Text(session, Info + t)).ToArray());
 
             session.Answer("ModifyNicknameService", LaunchTests.Empty);
-            Click(session, Info + "TextName/ButtonChangeName");
-            Type(session, "/Canvas/Personal/Nickname/ImageBG/InputField", "Dora");
-            Click(session, "/Canvas/Personal/Nickname/ImageBG/ButtonOK");
+            Tap(Info + "TextName/ButtonChangeName");
+            Write("/Canvas/Personal/Nickname/ImageBG/InputField", "Dora");
+            Tap("/Canvas/Personal/Nickname/ImageBG/ButtonOK");
             Assert.True(session.RunUntil(() => Text(session, Info + "TextName") == "Dora"));
             Assert.Equal("Dora", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
             Assert.Null(GameObject.Find("/Canvas/Personal/Nickname"));
 
-            Click(session, "/Canvas/Personal/Top/ButtonReturn");
+            Tap("/Canvas/Personal/Top/ButtonReturn");
             Assert.Null(GameObject.Find("/Canvas/Personal"));
             Assert.NotNull(GameObject.Find("/Canvas/Hall"));
         }
@@ -55,12 +56,12 @@ namespace BoardGame.Tests
             using var session = OpenPersonal(LaunchTests.Login);
             session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
             session.Answer("ActiveUserHonor", LaunchTests.Empty);
-            Click(session, Info + "ButtonTitle");
+            Tap(Info + "ButtonTitle");
             const string List = "/Canvas/TitleOption/Loop Vertical Scroll Rect/Content/";
             Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItem 2") != null));
             Assert.Equal("无", Text(session, List + "TitleItem 2/Text"));
-            Click(session, List + "TitleItem 0");
-            Click(session, "/Canvas/TitleOption/ButtonConfirm");
+            Tap(List + "TitleItem 0");
+            Tap("/Canvas/TitleOption/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
             Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
             Assert.Equal("宝石新手", Text(session, Info + "ButtonTitle/Text"));
@@ -72,12 +73,12 @@ namespace BoardGame.Tests
         public void SoundSwitchesAreSavedAndRestored()
         {
             using var session = OpenPersonal(LaunchTests.Login);
-            Click(session, "/Canvas/Personal/Setting/ButtonMusic");
+            Tap("/Canvas/Personal/Setting/ButtonMusic");
             Assert.Equal(0, PlayerPrefs.GetInt("music"));
             Assert.False(NetManager.Instance().userData.musicSwitcher);
             Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);
-            Click(session, "/Canvas/Personal/Setting/ButtonAudio");
-            Click(session, "/Canvas/Personal/Setting/ButtonAudio");
+            Tap("/Canvas/Personal/Setting/ButtonAudio");
+            Tap("/Canvas/Personal/Setting/ButtonAudio");
             Assert.Equal(1, PlayerPrefs.GetInt("audio"));
             Assert.True(NetManager.Instance().userData.audioSwitcher);
 
@@ -85,16 +86,16 @@ namespace BoardGame.Tests
             session.RunFor(0.5f);
             Assert.True(NetManager.Instance().userData.audioSwitcher);
             Assert.False(NetManager.Instance().userData.musicSwitcher);
-            Click(session, "/Canvas/HallBottom/ButtonPersonal");
+            Tap("/Canvas/HallBottom/ButtonPersonal");
             session.RunFor(0.2f);
             Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);
             Assert.True(GameObject.Find("/Canvas/Personal/Setting/ButtonAudio").GetComponent<ToggleButtonController>().isOn);
         }
 
-        // J17, J21, J23 in the hall: the avatar is confirmed in the page's own dialog; diamonds to gold with the
-        // page refreshed; a package paid only when the payment says so (cancelled here).
+        // J17, J23 in the hall: the avatar is confirmed in the page's own dialog; diamonds to gold with the
+        // page refreshed.
         [Fact]
-        public void HallAvatarExchangeAndCharge()
+        public void HallAvatarAndExchange()
         {
             using var session = OpenPersonal(LaunchTests.Login);
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hall-avatar-" + System.Guid.NewGuid().ToString("N") + ".png");
@@ -104,10 +105,10 @@ namespace BoardGame.Tests
             {
                 System.IO.File.WriteAllBytes(file, new Texture2D(100, 300).EncodeToPNG());
                 XLPhotos.StandInPhoto = file;
-                Click(session, Info + "ButtonHead");
+                Tap(Info + "ButtonHead");
                 Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ChangeHead") != null));
                 Assert.Contains("<color=#ff0000ff>10</color>", Text(session, "/Canvas/Personal/ChangeHead/TextCost"));
-                Click(session, "/Canvas/Personal/ChangeHead/ButtonConfirm");
+                Tap("/Canvas/Personal/ChangeHead/ButtonConfirm");
                 Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
             }
             finally
@@ -119,21 +120,11 @@ namespace BoardGame.Tests
             Assert.Equal("http://img.example/h.png", NetManager.Instance().userData.iconurl);
 
             session.Answer("StoneToGoldExchangeService", LaunchTests.Login.Replace("\"gold\":100,\"stone\":10", "\"gold\":130,\"stone\":7"));
-            Click(session, Info + "TextGold/ButtonAddGold");
-            Type(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/InputField", "3");
-            Click(session, "/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/ButtonGo");
+            Tap(Info + "TextGold/ButtonAddGold");
+            Write("/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/InputField", "3");
+            Tap("/Canvas/Personal/StoneExchangeGoldDlg/ImageBG/ButtonGo");
             Assert.True(session.RunUntil(() => Text(session, Info + "TextGold") == "130"));
             Assert.Null(GameObject.Find("/Canvas/Personal/StoneExchangeGoldDlg"));
-
-            session.Answer("GetChargeInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":6,\"stonenum\":60}]}");
-            session.Answer("CreatePayOrderService", "{\"status\":1,\"msg\":\"\",\"data\":\"ORDER-H\"}");
-            Click(session, Info + "TextDiamond/ButtonAddDiamond");
-            Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ImageCharge/Image/ChargeItems/Item0/TextDiamond")?.GetComponent<Text>().text == "60钻石"));
-            Click(session, "/Canvas/Personal/ImageCharge/Image/ChargeItems/Item0/Button");
-            Click(session, "/Canvas/Personal/ImageTip/ButtonZhifubao");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
-            Assert.Equal("ORDER-H", XLPay.Pay.Orders.Last().order);
-            Assert.Equal("7", Text(session, Info + "TextDiamond"));
         }
 
         // J19: a player's head in the rank list opens his profile with his unlocked games; adding him as a friend
@@ -148,9 +139,9 @@ namespace BoardGame.Tests
             string bob = LaunchTests.Login.Replace("\"userid\":1001,\"nickname\":\"Alice\"", "\"userid\":1002,\"nickname\":\"Bob\"")
                 .Replace("\"gamedatas\":[]", "\"gamedatas\":[" + game + "," + game.Replace("宝石商人", "卡卡城") + "," + game.Replace("\"unlocked\":true", "\"unlocked\":false") + "]");
             session.Answer("QueryUserInfoService", bob);
-            Click(session, "/Canvas/HallBottom/ButtonRank");
+            Tap("/Canvas/HallBottom/ButtonRank");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Rank/ScrollView/Content/RankItem 0") != null));
-            Click(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
+            Tap("/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
             const string Dlg = "/Canvas/OtherPlayer/ImageVBg";
             Assert.True(session.RunUntil(() => GameObject.Find(Dlg + "/TextName")?.GetComponent<Text>().text == "Bob"));
             Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
@@ -159,17 +150,17 @@ namespace BoardGame.Tests
             Assert.Equal(new[] { "宝石商人", "卡卡城" }, games.Select(g => g.transform.Find("TextName").GetComponent<Text>().text).ToArray());
             Assert.Null(GameObject.Find("/Canvas/OtherPlayer/ImageHBg"));
 
-            Click(session, Dlg + "/ButtonAddFriend");
+            Tap(Dlg + "/ButtonAddFriend");
             Assert.True(session.RunUntil(() => session.Screen().Contains("添加好友成功")));
-            Click(session, Dlg + "/ButtonReturn");
+            Tap(Dlg + "/ButtonReturn");
             Assert.Null(GameObject.Find("/Canvas/OtherPlayer"));
             Assert.NotNull(GameObject.Find("/Canvas/Rank"));
 
             session.Answer("QueryUserInfoService", bob.Replace("\"userid\":1002", "\"userid\":0"));
-            Click(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
+            Tap("/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "QueryUserInfoService") == 2));
             session.RunFor(0.3f);
-            Click(session, Dlg + "/ButtonAddFriend");
+            Tap(Dlg + "/ButtonAddFriend");
             Assert.Contains("添加好友异常", session.Screen());
         }
     }

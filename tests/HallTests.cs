@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
@@ -58,16 +59,6 @@ namespace BoardGame.Tests
             return session;
         }
 
-        internal static void Click(Session session, string path)
-        {
-            Assert.True(Person.Click(session.Find(path)), path);
-        }
-
-        internal static void Type(Session session, string path, string text)
-        {
-            Assert.True(Person.Type(session.Find(path), text), path);
-        }
-
         // The room panel is shown with the members the room server posts.
         internal static void AssertInRoom(Session session, int roomid)
         {
@@ -93,12 +84,12 @@ namespace BoardGame.Tests
             Assert.NotNull(session.Find("/Canvas/HallBottom/ButtonAchievement/ImageRedDot"));
 
             session.Answer("GetRoomListService", Rooms(2, 20, 19, 2));
-            Click(session, "/Canvas/Hall/ButtonNextPage");
+            Tap("/Canvas/Hall/ButtonNextPage");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 19") != null));
             Assert.Equal("房间20", session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 19/TextTitle").GetComponent<Text>().text);
             Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "GetRoomListService").Body["page"]);
 
-            Click(session, "/Canvas/Hall/ButtonNextPage");
+            Tap("/Canvas/Hall/ButtonNextPage");
             Assert.True(session.RunUntil(() => session.Screen().Contains("没有更多房间了")));
             Assert.Equal(2, session.Services.Count(s => s == "GetRoomListService"));
         }
@@ -109,7 +100,7 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             session.Answer("JoinRoomService", Room(2001));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
 
             AssertInRoom(session, 2001);
             var join = session.Server.Requests.Single(r => r.Service == "JoinRoomService").Body;
@@ -124,11 +115,11 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             session.Answer("JoinRoomService", "{\"status\":0,\"msg\":\"房间密码错误\",\"data\":null}");
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 1");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 1");
             Assert.NotNull(session.Find("/Canvas/Hall/AskInputPwd"));
             Assert.DoesNotContain("JoinRoomService", session.Services);
-            Type(session, "/Canvas/Hall/AskInputPwd/InputField", "000");
-            Click(session, "/Canvas/Hall/AskInputPwd/ButtonSure");
+            Write("/Canvas/Hall/AskInputPwd/InputField", "000");
+            Tap("/Canvas/Hall/AskInputPwd/ButtonSure");
 
             Assert.True(session.RunUntil(() => session.Screen().Contains("房间密码错误")));
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetRoomListService") == 2));
@@ -136,15 +127,15 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Hall/AskInputPwd"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
 
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 1");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 1");
             Assert.True(session.RunUntil(() => session.Screen().Contains("进出房间速度过快，请稍等再进")));
             Assert.Null(session.Find("/Canvas/Hall/AskInputPwd"));
 
             session.RunFor(2.5f);
             session.Answer("JoinRoomService", Room(2002));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 1");
-            Type(session, "/Canvas/Hall/AskInputPwd/InputField", "1");
-            Click(session, "/Canvas/Hall/AskInputPwd/ButtonSure");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 1");
+            Write("/Canvas/Hall/AskInputPwd/InputField", "1");
+            Tap("/Canvas/Hall/AskInputPwd/ButtonSure");
             AssertInRoom(session, 2002);
             Assert.Equal("1", (string)session.Server.Requests.Last(r => r.Service == "JoinRoomService").Body["password"]);
         }
@@ -154,22 +145,22 @@ namespace BoardGame.Tests
         public void CreateRoomChecksTheNameThenCreatesAndJoins()
         {
             using var session = EnterHall();
-            Click(session, "/Canvas/Hall/ButtonCreateRoom");
+            Tap("/Canvas/Hall/ButtonCreateRoom");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/CreateRoom") != null));
             Assert.Equal("创建房间需消耗  <color=#0098d7ff>0</color>", session.Find("/Canvas/CreateRoom/ImageBG/subRoot/TextCost").GetComponent<Text>().text);
             Assert.Equal("5", session.Find("/Canvas/CreateRoom/ImageBG/subRoot/ImageDiamond/Text").GetComponent<Text>().text);
 
-            Click(session, "/Canvas/CreateRoom/ImageBG/ButtonCreate");
+            Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
             Assert.True(session.RunUntil(() => session.Screen().Contains("房间名字不可为空")));
-            Type(session, "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "一二三四五六七八");
-            Click(session, "/Canvas/CreateRoom/ImageBG/ButtonCreate");
+            Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "一二三四五六七八");
+            Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
             Assert.True(session.RunUntil(() => session.Screen().Contains("房间名字不得大于7个字")));
             Assert.DoesNotContain("CreateRoomService", session.Services);
 
             session.Answer("CreateRoomService", Room(2004));
-            Type(session, "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "房间4");
-            Type(session, "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd", "pw");
-            Click(session, "/Canvas/CreateRoom/ImageBG/ButtonCreate");
+            Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "房间4");
+            Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd", "pw");
+            Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
             AssertInRoom(session, 2004);
             Assert.Null(session.Find("/Canvas/CreateRoom"));
             var create = session.Server.Requests.Single(r => r.Service == "CreateRoomService").Body;
@@ -185,7 +176,7 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             session.Answer("FastJoinRoomService", Room(2007));
-            Click(session, "/Canvas/Hall/ButtonFastJoin");
+            Tap("/Canvas/Hall/ButtonFastJoin");
             AssertInRoom(session, 2007);
             Assert.Contains("FastJoinRoomService", session.Services);
         }
@@ -212,7 +203,7 @@ namespace BoardGame.Tests
             using var session = EnterHall();
             Device.PressKey(KeyCode.Escape);
             Assert.True(session.RunUntil(() => session.Screen().Contains("确定要退出游戏吗？")));
-            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
+            Tap("/Canvas/ConfirmDlg/ButtonOK");
             Assert.True(session.RunUntil(() => session.Scene == "Login"));
             session.Answer("CheckUserInRoomService", Room(2008, 1));
             session.Answer("JoinRoomService", Room(2008, 1));
@@ -220,7 +211,7 @@ namespace BoardGame.Tests
 
             Assert.True(session.RunUntil(() => session.Find("/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg") != null));
             Assert.Contains("卡卡城", session.Screen());
-            Click(session, "/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg/ButtonEnter");
+            Tap("/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg/ButtonEnter");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2008")));
             Assert.Equal(2008, (int)session.Server.Requests.Single(r => r.Service == "JoinRoomService").Body["roomid"]);
             Assert.Equal(1, NetManager.Instance().userData.gameid);

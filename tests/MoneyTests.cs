@@ -23,7 +23,7 @@ namespace BoardGame.Tests
         }
 
 
-        static Session OpenPersonal(string user)
+        internal static Session OpenPersonal(string user)
         {
             var session = OpenLogin();
             session.Answer("QueryUserInfoService", user);

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using cn.sharesdk.unity3d;
 using static BoardGame.Tests.LoginTests;
+using static BoardGame.Tests.MoneyTests;
 
 namespace BoardGame.Tests
 {
@@ -12,22 +13,12 @@ namespace BoardGame.Tests
     {
         const string UserInfo = UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ImageBG/UserInfo";
 
-        static Session OpenPersonal(int diamonds)
-        {
-            var session = OpenLogin();
-            session.Answer("QueryUserInfoService", LaunchTests.Login.Replace("\"stone\":10", "\"stone\":" + diamonds));
-            LogIn(session);
-            Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");
-            Assert.True(session.RunUntil(() => GameObject.Find(UserInfo + "/ButtonTitle") != null));
-            return session;
-        }
-
         // J16: the price comes from the system config and is checked against my diamonds; an empty name is refused;
         // a changed name is shown on the page.
         [Fact]
         public void NicknameChangeChecksNameAndPrice()
         {
-            using var session = OpenPersonal(5);
+            using var session = OpenPersonal(LaunchTests.Login.Replace("\"stone\":10", "\"stone\":5"));
             session.Answer("ModifyNicknameService", LaunchTests.Empty);
             const string Dlg = UIRoot + "/PopWindow/NicknameChange";
             Tap(UserInfo + "/TextName/Button");
@@ -51,7 +42,7 @@ namespace BoardGame.Tests
         [Fact]
         public void ChooseATitle()
         {
-            using var session = OpenPersonal(10);
+            using var session = OpenPersonal(LaunchTests.Login);
             session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
             session.Answer("ActiveUserHonor", LaunchTests.Empty);
             const string List = UIRoot + "/PopWindow/SetTitleDlg/ImageBG/Loop Vertical Scroll Rect/Content/";
@@ -110,7 +101,7 @@ namespace BoardGame.Tests
         [Fact]
         public void ChangeMyAvatar()
         {
-            using var session = OpenPersonal(10);
+            using var session = OpenPersonal(LaunchTests.Login);
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "avatar-" + System.Guid.NewGuid().ToString("N") + ".png");
             const string Dlg = UIRoot + "/PopWindow/ConfirmChangeAvatar";
             try

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
@@ -32,7 +33,7 @@ namespace BoardGame.Tests
         // The page's return button leaves it for the hall with its bottom bar.
         internal static void ReturnToHall(Session session, string page, string button)
         {
-            Click(session, page + button);
+            Tap(page + button);
             Assert.Null(session.Find(page));
             Assert.NotNull(session.Find("/Canvas/Hall"));
             Assert.NotNull(session.Find("/Canvas/HallBottom"));
@@ -50,7 +51,7 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             session.Answer("GetGameSortedListService", Ranks(3, 1002, 1001, 1003, 1004));
-            Click(session, "/Canvas/HallBottom/ButtonRank");
+            Tap("/Canvas/HallBottom/ButtonRank");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Rank/ScrollView/Content/RankItem 3") != null));
             Assert.Equal(1, Asked(session, 3));
             Assert.Null(session.Find("/Canvas/Hall"));
@@ -73,20 +74,20 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             session.Answer("GetGameSortedListService", Ranks(3, 1001));
-            Click(session, "/Canvas/HallBottom/ButtonRank");
+            Tap("/Canvas/HallBottom/ButtonRank");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Rank/ScrollView/Content/RankItem 0") != null));
 
             session.Answer("GetGameSortedListService", Ranks(1, 1003, 1002));
-            Click(session, "/Canvas/Rank/ImageTop/ButtonMeili");
+            Tap("/Canvas/Rank/ImageTop/ButtonMeili");
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Rank/ImageBg/TextInfo") == "自己的排名: 未上榜"));
             Assert.Equal("魅力:1900", Text(session, "/Canvas/Rank/ScrollView/Content/RankItem 1/TextScore"));
 
             session.Answer("GetGameSortedListService", Ranks(2, 1004, 1003, 1001));
-            Click(session, "/Canvas/Rank/ImageTop/ButtonScore");
+            Tap("/Canvas/Rank/ImageTop/ButtonScore");
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Rank/ImageBg/TextInfo") == "自己的排名: 3"));
             Assert.Equal("积分:2000", Text(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/TextScore"));
 
-            Click(session, "/Canvas/Rank/ImageTop/ButtonMeili");
+            Tap("/Canvas/Rank/ImageTop/ButtonMeili");
             Assert.Equal("P1003", Text(session, "/Canvas/Rank/ScrollView/Content/RankItem 0/TextName"));
             Assert.Equal("自己的排名: 未上榜", Text(session, "/Canvas/Rank/ImageBg/TextInfo"));
             session.RunFor(1);
@@ -102,7 +103,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null));
             Assert.NotNull(session.Find("/Canvas/ConfirmShowRankList"));
             session.Answer("GetGameSortedListService", Ranks(3, 1002, 1001));
-            Click(session, "/Canvas/ConfirmShowRankList/ButtonConfirm");
+            Tap("/Canvas/ConfirmShowRankList/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Rank/ScrollView/Content/RankItem 1") != null));
             Assert.Null(session.Find("/Canvas/ConfirmShowRankList"));
             Assert.Null(session.Find("/Canvas/Hall"));
@@ -118,7 +119,7 @@ namespace BoardGame.Tests
             using (var session = FirstVisit(LaunchTests.Empty))
             {
                 Assert.True(session.RunUntil(() => session.Find("/Canvas/ConfirmShowRankList") != null));
-                Click(session, "/Canvas/ConfirmShowRankList/ButtonCancel");
+                Tap("/Canvas/ConfirmShowRankList/ButtonCancel");
                 Assert.Null(session.Find("/Canvas/ConfirmShowRankList"));
                 Assert.NotNull(session.Find("/Canvas/Hall"));
                 session.RunFor(1);
@@ -151,8 +152,8 @@ namespace BoardGame.Tests
 
             session.Answer("GetRoomListService", rooms.Replace("LIGHT", "true"));
             session.Answer("GetAllUserAchievement", "{\"status\":1,\"msg\":\"\",\"data\":[]}");
-            Click(session, "/Canvas/HallBottom/ButtonAchievement");
-            Click(session, "/Canvas/Achievement/Top/ButtonReturn");
+            Tap("/Canvas/HallBottom/ButtonAchievement");
+            Tap("/Canvas/Achievement/Top/ButtonReturn");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/HallBottom/ButtonAchievement/ImageRedDot") != null));
         }
     }

@@ -5,6 +5,7 @@ using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 using static BoardGame.Tests.StonesTests;
 
@@ -43,7 +44,7 @@ namespace BoardGame.Tests
             session.Answer("GetUserGameRecordService", "[" + Ok + "[" + string.Join(",", Enumerable.Range(1, 10).Select(i => Record(i, i == 2, i != 3)))
                 + "]}," + Ok + "[" + Record(11) + "]}]");
             session.Answer("static/assets.gamehost.example", "gamereport/1", ReplayFile());
-            Click(session, "/Canvas/Personal/ButtonRecordInfo");
+            Tap("/Canvas/Personal/ButtonRecordInfo");
             Assert.True(session.RunUntil(() => session.Find(Item + "/TextDate") != null));
             return session;
         }
@@ -73,17 +74,17 @@ namespace BoardGame.Tests
 
             Assert.True(Person.Click(items.GetChild(0).Find("ButtonStore").gameObject));
             Assert.Equal("收藏此录像需要花费5钻石", Text(session, Page + "AskDlg/TextContent"));
-            Click(session, Page + "AskDlg/ButtonConfirm");
+            Tap(Page + "AskDlg/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Services.Contains("BuyGameReport")));
             var buy = session.Server.Requests.Single(r => r.Service == "BuyGameReport").Body;
             Assert.Equal(new[] { 9001, 2 }, new[] { (int)buy["recordid"], (int)buy["costtype"] });
 
             Assert.True(Person.Click(items.GetChild(0).Find("ButtonOnList").gameObject));
             Assert.Equal("此操作每次花费10钻石", Text(session, Page + "OnListDlg/TextTip"));
-            Click(session, Page + "OnListDlg/ButtonConfirm");
+            Tap(Page + "OnListDlg/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("录像标题不能为空")));
-            Type(session, Page + "OnListDlg/InputField", "我的好局");
-            Click(session, Page + "OnListDlg/ButtonConfirm");
+            Write(Page + "OnListDlg/InputField", "我的好局");
+            Tap(Page + "OnListDlg/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Services.Contains("RecommendGameReport")));
             Assert.Equal("我的好局", (string)session.Server.Requests.Single(r => r.Service == "RecommendGameReport").Body["comment"]);
             Assert.Null(session.Find(Page + "OnListDlg"));
@@ -95,14 +96,14 @@ namespace BoardGame.Tests
         public void MyRecordReplaysToTheEndAndExitsToTheHall()
         {
             using var session = OpenRecords();
-            Click(session, Item + "/ButtonWatch");
+            Tap(Item + "/ButtonWatch");
             Assert.True(session.RunUntil(() => session.Scene == "Stones" && session.Find("/Canvas/Root/Replay/ReplayRoot") != null));
             Assert.Contains("static/assets.gamehost.example/gamereport/1.json", session.Services);
             Assert.Equal(GameMode.History, Stones.GameRuleSetting.instance().mode);
             Assert.Null(session.Find("/Canvas/Root/Replay/ReplayRoot/Recommend"));
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Root/Replay/ReplayRoot/TextProgress") == "回放结束", 60));
             Assert.Equal("1", Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Counters/White/Stones/Text"));
-            Click(session, "/Canvas/Root/Replay/ReplayRoot/ButtonExit");
+            Tap("/Canvas/Root/Replay/ReplayRoot/ButtonExit");
             Assert.True(session.RunUntil(() => session.Scene == "Hall" && session.Find("/Canvas/Hall") != null));
         }
 
@@ -126,29 +127,29 @@ namespace BoardGame.Tests
             {
                 session.Answer(s, LaunchTests.Empty);
             }
-            Click(session, "/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonRecommend");
+            Tap("/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonRecommend");
             const string List = "/Canvas/UIRoot/ReUseUI/RecommendRecord/Loop Vertical Scroll Rect/Content/RecommendRecordItem ";
             Assert.True(session.RunUntil(() => session.Find(List + "1") != null));
             Assert.Equal(new[] { "1、新局 - 宝石商人", "2、翻盘 - 宝石商人", "12播放 2弹幕 3赞" }, new[] { Text(session, List + "0/TextTitle"), Text(session, List + "1/TextTitle"), Text(session, List + "0/TextInfo") });
-            Click(session, "/Canvas/UIRoot/ReUseUI/RecommendRecord/Top/ButtonHot");
+            Tap("/Canvas/UIRoot/ReUseUI/RecommendRecord/Top/ButtonHot");
             Assert.True(session.RunUntil(() => Text(session, List + "0/TextTitle") == "1、热局 - 宝石商人"));
 
-            Click(session, List + "0/ButtonWatch");
+            Tap(List + "0/ButtonWatch");
             Assert.True(session.RunUntil(() => session.Screen().Contains("战报地址有误，无法播放")));
-            Click(session, List + "0/ButtonWatch");
+            Tap(List + "0/ButtonWatch");
             Assert.True(session.RunUntil(() => session.Screen().Contains("点击过快，请稍候")));
             Assert.Single(session.Services.Where(s => s == "GetGameRecordInfoService"));
             session.RunFor(2);
-            Click(session, List + "0/ButtonWatch");
+            Tap(List + "0/ButtonWatch");
             const string Replay = "/Canvas/Root/Replay/ReplayRoot/Recommend/";
             Assert.True(session.RunUntil(() => session.Scene == "Stones" && session.Find(Replay + "TextComment") != null));
             Assert.True(session.RunUntil(() => Text(session, Replay + "TextComment") == "Carol：开局拿三色"));
             Assert.Equal("1赞", Text(session, Replay + "ButtonSupport/Text"));
-            Click(session, Replay + "ButtonSupport");
+            Tap(Replay + "ButtonSupport");
             Assert.Equal("2赞", Text(session, Replay + "ButtonSupport/Text"));
             Assert.False(Person.Click(session.Find(Replay + "ButtonSupport")));
-            Type(session, Replay + "InputComment", "好棋");
-            Click(session, Replay + "ButtonComment");
+            Write(Replay + "InputComment", "好棋");
+            Tap(Replay + "ButtonComment");
             Assert.True(session.RunUntil(() => session.Services.Contains("AddGameRecordComment")));
             var requests = session.Server.Requests.Where(r => r.Service.StartsWith("AddGameRecord")).ToList();
             Assert.Equal(new[] { "AddGameRecordPlay", "AddGameRecordSupport", "AddGameRecordComment" }, requests.Select(r => r.Service).ToArray());

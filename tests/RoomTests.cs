@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
@@ -34,7 +35,7 @@ namespace BoardGame.Tests
         {
             Session session = EnterHall();
             session.Answer("JoinRoomService", Room(2001));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
             return session;
         }
@@ -53,7 +54,7 @@ namespace BoardGame.Tests
             using var session = InRoom();
             session.Answer("SeatService", LaunchTests.Empty);
             Assert.Equal("Prefabs/UI/Image/btnSeatDown", session.Find("/Canvas/Room/ImageBottomBg/ButtonSeat").GetComponent<Image>().sprite.name);
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonSeat");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonSeat");
             Assert.True(session.RunUntil(() => session.Services.Contains("SeatService")));
             Assert.False((bool)session.Server.Requests.Last(r => r.Service == "SeatService").Body["isseat"]);
 
@@ -62,13 +63,13 @@ namespace BoardGame.Tests
             Assert.Equal("Bob", Text(session, "/Canvas/Room/PlayerInfoRoot/Seat1/TextName"));
             Assert.Equal("Prefabs/UI/Image/btnSeatUp", session.Find("/Canvas/Room/ImageBottomBg/ButtonSeat").GetComponent<Image>().sprite.name);
 
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonReady");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonReady");
             Assert.True(session.RunUntil(() => session.Screen().Contains("未上座，无法准备")));
             Assert.DoesNotContain("ReadyService", session.Services);
-            Click(session, "/Canvas/Room/PlayerInfoRoot/Seat0/ButtonAvatar");
+            Tap("/Canvas/Room/PlayerInfoRoot/Seat0/ButtonAvatar");
             Assert.DoesNotContain("SeatChoiceService", session.Services);
 
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonSeat");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonSeat");
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "SeatService") == 2));
             Assert.True((bool)session.Server.Requests.Last(r => r.Service == "SeatService").Body["isseat"]);
         }
@@ -80,7 +81,7 @@ namespace BoardGame.Tests
             using var session = EnterHall();
             session.Answer("FastJoinRoomService", Room(2003).Replace("\"maxnum\":2", "\"maxnum\":4").Replace("\"teammode\":0", "\"teammode\":1"));
             session.Answer("SeatChoiceService", LaunchTests.Empty);
-            Click(session, "/Canvas/Hall/ButtonFastJoin");
+            Tap("/Canvas/Hall/ButtonFastJoin");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2003")));
             Post("2003", 101, Members(Member(1001, "Alice", 0), Member(1002, "Bob", 2)));
             Assert.True(session.RunUntil(() => session.Screen().Contains("TextName \"Bob\"")));
@@ -88,8 +89,8 @@ namespace BoardGame.Tests
             Assert.NotNull(session.Find("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat3"));
             Assert.Null(session.Find("/Canvas/Room/PlayerInfoRoot"));
 
-            Click(session, "/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat2/ButtonAvatar");
-            Click(session, "/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat1/ButtonAvatar");
+            Tap("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat2/ButtonAvatar");
+            Tap("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat1/ButtonAvatar");
             Assert.True(session.RunUntil(() => session.Services.Contains("SeatChoiceService")));
             var choice = session.Server.Requests.Single(r => r.Service == "SeatChoiceService").Body;
             Assert.Equal(1, (int)choice["seatnum"]);
@@ -108,7 +109,7 @@ namespace BoardGame.Tests
             using var session = InRoom();
             session.Answer("ReadyService", LaunchTests.Empty);
             Assert.Null(session.Find("/Canvas/Room/PlayerInfoRoot/Seat0/ImageReady"));
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonReady");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonReady");
             Assert.True(session.RunUntil(() => session.Services.Contains("ReadyService")));
             var ready = session.Server.Requests.Single(r => r.Service == "ReadyService").Body;
             Assert.True((bool)ready["isready"]);
@@ -133,17 +134,17 @@ namespace BoardGame.Tests
             using var session = InRoom();
             string lookers = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"userid\":" + (1010 + i) + ",\"nickname\":\"看客" + i + "\",\"iconurl\":\"\"}"));
             session.Answer("GetLookerListService", "{\"status\":1,\"msg\":\"\",\"data\":[" + lookers + "]}");
-            Click(session, "/Canvas/Room/ImageTop/ButtonWatch");
+            Tap("/Canvas/Room/ImageTop/ButtonWatch");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Watch/Looker4") != null));
             Assert.Equal("看客1", Text(session, "/Canvas/Room/Watch/Looker0/Text"));
             Assert.Equal("看客5", Text(session, "/Canvas/Room/Watch/Looker4/Text"));
             Assert.DoesNotContain("看客6", session.Screen());
             Assert.Equal(2001, (int)session.Server.Requests.Single(r => r.Service == "GetLookerListService").Body["roomid"]);
 
-            Click(session, "/Canvas/Room/Watch/ButtonClose");
+            Tap("/Canvas/Room/Watch/ButtonClose");
             Assert.Null(session.Find("/Canvas/Room/Watch"));
             session.Answer("GetLookerListService", "{\"status\":0,\"msg\":\"房间不存在\",\"data\":null}");
-            Click(session, "/Canvas/Room/ImageTop/ButtonWatch");
+            Tap("/Canvas/Room/ImageTop/ButtonWatch");
             Assert.True(session.RunUntil(() => session.Screen().Contains("房间不存在")));
             Assert.Null(session.Find("/Canvas/Room/Watch/Looker0"));
         }
@@ -154,7 +155,7 @@ namespace BoardGame.Tests
         {
             using var session = InRoom();
             Assert.True(session.RunUntil(() => gcloud_voice.GCloudVoice.GetEngine().RoomName == "3_2001"));
-            Click(session, "/Canvas/Room/ImageTop/ButtonReturn");
+            Tap("/Canvas/Room/ImageTop/ButtonReturn");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null));
             Assert.Null(session.Find("/Canvas/Room"));
             Assert.NotNull(session.Find("/Canvas/HallBottom"));
@@ -169,7 +170,7 @@ namespace BoardGame.Tests
         public void BackKeyClosesThePopUpThenLeavesTheRoom()
         {
             using var session = InRoom();
-            Click(session, "/Canvas/Room/ButtonChat");
+            Tap("/Canvas/Room/ButtonChat");
             Assert.NotNull(session.Find("/Canvas/Room/Chat"));
             Device.PressKey(KeyCode.Escape);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Chat") == null));
@@ -190,8 +191,8 @@ namespace BoardGame.Tests
             Assert.True(engine.SpeakerOpen);
             Assert.False(engine.MicOpen);
 
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonMic");
-            Click(session, "/Canvas/Room/ImageBottomBg/ButtonSpeaker");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonMic");
+            Tap("/Canvas/Room/ImageBottomBg/ButtonSpeaker");
             Assert.True(engine.MicOpen);
             Assert.False(engine.SpeakerOpen);
             Assert.Equal("Prefabs/Stones/Image/btnMicOn", session.Find("/Canvas/Room/ImageBottomBg/ButtonMic").GetComponent<Image>().sprite.name);
@@ -212,9 +213,9 @@ namespace BoardGame.Tests
         public void ChatShowsTheEchoTheLoudspeakerAndTheAlert()
         {
             using var session = InRoom();
-            Click(session, "/Canvas/Room/ButtonChat");
-            Type(session, "/Canvas/Room/Chat/InputField", "你好");
-            Click(session, "/Canvas/Room/Chat/ButtonSend");
+            Tap("/Canvas/Room/ButtonChat");
+            Write("/Canvas/Room/Chat/InputField", "你好");
+            Tap("/Canvas/Room/Chat/ButtonSend");
             Assert.True(session.RunUntil(() => session.Screen().Contains("\"Alice：你好\"")));
             string sent = (string)LitJson.JsonMapper.ToObject(XMPP.RoomServer.Outbox("2001").Single(m => m.Contains("\"code\":120,")))["body"];
             Assert.Equal("你好", (string)LitJson.JsonMapper.ToObject(sent)["content"]);
@@ -224,14 +225,14 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Chat/LoudspeakerList/Content").transform.childCount == 1));
             Assert.Equal("Bob：卖宝石", session.Find("/Canvas/Room/Chat/LoudspeakerList/Content").transform.GetChild(0).GetComponent<Text>().text);
 
-            Click(session, "/Canvas/Room/Chat/ButtonClose");
+            Tap("/Canvas/Room/Chat/ButtonClose");
             Post("2001", 120, "{'username':'Bob','content':''}");
             session.RunFor(0.5f);
             Assert.Null(session.Find("/Canvas/Room/ButtonChat/ImageNotification"));
             Post("2001", 120, "{'username':'Bob','content':'准备吧'}");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/ButtonChat/ImageNotification") != null));
 
-            Click(session, "/Canvas/Room/ButtonChat");
+            Tap("/Canvas/Room/ButtonChat");
             Assert.Null(session.Find("/Canvas/Room/ButtonChat/ImageNotification"));
             var items = session.Find("/Canvas/Room/Chat/ChatList/Content").transform;
             Assert.Equal(2, items.childCount);
@@ -244,12 +245,12 @@ namespace BoardGame.Tests
         {
             using var session = InRoom();
             session.Answer("KickUserService", "{\"status\":0,\"msg\":\"宝石不足\",\"data\":null}");
-            Click(session, "/Canvas/Room/PlayerInfoRoot/Seat0/ButtonKick");
+            Tap("/Canvas/Room/PlayerInfoRoot/Seat0/ButtonKick");
             Assert.Null(session.Find("/Canvas/ConfirmDlg"));
-            Click(session, "/Canvas/Room/PlayerInfoRoot/Seat1/ButtonKick");
+            Tap("/Canvas/Room/PlayerInfoRoot/Seat1/ButtonKick");
             Assert.Contains("踢出Bob需消耗  <color=#ff0000ff>1</color> 宝石", Text(session, "/Canvas/ConfirmDlg/Text"));
             Assert.DoesNotContain("KickUserService", session.Services);
-            Click(session, "/Canvas/ConfirmDlg/ButtonOK");
+            Tap("/Canvas/ConfirmDlg/ButtonOK");
             Assert.True(session.RunUntil(() => session.Screen().Contains("宝石不足")));
             Assert.Equal(1002, (int)session.Server.Requests.Single(r => r.Service == "KickUserService").Body["kickuserid"]);
 
@@ -274,7 +275,7 @@ namespace BoardGame.Tests
             session.RunFor(179);
             Assert.Null(session.Find("/Canvas/CheckUserSuspend(Clone)"));
             Assert.True(session.RunUntil(() => session.Find("/Canvas/CheckUserSuspend(Clone)") != null, 2));
-            Click(session, "/Canvas/CheckUserSuspend(Clone)/ButtonOK");
+            Tap("/Canvas/CheckUserSuspend(Clone)/ButtonOK");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/CheckUserSuspend(Clone)") == null));
             Post("2001", 104, "");
             Assert.True(session.RunUntil(() => Loop.QuitRequested));

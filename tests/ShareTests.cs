@@ -3,6 +3,7 @@ using cn.sharesdk.unity3d;
 using UnityEngine;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
@@ -17,16 +18,16 @@ namespace BoardGame.Tests
             using var session = EnterHall();
             NetManager.Instance().systemConfigData.officialWebsite = "http://www.boardgame.example/";
             session.Answer("JoinRoomService", Room(2001));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
             int shared = ShareSDK.Shared.Count;
-            Click(session, "/Canvas/Room/ImageTop/ButtonShare");
+            Tap("/Canvas/Room/ImageTop/ButtonShare");
             session.RunFor(0.2f);
             Assert.Equal(shared, ShareSDK.Shared.Count);
             try
             {
                 ShareSDK.StandInClients.Add(PlatformType.WeChat);
-                Click(session, "/Canvas/Room/ImageTop/ButtonShare");
+                Tap("/Canvas/Room/ImageTop/ButtonShare");
                 Assert.True(session.RunUntil(() => session.Screen().Contains("分享成功~！")));
                 Assert.Equal("http://www.boardgame.example/", ShareSDK.Shared.Last()["url"]);
                 Assert.Null(ShareSDK.Shared.Last()["comment"]);
@@ -37,7 +38,7 @@ namespace BoardGame.Tests
                 ShareSDK.StandInClients.Add(PlatformType.QQ);
                 UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
                 session.RunFor(0.5f);
-                Click(session, "/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonShare");
+                Tap("/Canvas/UIRoot/MainPanel/UpPanel/PK/ButtonShare");
                 Assert.True(session.RunUntil(() => ShareSDK.Shared.Count == shared + 2));
             }
             finally

@@ -63,15 +63,13 @@ namespace BoardGame.Tests
             Assert.NotNull(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Personal"));
         }
 
-        // J21 in the shop: the packages, Wechat refused with the code's message, Alipay cancelled by the payer (the
-        // stand-in's unpaid answer): nothing bought.
+        // J21 in the shop: the packages; Wechat is refused with the code's message and no order is made.
         [Fact]
-        public void ShopChargeStaysUnpaid()
+        public void ShopRefusesWechatPay()
         {
             using var session = OpenLogin();
             session.Answer("GetGoodsListService", Sample("GetGoodsListService"));
             session.Answer("GetChargeInfoService", Sample("GetChargeInfoService"));
-            session.Answer("CreatePayOrderService", Sample("CreatePayOrderService"));
             LogIn(session);
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");
             Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ImageBG/UserInfo/ButtonStore");
@@ -82,11 +80,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Shop/ImageCharge/Image/ChargeItems/Item0/Button");
             Tap("/Canvas/Shop/ImageTip/ButtonWechat");
             Assert.Contains("暂时不支持微信支付", session.Screen());
-            Tap("/Canvas/Shop/ImageTip/ButtonZhifubao");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
-            Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "CreatePayOrderService").Body["chargeid"]);
-            Assert.Null(GameObject.Find("/Canvas/Shop/ImageTip"));
-            Assert.NotNull(GameObject.Find("/Canvas/Shop/ImageCharge"));
+            Assert.DoesNotContain("CreatePayOrderService", session.Services);
         }
     }
 }

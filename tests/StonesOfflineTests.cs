@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
@@ -12,7 +13,7 @@ namespace BoardGame.Tests
     {
         const string Guide = "/Canvas/Root/GuideView/";
 
-        static void Tap(Session session, GameObject go)
+        static void TapAndWait(Session session, GameObject go)
         {
             Assert.True(Person.Click(go));
             session.RunFor(1);
@@ -20,7 +21,7 @@ namespace BoardGame.Tests
 
         static void Submit(Session session)
         {
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             session.RunFor(3);
         }
 
@@ -32,36 +33,36 @@ namespace BoardGame.Tests
             PlayerPrefs.SetInt("StonesGuide", 0); // a new user: the login answer has not come yet
             Assert.True(session.RunUntil(() => session.Find(Guide + "Page0") != null));
             Assert.Equal(1, PlayerPrefs.GetInt("StonesGuide"));
-            Click(session, Guide + "Page0");
-            Tap(session, PileStone(session, 16));
+            Tap(Guide + "Page0");
+            TapAndWait(session, PileStone(session, 16));
             Assert.NotNull(session.Find(Guide + "Page1/Step1"));
             Assert.Null(session.Find(Guide + "Page1/Step2"));
             foreach (int pile in new[] { 15, 16, 17 })
             {
-                Tap(session, PileStone(session, pile));
+                TapAndWait(session, PileStone(session, pile));
             }
             Assert.NotNull(session.Find(Guide + "Page1/Step4"));
             Submit(session);
-            Click(session, Guide + "Page1/Step5");
-            Tap(session, Showcase(session, 8));
+            Tap(Guide + "Page1/Step5");
+            TapAndWait(session, Showcase(session, 8));
             Submit(session);
-            Tap(session, Showcase(session, 9));
+            TapAndWait(session, Showcase(session, 9));
             Submit(session);
-            Click(session, Guide + "Page2/Step4");
+            Tap(Guide + "Page2/Step4");
             session.RunFor(1);
             Assert.Equal("得分:11", session.Find("/Canvas/Root/PlayersLayer/Player0/Info/Score/Text").GetComponent<UnityEngine.UI.Text>().text);
-            Tap(session, Showcase(session, 4));
+            TapAndWait(session, Showcase(session, 4));
             Submit(session);
-            Click(session, Guide + "Page3/Step1");
-            Tap(session, Showcase(session, 9));
+            Tap(Guide + "Page3/Step1");
+            TapAndWait(session, Showcase(session, 9));
             Submit(session);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver") != null, 5));
             Assert.Null(session.Find("/Canvas/Root/GuideView"));
             Assert.Equal("Alice", session.Find("/Canvas/Root/GameOver/Panel/Results/Row0/Name").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal("15分", session.Find("/Canvas/Root/GameOver/Panel/Results/Row0/Score").GetComponent<UnityEngine.UI.Text>().text);
-            Click(session, "/Canvas/Root/GameOver/Panel/ButtonShare");
+            Tap("/Canvas/Root/GameOver/Panel/ButtonShare");
             Assert.Contains("此模式不支持分享", session.Screen());
-            Click(session, "/Canvas/Root/GameOver/Panel/ButtonExit");
+            Tap("/Canvas/Root/GameOver/Panel/ButtonExit");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
         }
 
@@ -135,12 +136,12 @@ namespace BoardGame.Tests
             Assert.True(int.Parse(Score(session, 0).TrimEnd('分')) >= 15);
             Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/Results/Row2"));
 
-            Click(session, "/Canvas/Root/GameOver/Panel/ButtonAgain");
+            Tap("/Canvas/Root/GameOver/Panel/ButtonAgain");
             Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
             Assert.Null(session.Find("/Canvas/Root/GameOver"));
             Assert.Equal(0, Players(session).Single(p => p.bean.userid == 1001).bean.score);
-            Click(session, "/Canvas/Root/ButtonExit");
-            Click(session, "/Canvas/Root/SureExit/ButtonSure");
+            Tap("/Canvas/Root/ButtonExit");
+            Tap("/Canvas/Root/SureExit/ButtonSure");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
         }
     }

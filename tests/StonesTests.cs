@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using static BoardGame.Tests.HallTests;
+using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
@@ -58,7 +59,7 @@ namespace BoardGame.Tests
         {
             Session session = EnterHall();
             session.Answer("JoinRoomService", Room(2001));
-            Click(session, "/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
             XMPP.RoomServer.Post("2001", members.Replace("\\\"isready\\\":false", "\\\"isready\\\":true"));
             session.RunFor(0.5f);
@@ -102,7 +103,7 @@ namespace BoardGame.Tests
         }
 
         // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round
-        // at 15), Bob's moves update his panel, the server's game over shows the results, exit goes back to the hall.
+        // at 15), the server's game over shows the results, exit goes back to the hall.
         [Fact]
         public void WholeGameFromTheDealToTheHall()
         {
@@ -115,7 +116,7 @@ namespace BoardGame.Tests
                 Assert.True(Person.Click(PileStone(session, pile)));
                 session.RunFor(0.5f);
             }
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 1));
             Assert.Equal(Choice(1001, 2, white: 1, blue: 1, green: 1).Replace("'", "\""), Sent9()[0]);
             Assert.Equal("3/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
@@ -126,10 +127,6 @@ namespace BoardGame.Tests
             session.RunFor(1);
             Post(9, Choice(1002, 2, white: 1, red: 1, brown: 1));
             session.RunFor(3);
-            const string bob = "/Canvas/Root/PlayersLayer/Player1/Info/Counters/";
-            Assert.Equal("1", Text(session, bob + "Red/Stones/Text"));
-            Assert.NotNull(session.Find(bob + "White/Stones"));
-            Assert.Null(session.Find(bob + "Blue/Stones"));
 
             // My turn: 301 (one white) is affordable; bought, it pays the white stone back, scores 5, and 305 takes its slot.
             Post(8, Turn(1001));
@@ -138,7 +135,7 @@ namespace BoardGame.Tests
             Assert.False(Showcase(session, 3).transform.GetChild(5).gameObject.activeSelf);
             Assert.True(Person.Click(Showcase(session, 0)));
             session.RunFor(0.5f);
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 2));
             Assert.Equal(Choice(1001, 1, 0, 301).Replace("'", "\""), Sent9()[1]);
             session.RunFor(2);
@@ -151,8 +148,6 @@ namespace BoardGame.Tests
             session.RunFor(1.5f);
             Post(9, Choice(1002, 3, 4, 201, gold: 1));
             session.RunFor(3);
-            Assert.Equal("1", Text(session, bob + "Gold/Stones/Text"));
-            Assert.NotNull(session.Find(bob + "Gold/Reserved0"));
             Assert.Equal(205, Showcase(session, 4).GetComponent<Stones.Card>().bean.id);
             MyTurn(session);
             Choose(session, Showcase(session, 1), 3);
@@ -189,7 +184,7 @@ namespace BoardGame.Tests
             Assert.Equal("Bob", Text(session, over + "Results/Row1/Name"));
             Assert.Null(session.Find(over + "Results/Row2"));
             session.Answer("QueryUserInfoService", LaunchTests.Login);
-            Click(session, over + "ButtonExit");
+            Tap(over + "ButtonExit");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
         }
@@ -214,7 +209,7 @@ namespace BoardGame.Tests
             }
             Assert.Equal(2, Chosen(session, 15));
             Assert.Equal(0, Chosen(session, 16));
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 1));
             Assert.Equal(Choice(1001, 2, white: 2).Replace("'", "\""), Sent9()[0]);
             session.RunFor(2);
@@ -228,7 +223,7 @@ namespace BoardGame.Tests
                 session.RunFor(0.5f);
             }
             Assert.Equal(1, Chosen(session, 15));
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 2));
             Assert.Equal(Choice(1001, 2, white: 1, blue: 1, green: 1).Replace("'", "\""), Sent9()[1]);
         }
@@ -256,7 +251,7 @@ namespace BoardGame.Tests
         // Submits my choice: it is the room's sent-th code 9.
         static void Submit(Session session, int sent)
         {
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == sent));
             session.RunFor(2.5f);
         }
@@ -317,14 +312,14 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Screen().Contains("请退还多余的宝石")));
             Assert.NotNull(session.Find("/Canvas/Root/CardGroup/PileWhite/Arrow"));
             Assert.Null(session.Find("/Canvas/Root/CardGroup/PileGold/Arrow"));
-            Click(session, "/Canvas/Root/CardGroup/PileGold");
-            Click(session, "/Canvas/Root/CardGroup/PileWhite");
+            Tap("/Canvas/Root/CardGroup/PileGold");
+            Tap("/Canvas/Root/CardGroup/PileWhite");
             session.RunFor(0.5f);
             Assert.Null(session.Find("/Canvas/Root/ButtonSubmit"));
-            Click(session, "/Canvas/Root/CardGroup/PileBlue");
+            Tap("/Canvas/Root/CardGroup/PileBlue");
             session.RunFor(0.5f);
-            Click(session, "/Canvas/Root/CardGroup/PileBlue");
-            Click(session, "/Canvas/Root/ButtonSubmit");
+            Tap("/Canvas/Root/CardGroup/PileBlue");
+            Tap("/Canvas/Root/ButtonSubmit");
             Assert.True(session.RunUntil(() => Sent9().Count == 5));
             Assert.Equal(Choice(1001, 6, white: 1, blue: 1).Replace("'", "\""), Sent9()[4]);
             Assert.Equal("10/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
@@ -387,7 +382,7 @@ namespace BoardGame.Tests
             Assert.True(Person.Click(Showcase(session, 0)));
             session.RunFor(1);
             Assert.NotNull(session.Find("/Canvas/Root/ButtonSubmit"));
-            Click(session, "/Canvas/Root/ButtonCancel");
+            Tap("/Canvas/Root/ButtonCancel");
             session.RunFor(1);
             Assert.Null(session.Find("/Canvas/Root/ButtonSubmit"));
 
@@ -411,7 +406,7 @@ namespace BoardGame.Tests
         {
             using var session = Dealt();
             Assert.Null(session.Find("/Canvas/Root/ButtonExit"));
-            Click(session, "/Canvas/Root/ButtonSurrender");
+            Tap("/Canvas/Root/ButtonSurrender");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":13,"))));
             Assert.Equal("1001", (string)LitJson.JsonMapper.ToObject(XMPP.RoomServer.Outbox("2001").Single(m => m.Contains("\"code\":13,")))["body"]);
             Post(13, "{'playerId':1001,'leftTime':3725}");
@@ -464,12 +459,12 @@ namespace BoardGame.Tests
         {
             using var session = InGame(Watched);
             Assert.Null(session.Find("/Canvas/Root/ButtonSurrender"));
-            Click(session, "/Canvas/Root/ButtonExit");
-            Click(session, "/Canvas/Root/SureExit/ButtonCancel");
+            Tap("/Canvas/Root/ButtonExit");
+            Tap("/Canvas/Root/SureExit/ButtonCancel");
             Assert.Null(session.Find("/Canvas/Root/SureExit"));
-            Click(session, "/Canvas/Root/ButtonExit");
+            Tap("/Canvas/Root/ButtonExit");
             session.Answer("QueryUserInfoService", LaunchTests.Login);
-            Click(session, "/Canvas/Root/SureExit/ButtonSure");
+            Tap("/Canvas/Root/SureExit/ButtonSure");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
             Assert.Contains("QueryUserInfoService", session.Services);

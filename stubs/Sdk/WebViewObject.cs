@@ -1,14 +1,11 @@
-// Stand-in for unity-webview (gree) WebViewObject: no browser here; it keeps the URL, the scripts and the settings, and shows nothing.
+// Stand-in for unity-webview (gree) WebViewObject: no browser here; it keeps the URL and shows nothing.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
 
 public class WebViewObject : MonoBehaviour
 {
     public string Url;
-    public bool Visible;
-    public readonly List<string> EvaluatedScripts = new List<string>();
     Action<string> onLoaded;
 
     public void Init(Action<string> cb = null, bool transparent = false, string ua = "", Action<string> err = null, Action<string> ld = null, bool enableWKWebView = false)
@@ -35,12 +32,10 @@ public class WebViewObject : MonoBehaviour
 
     public void SetVisibility(bool v)
     {
-        Visible = v;
     }
 
     public void EvaluateJS(string js)
     {
-        EvaluatedScripts.Add(js);
     }
 
     public void ClearCookies()

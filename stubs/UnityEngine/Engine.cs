@@ -15,7 +15,6 @@ namespace UnityEngine
             internal MonoBehaviour owner;
             internal string method;
             internal double due;
-            internal double repeat;
         }
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -401,9 +400,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, due = clock + time, repeat = repeat });
+            invokes.Add(new Invocation { owner = owner, method = method, due = clock + time });
         }
 
         private static void RunInvokes()
@@ -423,14 +422,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (inv.repeat < 0)
-                {
-                    invokes.Remove(inv);
-                }
-                else
-                {
-                    inv.due += Math.Max(inv.repeat, 1e-3);
-                }
+                invokes.Remove(inv);
                 MethodInfo m = FindMethod(inv.owner.GetType(), inv.method, 0);
                 if (m == null)
                 {

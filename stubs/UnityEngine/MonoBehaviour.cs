@@ -53,17 +53,11 @@ namespace UnityEngine
 
         public void StopAllCoroutines() => Engine.StopCoroutines(co => co.owner == this);
 
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
 
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-
-        public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == this);
-
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
     }
 
     public class YieldInstruction

@@ -22,13 +22,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            Data d = data;
-            return Engine.roots.FindAll(r => r.m_Scene.data == d && !r.m_Destroyed).ToArray();
-        }
 
         public bool Equals(Scene o) => data == o.data;
         public override bool Equals(object o) => o is Scene s && Equals(s);

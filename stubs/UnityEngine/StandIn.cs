@@ -24,29 +24,6 @@ namespace UnityStandIn
 
         public static void Frame() => Engine.Frame();
 
-        public static void RunFor(float seconds)
-        {
-            double end = Engine.clock + seconds;
-            while (Engine.clock < end - 1e-6)
-            {
-                Engine.Frame();
-            }
-        }
-
-        public static bool RunUntil(Func<bool> condition, float maxSeconds = 60)
-        {
-            double end = Engine.clock + maxSeconds;
-            while (!condition())
-            {
-                if (Engine.clock >= end - 1e-6)
-                {
-                    return false;
-                }
-                Engine.Frame();
-            }
-            return true;
-        }
-
         public static void Post(Action action) => Engine.posted.Enqueue(action);
 
         public static event Action OnUpdate

@@ -173,19 +173,10 @@ public class AlvaraGameControl : AlvaraBaseControl {
 
     public void FitSpecialPhonesOfTransform(Transform aimTransform)
     {
-        // 刘海屏（iPhoneX等）
-        if (CommonFunc.IsiPhoneX)
-        {
-            FitSpecialPhoneForTransform(aimTransform);
-        }
     }
 
     public void FitSpecialPhoneForTransform(Transform aimTransform)
     {
-        // 横屏游戏：左右两侧让出刘海的安全区
-        RectTransform rect = aimTransform.GetComponent<RectTransform>();
-        rect.offsetMin = new Vector2(88, rect.offsetMin.y);
-        rect.offsetMax = new Vector2(-88, rect.offsetMax.y);
     }
 
     #region Phone Special Process Methods

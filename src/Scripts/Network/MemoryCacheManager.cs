@@ -33,36 +33,19 @@ public class MemoryCacheManager
         Directory.CreateDirectory(path);
     }
 
+    // 调用方（AsyncImageDownload）已查过内存缓存，这里只负责开始加载
     public void RequestLoadImage(string url, Image image, LoadFunc<Image> loader)
     {
-        RequestLoadSprite(url, image, loader);
+        StartLoad(loader, loader(url, image));
     }
 
     public void RequestLoadCircleImage(string url, CircleImage image, LoadFunc<CircleImage> loader)
     {
-        RequestLoadSprite(url, image, loader);
-    }
-
-    // 内存中已有该图片的 Sprite 时直接显示，否则交给加载方法
-    private void RequestLoadSprite<T>(string url, T image, LoadFunc<T> loader) where T : Image
-    {
-        Sprite sprite;
-        if (resourcesCacheSprite.cacheDic.TryGetValue(url.GetHashCode(), out sprite))
-        {
-            image.sprite = sprite;
-            return;
-        }
         StartLoad(loader, loader(url, image));
     }
 
     public void RequestLoadRectangleImage(string url, RectangleImage image, LoadFunc<RectangleImage> loader)
     {
-        Texture2D texture;
-        if (resourcesCacheTexture.cacheDic.TryGetValue(url.GetHashCode(), out texture))
-        {
-            image.texture = texture;
-            return;
-        }
         StartLoad(loader, loader(url, image));
     }
 

@@ -2450,7 +2450,6 @@ public class WebManager
         }
         else
         {
-            ud.encyclopediaJsonData = jsonData;
             tran.GetComponent<EncyclopediaDlg>().ShowGameList();
         }
     }
