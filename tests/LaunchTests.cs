@@ -8,7 +8,7 @@ namespace BoardGame.Tests
     {
         internal const string SysConfig = "{\"status\":1,\"msg\":\"\",\"data\":{\"louder_server\":\"127.0.0.1\",\"louder_port\":\"15222\","
             + "\"modify_nickname_cost\":\"10\",\"modify_icon_cost\":\"10\",\"create_room_nopwd_cost\":\"0\",\"create_room_pwd_cost\":\"5\","
-            + "\"speak_louder_cost\":\"2\",\"kick_user_cost\":\"1\",\"stone_ex_gold_rate\":\"10\",\"share_reward_gold\":\"20\",\"is_game_open\":true,"
+            + "\"speak_louder_cost\":\"2\",\"kick_user_cost\":\"1\",\"stone_ex_gold_rate\":\"12\",\"share_reward_gold\":\"20\",\"is_game_open\":true,"
             + "\"louder_default_message\":\"\",\"official_website\":\"\",\"welcome_pic_url\":\"\",\"welcome_pic_delay\":\"2\"}}";
         internal const string Login = "{\"status\":1,\"msg\":\"\",\"data\":{\"userid\":1001,\"nickname\":\"Alice\",\"isplayer\":false,\"iconurl\":\"\","
             + "\"gold\":100,\"stone\":10,\"isgameopen\":true,\"isvip\":false,\"gamedatas\":[]}}";

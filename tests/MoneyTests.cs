@@ -102,7 +102,7 @@ namespace BoardGame.Tests
             }
             Assert.DoesNotContain("StoneToGoldExchangeService", session.Services);
             Write(Dlg + "/ImageBG/InputField", "5");
-            Assert.Equal("可兑换的金币数：50", Text(session, Dlg + "/ImageBG/TextNum"));
+            Assert.Equal("可兑换的金币数：60", Text(session, Dlg + "/ImageBG/TextNum"));
             Tap(Dlg + "/ImageBG/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("金币兑换成功")));
             Assert.Equal(5, (int)session.Server.Requests.Last(r => r.Service == "StoneToGoldExchangeService").Body["stonenum"]);

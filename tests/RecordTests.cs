@@ -42,14 +42,14 @@ namespace BoardGame.Tests
             Session session = HallProfileTests.OpenPersonal(LaunchTests.Login);
             session.Answer("GetGameCostItems", Ok + "[{\"cost\":5},{\"cost\":10}]}");
             session.Answer("GetUserGameRecordService", "[" + Ok + "[" + string.Join(",", Enumerable.Range(1, 10).Select(i => Record(i, i == 2, i != 3)))
-                + "]}," + Ok + "[" + Record(11) + "]}]");
+                + "]}," + Ok + "[" + Record(11) + "]}," + Ok + "[]}]");
             session.Answer("static/assets.gamehost.example", "gamereport/1", ReplayFile());
             Tap("/Canvas/Personal/ButtonRecordInfo");
             Assert.True(session.RunUntil(() => session.Find(Item + "/TextDate") != null));
             return session;
         }
 
-        // J70-J72: the list shows my games (me marked, my place, the new list), a swipe loads page 2; collecting asks for
+        // J70-J72: the list shows my games (me marked, my place, the new list), a swipe loads page 2, the next one page 3; collecting asks for
         // its price and is sent, an owned or unsaved record is refused; recommending needs a title and is sent with it.
         [Fact]
         public void MyRecordsPageCollectAndRecommend()
@@ -63,6 +63,9 @@ namespace BoardGame.Tests
             Assert.Equal("Prefabs/UI/Image/recordWin", session.Find(Item + "/ImageStatus").GetComponent<Image>().sprite.name);
             Assert.True(Person.Drag(session.Find(Page + "Scroll View"), 100));
             Assert.True(session.RunUntil(() => session.Find(Page + "Scroll View/Viewport/Content").transform.childCount == 11));
+            Assert.True(Person.Drag(session.Find(Page + "Scroll View"), 100));
+            Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetUserGameRecordService") == 3));
+            Assert.Equal(3, (int)session.Server.Requests.Last(r => r.Service == "GetUserGameRecordService").Body["page"]);
 
             var items = session.Find(Page + "Scroll View/Viewport/Content").transform;
             Assert.False(items.GetChild(2).Find("ButtonStore").gameObject.activeSelf);
@@ -109,7 +112,7 @@ namespace BoardGame.Tests
 
         // J74 (and J73 from it): the menu's recommended records, newest then hottest; watching asks for the record's
         // details (a bad address is refused, a fast second tap too), then replays it with its comments and likes; mine
-        // are sent.
+        // are sent; exit goes back to the menu, not to a game's hall.
         [Fact]
         public void RecommendedRecordsAreListedAndWatchedWithLikesAndComments()
         {
@@ -156,6 +159,8 @@ namespace BoardGame.Tests
             Assert.Equal(new[] { 9103, 1, 9103, 1 }, new[] { (int)requests[1].Body["recordid"], (int)requests[1].Body["step"], (int)requests[2].Body["recordid"], (int)requests[2].Body["step"] });
             Assert.Equal("好棋", (string)requests[2].Body["comment"]);
             Assert.Contains("Alice：好棋", Text(session, Replay + "TextComment"));
+            Tap("/Canvas/Root/Replay/ReplayRoot/ButtonExit");
+            Assert.True(session.RunUntil(() => session.Scene == "Login" && session.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK") != null));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace BoardGamePlayer
 {
     public static class Program
     {
-        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <text> | pause | resume | drop [conflict|reconnect] | speak <memberid> on|off | quit";
+        const string Help = "commands: show | click <path> | type <path> = <text> | drag <path> up|down | back | wait <seconds> | post <roomid> <json> | louder <json> | pause | resume | drop [conflict|reconnect] | speak <memberid> on|off | quit";
 
         public static int Main(string[] args)
         {

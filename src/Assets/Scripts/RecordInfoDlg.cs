@@ -228,7 +228,7 @@ public class RecordInfoDlg : MonoBehaviour
 
         if(count >= 0)
         {
-            page = count / 10;
+            page = (count + 9) / 10;
         }
         else
         {

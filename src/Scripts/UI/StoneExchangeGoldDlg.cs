@@ -26,7 +26,7 @@ public class StoneExchangeGoldDlg : MonoBehaviour
         int intValue = int.Parse(str);
         if (intValue >= 0 && intValue <= 100000)
         {
-            transform.Find("ImageBG/TextNum").GetComponent<Text>().text = string.Format("可兑换的金币数：{0}", intValue * 10);
+            transform.Find("ImageBG/TextNum").GetComponent<Text>().text = string.Format("可兑换的金币数：{0}", intValue * NetManager.Instance().systemConfigData.stoneExGoldRate);
         }
     }
 

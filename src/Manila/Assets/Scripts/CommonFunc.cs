@@ -380,7 +380,7 @@ public class CommonFunc
                 MainPanelDlg.startPage = MainPage.PK;
                 MainPanelDlg.shown = MainPage.PK;
             }
-            SceneManager.LoadScene("Hall");
+            SceneManager.LoadScene("Login");
         }
         else
         {
