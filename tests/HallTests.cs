@@ -160,14 +160,18 @@ namespace BoardGame.Tests
             session.Answer("CreateRoomService", Room(2004));
             Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "房间4");
             Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd", "pw");
+            Assert.Null(session.Find("/Canvas/CreateRoom/ImageBG/subRoot/NumList"));
+            Tap("/Canvas/CreateRoom/ImageBG/subRoot/Button2V2");
+            Tap("/Canvas/CreateRoom/ImageBG/subRoot/ButtonTime");
+            Tap("/Canvas/CreateRoom/ImageBG/subRoot/TimeList/Button60");
+            Assert.Equal("60s", RankTests.Text(session, "/Canvas/CreateRoom/ImageBG/subRoot/ButtonTime/Text"));
             Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
             AssertInRoom(session, 2004);
             Assert.Null(session.Find("/Canvas/CreateRoom"));
             var create = session.Server.Requests.Single(r => r.Service == "CreateRoomService").Body;
             Assert.Equal("房间4", (string)create["title"]);
             Assert.Equal("pw", (string)create["password"]);
-            Assert.Equal(2, (int)create["maxnum"]);
-            Assert.Equal(45, (int)create["timeout"]);
+            Assert.Equal(new[] { 4, 1, 60 }, new[] { "maxnum", "teammode", "timeout" }.Select(f => (int)create[f]));
         }
 
         // J47: quick join asks the server for a room and joins the one it names.

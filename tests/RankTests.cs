@@ -138,7 +138,8 @@ namespace BoardGame.Tests
             }
         }
 
-        // J82: the hall shows the system loudspeaker text of the config and the achievement red dot as the room list says.
+        // J82: the hall shows the system loudspeaker text of the config (its trumpet opens the loudspeaker dialog, J35) and the
+        // achievement red dot as the room list says.
         [Fact]
         public void HallShowsTheSystemLoudspeakerTextAndTheAchievementRedDot()
         {
@@ -149,6 +150,9 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 0") != null));
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Hall/Top/ImageBG/ImageTrump/NotificationHall/Text").Contains("[系统]今晚八点比赛开始")));
             Assert.Null(session.Find("/Canvas/HallBottom/ButtonAchievement/ImageRedDot"));
+            Tap("/Canvas/Hall/Top/ImageBG/ImageTrump");
+            Assert.NotNull(session.Find("/Canvas/NotificationDlg/ButtonSend"));
+            Tap("/Canvas/NotificationDlg/ButtonClose");
 
             session.Answer("GetRoomListService", rooms.Replace("LIGHT", "true"));
             session.Answer("GetAllUserAchievement", "{\"status\":1,\"msg\":\"\",\"data\":[]}");

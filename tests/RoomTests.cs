@@ -102,6 +102,22 @@ namespace BoardGame.Tests
 
         }
 
+        // J52 and J42 in a 2v2 room: a member's voice shows his speaking mark on his 2v2 seat; his gift to me flies.
+        [Fact]
+        public void TwoVsTwoRoomShowsWhoSpeaksAndGiftsFly()
+        {
+            using var session = EnterHall();
+            session.Answer("FastJoinRoomService", Room(2003).Replace("\"maxnum\":2", "\"maxnum\":4").Replace("\"teammode\":0", "\"teammode\":1"));
+            Tap("/Canvas/Hall/ButtonFastJoin");
+            Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2003")));
+            Post("2003", 101, Members(Member(1001, "Alice", 0, memberid: 1), Member(1002, "Bob", 2, memberid: 7)));
+            session.RunFor(0.5f);
+            gcloud_voice.GCloudVoice.Speak(7, true);
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat2/ImageSpeak") != null));
+            Post("2003", 107, "{'userid':1002,'targetuserid':1001,'giftid':1}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift1(Clone)") != null));
+        }
+
         // J49: ready is sent, the server's 102 marks me ready, its 105 switches via Switch to Stones, which tells the room it is in (110).
         [Fact]
         public void ReadyThenGameStartSwitchesToStones()
@@ -207,8 +223,8 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/PlayerInfoRoot/Seat1/ImageSpeak") == null));
         }
 
-        // J53: what I send goes to the room (120) and shows from its echo; loudspeaker messages land in their list; a message
-        // while the chat is closed lights the alert; an empty one is dropped.
+        // J53: what I send goes to the room (120) and shows from its echo; loudspeaker messages land in their list (J35: and in the
+        // dialog the room's trumpet opens, which sends); a message while the chat is closed lights the alert; an empty one is dropped.
         [Fact]
         public void ChatShowsTheEchoTheLoudspeakerAndTheAlert()
         {
@@ -224,6 +240,14 @@ namespace BoardGame.Tests
             XMPP.RoomServer.Broadcast("{\"data\":\"{\\\"nickname\\\":\\\"Bob\\\",\\\"msg\\\":\\\"卖宝石\\\"}\"}");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Chat/LoudspeakerList/Content").transform.childCount == 1));
             Assert.Equal("Bob：卖宝石", session.Find("/Canvas/Room/Chat/LoudspeakerList/Content").transform.GetChild(0).GetComponent<Text>().text);
+            Tap("/Canvas/Room/ImageTop/ImageTrump");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/NotificationDlg/ScrollView/Viewport/Content/NotificationItem") != null));
+            Assert.Equal("[Bob]卖宝石", Text(session, "/Canvas/NotificationDlg/ScrollView/Viewport/Content/NotificationItem"));
+            session.Answer("SendLouderService", LaunchTests.Empty);
+            Write("/Canvas/NotificationDlg/InputField", "来一局");
+            Tap("/Canvas/NotificationDlg/ButtonSend");
+            Assert.True(session.RunUntil(() => session.Services.Contains("SendLouderService")));
+            Tap("/Canvas/NotificationDlg/ButtonClose");
 
             Tap("/Canvas/Room/Chat/ButtonClose");
             Post("2001", 120, "{'username':'Bob','content':''}");

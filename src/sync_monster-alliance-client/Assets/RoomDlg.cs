@@ -261,7 +261,7 @@ public class RoomDlg : MonoBehaviour
 
     void RefreshPlayIconVisible()
     {
-        Transform root = transform.Find("PlayerInfoRoot");
+        Transform root = transform.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot");
         int count = root.childCount;
         Transform child = null;
         GameObject pic = null;
@@ -632,7 +632,7 @@ public class RoomDlg : MonoBehaviour
         }
         Transform source = null;
         Transform target = null;
-        Transform account = transform.Find("PlayerInfoRoot").transform;
+        Transform account = transform.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot").transform;
         if (account != null)
         {
             for (int j = 0; j < account.childCount; j++)

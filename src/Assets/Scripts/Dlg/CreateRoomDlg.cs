@@ -68,7 +68,7 @@ public class CreateRoomDlg : MonoBehaviour
         {
             GameObject subTran = GameObject.Instantiate(tranFormBtnHost.gameObject, tranFormBtnHost.position, tranFormBtnHost.rotation, tranFormBtnHost.parent);
             subTran.name = string.Format("button{0}", i);
-            subTran.GetComponentInChildren<Text>().text = string.Format("{0}人", i);
+            subTran.GetComponentInChildren<Text>(true).text = string.Format("{0}人", i);
             subTran.GetComponent<Button>().onClick.AddListener(() =>
             {
                 this.OnClick_TogglePlayerNum(subTran);
