@@ -216,5 +216,15 @@ namespace BoardGame.Tests
             Assert.Equal(2008, (int)session.Server.Requests.Single(r => r.Service == "JoinRoomService").Body["roomid"]);
             Assert.Equal(1, NetManager.Instance().userData.gameid);
         }
+
+        // J43 at auto-login: a saved account in a room of another game leaves the splash for the menu, which offers that room.
+        [Fact]
+        public void SavedAccountInARoomOfAnotherGameIsOfferedItInTheMenu()
+        {
+            using var session = StartLoggedIn(Room(2008, 1));
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg") != null));
+            Assert.Equal("Login", session.Scene);
+            Assert.Contains("卡卡城", session.Screen());
+        }
     }
 }

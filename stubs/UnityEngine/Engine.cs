@@ -542,6 +542,7 @@ namespace UnityEngine
                 ActiveScene = new Scene(name);
                 SceneManager.RaiseUnloaded(old);
             });
+            SceneManager.RaiseLoaded(ActiveScene);
         }
 
         internal static void Reset()

@@ -9,6 +9,8 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
     public abstract class UnityEventBase
     {
         // Persistent calls come from a view binding: a method on a target object, called with the binding's constant

@@ -30,9 +30,16 @@ namespace UnityEngine.SceneManagement
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
     }
 
+    public enum LoadSceneMode
+    {
+        Single
+    }
+
     public class SceneManager
     {
         public static event UnityAction<Scene> sceneUnloaded;
+        // As in Unity, raised after the new scene's Awake/OnEnable, before its Start.
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => Engine.ActiveScene;
 
@@ -47,11 +54,15 @@ namespace UnityEngine.SceneManagement
             Engine.pendingScene = sceneName;
         }
 
-        internal static void RaiseUnloaded(Scene s)
+        internal static void RaiseUnloaded(Scene s) => Raise(() => sceneUnloaded?.Invoke(s));
+
+        internal static void RaiseLoaded(Scene s) => Raise(() => sceneLoaded?.Invoke(s, LoadSceneMode.Single));
+
+        private static void Raise(Action raise)
         {
             try
             {
-                sceneUnloaded?.Invoke(s);
+                raise();
             }
             catch (Exception e)
             {
@@ -59,6 +70,10 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        internal static void ClearEvents() => sceneUnloaded = null;
+        internal static void ClearEvents()
+        {
+            sceneUnloaded = null;
+            sceneLoaded = null;
+        }
     }
 }

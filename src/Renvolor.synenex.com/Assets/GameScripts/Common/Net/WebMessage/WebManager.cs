@@ -1158,6 +1158,14 @@ public class WebManager
             {
                 UIRootManager.Instance.CreateCheckInOtherGame(item);
             }
+            else
+            {
+                // 自动登录时还在启动画面：打开主界面后再提示
+                UnityEngine.Events.UnityAction<Scene, LoadSceneMode> offer = null;
+                offer = (scene, mode) => { SceneManager.sceneLoaded -= offer; UIRootManager.Instance.CreateCheckInOtherGame(item); };
+                SceneManager.sceneLoaded += offer;
+                SceneManager.LoadScene("Login");
+            }
         }
         else
         {
