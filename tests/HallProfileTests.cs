@@ -73,7 +73,10 @@ namespace BoardGame.Tests
         public void SoundSwitchesAreSavedAndRestored()
         {
             using var session = OpenPersonal(LaunchTests.Login);
+            Assert.Contains("Music [Playing]", session.Screen());
             Tap("/Canvas/Personal/Setting/ButtonMusic");
+            session.RunFor(0.1f);
+            Assert.Contains("Music [Playing muted]", session.Screen());
             Assert.Equal(0, PlayerPrefs.GetInt("music"));
             Assert.False(NetManager.Instance().userData.musicSwitcher);
             Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);
@@ -86,6 +89,7 @@ namespace BoardGame.Tests
             session.RunFor(0.5f);
             Assert.True(NetManager.Instance().userData.audioSwitcher);
             Assert.False(NetManager.Instance().userData.musicSwitcher);
+            Assert.Contains("Music [Playing muted]", session.Screen());
             Tap("/Canvas/HallBottom/ButtonPersonal");
             session.RunFor(0.2f);
             Assert.False(GameObject.Find("/Canvas/Personal/Setting/ButtonMusic").GetComponent<ToggleButtonController>().isOn);

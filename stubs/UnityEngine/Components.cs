@@ -37,16 +37,20 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
     }
 
-    // Nothing sounds: the source only records its state.
+    // Nothing sounds: the source only records its state. As in Unity (playOnAwake), a source plays the clip it is given
+    // while it is active; a blank clip has no length, so only a looping one goes on playing.
     public sealed class AudioSource : Behaviour
     {
+        private bool playing = true;
+
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
+        public bool loop { get; set; }
+        public bool isPlaying => playing && loop && clip != null && enabled && gameObject.activeInHierarchy;
 
-        public void Play() => isPlaying = clip != null;
+        public void Play() => playing = true;
 
-        public void Stop() => isPlaying = false;
+        public void Stop() => playing = false;
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {

@@ -106,6 +106,11 @@ namespace UnityStandIn
             {
                 line.Append(" \"").Append(input.text.Replace("\n", "\\n")).Append("\" [Input]");
             }
+            AudioSource audio = t.GetComponent<AudioSource>();
+            if (audio != null && audio.isPlaying)
+            {
+                line.Append(audio.mute ? " [Playing muted]" : " [Playing]");
+            }
             foreach (IPointerClickHandler h in Handlers<IPointerClickHandler>(t.gameObject, false))
             {
                 if (h is Button button)
