@@ -138,9 +138,9 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Text(session, List + "0/TextTitle") == "1、热局 - 宝石商人"));
 
             Tap(List + "0/ButtonWatch");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("战报地址有误，无法播放")));
             Tap(List + "0/ButtonWatch");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("点击过快，请稍候")));
+            Assert.Contains("点击过快，请稍候", session.Screen());
+            Assert.True(session.RunUntil(() => session.Screen().Contains("战报地址有误，无法播放")));
             Assert.Single(session.Services.Where(s => s == "GetGameRecordInfoService"));
             session.RunFor(2);
             Tap(List + "0/ButtonWatch");
