@@ -193,10 +193,15 @@ namespace BoardGame.Tests
             session.Answer("ForgetPwdService", LaunchTests.Empty);
             Tap(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/Header");
             Tap(LoginPanel + "/ButtonFindPwd");
+            Tap(FindPwd + "/ButtonCommit");
+            Assert.Contains("请先获取验证码", session.Screen());
             Write(FindPwd + "/InputField/InputFieldMobileNum", "13800000000");
             Tap(FindPwd + "/InputField/ButtonSendCode");
-            Assert.True(session.RunUntil(() => session.Services.Contains("mns/SendForgetCode")));
+            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码已发送")));
             Write(FindPwd + "/InputField/VerificationCode", "0000");
+            Tap(FindPwd + "/ButtonCommit");
+            Assert.Contains("密码不能为空", session.Screen());
+            Assert.DoesNotContain("mns/CheckCode", session.Services);
             Write(FindPwd + "/InputField/InputFieldPwd", "newpw");
             Tap(FindPwd + "/ButtonCommit");
             Assert.True(session.RunUntil(() => session.Screen().Contains("验证码错误")));
@@ -233,15 +238,21 @@ namespace BoardGame.Tests
             session.Answer("ModifyPwdService", LaunchTests.Empty);
             OpenSetup(session);
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindMobile");
-            Write(Bind + "/InputField/InputFieldMobileNum", "13900001111");
+            Write(Bind + "/InputField/InputFieldMobileNum", "1390000111");
             Tap(Bind + "/InputField/ButtonSendCode");
+            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码已发送")));
             Write(Bind + "/InputField/VerificationCode", "2222");
+            Tap(Bind + "/ButtonBind");
+            Assert.Contains("手机号码长度不能少于11", session.Screen());
+            Write(Bind + "/InputField/InputFieldMobileNum", "13900001111");
             Tap(Bind + "/ButtonBind");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindPhoneSetPwdDlg") != null));
             Assert.Contains("绑定成功！", session.Screen());
             Assert.Equal("13900001111", Body(session, "BindPhonenumService", "phonenum"));
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/BindMobileDlg"));
 
+            Tap(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/ButtonCommit");
+            Assert.Contains("密码不能为空", session.Screen());
             Write(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/InputFieldPwd", "phonepw");
             Tap(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/ButtonCommit");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindPhoneSetPwdDlg") == null));
@@ -254,10 +265,12 @@ namespace BoardGame.Tests
 
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonChangePassword");
             Write(UIRoot + "/PopWindow/ChangePasswordDlg/InputFieldOldPwd", "phonepw");
+            Tap(UIRoot + "/PopWindow/ChangePasswordDlg/ButtonCommit");
             Write(UIRoot + "/PopWindow/ChangePasswordDlg/InputFieldNewPwd", "pw2");
             Tap(UIRoot + "/PopWindow/ChangePasswordDlg/ButtonCommit");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ChangePasswordDlg") == null));
             Assert.Equal(MD5Encrypt.Encrypt("phonepw"), Body(session, "ModifyPwdService", "oldpwd"));
+            Assert.Equal(2, session.Services.Count(s => s == "ModifyPwdService"));
             Assert.Equal("pw2", PlayerPrefs.GetString("password"));
         }
 
@@ -271,11 +284,13 @@ namespace BoardGame.Tests
             OpenSetup(session);
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindInvitor");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindInvitor") != null));
+            Tap(UIRoot + "/PopWindow/BindInvitor/ButtonBind");
             Write(UIRoot + "/PopWindow/BindInvitor/InputFieldCode", "INV42");
             Tap(UIRoot + "/PopWindow/BindInvitor/ButtonBind");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindInvitor") == null));
             Assert.Contains("绑定成功", session.Screen());
             Assert.Equal("INV42", Body(session, "BindInvitationCodeService", "invitationcode"));
+            Assert.Single(session.Services, s => s == "BindInvitationCodeService");
 
             session.Answer("queryInvitationCodeService", "{\"status\":1,\"msg\":\"\",\"data\":{\"invitationcode\":\"INV42\"}}");
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindInvitor");

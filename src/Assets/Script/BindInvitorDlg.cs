@@ -11,6 +11,10 @@ public class BindInvitorDlg : MonoBehaviour
     //点击绑定
     public void OnClick_Bind()
     {
+        if (inputCode.text == string.Empty)
+        {
+            return;
+        }
         WebSendMessage.Instance().SendBindInvitationCodeService(inputCode.text);
     }
 

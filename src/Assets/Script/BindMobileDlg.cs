@@ -15,6 +15,10 @@ public class BindMobileDlg : VerificationCodeDlg
     //点击绑定：先校验验证码，再绑定
     public void OnClick_Bind()
     {
+        if (!CheckCode() || !CheckPhone())
+        {
+            return;
+        }
         WebManager.Instance().codeType = CodeType.SendBindPhone;
         CommitGetVerificationCode(GetInputText("InputFieldMobileNum"), GetInputText("VerificationCode"));
     }

@@ -11,6 +11,11 @@ public class BindPhoneSetPwdDlg : MonoBehaviour
     //点击确定
     public void OnClick_Commit()
     {
+        if (inputPwd.text == string.Empty)
+        {
+            CommonFunc.ShowMessage("密码不能为空");
+            return;
+        }
         WebSendMessage.Instance().SendModifyPwdService(WebManager.DefaultPassword, inputPwd.text);
     }
 

@@ -12,6 +12,11 @@ public class ChangePasswordDlg : MonoBehaviour
     //点击确定
     public void OnClick_Commit()
     {
+        if (inputOldPwd.text == string.Empty || inputNewPwd.text == string.Empty)
+        {
+            CommonFunc.ShowMessage("密码不能为空");
+            return;
+        }
         WebSendMessage.Instance().SendModifyPwdService(inputOldPwd.text, inputNewPwd.text);
     }
 

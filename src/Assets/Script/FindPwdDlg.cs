@@ -21,6 +21,19 @@ public class FindPwdDlg : VerificationCodeDlg
     //点击确定：先校验验证码，再重设密码
     public void OnClick_Commit()
     {
+        if (!CheckCode())
+        {
+            return;
+        }
+        if (GetInputText("InputFieldPwd") == string.Empty)
+        {
+            CommonFunc.ShowMessage("密码不能为空");
+            return;
+        }
+        if (!CheckPhone())
+        {
+            return;
+        }
         WebManager.Instance().codeType = CodeType.SendForgetCode;
         CommitGetVerificationCode(GetInputText("InputFieldMobileNum"), GetInputText("VerificationCode"));
     }

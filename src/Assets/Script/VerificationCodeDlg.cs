@@ -37,6 +37,37 @@ public class VerificationCodeDlg : MonoBehaviour
     }
 
     /// <summary>
+    /// 提交前校验验证码（同 RegisterDlg）：已获取、长度不少于4
+    /// </summary>
+    protected bool CheckCode()
+    {
+        if (bRecvedVerificationCode == false)
+        {
+            CommonFunc.ShowMessage("请先获取验证码");
+            return false;
+        }
+        if (GetInputText("VerificationCode").Length < 4)
+        {
+            CommonFunc.ShowMessage("验证码长度不能少于4");
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// 提交前校验手机号长度（同 RegisterDlg）
+    /// </summary>
+    protected bool CheckPhone()
+    {
+        if (GetInputText("InputFieldMobileNum").Length != 11)
+        {
+            CommonFunc.ShowMessage("手机号码长度不能少于11");
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
     /// 请求发送验证码（服务名即验证码类型）
     /// </summary>
     protected void GetVerificationCode(CodeType type)
