@@ -117,8 +117,8 @@ namespace BoardGame.Tests
             Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "page"));
         }
 
-        // J30: the PK list shows the online games; for a user who logged in, an unlocked one checks for a running game
-        // and enters the hall (a locked one: UnlockALockedGameThenEnterItsHall).
+        // J30: the PK list shows the online games; a login asks for it again with the user (a game he owns is unlocked);
+        // an unlocked one checks for a running game and enters the hall (a locked one: UnlockALockedGameThenEnterItsHall).
         [Fact]
         public void PKListUnlocksOrStartsAGame()
         {
@@ -126,12 +126,14 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
             Assert.Equal("12人在玩", Text(session, PKList + "/Content/PKGameItem 1/TextPlayerCount"));
             Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "gameType"));
+            session.Answer("BoardGame", "encyclopaedia/GetBoardGamesInfo", Page(1, Game(11, 3, "宝石商人", true), Game(12, 1, "卡卡颂", true)));
             LogIn(session);
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
             session.RunFor(0.5f);
-            Tap(PKList + "/Content/PKGameItem 0");
+            Assert.Equal("1001", Field(session, "encyclopaedia/GetBoardGamesInfo", "userId"));
+            Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
-            Assert.Equal(3, NetManager.Instance().userData.DescribeData.gameLaunchId);
+            Assert.Equal(1, NetManager.Instance().userData.DescribeData.gameLaunchId);
         }
 
         // J26: a locked game is bought with diamonds (refused by the server: its message, nothing unlocked) or with
@@ -142,6 +144,7 @@ namespace BoardGame.Tests
             using var session = Open(Games);
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
             LogIn(session);
+            session.RunFor(0.5f);
             session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"goldprice\":500,"
                 + "\"stoneprice\":50,\"golddiscount\":0.8,\"stonediscount\":1,\"discountcontent\":\"八折\"}}");
             session.Answer("BuyGameService", "{\"status\":0,\"msg\":\"钻石不足\",\"data\":null}");

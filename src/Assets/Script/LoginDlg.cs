@@ -69,6 +69,10 @@ public class LoginDlg : MonoBehaviour
         NetManager.Instance().CheckLoudspeakerClient();
         Transform pk = UIRootManager.Instance.transMainPanel.Find("UpPanel/PK");
         pk.GetComponent<PKGameDlg>().RefreshPlayerInfo();
+        // 带用户重新请求 PK 和百科列表（解锁标志），同 CanvasController 解锁后
+        NetManager.Instance().userData.encyclopediaList.Clear();
+        NetManager.Instance().userData.fightList.Clear();
+        pk.GetComponent<PKGameDlg>().SendFreshGameList(true);
         if (gameObject.activeSelf)
         {
             OnClick_Return();
