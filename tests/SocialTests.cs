@@ -62,12 +62,17 @@ namespace BoardGame.Tests
             Assert.Equal("C", Text(session, Groups + "FriendTagItem 0/TiTle/Text"));
         }
 
-        // J36, error paths: an empty chat list says so; a refused request shows the server's message.
+        // J36: the bottom bar's 社群 tab holds the friends page (no return button). Error paths: an empty chat list
+        // says so; a refused request shows the server's message.
         [Fact]
         public void EmptyOrRefusedFriendListsSaySo()
         {
             using var session = OpenLogin();
             LogIn(session);
+            Tap(UIRoot + "/MainPanel/BottomPanel/ButtonGang");
+            Assert.NotNull(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Gang/Friend/ImageHeader/ButtonFriendList"));
+            Assert.Null(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Gang/Friend/ImageHeader/ButtonReturn"));
+            Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPK");
             session.Answer("gangsdk", "GetFriendChatListFromGameService", "[" + Gang("[]") + "," + Gang("null", 0, "好友服务维护中") + "]");
             Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonFriend");
             Assert.True(session.RunUntil(() => session.Screen().Contains("未检索到好友信息")));
