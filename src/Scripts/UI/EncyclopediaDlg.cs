@@ -26,10 +26,6 @@ public class EncyclopediaDlg : MonoBehaviour
     /// </summary>
     public void SendFreshGameList()
     {
-        if (NetManager.Instance().userData.encyclopediaList.Count == 0)
-        {
-            page = 1;
-        }
         WWWForm form = new WWWForm();
         form.AddField("version", Application.version);
         form.AddField("page", page);

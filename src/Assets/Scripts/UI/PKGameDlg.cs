@@ -261,9 +261,6 @@ public class PKGameDlg : ChangeAvatar {
     /// 请求游戏列表
     /// </summary>
     public void SendFreshGameList(bool isClear) {
-        if (NetManager.Instance().userData.fightList.Count == 0) {
-            page = 1;
-        }
         WWWForm wwwForm = new WWWForm();
         wwwForm.AddField("version", Application.version);
         wwwForm.AddField("page", page);
