@@ -169,7 +169,7 @@ namespace BoardGame.Tests
             Tap(UIRoot + "/PopWindow/ReceiveInviteDlg/ButtonCancel");
             Assert.True(session.RunUntil(() => session.Services.Contains("UpdateInviteStateService")));
             Assert.Equal("2", Field(session, "UpdateInviteStateService", "invitestate"));
-            Assert.Null(GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg"));
+            Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg") == null));
         }
 
         // J41: the push service registers at start (alias = the device), the previous account is unset, the logged-in
