@@ -101,7 +101,7 @@ namespace BoardGame.Tests
             Assert.Equal("10金币", session.Find(Gift + "/TextCost").GetComponent<Text>().text);
             Tap(Gift);
             Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
-            Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "SendGiftService").Body["targetuserid"]);
+            Assert.Equal("1002", session.Field("SendGiftService", "targetuserid"));
             foreach (var (from, to) in new[] { (1001, 1002), (1002, 1001) })
             {
                 XMPP.RoomServer.Post("2001", "{\"code\":107,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"userid\\\":" + from

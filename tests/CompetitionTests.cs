@@ -183,7 +183,7 @@ namespace BoardGame.Tests
             Tap(Item + "0/ButtonAction");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2101") && session.Find("/Canvas/Room") != null));
             Assert.Equal(502, (int)session.Server.Requests.Single(r => r.Service == "StartRaceService").Body["raceid"]);
-            Assert.Equal(2101, (int)session.Server.Requests.Last(r => r.Service == "JoinRoomService").Body["roomid"]);
+            Assert.Equal("2101", session.Field("JoinRoomService", "roomid"));
             Assert.True(session.RunUntil(() => XMPP.RoomServer.Outbox("2101").Any(m => m.Contains("\"code\":119,"))));
 
             static string Score(int userid) => "{\"code\":118,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"userid\\\":" + userid + ",\\\"results\\\":["

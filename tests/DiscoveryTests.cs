@@ -59,11 +59,6 @@ namespace BoardGame.Tests
             return GameObject.Find(path).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith(name));
         }
 
-        static string Field(Session session, string service, string field)
-        {
-            return (string)session.Server.Requests.Last(r => r.Service == service).Body[field];
-        }
-
         // J34: the bottom bar shows one page at a time and marks its tab; the encyclopedia lists the games, its
         // filter drop-down covers the page while open; the information page lists the news under the ads in their order.
         [Fact]
@@ -114,7 +109,7 @@ namespace BoardGame.Tests
             session.Answer("BoardGame", "encyclopaedia/GetBoardGamesInfo", Page(2, Game(200, 0, "游戏16", true)));
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(Up + "/Encyclopedia/ScrollRect"), 100));
             Assert.True(session.RunUntil(() => Count(Up + "/Encyclopedia/ScrollRect", "GameItem") == 16));
-            Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "page"));
+            Assert.Equal("2", session.Field("encyclopaedia/GetBoardGamesInfo", "page"));
         }
 
         // J30: the PK list shows the online games; a login asks for it again with the user (a game he owns is unlocked);
@@ -125,12 +120,12 @@ namespace BoardGame.Tests
             using var session = Open(Games);
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
             Assert.Equal("12人在玩", Text(session, PKList + "/Content/PKGameItem 1/TextPlayerCount"));
-            Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "gameType"));
+            Assert.Equal("2", session.Field("encyclopaedia/GetBoardGamesInfo", "gameType"));
             session.Answer("BoardGame", "encyclopaedia/GetBoardGamesInfo", Page(1, Game(11, 3, "宝石商人", true), Game(12, 1, "卡卡颂", true)));
             LogIn(session);
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
             session.RunFor(0.5f);
-            Assert.Equal("1001", Field(session, "encyclopaedia/GetBoardGamesInfo", "userId"));
+            Assert.Equal("1001", session.Field("encyclopaedia/GetBoardGamesInfo", "userId"));
             Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Equal(1, NetManager.Instance().userData.DescribeData.gameLaunchId);
@@ -151,11 +146,11 @@ namespace BoardGame.Tests
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
             Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg") != null));
-            Assert.Equal("1", Field(session, "encyclopaedia/GetGameUnlockCost", "boardGameId"));
+            Assert.Equal("1", session.Field("encyclopaedia/GetGameUnlockCost", "boardGameId"));
             Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => Text(session, UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
             Tap(UIRoot + "/PopWindow/UnlockGameDlg/StoneOriginButton");
             Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
-            Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "BuyGameService").Body["buytype"]);
+            Assert.Equal("2", session.Field("BuyGameService", "buytype"));
             Assert.DoesNotContain("CheckUserInRoomService", session.Services);
 
             session.Answer("BuyGameService", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"gamename\":\"卡卡颂\",\"butype\":1,\"gold\":0,\"stone\":10}}");
@@ -185,7 +180,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 15));
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(PKList), 100));
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 16));
-            Assert.Equal("2", Field(session, "encyclopaedia/GetBoardGamesInfo", "page"));
+            Assert.Equal("2", session.Field("encyclopaedia/GetBoardGamesInfo", "page"));
 
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(PKList), -100));
             Assert.True(session.RunUntil(() => session.Screen().Contains("FightDlg 未检索到数据")));
@@ -212,7 +207,7 @@ namespace BoardGame.Tests
                 Write(Search + "/ImageTop/InputSearch", "宝石");
                 Tap(Search + "/ImageTop/ButtonSearch");
                 Assert.True(session.RunUntil(() => Count(Search + "/ScrollRect", item) == 2));
-                Assert.Equal(type, Field(session, "encyclopaedia/FuzzySearchByName", "type"));
+                Assert.Equal(type, session.Field("encyclopaedia/FuzzySearchByName", "type"));
             }
             Find("1", "GameItem");
             Tap(Search + "/ImageTop/ButtonReturn");
@@ -244,7 +239,7 @@ namespace BoardGame.Tests
             Tap(Up + "/Encyclopedia/ScrollRect/GameItem");
             Assert.True(session.RunUntil(() => GameObject.Find(Details) != null));
             session.RunFor(0.1f);
-            Assert.Equal("11", Field(session, "encyclopaedia/GetBoardGameInfo", "boardGameId"));
+            Assert.Equal("11", session.Field("encyclopaedia/GetBoardGameInfo", "boardGameId"));
             Assert.Equal(new[] { "卡卡颂", "解锁", "2-4（推荐3人）" },
                 new[] { "NavigationBar/TextTitle", "ButtonStart/Text", "TextNum" }.Select(p => Text(session, Details + "/" + p)).ToArray());
 
@@ -289,7 +284,7 @@ namespace BoardGame.Tests
             Write(Notification + "/InputField", "有人一起玩吗");
             Tap(Notification + "/ButtonSend");
             Assert.True(session.RunUntil(() => session.Services.Contains("SendLouderService")));
-            Assert.Equal("有人一起玩吗", Field(session, "SendLouderService", "message"));
+            Assert.Equal("有人一起玩吗", session.Field("SendLouderService", "message"));
 
             XMPP.RoomServer.Broadcast("{\"data\":\"{\\\"nickname\\\":\\\"Bob\\\",\\\"msg\\\":\\\"来一局\\\"}\"}");
             Assert.True(session.RunUntil(() => GameObject.Find(Notification + "/ScrollView/Viewport/Content/NotificationItem") != null));

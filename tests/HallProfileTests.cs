@@ -41,7 +41,7 @@ namespace BoardGame.Tests
             Write("/Canvas/Personal/Nickname/ImageBG/InputField", "Dora");
             Tap("/Canvas/Personal/Nickname/ImageBG/ButtonOK");
             Assert.True(session.RunUntil(() => Text(session, Info + "TextName") == "Dora"));
-            Assert.Equal("Dora", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
+            Assert.Equal("Dora", session.Field("ModifyNicknameService", "nickname"));
             Assert.Null(GameObject.Find("/Canvas/Personal/Nickname"));
 
             Tap("/Canvas/Personal/Top/ButtonReturn");
@@ -63,7 +63,7 @@ namespace BoardGame.Tests
             Tap(List + "TitleItem 0");
             Tap("/Canvas/TitleOption/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
-            Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
+            Assert.Equal("1", session.Field("ActiveUserHonor", "honorid"));
             Assert.Equal("宝石新手", Text(session, Info + "ButtonTitle/Text"));
         }
 
@@ -148,7 +148,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
             const string Dlg = "/Canvas/OtherPlayer/ImageVBg";
             Assert.True(session.RunUntil(() => GameObject.Find(Dlg + "/TextName")?.GetComponent<Text>().text == "Bob"));
-            Assert.Equal(1002, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
+            Assert.Equal("1002", session.Field("QueryUserInfoService", "targetuserid"));
             Assert.Equal("Alice", NetManager.Instance().userData.nickname);
             var games = GameObject.Find(Dlg + "/ImageScrollView/Loop Vertical Scroll Rect/Content").GetComponentsInChildren<OtherPlayerItem>();
             Assert.Equal(new[] { "宝石商人", "卡卡城" }, games.Select(g => g.transform.Find("TextName").GetComponent<Text>().text).ToArray());

@@ -87,7 +87,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Hall/ButtonNextPage");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 19") != null));
             Assert.Equal("房间20", session.Find("/Canvas/Hall/ScrollView/Content/RoomItem 19/TextTitle").GetComponent<Text>().text);
-            Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "GetRoomListService").Body["page"]);
+            Assert.Equal("2", session.Field("GetRoomListService", "page"));
 
             Tap("/Canvas/Hall/ButtonNextPage");
             Assert.True(session.RunUntil(() => session.Screen().Contains("没有更多房间了")));
@@ -137,7 +137,7 @@ namespace BoardGame.Tests
             Write("/Canvas/Hall/AskInputPwd/InputField", "1");
             Tap("/Canvas/Hall/AskInputPwd/ButtonSure");
             AssertInRoom(session, 2002);
-            Assert.Equal("1", (string)session.Server.Requests.Last(r => r.Service == "JoinRoomService").Body["password"]);
+            Assert.Equal("1", session.Field("JoinRoomService", "password"));
         }
 
         // J45: the create dialog shows the prices of the system config and checks the name; a good name creates and joins the room.

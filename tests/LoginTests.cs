@@ -51,11 +51,6 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => NetManager.Instance().userData.userid == 1001 && GameObject.Find(LoginPanel) == null));
         }
 
-        static string Body(Session session, string service, string field)
-        {
-            return (string)session.Server.Requests.Last(r => r.Service == service).Body[field];
-        }
-
         // J03: a tap that needs a login opens the login panel; a refused login shows the server's message and keeps
         // the panel; an accepted one saves the account for the next start and brings the PK page back with the user.
         [Fact]
@@ -73,7 +68,7 @@ namespace BoardGame.Tests
             Assert.False(PlayerPrefs.HasKey("account"));
 
             LogIn(session);
-            Assert.Equal(MD5Encrypt.Encrypt("secret"), Body(session, "LoginService", "password"));
+            Assert.Equal(MD5Encrypt.Encrypt("secret"), session.Field("LoginService", "password"));
             Assert.Equal("Alice", GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/TextName").GetComponent<UnityEngine.UI.Text>().text);
             Assert.Equal(new[] { "13800000000", "secret", "1" },
                 new[] { "account", "password", "logintype" }.Select(k => PlayerPrefs.GetString(k)).ToArray());
@@ -140,8 +135,8 @@ namespace BoardGame.Tests
             Tap(Register + "/ButtonRegister");
 
             Assert.True(session.RunUntil(() => session.Screen().Contains("注册成功")));
-            Assert.Equal("5678", Body(session, "CheckCode", "checkcode"));
-            Assert.Equal("Bob", Body(session, "RegisterService", "nickname"));
+            Assert.Equal("5678", session.Field("CheckCode", "checkcode"));
+            Assert.Equal("Bob", session.Field("RegisterService", "nickname"));
             Assert.Null(GameObject.Find(UIRoot + "/ReUseUI/Register"));
             Assert.Equal("13900000000", GameObject.Find(LoginPanel + "/InputFieldAccount").GetComponent<UnityEngine.UI.InputField>().text);
             Assert.Equal("pw1", PlayerPrefs.GetString("password"));
@@ -160,7 +155,7 @@ namespace BoardGame.Tests
                 Tap(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/Header");
                 Tap(LoginPanel + "/ButtonWeChat");
                 Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/Nickname") != null));
-                Assert.Equal("wx-openid-7", Body(session, "LoginService", "username"));
+                Assert.Equal("wx-openid-7", session.Field("LoginService", "username"));
                 Tap(UIRoot + "/PopWindow/Nickname/ButtonOK");
                 Assert.Contains("请设置昵称", session.Screen());
                 Write(UIRoot + "/PopWindow/Nickname/InputField", "一二三四五六七八");
@@ -212,8 +207,8 @@ namespace BoardGame.Tests
             Tap(FindPwd + "/ButtonCommit");
             Assert.True(session.RunUntil(() => session.Screen().Contains("密码找回成功")));
             Assert.Equal(1, session.Services.Count(s => s == "ForgetPwdService"));
-            Assert.Equal(MD5Encrypt.Encrypt("newpw"), Body(session, "ForgetPwdService", "newpwd"));
-            Assert.Equal("1111", Body(session, "ForgetPwdService", "checkcode"));
+            Assert.Equal(MD5Encrypt.Encrypt("newpw"), session.Field("ForgetPwdService", "newpwd"));
+            Assert.Equal("1111", session.Field("ForgetPwdService", "checkcode"));
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/FindPwd"));
         }
 
@@ -248,7 +243,7 @@ namespace BoardGame.Tests
             Tap(Bind + "/ButtonBind");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindPhoneSetPwdDlg") != null));
             Assert.Contains("绑定成功！", session.Screen());
-            Assert.Equal("13900001111", Body(session, "BindPhonenumService", "phonenum"));
+            Assert.Equal("13900001111", session.Field("BindPhonenumService", "phonenum"));
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/BindMobileDlg"));
 
             Tap(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/ButtonCommit");
@@ -256,7 +251,7 @@ namespace BoardGame.Tests
             Write(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/InputFieldPwd", "phonepw");
             Tap(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/ButtonCommit");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindPhoneSetPwdDlg") == null));
-            Assert.Equal(MD5Encrypt.Encrypt(WebManager.DefaultPassword), Body(session, "ModifyPwdService", "oldpwd"));
+            Assert.Equal(MD5Encrypt.Encrypt(WebManager.DefaultPassword), session.Field("ModifyPwdService", "oldpwd"));
             Assert.Equal("phonepw", PlayerPrefs.GetString("password"));
 
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindMobile");
@@ -269,7 +264,7 @@ namespace BoardGame.Tests
             Write(UIRoot + "/PopWindow/ChangePasswordDlg/InputFieldNewPwd", "pw2");
             Tap(UIRoot + "/PopWindow/ChangePasswordDlg/ButtonCommit");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ChangePasswordDlg") == null));
-            Assert.Equal(MD5Encrypt.Encrypt("phonepw"), Body(session, "ModifyPwdService", "oldpwd"));
+            Assert.Equal(MD5Encrypt.Encrypt("phonepw"), session.Field("ModifyPwdService", "oldpwd"));
             Assert.Equal(2, session.Services.Count(s => s == "ModifyPwdService"));
             Assert.Equal("pw2", PlayerPrefs.GetString("password"));
         }
@@ -289,7 +284,7 @@ namespace BoardGame.Tests
             Tap(UIRoot + "/PopWindow/BindInvitor/ButtonBind");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindInvitor") == null));
             Assert.Contains("绑定成功", session.Screen());
-            Assert.Equal("INV42", Body(session, "BindInvitationCodeService", "invitationcode"));
+            Assert.Equal("INV42", session.Field("BindInvitationCodeService", "invitationcode"));
             Assert.Single(session.Services, s => s == "BindInvitationCodeService");
 
             session.Answer("queryInvitationCodeService", "{\"status\":1,\"msg\":\"\",\"data\":{\"invitationcode\":\"INV42\"}}");

@@ -39,7 +39,7 @@ namespace BoardGame.Tests
         public void PersonalPageShowsMyProfileAndGames()
         {
             using var session = OpenPersonal(User(10, 100).Replace("\"nickname\":\"Alice\"", "\"nickname\":\"Alice2\""));
-            Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
+            Assert.Equal("1001", session.Field("QueryUserInfoService", "targetuserid"));
             Assert.Equal("Alice2", Text(session, UserInfo + "/TextName"));
             Assert.Equal("未获得称号", Text(session, UserInfo + "/ButtonTitle/Text"));
             var games = GameObject.Find(Personal + "/Info/ScrollRect/Viewport/Content").GetComponentsInChildren<GameItem>();
@@ -105,7 +105,7 @@ namespace BoardGame.Tests
             Assert.Equal("可兑换的金币数：60", Text(session, Dlg + "/ImageBG/TextNum"));
             Tap(Dlg + "/ImageBG/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("金币兑换成功")));
-            Assert.Equal(5, (int)session.Server.Requests.Last(r => r.Service == "StoneToGoldExchangeService").Body["stonenum"]);
+            Assert.Equal("5", session.Field("StoneToGoldExchangeService", "stonenum"));
             Assert.Null(GameObject.Find(Dlg));
             Assert.Equal("150", Text(session, UserInfo + "/TextGold"));
             Assert.Equal(150, NetManager.Instance().userData.gold);

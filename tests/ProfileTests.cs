@@ -33,7 +33,7 @@ namespace BoardGame.Tests
             NetManager.Instance().userData.diamond = 10;
             Tap(Dlg + "/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("修改成功！")));
-            Assert.Equal("Carol", (string)session.Server.Requests.Last(r => r.Service == "ModifyNicknameService").Body["nickname"]);
+            Assert.Equal("Carol", session.Field("ModifyNicknameService", "nickname"));
             Assert.Equal("Carol", GameObject.Find(UserInfo + "/TextName").GetComponent<Text>().text);
             Assert.Null(GameObject.Find(Dlg));
         }
@@ -59,7 +59,7 @@ namespace BoardGame.Tests
             Tap(List + "TitleItemInPK 1");
             Tap(UIRoot + "/PopWindow/SetTitleDlg/ImageBG/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
-            Assert.Equal(2, (int)session.Server.Requests.Last(r => r.Service == "ActiveUserHonor").Body["honorid"]);
+            Assert.Equal("2", session.Field("ActiveUserHonor", "honorid"));
             Assert.Equal("宝石大亨", GameObject.Find(UserInfo + "/ButtonTitle/Text").GetComponent<Text>().text);
         }
 
@@ -136,7 +136,7 @@ namespace BoardGame.Tests
             }
             var upload = session.Server.Requests.Last(r => r.Service == "FileUpload").Body;
             Assert.Equal(200, new Texture2D(1, 1) is var t && t.LoadImage(System.Convert.FromBase64String((string)upload["file"])) ? t.width : 0);
-            Assert.Equal("http://img.example/a.png", (string)session.Server.Requests.Last(r => r.Service == "ModifyIconService").Body["iconurl"]);
+            Assert.Equal("http://img.example/a.png", session.Field("ModifyIconService", "iconurl"));
             Assert.Equal("http://img.example/a.png", NetManager.Instance().userData.iconurl);
         }
     }

@@ -65,7 +65,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find(Page + "Scroll View/Viewport/Content").transform.childCount == 11));
             Assert.True(Person.Drag(session.Find(Page + "Scroll View"), 100));
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetUserGameRecordService") == 3));
-            Assert.Equal(3, (int)session.Server.Requests.Last(r => r.Service == "GetUserGameRecordService").Body["page"]);
+            Assert.Equal("3", session.Field("GetUserGameRecordService", "page"));
 
             var items = session.Find(Page + "Scroll View/Viewport/Content").transform;
             Assert.False(items.GetChild(2).Find("ButtonStore").gameObject.activeSelf);

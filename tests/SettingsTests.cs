@@ -146,11 +146,11 @@ namespace BoardGame.Tests
             Device.Focus(false);
             Device.Pause(true);
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "ChangeActiveService") == active + 1));
-            Assert.Equal(0, (int)session.Server.Requests.Last(r => r.Service == "ChangeActiveService").Body["actived"]);
+            Assert.Equal("0", session.Field("ChangeActiveService", "actived"));
             Device.Pause(false);
             Device.Focus(true);
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "ChangeActiveService") == active + 2));
-            Assert.Equal(1, (int)session.Server.Requests.Last(r => r.Service == "ChangeActiveService").Body["actived"]);
+            Assert.Equal("1", session.Field("ChangeActiveService", "actived"));
 
             XMPP.RoomServer.Drop(XMPP.XMPPClient.DisConnType.SERVERCLOSE);
             Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/EnsureDlg") != null));

@@ -42,7 +42,7 @@ namespace BoardGame.Tests
             Tap(Cells + "1/ButtonBuy");
             Tap("/Canvas/AskBuy/ImageBG/ButtonOK");
             Assert.True(session.RunUntil(() => session.Screen().Contains("购买成功")));
-            Assert.Equal(12, (int)session.Server.Requests.Last(r => r.Service == "BuyGoodsService").Body["goodsid"]);
+            Assert.Equal("12", session.Field("BuyGoodsService", "goodsid"));
             Assert.Null(GameObject.Find("/Canvas/AskBuy"));
 
             Tap("/Canvas/Shop/ButtonBag");

@@ -120,11 +120,6 @@ namespace BoardGame.Tests
                 + "{\"pushtype\":\"1001\",\"inviteid\":\"7\",\"gameid\":\"3\",\"roomid\":\"2001\",\"password\":\"pw\"}}}");
         }
 
-        static string Field(Session session, string service, string field)
-        {
-            return session.Server.Requests.Last(r => r.Service == service).Body[field].ToString();
-        }
-
         // J40 in the hall: the pushed invitation shows the inviter; go checks the unlock first: locked, it says so and
         // stays; unlocked, it accepts the invitation and joins the room.
         [Fact]
@@ -141,14 +136,14 @@ namespace BoardGame.Tests
 
             Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
             Assert.True(session.RunUntil(() => session.Screen().Contains("你没有解锁该游戏，请解锁后加入")));
-            Assert.Equal("3", Field(session, "encyclopaedia/CheckGameUnlocked", "boardGameId"));
+            Assert.Equal("3", session.Field("encyclopaedia/CheckGameUnlocked", "boardGameId"));
             Assert.DoesNotContain("UpdateInviteStateService", session.Services);
             Assert.NotNull(GameObject.Find("/Canvas/ReceiveInviteDlg"));
 
             Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
             HallTests.AssertInRoom(session, 2001);
-            Assert.Equal(new[] { "7", "1" }, new[] { "inviteid", "invitestate" }.Select(f => Field(session, "UpdateInviteStateService", f)));
-            Assert.Equal("pw", Field(session, "JoinRoomService", "password"));
+            Assert.Equal(new[] { "7", "1" }, new[] { "inviteid", "invitestate" }.Select(f => session.Field("UpdateInviteStateService", f)));
+            Assert.Equal("pw", session.Field("JoinRoomService", "password"));
         }
 
         // J40 on the Login scene: before the login an invitation shows nothing; after it, it is a pop-up; declined, the
@@ -168,7 +163,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg") != null));
             Tap(UIRoot + "/PopWindow/ReceiveInviteDlg/ButtonCancel");
             Assert.True(session.RunUntil(() => session.Services.Contains("UpdateInviteStateService")));
-            Assert.Equal("2", Field(session, "UpdateInviteStateService", "invitestate"));
+            Assert.Equal("2", session.Field("UpdateInviteStateService", "invitestate"));
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg") == null));
         }
 
@@ -216,7 +211,7 @@ namespace BoardGame.Tests
             Tap(Invite + "/ButtonInvite");
             Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
             Assert.Equal(new[] { "1003", "2001", "pw", "1" },
-                new[] { "targetuserids", "roomid", "password", "invitetype" }.Select(f => Field(session, "InviteUserService", f)));
+                new[] { "targetuserids", "roomid", "password", "invitetype" }.Select(f => session.Field("InviteUserService", f)));
             Assert.Null(GameObject.Find(Invite));
         }
 
@@ -240,7 +235,7 @@ namespace BoardGame.Tests
             Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
             Tap(Invite + "/ButtonInvite");
             Assert.True(session.RunUntil(() => session.Services.Contains("InviteUserService")));
-            Assert.Equal(new[] { "1006", "2" }, new[] { "targetuserids", "invitetype" }.Select(f => Field(session, "InviteUserService", f)));
+            Assert.Equal(new[] { "1006", "2" }, new[] { "targetuserids", "invitetype" }.Select(f => session.Field("InviteUserService", f)));
         }
 
         // J39, calling the room's members: done, the button waits out the server's cool-down; a refusal shows the message.
@@ -253,7 +248,7 @@ namespace BoardGame.Tests
             const string Call = "/Canvas/Room/ImageTop/ButtonCall";
             Tap(Call);
             Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
-            Assert.Equal("2", Field(session, "InviteRecentService", "invitetype"));
+            Assert.Equal("2", session.Field("InviteRecentService", "invitetype"));
             Assert.False(GameObject.Find(Call).GetComponent<Button>().interactable);
             Assert.NotNull(GameObject.Find(Call + "/ImageCoolDown"));
             session.RunFor(10);
@@ -278,14 +273,14 @@ namespace BoardGame.Tests
             const string Follow = ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 0/ButtonFollow";
             Tap(Follow);
             Assert.True(session.RunUntil(() => session.Screen().Contains("当前用户不在游戏房间")));
-            Assert.Equal("1002", Field(session, "GetUserRoomInfoService", "targetuserid"));
+            Assert.Equal("1002", session.Field("GetUserRoomInfoService", "targetuserid"));
             Tap(Follow);
             Assert.True(session.RunUntil(() => session.Screen().Contains("当前版本不支持,请更新")));
             Assert.Equal("Login", session.Scene);
             Tap(Follow);
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             HallTests.AssertInRoom(session, 2001);
-            Assert.Equal("pw", Field(session, "JoinRoomService", "password"));
+            Assert.Equal("pw", session.Field("JoinRoomService", "password"));
         }
     
         static void PostGift(int from, int to, int giftid)
@@ -311,7 +306,7 @@ namespace BoardGame.Tests
                 new[] { "GiftItem1/TextTitle", "GiftItem1/TextCost", "GiftItem3/TextTitle", "GiftItem3/TextCost" }.Select(p => Text(session, Gifts + p)));
             Tap(Gifts + "GiftItem3");
             Assert.True(session.RunUntil(() => session.Services.Contains("SendGiftService")));
-            Assert.Equal(new[] { "3", "1002", "2001" }, new[] { "giftid", "targetuserid", "roomid" }.Select(f => Field(session, "SendGiftService", f)));
+            Assert.Equal(new[] { "3", "1002", "2001" }, new[] { "giftid", "targetuserid", "roomid" }.Select(f => session.Field("SendGiftService", f)));
             Assert.Null(GameObject.Find("/Canvas/Room/ImageGift/ImageBg"));
 
             PostGift(1001, 1002, 3);

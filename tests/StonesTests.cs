@@ -186,7 +186,7 @@ namespace BoardGame.Tests
             session.Answer("QueryUserInfoService", LaunchTests.Login);
             Tap(over + "ButtonExit");
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
-            Assert.Equal(1001, (int)session.Server.Requests.Last(r => r.Service == "QueryUserInfoService").Body["targetuserid"]);
+            Assert.Equal("1001", session.Field("QueryUserInfoService", "targetuserid"));
         }
     
 

@@ -99,6 +99,12 @@ namespace BoardGame.Tests
             return string.Join("\n", Loop.Roots.ToList().SelectMany(Person.Describe));
         }
 
+        // A field of the last request to a service, as text.
+        public string Field(string service, string field)
+        {
+            return Server.Requests.Last(r => r.Service == service).Body[field].ToString();
+        }
+
         public GameObject Find(string path)
         {
             return GameObject.Find(path);
