@@ -6,7 +6,7 @@ namespace gcloud_voice
 {
     public enum GCloudVoiceMode { RealTime = 0 }
 
-    public enum GCloudVoiceCompleteCode { GV_ON_JOINROOM_SUCC = 1, GV_ON_JOINROOM_TIMEOUT = 2, GV_ON_QUITROOM_SUCC = 6 }
+    public enum GCloudVoiceCompleteCode { GV_ON_JOINROOM_SUCC = 1 }
 
     public delegate void JoinRoomCompleteHandler(GCloudVoiceCompleteCode code, string roomName, int memberID);
 

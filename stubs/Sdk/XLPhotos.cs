@@ -5,7 +5,7 @@ using UnityStandIn;
 
 public class XLPhotos
 {
-    public enum Result { Success, Cancel, Fail }
+    public enum Result { Success, Cancel }
 
     public class XLPhoto
     {

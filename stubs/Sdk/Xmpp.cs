@@ -14,7 +14,7 @@ namespace XMPP
 
         public enum DisConnType { NONE, CONNECTFAIL, RESOURCECONFLICT, ENTERBACKGROUND, SERVERCLOSE }
 
-        public enum MessageType { chat, groupchat, headline }
+        public enum MessageType { chat }
 
         public class Config
         {
@@ -346,9 +346,9 @@ namespace XMPP.protocol.client
 
 namespace XMPP.protocol.x.muc
 {
-    public enum Affiliation { none, owner, admin, member, outcast }
+    public enum Affiliation { none, owner, admin, member }
 
-    public enum Role { none, moderator, participant, visitor }
+    public enum Role { none, moderator, participant }
 }
 
 // Namespaces that src imports but takes nothing from; a namespace exists only with a type in it.

@@ -47,15 +47,9 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(co => co.owner == this && co.methodName == methodName);
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(co => co.owner == this && co.routine == routine);
-
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(co => co == routine);
-
         public void StopAllCoroutines() => Engine.StopCoroutines(co => co.owner == this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
 
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }

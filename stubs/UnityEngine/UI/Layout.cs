@@ -77,12 +77,6 @@ namespace UnityEngine.UI
             set { m_HorizontalFit = value; }
         }
 
-        public FitMode verticalFit
-        {
-            get { return m_VerticalFit; }
-            set { m_VerticalFit = value; }
-        }
-
         public virtual void SetLayoutVertical()
         {
             if (m_VerticalFit == FitMode.Unconstrained)
@@ -106,12 +100,6 @@ namespace UnityEngine.UI
     public class VerticalLayoutGroup : LayoutGroup
     {
         private float m_Spacing;
-
-        public float spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
 
         // Stacks the active children from the top, each at its own height.
         public override void SetLayoutVertical()
