@@ -60,7 +60,7 @@ namespace BoardGame.Tests
 
             session.Answer("ActiveAchievement", LaunchTests.Empty);
             Tap(Cell + "0/ButtonGet");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("成就奖励领取成功")));
+            Assert.True(session.Shows("成就奖励领取成功"));
             Assert.Equal(301, (int)session.Server.Requests.Single(r => r.Service == "ActiveAchievement").Body["achievementid"]);
             Assert.True(session.RunUntil(() => session.Find(Cell + "0") != null && Sprite(session, Cell + "0/ButtonGet") == "Prefabs/UI/Image/btnAchievementDrawn"));
 
@@ -80,7 +80,7 @@ namespace BoardGame.Tests
             Assert.Equal(296f, session.Find(Cell + "1/ImageProgress/ImageBar").GetComponent<RectTransform>().sizeDelta.x);
 
             Tap(Cell + "0/ButtonGet");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("请完成后再来领取")));
+            Assert.True(session.Shows("请完成后再来领取"));
             session.RunFor(3);
             Tap(Cell + "1/ButtonGet");
             session.RunFor(1);

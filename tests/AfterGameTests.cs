@@ -4,6 +4,7 @@ using cn.sharesdk.unity3d;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.HallTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.StonesTests;
@@ -17,7 +18,7 @@ namespace BoardGame.Tests
         static Session WonGame(string adCounts)
         {
             Session session = EnterHall();
-            session.Answer("AdGetCount", "{\"status\":1,\"msg\":\"\",\"data\":" + adCounts + "}");
+            session.Answer("AdGetCount", Ok + adCounts + "}");
             session.Answer("JoinRoomService", Room(2001));
             Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
@@ -40,7 +41,7 @@ namespace BoardGame.Tests
         public void WinnerWatchesAnAdForExtraDiamonds()
         {
             using var session = WonGame("{\"stonecountlimit\":3,\"stonecount\":1,\"standingscountlimit\":3,\"standingscount\":0}");
-            session.Answer("AdGetStone", "{\"status\":1,\"msg\":\"\",\"data\":{\"stone\":5}}");
+            session.Answer("AdGetStone", Ok + "{\"stone\":5}}");
             const string Double = "/Canvas/Root/GameOver/Panel/ButtonDouble";
             Assert.NotNull(session.Find(Double));
             Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/ButtonReverse"));
@@ -48,7 +49,7 @@ namespace BoardGame.Tests
             try
             {
                 Tap(Double);
-                Assert.True(session.RunUntil(() => session.Screen().Contains("检测到跳过播放广告，无法获得奖励")));
+                Assert.True(session.Shows("检测到跳过播放广告，无法获得奖励"));
             }
             finally
             {
@@ -68,15 +69,15 @@ namespace BoardGame.Tests
         {
             using var session = WonGame("{\"stonecountlimit\":3,\"stonecount\":0,\"standingscountlimit\":3,\"standingscount\":0}");
             Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/ButtonDouble"));
-            session.Answer("ShareRewardService", "{\"status\":1,\"msg\":\"\",\"data\":{\"isreward\":true}}");
+            session.Answer("ShareRewardService", Ok + "{\"isreward\":true}}");
             Tap("/Canvas/Root/GameOver/Panel/ButtonShare");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("分享失败~！")));
+            Assert.True(session.Shows("分享失败~！"));
             Assert.DoesNotContain("ShareRewardService", session.Services);
             try
             {
                 ShareSDK.StandInClients.Add(PlatformType.WeChat);
                 Tap("/Canvas/Root/GameOver/Panel/ButtonShare");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("获取奖励成功!")));
+                Assert.True(session.Shows("获取奖励成功!"));
             }
             finally
             {
@@ -93,7 +94,7 @@ namespace BoardGame.Tests
         public void SendAGiftInTheGame()
         {
             using var session = Dealt();
-            session.Answer("GetGiftListService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":2,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10}]}");
+            session.Answer("GetGiftListService", Ok + "[{\"id\":2,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10}]}");
             session.Answer("SendGiftService", LaunchTests.Empty);
             Tap("/Canvas/Root/PlayersLayer/Player1");
             const string Gift = "/Canvas/Root/ImageGift/Panel/Content/GiftItem2";

@@ -114,7 +114,7 @@ namespace BoardGame.Tests
             Assert.Equal("需要花费5钻石，确定报名？", Text(session, "/Canvas/Competition/AskSignUp/TextContent"));
             session.Answer("SignUpRaceService", Ok + Race(501, 0, In(TimeSpan.FromDays(1)), stone: 5, me: "已报名") + "}");
             Tap("/Canvas/Competition/AskSignUp/ButtonConfirm");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("报名成功")));
+            Assert.True(session.Shows("报名成功"));
             Assert.True(session.RunUntil(() => session.Find(Item + "0") != null && Text(session, Item + "0/TextMyStatus") == "我的状态：已报名"));
             var signUp = session.Server.Requests.Single(r => r.Service == "SignUpRaceService").Body;
             Assert.Equal(501, (int)signUp["raceid"]);
@@ -137,7 +137,7 @@ namespace BoardGame.Tests
             Assert.Equal("需要花费100金币，确定报名？", Text(session, "/Canvas/Competition/AskSignUp/TextContent"));
             session.Answer("SignUpRaceService", "{\"status\":0,\"msg\":\"金币不足，报名失败\",\"data\":null}");
             Tap("/Canvas/Competition/AskSignUp/ButtonConfirm");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("金币不足，报名失败")));
+            Assert.True(session.Shows("金币不足，报名失败"));
             Assert.Equal(1, (int)session.Server.Requests.Single(r => r.Service == "SignUpRaceService").Body["costtype"]);
             Assert.Equal("我的状态：未参赛", Text(session, Item + "0/TextMyStatus"));
         }
@@ -169,7 +169,7 @@ namespace BoardGame.Tests
 
             session.Answer("GetRaceGroupService", Ok + "[]}");
             Tap(Item + "0/ButtonSchedule");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("等待其他选手报名中，当前对阵未安排")));
+            Assert.True(session.Shows("等待其他选手报名中，当前对阵未安排"));
         }
 
         // J79: "开始比赛" asks the server for my match's room and joins it in the hall; the room asks for the score (119) and
@@ -225,7 +225,7 @@ namespace BoardGame.Tests
             using var session = OpenCompetitions(Race(504, 2, Past, me: "亚军", placed: new[] { 1002, 1001 }));
             session.Answer("GetRaceRewardService", LaunchTests.Empty);
             Tap(Item + "0/ButtonAction");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("成功领取奖励")));
+            Assert.True(session.Shows("成功领取奖励"));
             var claim = session.Server.Requests.Single(r => r.Service == "GetRaceRewardService").Body;
             Assert.Equal(504, (int)claim["raceid"]);
             Assert.Equal(2, (int)claim["rewardid"]);

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
@@ -31,7 +32,7 @@ namespace BoardGame.Tests
 
         static string Page(int page, params string[] items)
         {
-            return "{\"status\":1,\"msg\":\"\",\"data\":{\"page\":" + page + ",\"content\":[" + string.Join(",", items) + "]}}";
+            return Ok + "{\"page\":" + page + ",\"content\":[" + string.Join(",", items) + "]}}";
         }
 
         static readonly string Games = Page(1, Game(11, 3, "宝石商人", true), Game(12, 1, "卡卡颂", false));
@@ -68,7 +69,7 @@ namespace BoardGame.Tests
             session.Answer("BoardGame", "infomation/GetInfomations", Page(1,
                 "{\"id\":21,\"infoTitle\":\"新手攻略\",\"infoUrl\":\"http://i.example/21.html\",\"infoOwner\":\"小编\",\"infoCreateDate\":\"12-01\",\"commentNum\":4}",
                 "{\"id\":22,\"infoTitle\":\"本周排行\",\"infoUrl\":\"http://i.example/22.html\",\"infoOwner\":\"小编\",\"infoCreateDate\":\"12-05\",\"commentNum\":0}"));
-            session.Answer("BoardGame", "advertising/GetAds", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":2,\"adContent\":\"礼包\",\"adOrder\":5},{\"id\":1,\"adContent\":\"上新\",\"adOrder\":3}]}");
+            session.Answer("BoardGame", "advertising/GetAds", Ok + "[{\"id\":2,\"adContent\":\"礼包\",\"adOrder\":5},{\"id\":1,\"adContent\":\"上新\",\"adOrder\":3}]}");
 
             Tap(Bottom + "/ButtonEncyclopedia");
             Assert.True(session.RunUntil(() => Count(Up + "/Encyclopedia/ScrollRect", "GameItem") == 2));
@@ -140,7 +141,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Count(PKList + "/Content", "PKGameItem") == 2));
             LogIn(session);
             session.RunFor(0.5f);
-            session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"goldprice\":500,"
+            session.Answer("BoardGame", "encyclopaedia/GetGameUnlockCost", Ok + "{\"gameid\":1,\"goldprice\":500,"
                 + "\"stoneprice\":50,\"golddiscount\":0.8,\"stonediscount\":1,\"discountcontent\":\"八折\"}}");
             session.Answer("BuyGameService", "{\"status\":0,\"msg\":\"钻石不足\",\"data\":null}");
             session.Answer("CheckUserInRoomService", LaunchTests.Empty);
@@ -149,15 +150,15 @@ namespace BoardGame.Tests
             Assert.Equal("1", session.Field("encyclopaedia/GetGameUnlockCost", "boardGameId"));
             Assert.Equal(new[] { "400", "50" }, new[] { "GoldButton/Price", "StoneOriginButton/Price" }.Select(p => Text(session, UIRoot + "/PopWindow/UnlockGameDlg/" + p)).ToArray());
             Tap(UIRoot + "/PopWindow/UnlockGameDlg/StoneOriginButton");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
+            Assert.True(session.Shows("钻石不足"));
             Assert.Equal("2", session.Field("BuyGameService", "buytype"));
             Assert.DoesNotContain("CheckUserInRoomService", session.Services);
 
-            session.Answer("BuyGameService", "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":1,\"gamename\":\"卡卡颂\",\"butype\":1,\"gold\":0,\"stone\":10}}");
+            session.Answer("BuyGameService", Ok + "{\"gameid\":1,\"gamename\":\"卡卡颂\",\"butype\":1,\"gold\":0,\"stone\":10}}");
             Tap(PKList + "/Content/PKGameItem 1");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/UnlockGameDlg/GoldButton") != null));
             Tap(UIRoot + "/PopWindow/UnlockGameDlg/GoldButton");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("卡卡颂已解锁，快去体验吧")));
+            Assert.True(session.Shows("卡卡颂已解锁，快去体验吧"));
             var buy = session.Server.Requests.Last(r => r.Service == "BuyGameService").Body;
             Assert.Equal(new[] { 1, 1 }, new[] { (int)buy["gamelaunchid"], (int)buy["buytype"] });
             Assert.Equal(0, NetManager.Instance().userData.gold);
@@ -183,7 +184,7 @@ namespace BoardGame.Tests
             Assert.Equal("2", session.Field("encyclopaedia/GetBoardGamesInfo", "page"));
 
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(PKList), -100));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("FightDlg 未检索到数据")));
+            Assert.True(session.Shows("FightDlg 未检索到数据"));
         }
 
         // J31: a blank query is refused; the encyclopedia's search lists games, the information page's lists news,
@@ -232,7 +233,7 @@ namespace BoardGame.Tests
         public void GameDetailsOpenRulesVideoAndRecommend()
         {
             using var session = Open(Games);
-            session.Answer("BoardGame", "encyclopaedia/GetBoardGameInfo", "{\"status\":1,\"msg\":\"\",\"data\":" + Game(12, 1, "卡卡颂", false) + "}");
+            session.Answer("BoardGame", "encyclopaedia/GetBoardGameInfo", Ok + Game(12, 1, "卡卡颂", false) + "}");
             session.Answer("BoardGame", "encyclopaedia/RecommendBoardGame", LaunchTests.Empty);
             Tap(Bottom + "/ButtonEncyclopedia");
             Assert.True(session.RunUntil(() => Count(Up + "/Encyclopedia/ScrollRect", "GameItem") == 2));

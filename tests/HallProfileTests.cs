@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.HallTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
@@ -54,7 +55,7 @@ namespace BoardGame.Tests
         public void HallTitleIsChosenAndShown()
         {
             using var session = OpenPersonal(LaunchTests.Login);
-            session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
+            session.Answer("GetAllUserHonor", Ok + "[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
             session.Answer("ActiveUserHonor", LaunchTests.Empty);
             Tap(Info + "ButtonTitle");
             const string List = "/Canvas/TitleOption/Loop Vertical Scroll Rect/Content/";
@@ -62,7 +63,7 @@ namespace BoardGame.Tests
             Assert.Equal("无", Text(session, List + "TitleItem 2/Text"));
             Tap(List + "TitleItem 0");
             Tap("/Canvas/TitleOption/ButtonConfirm");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
+            Assert.True(session.Shows("称号设置成功"));
             Assert.Equal("1", session.Field("ActiveUserHonor", "honorid"));
             Assert.Equal("宝石新手", Text(session, Info + "ButtonTitle/Text"));
         }
@@ -103,7 +104,7 @@ namespace BoardGame.Tests
         {
             using var session = OpenPersonal(LaunchTests.Login);
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hall-avatar-" + System.Guid.NewGuid().ToString("N") + ".png");
-            session.Answer("FileUpload", "{\"status\":1,\"msg\":\"\",\"data\":{\"url\":\"http://img.example/h.png\"}}");
+            session.Answer("FileUpload", Ok + "{\"url\":\"http://img.example/h.png\"}}");
             session.Answer("ModifyIconService", LaunchTests.Empty);
             try
             {
@@ -113,7 +114,7 @@ namespace BoardGame.Tests
                 Assert.True(session.RunUntil(() => GameObject.Find("/Canvas/Personal/ChangeHead") != null));
                 Assert.Contains("<color=#ff0000ff>10</color>", Text(session, "/Canvas/Personal/ChangeHead/TextCost"));
                 Tap("/Canvas/Personal/ChangeHead/ButtonConfirm");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
+                Assert.True(session.Shows("头像修改成功"));
             }
             finally
             {
@@ -155,7 +156,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find("/Canvas/OtherPlayer/ImageHBg"));
 
             Tap(Dlg + "/ButtonAddFriend");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("添加好友成功")));
+            Assert.True(session.Shows("添加好友成功"));
             Tap(Dlg + "/ButtonReturn");
             Assert.Null(GameObject.Find("/Canvas/OtherPlayer"));
             Assert.NotNull(GameObject.Find("/Canvas/Rank"));

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
@@ -20,14 +21,14 @@ namespace BoardGame.Tests
             var rooms = Enumerable.Range(first, count).Select(i => "{\"roomid\":" + (2000 + i) + ",\"title\":\"房间" + i
                 + "\",\"nownum\":1,\"maxnum\":2,\"timeout\":45,\"status\":" + (i % 2) + ",\"gamemode\":0,\"teammode\":0"
                 + (i == 2 ? ",\"password\":\"1\"}" : "}"));
-            return "{\"status\":1,\"msg\":\"\",\"data\":{\"page\":" + page + ",\"total\":" + total
+            return Ok + "{\"page\":" + page + ",\"total\":" + total
                 + ",\"custom\":{\"lightAchievement\":true},\"content\":[" + string.Join(",", rooms) + "]}}";
         }
 
         // The server's answer naming the room to join (create, join, quick join, check user in room).
         internal static string Room(int roomid, int gameid = 3)
         {
-            return "{\"status\":1,\"msg\":\"\",\"data\":{\"roomid\":" + roomid + ",\"title\":\"房间" + (roomid - 2000)
+            return Ok + "{\"roomid\":" + roomid + ",\"title\":\"房间" + (roomid - 2000)
                 + "\",\"nownum\":1,\"maxnum\":2,\"timeout\":45,\"status\":0,\"gameid\":" + gameid + ",\"gamemode\":0,\"teammode\":0,\"chatid\":\""
                 + roomid + "\",\"host\":\"localhost\",\"port\":5222,\"nickname\":\"Alice\",\"chatservice\":\"conference.localhost\",\"password\":\"pw\"}}";
         }
@@ -66,7 +67,7 @@ namespace BoardGame.Tests
             Assert.Contains(roomid.ToString(), XMPP.RoomServer.JoinedRooms);
             Assert.Null(session.Find("/Canvas/Hall"));
             XMPP.RoomServer.Post(roomid.ToString(), Members);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("TextName \"Bob\"")));
+            Assert.True(session.Shows("TextName \"Bob\""));
             Assert.Contains("TextName \"Alice\"", session.Screen());
             Assert.Equal("房间" + (roomid - 2000), session.Find("/Canvas/Room/ImageTop/Title").GetComponent<Text>().text);
         }
@@ -90,7 +91,7 @@ namespace BoardGame.Tests
             Assert.Equal("2", session.Field("GetRoomListService", "page"));
 
             Tap("/Canvas/Hall/ButtonNextPage");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("没有更多房间了")));
+            Assert.True(session.Shows("没有更多房间了"));
             Assert.Equal(2, session.Services.Count(s => s == "GetRoomListService"));
         }
 
@@ -121,14 +122,14 @@ namespace BoardGame.Tests
             Write("/Canvas/Hall/AskInputPwd/InputField", "000");
             Tap("/Canvas/Hall/AskInputPwd/ButtonSure");
 
-            Assert.True(session.RunUntil(() => session.Screen().Contains("房间密码错误")));
+            Assert.True(session.Shows("房间密码错误"));
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetRoomListService") == 2));
             Assert.Equal("000", (string)session.Server.Requests.Single(r => r.Service == "JoinRoomService").Body["password"]);
             Assert.Null(session.Find("/Canvas/Hall/AskInputPwd"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
 
             Tap("/Canvas/Hall/ScrollView/Content/RoomItem 1");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("进出房间速度过快，请稍等再进")));
+            Assert.True(session.Shows("进出房间速度过快，请稍等再进"));
             Assert.Null(session.Find("/Canvas/Hall/AskInputPwd"));
 
             session.RunFor(2.5f);
@@ -151,10 +152,10 @@ namespace BoardGame.Tests
             Assert.Equal("5", session.Find("/Canvas/CreateRoom/ImageBG/subRoot/ImageDiamond/Text").GetComponent<Text>().text);
 
             Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("房间名字不可为空")));
+            Assert.True(session.Shows("房间名字不可为空"));
             Write("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "一二三四五六七八");
             Tap("/Canvas/CreateRoom/ImageBG/ButtonCreate");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("房间名字不得大于7个字")));
+            Assert.True(session.Shows("房间名字不得大于7个字"));
             Assert.DoesNotContain("CreateRoomService", session.Services);
 
             session.Answer("CreateRoomService", Room(2004));
@@ -206,7 +207,7 @@ namespace BoardGame.Tests
         {
             using var session = EnterHall();
             Device.PressKey(KeyCode.Escape);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("确定要退出游戏吗？")));
+            Assert.True(session.Shows("确定要退出游戏吗？"));
             Tap("/Canvas/ConfirmDlg/ButtonOK");
             Assert.True(session.RunUntil(() => session.Scene == "Login"));
             session.Answer("CheckUserInRoomService", Room(2008, 1));

@@ -1,18 +1,19 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 
 namespace BoardGame.Tests
 {
     public class LaunchTests
     {
-        internal const string SysConfig = "{\"status\":1,\"msg\":\"\",\"data\":{\"louder_server\":\"127.0.0.1\",\"louder_port\":\"15222\","
+        internal const string SysConfig = Ok + "{\"louder_server\":\"127.0.0.1\",\"louder_port\":\"15222\","
             + "\"modify_nickname_cost\":\"10\",\"modify_icon_cost\":\"10\",\"create_room_nopwd_cost\":\"0\",\"create_room_pwd_cost\":\"5\","
             + "\"speak_louder_cost\":\"2\",\"kick_user_cost\":\"1\",\"stone_ex_gold_rate\":\"12\",\"share_reward_gold\":\"20\",\"is_game_open\":true,"
             + "\"louder_default_message\":\"\",\"official_website\":\"\",\"welcome_pic_url\":\"\",\"welcome_pic_delay\":\"2\"}}";
-        internal const string Login = "{\"status\":1,\"msg\":\"\",\"data\":{\"userid\":1001,\"nickname\":\"Alice\",\"isplayer\":false,\"iconurl\":\"\","
+        internal const string Login = Ok + "{\"userid\":1001,\"nickname\":\"Alice\",\"isplayer\":false,\"iconurl\":\"\","
             + "\"gold\":100,\"stone\":10,\"isgameopen\":true,\"isvip\":false,\"gamedatas\":[]}}";
-        internal const string Empty = "{\"status\":1,\"msg\":\"\",\"data\":null}";
+        internal const string Empty = Ok + "null}";
 
         // J01: the splash asks for the system config, then shows the login scene after welcome_pic_delay.
         [Fact]
@@ -84,7 +85,7 @@ namespace BoardGame.Tests
             session.Answer("LoginService", "{\"status\":0,\"msg\":\"密码错误\",\"data\":null}");
             session.Start();
 
-            Assert.True(session.RunUntil(() => session.Screen().Contains("密码错误")));
+            Assert.True(session.Shows("密码错误"));
             Assert.True(session.RunUntil(() => session.Scene == "Login"));
             Assert.DoesNotContain("CheckUserInRoomService", session.Services);
         }

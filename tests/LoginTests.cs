@@ -4,6 +4,7 @@ using cn.sharesdk.unity3d;
 using UnityEngine;
 using Xunit;
 using static UnityStandIn.Person;
+using static BoardGame.Tests.CompetitionTests;
 
 namespace BoardGame.Tests
 {
@@ -63,7 +64,7 @@ namespace BoardGame.Tests
             Write(LoginPanel + "/InputFieldAccount", "13800000000");
             Write(LoginPanel + "/InputFieldPwd", "wrong");
             Tap(LoginPanel + "/ButtonLogin");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("密码错误")));
+            Assert.True(session.Shows("密码错误"));
             Assert.NotNull(GameObject.Find(LoginPanel));
             Assert.False(PlayerPrefs.HasKey("account"));
 
@@ -127,14 +128,14 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(LoginPanel));
             Write(Register + "/InputField/InputFieldMobileNum", "13900000000");
             Tap(Register + "/InputField/ButtonSendCode");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码已发送")));
+            Assert.True(session.Shows("验证码已发送"));
             Write(Register + "/InputField/VerificationCode", "5678");
             Write(Register + "/InputField/InputFieldNickname", "Bob");
             Write(Register + "/InputField/InputFieldPwd", "pw1");
             Write(Register + "/InputField/InputFieldPwdAg", "pw1");
             Tap(Register + "/ButtonRegister");
 
-            Assert.True(session.RunUntil(() => session.Screen().Contains("注册成功")));
+            Assert.True(session.Shows("注册成功"));
             Assert.Equal("5678", session.Field("CheckCode", "checkcode"));
             Assert.Equal("Bob", session.Field("RegisterService", "nickname"));
             Assert.Null(GameObject.Find(UIRoot + "/ReUseUI/Register"));
@@ -192,20 +193,20 @@ namespace BoardGame.Tests
             Assert.Contains("请先获取验证码", session.Screen());
             Write(FindPwd + "/InputField/InputFieldMobileNum", "13800000000");
             Tap(FindPwd + "/InputField/ButtonSendCode");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码已发送")));
+            Assert.True(session.Shows("验证码已发送"));
             Write(FindPwd + "/InputField/VerificationCode", "0000");
             Tap(FindPwd + "/ButtonCommit");
             Assert.Contains("密码不能为空", session.Screen());
             Assert.DoesNotContain("mns/CheckCode", session.Services);
             Write(FindPwd + "/InputField/InputFieldPwd", "newpw");
             Tap(FindPwd + "/ButtonCommit");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码错误")));
+            Assert.True(session.Shows("验证码错误"));
             Assert.Equal("", GameObject.Find(FindPwd + "/InputField/VerificationCode").GetComponent<UnityEngine.UI.InputField>().text);
 
             session.Answer("mns", "CheckCode", CodeOk);
             Write(FindPwd + "/InputField/VerificationCode", "1111");
             Tap(FindPwd + "/ButtonCommit");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("密码找回成功")));
+            Assert.True(session.Shows("密码找回成功"));
             Assert.Equal(1, session.Services.Count(s => s == "ForgetPwdService"));
             Assert.Equal(MD5Encrypt.Encrypt("newpw"), session.Field("ForgetPwdService", "newpwd"));
             Assert.Equal("1111", session.Field("ForgetPwdService", "checkcode"));
@@ -229,13 +230,13 @@ namespace BoardGame.Tests
             const string Bind = UIRoot + "/PopWindow/BindMobileDlg/NavigationBar";
             session.Answer("mns", "SendBindPhone", CodeOk);
             session.Answer("mns", "CheckCode", CodeOk);
-            session.Answer("BindPhonenumService", "{\"status\":1,\"msg\":\"\",\"data\":{\"phonenum\":\"13900001111\"}}");
+            session.Answer("BindPhonenumService", Ok + "{\"phonenum\":\"13900001111\"}}");
             session.Answer("ModifyPwdService", LaunchTests.Empty);
             OpenSetup(session);
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindMobile");
             Write(Bind + "/InputField/InputFieldMobileNum", "1390000111");
             Tap(Bind + "/InputField/ButtonSendCode");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("验证码已发送")));
+            Assert.True(session.Shows("验证码已发送"));
             Write(Bind + "/InputField/VerificationCode", "2222");
             Tap(Bind + "/ButtonBind");
             Assert.Contains("手机号码长度不能少于11", session.Screen());
@@ -274,7 +275,7 @@ namespace BoardGame.Tests
         public void BindTheInvitersCodeOnce()
         {
             using var session = OpenLogin();
-            session.Answer("queryInvitationCodeService", "{\"status\":1,\"msg\":\"\",\"data\":{\"invitationcode\":\"\"}}");
+            session.Answer("queryInvitationCodeService", Ok + "{\"invitationcode\":\"\"}}");
             session.Answer("BindInvitationCodeService", LaunchTests.Empty);
             OpenSetup(session);
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindInvitor");
@@ -287,9 +288,9 @@ namespace BoardGame.Tests
             Assert.Equal("INV42", session.Field("BindInvitationCodeService", "invitationcode"));
             Assert.Single(session.Services, s => s == "BindInvitationCodeService");
 
-            session.Answer("queryInvitationCodeService", "{\"status\":1,\"msg\":\"\",\"data\":{\"invitationcode\":\"INV42\"}}");
+            session.Answer("queryInvitationCodeService", Ok + "{\"invitationcode\":\"INV42\"}}");
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindInvitor");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("您的账号已经绑定邀请码：INV42")));
+            Assert.True(session.Shows("您的账号已经绑定邀请码：INV42"));
             Assert.Null(GameObject.Find(UIRoot + "/PopWindow/BindInvitor"));
         }
     }

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using XLPay;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
@@ -53,9 +54,9 @@ namespace BoardGame.Tests
         public void BuyDiamondsOnlyWhenThePaymentSucceeds()
         {
             using var session = OpenPersonal(User(10, 100));
-            session.Answer("GetChargeInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":6,\"stonenum\":60},"
+            session.Answer("GetChargeInfoService", Ok + "[{\"id\":1,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":6,\"stonenum\":60},"
                 + "{\"id\":2,\"title\":\"\",\"iconurl\":\"\",\"costmoney\":30,\"stonenum\":300}]}");
-            session.Answer("CreatePayOrderService", "{\"status\":1,\"msg\":\"\",\"data\":\"ORDER-7\"}");
+            session.Answer("CreatePayOrderService", Ok + "\"ORDER-7\"}");
             Tap(UserInfo + "/ButtonDiamond");
             const string Items = UIRoot + "/PopWindow/ImageCharge/Image/ChargeItems/";
             Assert.True(session.RunUntil(() => GameObject.Find(Items + "Item1/TextDiamond")?.GetComponent<Text>().text == "300钻石"));
@@ -64,7 +65,7 @@ namespace BoardGame.Tests
 
             Tap(Items + "Item1/Button");
             Tap(UIRoot + "/PopWindow/ImageTip/ButtonZhifubao");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
+            Assert.True(session.Shows("用户取消支付"));
             var order = session.Server.Requests.Last(r => r.Service == "CreatePayOrderService").Body;
             Assert.Equal(new[] { 1, 2, 30 }, new[] { "paytype", "chargeid", "paymoney" }.Select(k => (int)order[k]).ToArray());
             Assert.Equal("ORDER-7", Pay.Orders.Last().order);
@@ -76,7 +77,7 @@ namespace BoardGame.Tests
             {
                 Tap(Items + "Item1/Button");
                 Tap(UIRoot + "/PopWindow/ImageTip/ButtonZhifubao");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("支付成功")));
+                Assert.True(session.Shows("支付成功"));
             }
             finally
             {
@@ -104,7 +105,7 @@ namespace BoardGame.Tests
             Write(Dlg + "/ImageBG/InputField", "5");
             Assert.Equal("可兑换的金币数：60", Text(session, Dlg + "/ImageBG/TextNum"));
             Tap(Dlg + "/ImageBG/ButtonGo");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("金币兑换成功")));
+            Assert.True(session.Shows("金币兑换成功"));
             Assert.Equal("5", session.Field("StoneToGoldExchangeService", "stonenum"));
             Assert.Null(GameObject.Find(Dlg));
             Assert.Equal("150", Text(session, UserInfo + "/TextGold"));
@@ -117,9 +118,9 @@ namespace BoardGame.Tests
         public void BuyVipOnlyWhenThePaymentSucceeds()
         {
             using var session = OpenLogin();
-            session.Answer("GetVipInfoService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"VIP 30天\",\"iconurl\":\"\",\"costmoney\":18,\"vipdays\":30},"
+            session.Answer("GetVipInfoService", Ok + "[{\"id\":1,\"title\":\"VIP 30天\",\"iconurl\":\"\",\"costmoney\":18,\"vipdays\":30},"
                 + "{\"id\":2,\"title\":\"VIP 365天\",\"iconurl\":\"\",\"costmoney\":168,\"vipdays\":365}]}");
-            session.Answer("CreateVipPayOrderService", "{\"status\":1,\"msg\":\"\",\"data\":\"VIP-9\"}");
+            session.Answer("CreateVipPayOrderService", Ok + "\"VIP-9\"}");
             session.Answer("QueryUserInfoService", User(10, 100).Replace("\"isvip\":false", "\"isvip\":true"));
             LogIn(session);
             Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonSupport");
@@ -128,7 +129,7 @@ namespace BoardGame.Tests
             Assert.Equal("¥168元", Text(session, Support + "/Scroll View/Viewport/Content/Item2/Button/Text"));
             Tap(Support + "/Scroll View/Viewport/Content/Item2/ImageBg");
             Tap(Support + "/ImageTipPrefab(Clone)/ImageTip/ButtonZhifubao");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("用户取消支付")));
+            Assert.True(session.Shows("用户取消支付"));
             var order = session.Server.Requests.Last(r => r.Service == "CreateVipPayOrderService").Body;
             Assert.Equal(new[] { 1, 2, 168 }, new[] { "paytype", "vipid", "paymoney" }.Select(k => (int)order[k]).ToArray());
             Assert.DoesNotContain("QueryUserInfoService", session.Services);

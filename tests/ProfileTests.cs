@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using cn.sharesdk.unity3d;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.MoneyTests;
 
@@ -32,7 +33,7 @@ namespace BoardGame.Tests
 
             NetManager.Instance().userData.diamond = 10;
             Tap(Dlg + "/ButtonGo");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("修改成功！")));
+            Assert.True(session.Shows("修改成功！"));
             Assert.Equal("Carol", session.Field("ModifyNicknameService", "nickname"));
             Assert.Equal("Carol", GameObject.Find(UserInfo + "/TextName").GetComponent<Text>().text);
             Assert.Null(GameObject.Find(Dlg));
@@ -43,7 +44,7 @@ namespace BoardGame.Tests
         public void ChooseATitle()
         {
             using var session = OpenPersonal(LaunchTests.Login);
-            session.Answer("GetAllUserHonor", "{\"status\":1,\"msg\":\"\",\"data\":[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
+            session.Answer("GetAllUserHonor", Ok + "[{\"honorid\":1,\"title\":\"宝石新手\"},{\"honorid\":2,\"title\":\"宝石大亨\"}]}");
             session.Answer("ActiveUserHonor", LaunchTests.Empty);
             const string List = UIRoot + "/PopWindow/SetTitleDlg/ImageBG/Loop Vertical Scroll Rect/Content/";
             Tap(UserInfo + "/ButtonTitle");
@@ -58,7 +59,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => GameObject.Find(List + "TitleItemInPK 1") != null));
             Tap(List + "TitleItemInPK 1");
             Tap(UIRoot + "/PopWindow/SetTitleDlg/ImageBG/ButtonGo");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("称号设置成功")));
+            Assert.True(session.Shows("称号设置成功"));
             Assert.Equal("2", session.Field("ActiveUserHonor", "honorid"));
             Assert.Equal("宝石大亨", GameObject.Find(UserInfo + "/ButtonTitle/Text").GetComponent<Text>().text);
         }
@@ -73,7 +74,7 @@ namespace BoardGame.Tests
             NetManager.Instance().systemConfigData.officialWebsite = "http://www.boardgame.example/";
             LogIn(session);
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPersonal");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请码：AL1001")));
+            Assert.True(session.Shows("邀请码：AL1001"));
             Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ButtonCopy");
             Assert.Contains("复制成功", session.Screen());
             Assert.Equal("AL1001", AndroidJavaObject.Clipboard);
@@ -86,7 +87,7 @@ namespace BoardGame.Tests
             try
             {
                 Tap(UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ButtonShare");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("分享成功~！")));
+                Assert.True(session.Shows("分享成功~！"));
             }
             finally
             {
@@ -109,7 +110,7 @@ namespace BoardGame.Tests
                 System.IO.File.WriteAllBytes(file, new Texture2D(8, 8).EncodeToPNG());
                 XLPhotos.StandInPhoto = file;
                 Tap(UserInfo + "/Avatar");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("很抱歉图片识别不了")));
+                Assert.True(session.Shows("很抱歉图片识别不了"));
                 Assert.Null(GameObject.Find(Dlg));
 
                 System.IO.File.WriteAllBytes(file, new Texture2D(400, 300).EncodeToPNG());
@@ -122,12 +123,12 @@ namespace BoardGame.Tests
                 Assert.Contains("访问服务器超时", session.Screen());
                 Assert.DoesNotContain("ModifyIconService", session.Services);
 
-                session.Answer("FileUpload", "{\"status\":1,\"msg\":\"\",\"data\":{\"url\":\"http://img.example/a.png\"}}");
+                session.Answer("FileUpload", Ok + "{\"url\":\"http://img.example/a.png\"}}");
                 session.Answer("ModifyIconService", LaunchTests.Empty);
                 Tap(UserInfo + "/Avatar");
                 Assert.True(session.RunUntil(() => GameObject.Find(Dlg) != null));
                 Tap(Dlg + "/ButtonConfirm");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("头像修改成功")));
+                Assert.True(session.Shows("头像修改成功"));
             }
             finally
             {

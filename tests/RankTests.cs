@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.HallTests;
 using static BoardGame.Tests.LoginTests;
 
@@ -14,7 +15,7 @@ namespace BoardGame.Tests
         internal static string Ranks(int sorttype, params int[] userids)
         {
             var items = userids.Select((id, i) => "{\"userid\":" + id + ",\"nickname\":\"P" + id + "\",\"iconurl\":\"\",\"value\":" + (2000 - 100 * i) + "}");
-            return "{\"status\":1,\"msg\":\"\",\"data\":{\"sorttype\":" + sorttype + ",\"sortedlist\":[" + string.Join(",", items) + "]}}";
+            return Ok + "{\"sorttype\":" + sorttype + ",\"sortedlist\":[" + string.Join(",", items) + "]}}";
         }
 
         internal static string Text(Session session, string path)
@@ -143,7 +144,7 @@ namespace BoardGame.Tests
         [Fact]
         public void HallShowsTheSystemLoudspeakerTextAndTheAchievementRedDot()
         {
-            string rooms = "{\"status\":1,\"msg\":\"\",\"data\":{\"page\":1,\"total\":1,\"custom\":{\"lightAchievement\":LIGHT},\"content\":["
+            string rooms = Ok + "{\"page\":1,\"total\":1,\"custom\":{\"lightAchievement\":LIGHT},\"content\":["
                 + "{\"roomid\":2001,\"title\":\"房间1\",\"nownum\":1,\"maxnum\":2,\"timeout\":45,\"status\":0,\"gamemode\":0,\"teammode\":0}]}}";
             using var session = StartLoggedIn(LaunchTests.Empty, rooms.Replace("LIGHT", "false"),
                 LaunchTests.SysConfig.Replace("\"louder_default_message\":\"\"", "\"louder_default_message\":\"今晚八点比赛开始\""));
@@ -155,7 +156,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/NotificationDlg/ButtonClose");
 
             session.Answer("GetRoomListService", rooms.Replace("LIGHT", "true"));
-            session.Answer("GetAllUserAchievement", "{\"status\":1,\"msg\":\"\",\"data\":[]}");
+            session.Answer("GetAllUserAchievement", Ok + "[]}");
             Tap("/Canvas/HallBottom/ButtonAchievement");
             Tap("/Canvas/Achievement/Top/ButtonReturn");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/HallBottom/ButtonAchievement/ImageRedDot") != null));

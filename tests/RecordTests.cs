@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
@@ -70,9 +69,9 @@ namespace BoardGame.Tests
             var items = session.Find(Page + "Scroll View/Viewport/Content").transform;
             Assert.False(items.GetChild(2).Find("ButtonStore").gameObject.activeSelf);
             Assert.True(Person.Click(items.GetChild(2).Find("ButtonWatch").gameObject));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("服务器未保存此录像")));
+            Assert.True(session.Shows("服务器未保存此录像"));
             Assert.True(Person.Click(items.GetChild(1).Find("ButtonStore").gameObject));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("此录像已收藏")));
+            Assert.True(session.Shows("此录像已收藏"));
             Assert.Null(session.Find(Page + "AskDlg"));
 
             Assert.True(Person.Click(items.GetChild(0).Find("ButtonStore").gameObject));
@@ -85,7 +84,7 @@ namespace BoardGame.Tests
             Assert.True(Person.Click(items.GetChild(0).Find("ButtonOnList").gameObject));
             Assert.Equal("此操作每次花费10钻石", Text(session, Page + "OnListDlg/TextTip"));
             Tap(Page + "OnListDlg/ButtonConfirm");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("录像标题不能为空")));
+            Assert.True(session.Shows("录像标题不能为空"));
             Write(Page + "OnListDlg/InputField", "我的好局");
             Tap(Page + "OnListDlg/ButtonConfirm");
             Assert.True(session.RunUntil(() => session.Services.Contains("RecommendGameReport")));
@@ -140,7 +139,7 @@ namespace BoardGame.Tests
             Tap(List + "0/ButtonWatch");
             Tap(List + "0/ButtonWatch");
             Assert.Contains("点击过快，请稍候", session.Screen());
-            Assert.True(session.RunUntil(() => session.Screen().Contains("战报地址有误，无法播放")));
+            Assert.True(session.Shows("战报地址有误，无法播放"));
             Assert.Single(session.Services.Where(s => s == "GetGameRecordInfoService"));
             session.RunFor(2);
             Tap(List + "0/ButtonWatch");

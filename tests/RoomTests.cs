@@ -64,7 +64,7 @@ namespace BoardGame.Tests
             Assert.Equal("Prefabs/UI/Image/btnSeatUp", session.Find("/Canvas/Room/ImageBottomBg/ButtonSeat").GetComponent<Image>().sprite.name);
 
             Tap("/Canvas/Room/ImageBottomBg/ButtonReady");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("未上座，无法准备")));
+            Assert.True(session.Shows("未上座，无法准备"));
             Assert.DoesNotContain("ReadyService", session.Services);
             Tap("/Canvas/Room/PlayerInfoRoot/Seat0/ButtonAvatar");
             Assert.DoesNotContain("SeatChoiceService", session.Services);
@@ -84,7 +84,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Hall/ButtonFastJoin");
             Assert.True(session.RunUntil(() => XMPP.RoomServer.JoinedRooms.Contains("2003")));
             Post("2003", 101, Members(Member(1001, "Alice", 0), Member(1002, "Bob", 2)));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("TextName \"Bob\"")));
+            Assert.True(session.Shows("TextName \"Bob\""));
             Assert.Equal("Bob", Text(session, "/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat2/TextName"));
             Assert.NotNull(session.Find("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat3"));
             Assert.Null(session.Find("/Canvas/Room/PlayerInfoRoot"));
@@ -161,7 +161,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Room/Watch"));
             session.Answer("GetLookerListService", "{\"status\":0,\"msg\":\"房间不存在\",\"data\":null}");
             Tap("/Canvas/Room/ImageTop/ButtonWatch");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("房间不存在")));
+            Assert.True(session.Shows("房间不存在"));
             Assert.Null(session.Find("/Canvas/Room/Watch/Looker0"));
         }
 
@@ -232,7 +232,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Room/ButtonChat");
             Write("/Canvas/Room/Chat/InputField", "你好");
             Tap("/Canvas/Room/Chat/ButtonSend");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("\"Alice：你好\"")));
+            Assert.True(session.Shows("\"Alice：你好\""));
             string sent = (string)LitJson.JsonMapper.ToObject(XMPP.RoomServer.Outbox("2001").Single(m => m.Contains("\"code\":120,")))["body"];
             Assert.Equal("你好", (string)LitJson.JsonMapper.ToObject(sent)["content"]);
             Assert.Equal("", session.Find("/Canvas/Room/Chat/InputField").GetComponent<InputField>().text);
@@ -275,14 +275,14 @@ namespace BoardGame.Tests
             Assert.Contains("踢出Bob需消耗  <color=#ff0000ff>1</color> 宝石", Text(session, "/Canvas/ConfirmDlg/Text"));
             Assert.DoesNotContain("KickUserService", session.Services);
             Tap("/Canvas/ConfirmDlg/ButtonOK");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("宝石不足")));
+            Assert.True(session.Shows("宝石不足"));
             Assert.Equal(1002, (int)session.Server.Requests.Single(r => r.Service == "KickUserService").Body["kickuserid"]);
 
             Post("2001", 103, "{'userid':1002}");
             session.RunFor(0.5f);
             Assert.NotNull(session.Find("/Canvas/Room"));
             Post("2001", 103, "{'userid':1001}");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("您已经被踢出房间")));
+            Assert.True(session.Shows("您已经被踢出房间"));
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Hall") != null));
             Assert.Null(session.Find("/Canvas/Room"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
@@ -305,7 +305,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Loop.QuitRequested));
 
             Post("2001", 103, "{'userid':1001}");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("系统检测到你长时间未操作，将你踢出了房间")));
+            Assert.True(session.Shows("系统检测到你长时间未操作，将你踢出了房间"));
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
         }

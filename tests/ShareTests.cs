@@ -28,7 +28,7 @@ namespace BoardGame.Tests
             {
                 ShareSDK.StandInClients.Add(PlatformType.WeChat);
                 Tap("/Canvas/Room/ImageTop/ButtonShare");
-                Assert.True(session.RunUntil(() => session.Screen().Contains("分享成功~！")));
+                Assert.True(session.Shows("分享成功~！"));
                 Assert.Equal("http://www.boardgame.example/", ShareSDK.Shared.Last()["url"]);
                 Assert.Null(ShareSDK.Shared.Last()["comment"]);
 

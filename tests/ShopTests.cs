@@ -41,7 +41,7 @@ namespace BoardGame.Tests
             Assert.DoesNotContain("BuyGoodsService", session.Services);
             Tap(Cells + "1/ButtonBuy");
             Tap("/Canvas/AskBuy/ImageBG/ButtonOK");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("购买成功")));
+            Assert.True(session.Shows("购买成功"));
             Assert.Equal("12", session.Field("BuyGoodsService", "goodsid"));
             Assert.Null(GameObject.Find("/Canvas/AskBuy"));
 

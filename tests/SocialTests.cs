@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static BoardGame.Tests.CompetitionTests;
 using static BoardGame.Tests.LoginTests;
 using static BoardGame.Tests.RankTests;
 
@@ -75,9 +76,9 @@ namespace BoardGame.Tests
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPK");
             session.Answer("gangsdk", "GetFriendChatListFromGameService", "[" + Gang("[]") + "," + Gang("null", 0, "好友服务维护中") + "]");
             Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonFriend");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("未检索到好友信息")));
+            Assert.True(session.Shows("未检索到好友信息"));
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect"), -100));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("好友服务维护中")));
+            Assert.True(session.Shows("好友服务维护中"));
         }
 
         // J37: a recent chat opens the messages with that friend; a sent message is added once the server takes it,
@@ -106,7 +107,7 @@ namespace BoardGame.Tests
             Assert.Equal("", GameObject.Find(Chat + "/InputField").GetComponent<InputField>().text);
             Write(Chat + "/InputField", "在吗");
             Tap(Chat + "/ButtonSend");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("对方已不是你的好友")));
+            Assert.True(session.Shows("对方已不是你的好友"));
             Assert.Equal("来一局？|等我|好啊", Messages());
 
             Tap(Chat + "/ImageHeader/ButtonReturn");
@@ -127,7 +128,7 @@ namespace BoardGame.Tests
         {
             using var session = HallTests.EnterHall();
             session.Answer("BoardGame", "encyclopaedia/CheckGameUnlocked", "[{\"status\":1,\"msg\":\"\",\"data\":{\"unLocked\":false}},"
-                + "{\"status\":1,\"msg\":\"\",\"data\":{\"unLocked\":true}}]");
+                + Ok + "{\"unLocked\":true}}]");
             session.Answer("UpdateInviteStateService", LaunchTests.Empty);
             session.Answer("JoinRoomService", HallTests.Room(2001));
             PushInvite();
@@ -135,7 +136,7 @@ namespace BoardGame.Tests
             Assert.Equal("Bob", Text(session, "/Canvas/ReceiveInviteDlg/TextName"));
 
             Tap("/Canvas/ReceiveInviteDlg/ButtonGo");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("你没有解锁该游戏，请解锁后加入")));
+            Assert.True(session.Shows("你没有解锁该游戏，请解锁后加入"));
             Assert.Equal("3", session.Field("encyclopaedia/CheckGameUnlocked", "boardGameId"));
             Assert.DoesNotContain("UpdateInviteStateService", session.Services);
             Assert.NotNull(GameObject.Find("/Canvas/ReceiveInviteDlg"));
@@ -209,7 +210,7 @@ namespace BoardGame.Tests
             Assert.Contains("你还没有选择好友~！", session.Screen());
             Tap(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1");
             Tap(Invite + "/ButtonInvite");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
+            Assert.True(session.Shows("邀请成功"));
             Assert.Equal(new[] { "1003", "2001", "pw", "1" },
                 new[] { "targetuserids", "roomid", "password", "invitetype" }.Select(f => session.Field("InviteUserService", f)));
             Assert.Null(GameObject.Find(Invite));
@@ -225,7 +226,7 @@ namespace BoardGame.Tests
             session.Answer("QueryRecentOnlineUsers", "[" + LaunchTests.Empty + ",{\"status\":1,\"msg\":\"\",\"data\":[{\"userid\":1005,\"nickname\":\"Dave\"},"
                 + "{\"userid\":1006,\"nickname\":\"Eve\"}]}]");
             Tap(Invite + "/Info/ToggleGroup/ToggleRecent");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("暂时没有符合的玩家")));
+            Assert.True(session.Shows("暂时没有符合的玩家"));
             Tap(Invite + "/Info/ToggleGroup/ToggleFriend");
             Tap(Invite + "/Info/ToggleGroup/ToggleRecent");
             Assert.True(session.RunUntil(() => GameObject.Find(Invite + "/Info/ScrollView/Content/InvitePlayerItem 1") != null));
@@ -247,7 +248,7 @@ namespace BoardGame.Tests
             session.Answer("InviteRecentService", "[{\"status\":1,\"msg\":\"\",\"data\":{\"delay\":\"20\"}},{\"status\":0,\"msg\":\"召集太频繁\",\"data\":null}]");
             const string Call = "/Canvas/Room/ImageTop/ButtonCall";
             Tap(Call);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("邀请成功")));
+            Assert.True(session.Shows("邀请成功"));
             Assert.Equal("2", session.Field("InviteRecentService", "invitetype"));
             Assert.False(GameObject.Find(Call).GetComponent<Button>().interactable);
             Assert.NotNull(GameObject.Find(Call + "/ImageCoolDown"));
@@ -257,7 +258,7 @@ namespace BoardGame.Tests
             Assert.True(GameObject.Find(Call).GetComponent<Button>().interactable);
             Assert.Null(GameObject.Find(Call + "/ImageCoolDown"));
             Tap(Call);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("召集太频繁")));
+            Assert.True(session.Shows("召集太频繁"));
         }
     
         // J38: following a friend asks for his room: none, or a game this version lacks, says so; in a room, the hall
@@ -267,15 +268,15 @@ namespace BoardGame.Tests
         {
             using var session = OpenFriends();
             session.Answer("GetUserRoomInfoService", "[" + LaunchTests.Empty + ",{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":20,\"roomid\":2009,\"password\":\"\"}},"
-                + "{\"status\":1,\"msg\":\"\",\"data\":{\"gameid\":3,\"roomid\":2001,\"password\":\"pw\"}}]");
-            session.Answer("GetRoomListService", "{\"status\":1,\"msg\":\"\",\"data\":{\"page\":1,\"total\":0,\"content\":[]}}");
+                + Ok + "{\"gameid\":3,\"roomid\":2001,\"password\":\"pw\"}}]");
+            session.Answer("GetRoomListService", Ok + "{\"page\":1,\"total\":0,\"content\":[]}}");
             session.Answer("JoinRoomService", HallTests.Room(2001));
             const string Follow = ReUseUI + "/Friend/Loop Vertical Scroll Rect/Content/FriendItem 0/ButtonFollow";
             Tap(Follow);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("当前用户不在游戏房间")));
+            Assert.True(session.Shows("当前用户不在游戏房间"));
             Assert.Equal("1002", session.Field("GetUserRoomInfoService", "targetuserid"));
             Tap(Follow);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("当前版本不支持,请更新")));
+            Assert.True(session.Shows("当前版本不支持,请更新"));
             Assert.Equal("Login", session.Scene);
             Tap(Follow);
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
@@ -296,7 +297,7 @@ namespace BoardGame.Tests
         {
             using var session = OpenInvite("[]");
             Tap(Invite + "/ButtonClose");
-            session.Answer("GetGiftListService", "{\"status\":1,\"msg\":\"\",\"data\":[{\"id\":1,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10},"
+            session.Answer("GetGiftListService", Ok + "[{\"id\":1,\"title\":\"鲜花\",\"info\":\"\",\"iconurl\":\"\",\"meili\":1,\"stone\":0,\"gold\":10},"
                 + "{\"id\":3,\"title\":\"跑车\",\"info\":\"\",\"iconurl\":\"\",\"meili\":10,\"stone\":5,\"gold\":0}]}");
             session.Answer("SendGiftService", "[" + LaunchTests.Empty + ",{\"status\":0,\"msg\":\"钻石不足\",\"data\":null}]");
             const string Gifts = "/Canvas/Room/ImageGift/ImageBg/Content/";
@@ -319,7 +320,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => GameObject.Find(Gifts + "GiftItem3") != null));
             Assert.Single(GameObject.Find("/Canvas/Room/ImageGift/ImageBg/Content").transform.Cast<Transform>(), t => t.gameObject.activeSelf && t.name == "GiftItem3");
             Tap(Gifts + "GiftItem3");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("钻石不足")));
+            Assert.True(session.Shows("钻石不足"));
         }
     }
 }

@@ -137,7 +137,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Root/GameOver/Panel/Results/Row2"));
 
             Tap("/Canvas/Root/GameOver/Panel/ButtonAgain");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            Assert.True(session.Shows("该你选了!"));
             Assert.Null(session.Find("/Canvas/Root/GameOver"));
             Assert.Equal(0, Players(session).Single(p => p.bean.userid == 1001).bean.score);
             Tap("/Canvas/Root/ButtonExit");

@@ -51,7 +51,7 @@ namespace BoardGame.Tests
             Post(7, Deal);
             session.RunFor(4.5f);
             Post(8, Turn(1002));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("等待2号玩家选!")));
+            Assert.True(session.Shows("等待2号玩家选!"));
         }
 
         // J56: a room whose game runs (status 1) is watched: the game scene loads at once and asks for the data; the board and
@@ -66,7 +66,7 @@ namespace BoardGame.Tests
             XMPP.RoomServer.Post("2001", Watched);
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Head/Name/Text") == "Carol"));
             Post(8, Turn(1002));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("等待2号玩家选!")));
+            Assert.True(session.Shows("等待2号玩家选!"));
             Assert.Null(session.Find("/Canvas/Root/ButtonSurrender"));
             Assert.True(Person.Click(Showcase(session, 2)));
             session.RunFor(1);
@@ -83,7 +83,7 @@ namespace BoardGame.Tests
             Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             Assert.True(session.RunUntil(() => session.Scene == "Stones" && Sent("{\"code\":112,") == 1));
             Post(113, "{'playerid':1001,'roomstatus':2}");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("游戏已结束")));
+            Assert.True(session.Shows("游戏已结束"));
             Assert.True(session.RunUntil(() => session.Scene == "Hall"));
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
         }
@@ -99,12 +99,12 @@ namespace BoardGame.Tests
             Post(8, Turn(1001));
             Post(8, Turn(1002));
             Resync(session, 1, Sync(8));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了")));
+            Assert.True(session.Shows("该你选了"));
             session.Answer("CheckUserInRoomService", Room(2001));
             XMPP.RoomServer.Drop(XMPP.XMPPClient.DisConnType.NONE);
-            Assert.True(session.RunUntil(() => session.Screen().Contains("连接断开, 正在重连...")));
+            Assert.True(session.Shows("连接断开, 正在重连..."));
             Resync(session, 2, Sync(8));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了")));
+            Assert.True(session.Shows("该你选了"));
         }
     }
 }

@@ -74,7 +74,7 @@ namespace BoardGame.Tests
         {
             Session session = InGame();
             Post(6, "");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("游戏开始！")));
+            Assert.True(session.Shows("游戏开始！"));
             Post(7, Deal);
             session.RunFor(3.5f);
             return session;
@@ -110,7 +110,7 @@ namespace BoardGame.Tests
             using var session = Dealt();
             Assert.Equal(12, session.Find("/Canvas/Root/ShowCardsLayer").GetComponentsInChildren<Stones.Card>().Count(c => c.name == "card(Clone)"));
             Post(8, Turn(1001));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            Assert.True(session.Shows("该你选了!"));
             foreach (int pile in new[] { 15, 16, 17 })
             {
                 Assert.True(Person.Click(PileStone(session, pile)));
@@ -123,14 +123,14 @@ namespace BoardGame.Tests
             Post(9, Choice(1001, 2, white: 1, blue: 1, green: 1));
             session.RunFor(0.5f);
             Post(8, Turn(1002));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("等待2号玩家选!")));
+            Assert.True(session.Shows("等待2号玩家选!"));
             session.RunFor(1);
             Post(9, Choice(1002, 2, white: 1, red: 1, brown: 1));
             session.RunFor(3);
 
             // My turn: 301 (one white) is affordable; bought, it pays the white stone back, scores 5, and 305 takes its slot.
             Post(8, Turn(1001));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            Assert.True(session.Shows("该你选了!"));
             Assert.True(Showcase(session, 0).transform.GetChild(5).gameObject.activeSelf);
             Assert.False(Showcase(session, 3).transform.GetChild(5).gameObject.activeSelf);
             Assert.True(Person.Click(Showcase(session, 0)));
@@ -201,7 +201,7 @@ namespace BoardGame.Tests
         {
             using var session = Dealt();
             Post(8, Turn(1001));
-            Assert.True(session.RunUntil(() => session.Screen().Contains("该你选了!")));
+            Assert.True(session.Shows("该你选了!"));
             foreach (int pile in new[] { 15, 15, 16 })
             {
                 Person.Click(PileStone(session, pile));
@@ -309,7 +309,7 @@ namespace BoardGame.Tests
             Assert.Equal("12/10", Text(session, "/Canvas/Root/CardGroup/MyPanel/StonesNum"));
 
             Post(11, "1001");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("请退还多余的宝石")));
+            Assert.True(session.Shows("请退还多余的宝石"));
             Assert.NotNull(session.Find("/Canvas/Root/CardGroup/PileWhite/Arrow"));
             Assert.Null(session.Find("/Canvas/Root/CardGroup/PileGold/Arrow"));
             Tap("/Canvas/Root/CardGroup/PileGold");
@@ -410,10 +410,10 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":13,"))));
             Assert.Equal("1001", (string)LitJson.JsonMapper.ToObject(XMPP.RoomServer.Outbox("2001").Single(m => m.Contains("\"code\":13,")))["body"]);
             Post(13, "{'playerId':1001,'leftTime':3725}");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("1小时2分5秒才允许认输")));
+            Assert.True(session.Shows("1小时2分5秒才允许认输"));
             Post(12, "{'surrenderPlayerId':1001,'playerlist':[{'userid':1002,'nickname':'Bob','iconurl':'','seatnum':1,'score':0,'exp':5,'gold':10,'standings':15},"
                 + "{'userid':1001,'nickname':'Alice','iconurl':'','seatnum':0,'score':0,'exp':1,'gold':0,'standings':-15}],'gamecosttime':30,'countor':1}");
-            Assert.True(session.RunUntil(() => session.Screen().Contains("你认输了")));
+            Assert.True(session.Shows("你认输了"));
             Assert.NotNull(session.Find("/Canvas/Root/GameOver"));
             Assert.Equal("-15", Text(session, "/Canvas/Root/GameOver/Panel/Gains/Rank"));
             Assert.Equal("Bob", Text(session, "/Canvas/Root/GameOver/Panel/Results/Row0/Name"));

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine): Scene and SceneManager (single-scene loads from views).
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement

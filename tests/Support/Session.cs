@@ -99,6 +99,12 @@ namespace BoardGame.Tests
             return string.Join("\n", Loop.Roots.ToList().SelectMany(Person.Describe));
         }
 
+        // Frames until the screen shows the text.
+        public bool Shows(string text)
+        {
+            return RunUntil(() => Screen().Contains(text));
+        }
+
         // A field of the last request to a service, as text.
         public string Field(string service, string field)
         {
