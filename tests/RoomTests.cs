@@ -102,7 +102,7 @@ namespace BoardGame.Tests
 
         }
 
-        // J52 and J42 in a 2v2 room: a member's voice shows his speaking mark on his 2v2 seat; his gift to me flies.
+        // J52 and J42 in a 2v2 room: a member's voice shows his speaking mark on his 2v2 seat; his gift to me and mine to him fly.
         [Fact]
         public void TwoVsTwoRoomShowsWhoSpeaksAndGiftsFly()
         {
@@ -116,6 +116,8 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/Player2VS2Root/PlayerInfoRoot/Seat2/ImageSpeak") != null));
             Post("2003", 107, "{'userid':1002,'targetuserid':1001,'giftid':1}");
             Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift1(Clone)") != null));
+            Post("2003", 107, "{'userid':1001,'targetuserid':1002,'giftid':2}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift2(Clone)") != null));
         }
 
         // J49: ready is sent, the server's 102 marks me ready, its 105 switches via Switch to Stones, which tells the room it is in (110).

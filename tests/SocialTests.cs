@@ -63,18 +63,24 @@ namespace BoardGame.Tests
             Assert.Equal("C", Text(session, Groups + "FriendTagItem 0/TiTle/Text"));
         }
 
-        // J36: the bottom bar's 社群 tab holds the friends page (no return button). Error paths: an empty chat list
+        // J36: the bottom bar's 社群 tab holds the friends page (no return button), which a pull refreshes in place. Error paths: an empty chat list
         // says so; a refused request shows the server's message.
         [Fact]
         public void EmptyOrRefusedFriendListsSaySo()
         {
             using var session = OpenLogin();
             LogIn(session);
+            const string GangFriend = UIRoot + "/MainPanel/UpPanel/Gang/Friend";
+            session.Answer("gangsdk", "GetFriendChatListFromGameService", "[" + Gang("[{\"gameuserid\":\"1002\",\"nickname\":\"Bob\",\"message\":\"在\",\"messagetype\":1,\"createtime\":1}]")
+                + "," + Gang("[]") + "," + Gang("null", 0, "好友服务维护中") + "]");
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonGang");
-            Assert.NotNull(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Gang/Friend/ImageHeader/ButtonFriendList"));
-            Assert.Null(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Gang/Friend/ImageHeader/ButtonReturn"));
+            Assert.NotNull(GameObject.Find(GangFriend + "/ImageHeader/ButtonFriendList"));
+            Assert.Null(GameObject.Find(GangFriend + "/ImageHeader/ButtonReturn"));
+            session.RunFor(0.5f);
+            Assert.True(UnityStandIn.Person.Drag(GameObject.Find(GangFriend + "/Loop Vertical Scroll Rect"), -100));
+            Assert.True(session.RunUntil(() => GameObject.Find(GangFriend + "/Loop Vertical Scroll Rect/Content/FriendItem 0") != null));
+            Assert.Null(GameObject.Find(ReUseUI + "/Friend"));
             Tap(UIRoot + "/MainPanel/BottomPanel/ButtonPK");
-            session.Answer("gangsdk", "GetFriendChatListFromGameService", "[" + Gang("[]") + "," + Gang("null", 0, "好友服务维护中") + "]");
             Tap(UIRoot + "/MainPanel/UpPanel/PK/ButtonFriend");
             Assert.True(session.Shows("未检索到好友信息"));
             Assert.True(UnityStandIn.Person.Drag(GameObject.Find(ReUseUI + "/Friend/Loop Vertical Scroll Rect"), -100));

@@ -80,6 +80,7 @@ public class MainPanelDlg : MonoBehaviour
 
 	public void OnClick_Gang()
 	{
+		NetManager.Instance().userData.isGangToFriend = true;
 		ShowPage(MainPage.Gang);
 	}
 
