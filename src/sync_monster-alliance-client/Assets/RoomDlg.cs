@@ -259,9 +259,15 @@ public class RoomDlg : MonoBehaviour
         }
     }
 
+    // 座位根节点：2V2 房间的座位在 Player2VS2Root 下（同 RefreshRoom）
+    public Transform PlayerInfoRoot()
+    {
+        return transform.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot");
+    }
+
     void RefreshPlayIconVisible()
     {
-        Transform root = transform.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot");
+        Transform root = PlayerInfoRoot();
         int count = root.childCount;
         Transform child = null;
         GameObject pic = null;
@@ -632,7 +638,7 @@ public class RoomDlg : MonoBehaviour
         }
         Transform source = null;
         Transform target = null;
-        Transform account = transform.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot").transform;
+        Transform account = PlayerInfoRoot();
         if (account != null)
         {
             for (int j = 0; j < account.childCount; j++)

@@ -63,7 +63,7 @@ public class GiftDlg : MonoBehaviour
     {
         Vector3 start = transform.GetChild(0).position;
         Transform target = null;
-        foreach (Transform seat in transform.parent.Find(NetManager.Instance().userData.curRoomData.teamMode != 0 ? "Player2VS2Root/PlayerInfoRoot" : "PlayerInfoRoot"))
+        foreach (Transform seat in transform.parent.GetComponent<RoomDlg>().PlayerInfoRoot())
         {
             RoomMemberItem member = seat.GetComponent<RoomMemberItem>();
             if (member.IsMySelf(data.userid))
