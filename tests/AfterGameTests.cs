@@ -56,6 +56,7 @@ namespace BoardGame.Tests
                 Advertisement.StandInResult = ShowResult.Finished;
             }
             Assert.DoesNotContain("AdGetStone", session.Services);
+            Assert.Equal("1001", Advertisement.StandInShown.gamerSid);
             Tap(Double);
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/AdReward/Diamond/Text") != null));
             Assert.Equal("钻石：+5", session.Find("/Canvas/Root/AdReward/Diamond/Text").GetComponent<Text>().text);

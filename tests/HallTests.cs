@@ -38,7 +38,7 @@ namespace BoardGame.Tests
         {
             var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", "secret");
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt("secret"));
             PlayerPrefs.SetString("logintype", "1");
             PlayerPrefs.SetInt("StonesGuide", 1);
             PlayerPrefs.SetInt("isShowRankList", 1);

@@ -48,13 +48,26 @@ namespace BoardGame.Tests
             Assert.Equal(2, session.Services.Count(s => s == "GetSysConfigService"));
         }
 
+        // J01: a welcome picture that the server fails to send is not kept in the image cache, so a later start asks again.
+        [Fact]
+        public void FailedWelcomePictureIsNotCached()
+        {
+            const string Url = "http://assets.gamehost.example/welcome.png";
+            using var session = new Session();
+            session.Answer("GetSysConfigService", SysConfig.Replace("\"welcome_pic_url\":\"\"", "\"welcome_pic_url\":\"" + Url + "\""));
+            session.Start();
+
+            Assert.True(session.RunUntil(() => session.Scene == "Login"));
+            Assert.False(System.IO.File.Exists(MemoryCacheManager.Instance().path + Url.GetHashCode()));
+        }
+
         // J02: a saved account logs in in the background and the app arrives in the hall.
         [Fact]
         public void SavedAccountLogsInAndEntersTheHall()
         {
             using var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", "secret");
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt("secret"));
             PlayerPrefs.SetString("logintype", "1");
             PlayerPrefs.SetInt("StonesGuide", 1);
             session.Answer("GetSysConfigService", SysConfig);
@@ -73,13 +86,23 @@ namespace BoardGame.Tests
             Assert.Equal(3, NetManager.Instance().userData.gameid);
         }
 
+        // J02, error path: an unreachable loudspeaker server closes the loading mask and says so.
+        [Fact]
+        public void UnreachableLoudspeakerServerSaysSo()
+        {
+            using var session = HallTests.StartLoggedIn(Empty, sysConfig: SysConfig.Replace("127.0.0.1", "louder.invalid"));
+
+            Assert.True(session.Shows("连接失败~！"));
+            Assert.Null(GameObject.Find("/Canvas/LoadingDlg"));
+        }
+
         // J02, error path: a refused login shows the server's message and goes to the login scene.
         [Fact]
         public void RefusedSavedLoginGoesToTheLoginScene()
         {
             using var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", "wrong");
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt("wrong"));
             PlayerPrefs.SetString("logintype", "1");
             session.Answer("GetSysConfigService", SysConfig);
             session.Answer("LoginService", "{\"status\":0,\"msg\":\"密码错误\",\"data\":null}");

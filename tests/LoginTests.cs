@@ -71,7 +71,7 @@ namespace BoardGame.Tests
             LogIn(session);
             Assert.Equal(MD5Encrypt.Encrypt("secret"), session.Field("LoginService", "password"));
             Assert.Equal("Alice", GameObject.Find(UIRoot + "/MainPanel/UpPanel/PK/TopRoot/playerInfo/TextName").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.Equal(new[] { "13800000000", "secret", "1" },
+            Assert.Equal(new[] { "13800000000", MD5Encrypt.Encrypt("secret"), "1" },
                 new[] { "account", "password", "logintype" }.Select(k => PlayerPrefs.GetString(k)).ToArray());
             Assert.True(session.RunUntil(() => session.Services.Contains("ChangeActiveService")));
         }
@@ -140,7 +140,8 @@ namespace BoardGame.Tests
             Assert.Equal("Bob", session.Field("RegisterService", "nickname"));
             Assert.Null(GameObject.Find(UIRoot + "/ReUseUI/Register"));
             Assert.Equal("13900000000", GameObject.Find(LoginPanel + "/InputFieldAccount").GetComponent<UnityEngine.UI.InputField>().text);
-            Assert.Equal("pw1", PlayerPrefs.GetString("password"));
+            Assert.Equal("pw1", GameObject.Find(LoginPanel + "/InputFieldPwd").GetComponent<UnityEngine.UI.InputField>().text);
+            Assert.Equal(MD5Encrypt.Encrypt("pw1"), PlayerPrefs.GetString("password"));
         }
 
         // J05: a WeChat user the server does not know sets a nickname (empty and too long refused) and is registered.
@@ -253,7 +254,7 @@ namespace BoardGame.Tests
             Tap(UIRoot + "/PopWindow/BindPhoneSetPwdDlg/ButtonCommit");
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/BindPhoneSetPwdDlg") == null));
             Assert.Equal(MD5Encrypt.Encrypt(WebManager.DefaultPassword), session.Field("ModifyPwdService", "oldpwd"));
-            Assert.Equal("phonepw", PlayerPrefs.GetString("password"));
+            Assert.Equal(MD5Encrypt.Encrypt("phonepw"), PlayerPrefs.GetString("password"));
 
             Tap(UIRoot + "/ReUseUI/SetupDlg/Setting/ButtonBindMobile");
             Assert.Contains("已绑定手机：139****1111", session.Screen());
@@ -267,7 +268,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ChangePasswordDlg") == null));
             Assert.Equal(MD5Encrypt.Encrypt("phonepw"), session.Field("ModifyPwdService", "oldpwd"));
             Assert.Equal(2, session.Services.Count(s => s == "ModifyPwdService"));
-            Assert.Equal("pw2", PlayerPrefs.GetString("password"));
+            Assert.Equal(MD5Encrypt.Encrypt("pw2"), PlayerPrefs.GetString("password"));
         }
 
         // J09: without an inviter the dialog binds the typed code; with one, the bound code is shown.

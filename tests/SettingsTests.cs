@@ -76,7 +76,7 @@ namespace BoardGame.Tests
         {
             using var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", "secret");
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt("secret"));
             PlayerPrefs.SetString("logintype", "1");
             session.Answer("GetSysConfigService", Config(1, "http://download.example/app.apk"));
             session.Answer("LoginService", LaunchTests.Login);

@@ -286,6 +286,8 @@ public class MainUI_PersonalDlg : ChangeAvatar
 		//安卓中的静态共通实例调用（注): 安卓中currentActivity是静态属性，不是方法
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jo.Call("CopyTextToClipboard", input);
+		jo.Dispose();
+		jc.Dispose();
 	}
 
 	public void Onclick_Copy()

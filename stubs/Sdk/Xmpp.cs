@@ -43,7 +43,8 @@ namespace XMPP
             this.config = config;
         }
 
-        // Succeeds for a non-empty host (no socket is opened); the answer comes on the next frame.
+        // Succeeds for a non-empty host that is not under the reserved ".invalid" (no socket is opened); the answer comes
+        // on the next frame.
         public void connect()
         {
             if (connectType == ConnectType.CONNECT || connectType == ConnectType.CONNECTING)
@@ -57,7 +58,7 @@ namespace XMPP
                 {
                     return;
                 }
-                if (config != null && !string.IsNullOrEmpty(config.host))
+                if (config != null && !string.IsNullOrEmpty(config.host) && !config.host.EndsWith(".invalid"))
                 {
                     connectType = ConnectType.CONNECT;
                     RoomServer.AddClient(this);

@@ -74,6 +74,7 @@ namespace UnityEngine
         public static string version => "1.0.0";
         public static string identifier => "com.boardgame.stones";
         public static bool isPlaying => true;
+        public static bool isMobilePlatform => true;
         public static string persistentDataPath => Directory.CreateDirectory(UnityStandIn.Settings.DataFolder).FullName;
         public static string dataPath => Path.Combine(UnityStandIn.Settings.DataFolder, "Data");
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");

@@ -57,7 +57,7 @@ namespace GangSDKUnity
 
         #region Android
 
-#if UNITY_ANDROID
+#if !UNITY_IOS
         private const string LIBRARY_NAME = "gangunity";
 
 		[DllImport(LIBRARY_NAME, EntryPoint = "loginGangSDK")]

@@ -32,7 +32,7 @@ public class BindPhoneSetPwdDlg : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("password"))
         {
-            PlayerPrefs.SetString("password", pwd);
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt(pwd));
         }
         CommonFunc.ShowMessage("密码设置成功");
     }

@@ -63,7 +63,7 @@ public class LoginDlg : MonoBehaviour
         if (!string.IsNullOrEmpty(account))
         {
             PlayerPrefs.SetString("account", account);
-            PlayerPrefs.SetString("password", password);
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt(password));
             PlayerPrefs.SetString("logintype", logintype);
         }
         NetManager.Instance().CheckLoudspeakerClient();
@@ -114,11 +114,12 @@ public class LoginDlg : MonoBehaviour
     }
 
     /// <summary>
-    /// 注册成功后填入账号密码
+    /// 注册成功后填入账号密码（保存的是密码的md5，密码取自注册界面）
     /// </summary>
     public void ResetAccountAndPwd()
     {
         inputAccount.text = PlayerPrefs.GetString("account", string.Empty);
-        inputPassword.text = PlayerPrefs.GetString("password", string.Empty);
+        Transform pwd = UIRootManager.Instance.transReUseUI.Find("Register/NavigationBar/InputField/InputFieldPwd");
+        inputPassword.text = pwd != null ? pwd.GetComponent<InputField>().text : string.Empty;
     }
 }

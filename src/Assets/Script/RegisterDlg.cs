@@ -105,7 +105,7 @@ public class RegisterDlg : VerificationCodeDlg
         if (!string.IsNullOrEmpty(phone) && !string.IsNullOrEmpty(pwd))
         {
             PlayerPrefs.SetString("account", phone);
-            PlayerPrefs.SetString("password", pwd);
+            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt(pwd));
             PlayerPrefs.SetString("logintype", "1");
         }
     }

@@ -177,6 +177,7 @@ public class NetManager
 		});
 		xmppClient.debug = false;
 		xmppClient.connectCallback = xmppClientConnectCallback;
+		xmppClient.disConnectCallback = BoaraGameClientConnectFailedCallback;
 		xmppClient.connect();
 	}
 
@@ -619,6 +620,7 @@ public class NetManager
 		//保证不同页面不执行多次
         pclient.connectCallback -= LoudspeakerConnectCallback;
         pclient.connectCallback += LoudspeakerConnectAgainCallback;
+        pclient.disConnectCallback -= BoaraGameClientConnectFailedCallback;
         pclient.disConnectCallback -= BoardGameDisConnectCallback;
         pclient.disConnectCallback += BoardGameDisConnectCallback;
         pclient.reConnectingCallback -= reConnectingCallback;

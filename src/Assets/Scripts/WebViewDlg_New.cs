@@ -80,6 +80,7 @@ public class WebViewDlg_New : MonoBehaviour {
 					var www = new WWW (src);
 					yield return www;
 					result = www.bytes;
+					www.Dispose();
 				} else {
 					result = System.IO.File.ReadAllBytes (src);
 				}

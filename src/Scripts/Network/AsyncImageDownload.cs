@@ -92,7 +92,7 @@ public class AsyncImageDownload : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         Texture2D tex2d = www.texture;
-        if (tex2d != null)
+        if (tex2d != null && string.IsNullOrEmpty(www.error))
         {
             byte[] bytes = tex2d.EncodeToPNG();
             if (bytes == null || bytes.Length == 0)
@@ -129,7 +129,7 @@ public class AsyncImageDownload : MonoBehaviour
         {
             tex2d = downloadImageCallback(tex2d);
         }
-        if (tex2d != null)
+        if (tex2d != null && string.IsNullOrEmpty(www.error))
         {
             byte[] bytes = tex2d.EncodeToPNG();
             if (bytes == null || bytes.Length == 0)
@@ -142,11 +142,11 @@ public class AsyncImageDownload : MonoBehaviour
             if (!MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic.ContainsKey(urlHashCode))
             {
                 MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic.Add(urlHashCode, tex2d);
-                image.texture = tex2d;
+                if (image != null) image.texture = tex2d;
             }
             else
             {
-                image.texture = MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic[urlHashCode];
+                if (image != null) image.texture = MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic[urlHashCode];
             }
         }
 
@@ -195,11 +195,11 @@ public class AsyncImageDownload : MonoBehaviour
             if (!MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic.ContainsKey(hashCode))
             {
                 MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic.Add(hashCode, texture);
-                image.texture = texture;
+                if (image != null) image.texture = texture;
             }
             else
             {
-                image.texture = MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic[hashCode];
+                if (image != null) image.texture = MemoryCacheManager.Instance().resourcesCacheTexture.cacheDic[hashCode];
             }
         }
 
@@ -245,7 +245,7 @@ public class AsyncImageDownload : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         Texture2D tex2d = www.texture;
-        if (tex2d != null)
+        if (tex2d != null && string.IsNullOrEmpty(www.error))
         {
             byte[] bytes = tex2d.EncodeToPNG();
             if (bytes == null || bytes.Length == 0)
@@ -307,7 +307,7 @@ public class AsyncImageDownload : MonoBehaviour
         int width = texture.width;
         for (int j = 0; j <= Mathf.RoundToInt(height * 0.208f); j++)
         {
-            for (int k = 0; k <= width; k++)
+            for (int k = 0; k < width; k++)
             {
                 Color temp = texture.GetPixel(k, j);
                 texture.SetPixel(k, j, temp * 0.4f);

@@ -43,7 +43,7 @@ public class GameUISharePopUp : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        ScreenCapture.CaptureScreenshot("screenshot.png");
+        ScreenCapture.CaptureScreenshot(Application.isMobilePlatform ? "screenshot.png" : fileName);
 
         float time = Time.time;
         var complete = false;
@@ -53,7 +53,7 @@ public class GameUISharePopUp : MonoBehaviour
             return complete;
         });
 
-        yield return 1f;
+        yield return new WaitForSeconds(1f);
         if (callback != null)
             callback(fileName);
 
@@ -63,8 +63,7 @@ public class GameUISharePopUp : MonoBehaviour
     private Texture2D LoadImageFromBytes(byte[] bytes)
     {
         Texture2D tex = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
-        tex.LoadImage(bytes);
-        return tex;
+        return tex.LoadImage(bytes) ? tex : null;
     }
 
     public IEnumerator GenerateShareImage(string typeName, string saveName, Texture2D shareBgImg = null)

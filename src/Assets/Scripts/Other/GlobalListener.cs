@@ -565,11 +565,13 @@ public class GlobalListener : MonoBehaviour
 
         if (maxWait < 1)
         {
+            Input.location.Stop();
             yield break;
         }
 
         if (Input.location.status == LocationServiceStatus.Failed)
         {
+            Input.location.Stop();
             yield break;
         }
         else

@@ -52,6 +52,7 @@ public class ChangeAvatar : MonoBehaviour
                     ScaleImage(tex);
                 }
             }
+            www.Dispose();
         }
         else if (!string.IsNullOrEmpty(photo.originBase64))
         {
@@ -112,6 +113,7 @@ public class ChangeAvatar : MonoBehaviour
                 }
             }
             Texture2D resultTexture = TextureUtility.ScaleBilinear(texture2D, scaleX, scaleY);
+            Destroy(texture2D);
             CreatUpdataAvatar(resultTexture);
         }
         else

@@ -35,7 +35,7 @@ public class WebSendMessage : MonoBehaviour {
 		}
 		int logintype = int.Parse(strLogintype);
 		int sex = 0;
-		Instance().SendLoginService(username,password,logintype,sex);
+		Instance().SendLoginService(username,password,logintype,sex,true);
 		
 	}
 
@@ -89,12 +89,12 @@ public class WebSendMessage : MonoBehaviour {
     }
 
 	//--------------------------用户登录-----------------------
-	public void SendLoginService(string userAccount,string userPassword,int logintype,int sex)
+	public void SendLoginService(string userAccount,string userPassword,int logintype,int sex,bool isMD5Password = false)
 	{
 		JsonData jsonData = new JsonData();
 		jsonData["username"] = userAccount;
 		jsonData["sex"] = sex;
-		jsonData["password"] = MD5Encrypt.Encrypt(userPassword);//md5加密 
+		jsonData["password"] = isMD5Password ? userPassword : MD5Encrypt.Encrypt(userPassword);//md5加密（自动登录保存的已是md5） 
 		jsonData["fromtype"] = NetDefine.GetClientType(); 
 		jsonData["logintype"] = logintype; 
 		string postData = GenBaseRequestData(jsonData);

@@ -8,6 +8,8 @@ public class AndroidTool : MonoBehaviour {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         string channel = jo.Call<string>("getAppMetaData", "BoardGame_channel");
+        jo.Dispose();
+        jc.Dispose();
         return channel;
     }
 

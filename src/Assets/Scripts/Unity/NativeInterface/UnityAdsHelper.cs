@@ -32,6 +32,7 @@ public static class UnityAdsHelper
             return;
         }
         ShowOptions options = new ShowOptions();
+        options.gamerSid = gamerSid;
         options.resultCallback = delegate (ShowResult result)
         {
             switch (result)

@@ -712,11 +712,13 @@ public class WebManager
         CommonFunc.CloseLoadingDlg();
         if (www.isNetworkError)
         {
+            CommonFunc.ShowMessage("网络异常，请稍后再试~!");
             return;
         }
 
         if (www.isHttpError)
         {
+            CommonFunc.ShowMessage("访问服务器超时，请稍后再试~!");
             return;
         }
 
