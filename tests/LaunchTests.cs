@@ -61,13 +61,14 @@ namespace BoardGame.Tests
             Assert.False(System.IO.File.Exists(MemoryCacheManager.Instance().path + Url.GetHashCode()));
         }
 
-        // J02: a saved account logs in in the background and the app arrives in the hall.
+        // J02: a saved account logs in in the background and the app arrives in the hall; a password that an earlier
+        // version saved as it was typed is kept as its MD5 from then on.
         [Fact]
         public void SavedAccountLogsInAndEntersTheHall()
         {
             using var session = new Session();
             PlayerPrefs.SetString("account", "13800000000");
-            PlayerPrefs.SetString("password", MD5Encrypt.Encrypt("secret"));
+            PlayerPrefs.SetString("password", "secret");
             PlayerPrefs.SetString("logintype", "1");
             PlayerPrefs.SetInt("StonesGuide", 1);
             session.Answer("GetSysConfigService", SysConfig);
@@ -80,6 +81,7 @@ namespace BoardGame.Tests
             var login = session.Server.Requests.First(r => r.Service == "LoginService").Body;
             Assert.Equal("13800000000", (string)login["username"]);
             Assert.Equal(MD5Encrypt.Encrypt("secret"), (string)login["password"]);
+            Assert.Equal(MD5Encrypt.Encrypt("secret"), PlayerPrefs.GetString("password"));
             Assert.Equal(new[] { "GetSysConfigService", "LoginService", "ChangeActiveService", "CheckUserInRoomService" },
                 session.Services.Where(s => s != "UpdateLocationService").Take(4).ToArray());
             Assert.Equal(1001, NetManager.Instance().userData.userid);

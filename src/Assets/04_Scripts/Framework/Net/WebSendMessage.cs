@@ -33,6 +33,12 @@ public class WebSendMessage : MonoBehaviour {
 		{
 			return ;
 		}
+		if(!System.Text.RegularExpressions.Regex.IsMatch(password, "^[0-9a-f]{32}$"))
+		{
+			//旧版本保存的是原密码：改存md5
+			password = MD5Encrypt.Encrypt(password);
+			PlayerPrefs.SetString("password", password);
+		}
 		int logintype = int.Parse(strLogintype);
 		int sex = 0;
 		Instance().SendLoginService(username,password,logintype,sex,true);
