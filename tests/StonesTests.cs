@@ -127,6 +127,7 @@ namespace BoardGame.Tests
             session.RunFor(1);
             Post(9, Choice(1002, 2, white: 1, red: 1, brown: 1));
             session.RunFor(3);
+            Assert.DoesNotContain("等待2号玩家选!", session.Screen());
 
             // My turn: 301 (one white) is affordable; bought, it pays the white stone back, scores 5, and 305 takes its slot.
             Post(8, Turn(1001));

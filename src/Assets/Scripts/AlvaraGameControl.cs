@@ -143,11 +143,9 @@ public class AlvaraGameControl : AlvaraBaseControl {
         toastSequence = DOTween.Sequence();
         toastSequence
             .Append(toast.transform.DOLocalMove(new Vector3(0, 200, 0), 0.3f).SetEase(Ease.InOutBack))
-            .AppendInterval(showTime).onComplete = () => {
-                toastSequence.Append(toast.transform.DOLocalMove(new Vector3(0, Screen.height / 2 + height / 2, 0), 0.2f));
-                toastSequence.onComplete = () => {
-                    toast.SetActive(false);
-                };
+            .AppendInterval(showTime)
+            .Append(toast.transform.DOLocalMove(new Vector3(0, Screen.height / 2 + height / 2, 0), 0.2f)).onComplete = () => {
+                toast.SetActive(false);
             };
     }
     #endregion
