@@ -54,11 +54,11 @@ namespace BoardGame.Tests
         // The room's members when I only watch: Carol (1003) on seat 0, Bob on seat 1.
         internal static readonly string Watched = Members.Replace("1001,\\\"nickname\\\":\\\"Alice", "1003,\\\"nickname\\\":\\\"Carol");
 
-        // In room 2001 with Bob, the game started (105) and the Stones scene loaded.
-        internal static Session InGame(string members = Members)
+        // In room 2001 (of maxnum seats) with Bob, the game started (105) and the Stones scene loaded.
+        internal static Session InGame(string members = Members, int maxnum = 2)
         {
             Session session = EnterHall();
-            session.Answer("JoinRoomService", Room(2001));
+            session.Answer("JoinRoomService", Room(2001).Replace("\"maxnum\":2", "\"maxnum\":" + maxnum));
             Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
             AssertInRoom(session, 2001);
             XMPP.RoomServer.Post("2001", members.Replace("\\\"isready\\\":false", "\\\"isready\\\":true"));
@@ -190,6 +190,19 @@ namespace BoardGame.Tests
             Assert.Equal("1001", session.Field("QueryUserInfoService", "targetuserid"));
         }
     
+
+        // A game of four: the server's game over fills the four result rows in its order.
+        [Fact]
+        public void GameOverOfFourShowsFourRows()
+        {
+            string Seat(int id, string name) => ",{\\\"userid\\\":" + id + ",\\\"nickname\\\":\\\"" + name + "\\\",\\\"iconurl\\\":\\\"\\\",\\\"seatnum\\\":" + (id - 1001) + ",\\\"isready\\\":true,\\\"isonline\\\":true}";
+            string Result(int id, string name) => "{'userid':" + id + ",'nickname':'" + name + "','iconurl':'','seatnum':" + (id - 1001) + ",'score':0,'exp':1,'gold':0,'standings':0}";
+            using var session = InGame(Members.Replace("}]}", "}" + Seat(1003, "Carol") + Seat(1004, "Dave") + "]}"), 4);
+            Post(12, "{'surrenderPlayerId':0,'playerlist':[" + string.Join(",", Result(1002, "Bob"), Result(1001, "Alice"), Result(1004, "Dave"), Result(1003, "Carol"))
+                + "],'gamecosttime':185,'countor':4}");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Root/GameOver") != null));
+            Assert.Equal(new[] { "Bob", "Alice", "Dave", "Carol" }, Enumerable.Range(0, 4).Select(i => Text(session, "/Canvas/Root/GameOver/Panel/Results/Row" + i + "/Name")));
+        }
 
         static int Chosen(Session session, int index)
         {

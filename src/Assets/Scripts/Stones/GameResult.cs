@@ -260,7 +260,7 @@ namespace Stones
                     if (player.bean.userid == culr.userid)
                         break;
                 }
-                child = playerResultGroup.transform.GetChild(i == 2 ? 3 : i);
+                child = playerResultGroup.transform.GetChild(i == 2 && players.Length == 3 ? 3 : i);
                 child.gameObject.SetActive(true);
 
                 if (player.bean.userid == NetManager.Instance().userData.userid)
