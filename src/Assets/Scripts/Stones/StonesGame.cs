@@ -640,6 +640,8 @@ namespace Stones
                 var showCard = showCards[i];
                 if (showCard != null)
                 {
+                    if (targetCard == null)
+                        targetCard = showCard;
                     Card targetScript = targetCard.GetComponent<Card>();
                     Card nowScript = showCard.GetComponent<Card>();
 
@@ -649,39 +651,42 @@ namespace Stones
                     }
                 }
             }
-            Card cardScript = targetCard.GetComponent<Card>();
+            Card cardScript = targetCard != null ? targetCard.GetComponent<Card>() : null;
             //玩家自动丢宝石
             int stone = 15;
+            //一轮没丢掉宝石（或没有展示的卡牌）时，不再留下这张牌所需的宝石
+            bool keepNeed = cardScript != null;
+            int stonesNum = playerScript.bean.stones.allStoneNum();
             while (playerScript.bean.stones.allStoneNum() > 10)
             {
                 switch (stone)
                 {
                     case 15:
-                        if (playerScript.bean.stones.white > cardScript.bean.white && playerScript.bean.stones.white > 0)
+                        if ((!keepNeed || playerScript.bean.stones.white > cardScript.bean.white) && playerScript.bean.stones.white > 0)
                         {
                             PayStone(thePlayer, 15);
                         }
                         break;
                     case 16:
-                        if (playerScript.bean.stones.blue > cardScript.bean.blue && playerScript.bean.stones.blue > 0)
+                        if ((!keepNeed || playerScript.bean.stones.blue > cardScript.bean.blue) && playerScript.bean.stones.blue > 0)
                         {
                             PayStone(thePlayer, 16);
                         }
                         break;
                     case 17:
-                        if (playerScript.bean.stones.green > cardScript.bean.green && playerScript.bean.stones.green > 0)
+                        if ((!keepNeed || playerScript.bean.stones.green > cardScript.bean.green) && playerScript.bean.stones.green > 0)
                         {
                             PayStone(thePlayer, 17);
                         }
                         break;
                     case 18:
-                        if (playerScript.bean.stones.red > cardScript.bean.red && playerScript.bean.stones.red > 0)
+                        if ((!keepNeed || playerScript.bean.stones.red > cardScript.bean.red) && playerScript.bean.stones.red > 0)
                         {
                             PayStone(thePlayer, 18);
                         }
                         break;
                     case 19:
-                        if (playerScript.bean.stones.brown > cardScript.bean.brown && playerScript.bean.stones.brown > 0)
+                        if ((!keepNeed || playerScript.bean.stones.brown > cardScript.bean.brown) && playerScript.bean.stones.brown > 0)
                         {
                             PayStone(thePlayer, 19);
                         }
@@ -692,7 +697,11 @@ namespace Stones
 
                 ++stone;
                 if (stone == 20)
+                {
                     stone = 15;
+                    keepNeed = keepNeed && playerScript.bean.stones.allStoneNum() < stonesNum;
+                    stonesNum = playerScript.bean.stones.allStoneNum();
+                }
             }
         }
 
