@@ -32,7 +32,7 @@ public class AlvaraBaseControl : MonoBehaviour {
 
     public virtual void Touch_Up_Bind(BaseEventData eventData)
     {
-        int halfCm = (int)(Math.Ceiling(Screen.dpi / 160) * 2);
+        int halfCm = (int)Math.Ceiling(Screen.dpi / 2.54f / 2);
         if (((PointerEventData)eventData).position.x < touchDownPosition.x - halfCm || ((PointerEventData)eventData).position.x > touchDownPosition.x + halfCm) { return; }
         if (((PointerEventData)eventData).position.y < touchDownPosition.y - halfCm || ((PointerEventData)eventData).position.y > touchDownPosition.y + halfCm) { return; }
         Touch_Click(eventData);
