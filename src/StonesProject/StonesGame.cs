@@ -159,7 +159,7 @@ namespace Stones
                             {
                                 coverPlayer(true, thePlayer);
                                 // 游戏结束判定
-                                if (index_turn == GameRuleSetting.instance().gameRule.num - 1)
+                                if (state != GameState.End && index_turn == GameRuleSetting.instance().gameRule.num - 1)
                                 {
                                     state = GameState.End;
                                     Invoke("InvokeGameOver", 0.4f);
@@ -189,7 +189,7 @@ namespace Stones
                         {
                             coverPlayer(true, thePlayer);
                             // 游戏结束判定
-                            if (index_turn == GameRuleSetting.instance().gameRule.num - 1)
+                            if (state != GameState.End && index_turn == GameRuleSetting.instance().gameRule.num - 1)
                             {
                                 state = GameState.End;
                                 Invoke("InvokeGameOver", 0.4f);
