@@ -667,7 +667,7 @@ namespace Stones
             cardAudio.playSound(cardAudio.sounds[0]);
             Transform order_cardPanel = thePlayer.transform.GetChild(1);
             Transform orderPos = order_cardPanel.GetChild(0);
-            actionBean.card_click.transform.SetParent(order_cardPanel, false);
+            actionBean.card_click.transform.SetParent(order_cardPanel, true);
             if (me == thePlayer)
             {
                 actionBean.card_click.transform.localPosition = order_cardPanel.InverseTransformPoint(actionBean.card_click.transform.position);
