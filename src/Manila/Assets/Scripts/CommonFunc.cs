@@ -291,7 +291,7 @@ public class CommonFunc
 
     public static void ReplayStart()
     {
-        if (NetManager.Instance().userData.replayNetMsgList.Count <= 0)
+        if (NetManager.Instance().userData.replayNetMsgList.Count < 2)
             return;
         JsonData wmsg = JsonMapper.ToObject(NetManager.Instance().userData.replayNetMsgList[0]);
         RoomData rd = NetManager.Instance().userData.curRoomData;
