@@ -75,6 +75,7 @@ public class CompetitionItem : MonoBehaviour
                 btnAction.interactable = bProcessing;
                 break;
             case 1:  // 比赛
+                btnAction.interactable = true;
                 if (bInRace && bGoNext)
                 {
                     actionType = enumActionType.eCompete;
