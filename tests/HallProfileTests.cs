@@ -133,7 +133,8 @@ namespace BoardGame.Tests
         }
 
         // J19: a player's head in the rank list opens his profile with his unlocked games; adding him as a friend
-        // goes through GangSDK; a profile without a user id is refused; return shows the rank list again.
+        // goes through GangSDK; a profile without a user id is refused; return shows the rank list again; the reused
+        // dialog shows a title once a player has one.
         [Fact]
         public void RankHeadOpensAnotherPlayersProfile()
         {
@@ -167,6 +168,12 @@ namespace BoardGame.Tests
             session.RunFor(0.3f);
             Tap(Dlg + "/ButtonAddFriend");
             Assert.Contains("添加好友异常", session.Screen());
+
+            Tap(Dlg + "/ButtonReturn");
+            session.Answer("QueryUserInfoService", bob.Replace("\"nickname\":\"Bob\"", "\"nickname\":\"Bob\",\"title\":\"宝石大亨\""));
+            Tap("/Canvas/Rank/ScrollView/Content/RankItem 0/ImageHead");
+            Assert.True(session.RunUntil(() => GameObject.Find(Dlg + "/TextTitle")?.GetComponent<Text>().text == "宝石大亨"));
+            Assert.NotNull(GameObject.Find(Dlg + "/ImageTitleBg"));
         }
     }
 }

@@ -155,6 +155,11 @@ public class OtherPlayerDlg : MonoBehaviour
             vo.titleBg.SetActive(false);
             vo.tTitle.gameObject.SetActive(false);
         }
+        else
+        {
+            vo.titleBg.SetActive(true);
+            vo.tTitle.gameObject.SetActive(true);
+        }
     }
 
     // 展示玩家已经解锁游戏
