@@ -53,7 +53,8 @@ public class FriendListDlg : MonoBehaviour
 	{
 		GameObject obj = GameObject.Find("/Canvas/UIRoot");
 
-        GameObject gangObj = obj.transform.Find("MainPanel/UpPanel/Gang").gameObject;
+        Transform gangTran = obj.transform.Find("MainPanel/UpPanel/Gang");
+        GameObject gangObj = gangTran != null ? gangTran.gameObject : null;
         if (gangObj != null && gangObj.activeSelf)
         {
             Transform friendTran = gangObj.transform.Find("Friend");

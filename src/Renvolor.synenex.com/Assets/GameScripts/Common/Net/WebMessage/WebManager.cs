@@ -765,7 +765,8 @@ public class WebManager
         FriendData.Instance().friendList = JsonMapper.ToObject<List<FriendData.FriendBean>>(jsonData["data"].ToJson());
 
         GameObject uiroot = GameObject.Find("/Canvas/UIRoot");
-        GameObject gang = uiroot.transform.Find("MainPanel/UpPanel/Gang").gameObject;
+        Transform gangTran = uiroot.transform.Find("MainPanel/UpPanel/Gang");
+        GameObject gang = gangTran != null ? gangTran.gameObject : null;
         if (gang != null && NetManager.Instance().userData.isGangToFriend)
         {
             Transform trans = gang.transform.Find("Friend");
