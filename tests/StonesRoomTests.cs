@@ -54,6 +54,20 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("等待2号玩家选!"));
         }
 
+        // J55: a robot game whose quick join finds no room leaves the next join a plain one: the room shows, no bots asked.
+        [Fact]
+        public void AIGameWithoutARoomLeavesTheNextJoinPlain()
+        {
+            using var session = EnterHall();
+            session.Answer("FastJoinRoomService", "{\"status\":0,\"msg\":\"暂无空闲房间\",\"data\":null}");
+            Tap("/Canvas/Hall/RightSide/ButtonAIGame");
+            Assert.True(session.Shows("暂无空闲房间"));
+            session.Answer("JoinRoomService", Room(2001));
+            Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
+            Assert.True(session.RunUntil(() => session.Find("/Canvas/Room") != null));
+            Assert.DoesNotContain("ReadyService", session.Services);
+        }
+
         // J56: a room whose game runs (status 1) is watched: the game scene loads at once and asks for the data; the board and
         // both players come from the sync, nothing is offered to me (no surrender, no move sent on a tap).
         [Fact]

@@ -84,6 +84,7 @@ public class HallDlg : MonoBehaviour
     public void OnClick_FastJoin()
     {
         AudioManager.Instance().PlayBtnClick();
+        onlineAIGame = false;
         NetManager.Instance().RequestLeaveRoom();
         WebSendMessage.Instance().SendFastJoinRoomService();
     }
@@ -93,8 +94,8 @@ public class HallDlg : MonoBehaviour
     /// </summary>
     public void OnClick_AIGame()
     {
-        onlineAIGame = true;
         OnClick_FastJoin();
+        onlineAIGame = true;
     }
 
     /// <summary>
@@ -103,6 +104,7 @@ public class HallDlg : MonoBehaviour
     public void OnClick_CreateRoom()
     {
         AudioManager.Instance().PlayBtnClick();
+        onlineAIGame = false;
         transform.parent.Find("CreateRoom").gameObject.SetActive(true);
     }
 
@@ -122,6 +124,7 @@ public class HallDlg : MonoBehaviour
 
     public void SendCanJoinService(int roomid, string password)
     {
+        onlineAIGame = false;
         WebSendMessage.Instance().SendJoinRoomService(roomid, password);
     }
 
