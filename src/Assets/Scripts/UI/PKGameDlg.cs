@@ -261,6 +261,9 @@ public class PKGameDlg : ChangeAvatar {
     /// 请求游戏列表
     /// </summary>
     public void SendFreshGameList(bool isClear) {
+        if (isClear) {
+            page = 1;
+        }
         WWWForm wwwForm = new WWWForm();
         wwwForm.AddField("version", Application.version);
         wwwForm.AddField("page", page);
@@ -306,7 +309,7 @@ public class PKGameDlg : ChangeAvatar {
     public void ShowRedDot(int recommendValue, int friendMsgValue) {
         UserData userInfo = NetManager.Instance().userData;
 
-        if (userInfo.recommendRecordValue > 0 && userInfo.friendMsgValue > 0) {
+        if (userInfo.recommendRecordValue > 0 || userInfo.friendMsgValue > 0) {
             recommendRedDot.SetActive(!(userInfo.recommendRecordValue == recommendValue));
             friendRedDot.SetActive(!(userInfo.friendMsgValue == friendMsgValue));
         } else {
@@ -364,14 +367,14 @@ public class PKGameDlg : ChangeAvatar {
     /// 下拉刷新时触发
     /// </summary>
     public void OnDragUpEnd() {
-        SendFreshGameList(false);
+        SendFreshGameList(true);
     }
 
     /// <summary>
     /// 上拉加载更多时触发
     /// </summary>
     public void OnDragDownEnd() {
-        SendFreshGameList(true);
+        SendFreshGameList(false);
     }
 
     #endregion
