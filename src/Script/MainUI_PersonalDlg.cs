@@ -167,7 +167,7 @@ public class MainUI_PersonalDlg : ChangeAvatar
 		{
 			if (imageBGTransform.childCount > 2)
 			{
-				for (int j = imageBGTransform.childCount - 1; j > 2; j--)
+				for (int j = imageBGTransform.childCount - 1; j >= 2; j--)
 				{
 					Destroy(imageBGTransform.GetChild(j).gameObject);
 				}

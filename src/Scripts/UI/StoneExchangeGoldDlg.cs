@@ -23,7 +23,8 @@ public class StoneExchangeGoldDlg : MonoBehaviour
     {
         Debug.Log(str);
         if (string.IsNullOrEmpty(str)) return;
-        int intValue = int.Parse(str);
+        int intValue;
+        if (!int.TryParse(str, out intValue)) return;
         if (intValue >= 0 && intValue <= 100000)
         {
             transform.Find("ImageBG/TextNum").GetComponent<Text>().text = string.Format("可兑换的金币数：{0}", intValue * NetManager.Instance().systemConfigData.stoneExGoldRate);
@@ -37,7 +38,8 @@ public class StoneExchangeGoldDlg : MonoBehaviour
             CommonFunc.ShowMessage("请输入需要兑换的钻石数量");
             return;
         }
-        int num = int.Parse(inputField.text);
+        int num;
+        int.TryParse(inputField.text, out num);
         if (num <= 0 || num > 100000)
         {
             CommonFunc.ShowMessage("请输入正确的钻石数量");

@@ -16,6 +16,7 @@ public class TitleItem:MonoBehaviour
 		GameObject goTitleDlg=GameObject.Find("Canvas/TitleOption");
 		TitleDlg script=goTitleDlg.GetComponent<TitleDlg>();
 		Transform transContainer = goTitleDlg.transform.Find("Loop Vertical Scroll Rect/Content");
+		bool bChecked=checkOn;
 		for(int i=0;i<transContainer.childCount;i++)
 		{
 			Transform cell=transContainer.GetChild(i);
@@ -23,7 +24,7 @@ public class TitleItem:MonoBehaviour
 			itemScript.imgBtn.sprite=script.btnOff;
 			itemScript.checkOn=false;
 		}
-		if(!checkOn)
+		if(!bChecked)
 		{
 			checkOn=true;
 			script.id=id;

@@ -33,7 +33,7 @@ public class FriendChatItemDlg : MonoBehaviour
         }
         GetComponent<AsyncImageDownload>().SetAsyncCircleImage(itemData.fromiconurl, avatar);
         float nameLength = CommonFunc.CalculateLengthOfText(itemData.fromnickname, TextName);
-        float contentLength = CommonFunc.CalculateLengthOfText(itemData.message, TextContent);
+        float contentLength = CommonFunc.CalculateLengthOfText(TextContent.text, TextContent);
         if (nameLength > contentLength)
         {
             TextContent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, nameLength);

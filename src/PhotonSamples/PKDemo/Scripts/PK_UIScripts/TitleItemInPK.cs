@@ -21,6 +21,7 @@ public class TitleItemInPK : MonoBehaviour
 
     public void OnClick_Choose() {
         Transform contentTrans = dlg.transform.Find("ImageBG/Loop Vertical Scroll Rect/Content");
+        bool bChecked = checkOn;
         for (int i = 0; i < contentTrans.childCount; i++)
         {
             Transform trans = contentTrans.GetChild(i);
@@ -28,7 +29,7 @@ public class TitleItemInPK : MonoBehaviour
             titleItem.imgBtn.sprite = dlg.btnOff;
             titleItem.checkOn = false;
         }
-        if (!checkOn)
+        if (!bChecked)
         {
             checkOn = true;
             dlg.id = this.id;
