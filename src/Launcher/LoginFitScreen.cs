@@ -56,7 +56,7 @@ public class LoginFitScreen
 		Transform loginNav = loginRoot.Find("NavigationBar");
 		loginNav.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 158);
 		Transform loginPanel = loginRoot.Find("LoginPanel");
-		loginPanel.GetComponent<RectTransform>().offsetMax = new Vector2(infoScroll.GetComponent<RectTransform>().offsetMax.x, -158);
+		loginPanel.GetComponent<RectTransform>().offsetMax = new Vector2(loginPanel.GetComponent<RectTransform>().offsetMax.x, -158);
 
 		//推荐好友
 		Transform recommendObj = transform.Find("UIRoot/ReUseUI/RecommendRecord");
@@ -88,6 +88,6 @@ public class LoginFitScreen
 		Transform friendListTitle = friendList.Find("ImageHeader");
 		friendListTitle.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 160);
 		Transform listScrollView = friendList.Find("Loop Vertical Scroll Rect");
-		listScrollView.GetComponent<RectTransform>().offsetMax = new Vector2(supportScrollView.GetComponent<RectTransform>().offsetMax.x, -180);
+		listScrollView.GetComponent<RectTransform>().offsetMax = new Vector2(listScrollView.GetComponent<RectTransform>().offsetMax.x, -180);
 	}
 }

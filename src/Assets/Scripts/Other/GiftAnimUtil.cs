@@ -45,14 +45,14 @@ public class GiftAnimUtil
         {
             Image targetimage2 = imagegift.GetComponent<Image>();
             targetimage2.sprite = imagegift.GetComponent<AnimGiftEffect>().endIcon;
-            targetimage2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).OnComplete(() =>
+            dicSend[imagegift] = targetimage2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).OnComplete(() =>
             {
                 GameObject.Destroy(imagegift);
+                if (dicSend.Count > 0)
+                {
+                    dicSend.Remove(imagegift);
+                }
             });
-            if (dicSend.Count > 0)
-            {
-                dicSend.Remove(imagegift);
-            }
             
         });
         dicSend.Add(imagegift,tweener);
@@ -114,7 +114,7 @@ public class GiftAnimUtil
         {
             Image targetimage2 = imagegift.GetComponent<Image>();
             targetimage2.sprite = imagegift.GetComponent<AnimGiftEffect>().endIcon;
-            targetimage2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).OnComplete(() =>
+            dicReceive[imagegift] = targetimage2.transform.DOScale(new Vector3(1.5f, 1.5f, 1.5f), 1f).OnComplete(() =>
             {
                 GameObject.Destroy(imagegift);
                 if (dicReceive.Count > 0)

@@ -26,6 +26,7 @@ public class WatchSubDlg : MonoBehaviour
 	//更新围观者数据
 	public void ShowLookerData(List<RoomLookerData> lookerList)
 	{
+		InitView();
 		if(lookerList == null || lookerList.Count <=0)
 		{
 			return;

@@ -644,13 +644,16 @@ public class CommonFunc
             else
             {
                 textWidth = textWidth - characterInfo.advance;
-                do
+                if (deleteList.Count > 0)
                 {
-                    stringBuilder.Remove(stringBuilder.Length - 1, 1);
-                    textWidth = textWidth - deleteList[deleteList.Count - 1];
-                    deleteList.RemoveAt(deleteList.Count - 1);
+                    do
+                    {
+                        stringBuilder.Remove(stringBuilder.Length - 1, 1);
+                        textWidth = textWidth - deleteList[deleteList.Count - 1];
+                        deleteList.RemoveAt(deleteList.Count - 1);
+                    }
+                    while (textWidth > realGoalWidth && deleteList.Count > 0);
                 }
-                while (textWidth > realGoalWidth);
                 stringBuilder.Append("...");
                 break;
             }
