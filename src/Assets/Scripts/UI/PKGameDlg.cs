@@ -364,17 +364,17 @@ public class PKGameDlg : ChangeAvatar {
     }
 
     /// <summary>
-    /// 下拉刷新时触发
+    /// 上拉加载更多时触发
     /// </summary>
     public void OnDragUpEnd() {
-        SendFreshGameList(true);
+        SendFreshGameList(false);
     }
 
     /// <summary>
-    /// 上拉加载更多时触发
+    /// 下拉刷新时触发
     /// </summary>
     public void OnDragDownEnd() {
-        SendFreshGameList(false);
+        SendFreshGameList(true);
     }
 
     #endregion
