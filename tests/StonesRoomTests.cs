@@ -64,7 +64,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("暂无空闲房间"));
             session.Answer("JoinRoomService", Room(2001));
             Tap("/Canvas/Hall/ScrollView/Content/RoomItem 0");
-            Assert.True(session.RunUntil(() => session.Find("/Canvas/Room") != null));
+            AssertInRoom(session, 2001);
             Assert.DoesNotContain("ReadyService", session.Services);
         }
 
