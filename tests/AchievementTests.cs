@@ -8,7 +8,7 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // Achievements (J81): the list with progress and rewards, claiming, the refusals.
+    // Achievements: the list with progress and rewards, claiming, the refusals.
     public class AchievementTests
     {
         const string Cell = "/Canvas/Achievement/ImageBg/Loop Vertical Scroll Rect/Content/AchievementItem ";
@@ -40,7 +40,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J81: the achievement button shows the list (achieved count, progress, reward); a finished one is claimed,
+        // The achievement button shows the list (achieved count, progress, reward); a finished one is claimed,
         // the list reloads with it drawn; return goes back to the hall.
         [Fact]
         public void FinishedAchievementIsClaimed()
@@ -67,7 +67,7 @@ namespace BoardGame.Tests
             ReturnToHall(session, "/Canvas/Achievement", "/Top/ButtonReturn");
         }
 
-        // J81: an unfinished achievement is refused with a message, an awarded one is ignored; neither asks the server.
+        // An unfinished achievement is refused with a message, an awarded one is ignored; neither asks the server.
         // Rewards of charm and an honour show their icons; the bar is full at the goal and beyond.
         [Fact]
         public void UnfinishedIsRefusedAndAwardedIsIgnored()

@@ -11,7 +11,7 @@ using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
 {
-    // An online game's extras: rewarded ads (J27) and sharing the result (J28) on the result screen, gifts in the game (J42).
+    // An online game's extras: rewarded ads and sharing the result on the result screen, gifts in the game.
     public class AfterGameTests
     {
         // From the hall into room 2001, the game started (the day's ad counts asked for then), dealt and won by me.
@@ -35,7 +35,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J27: the winner is offered the diamond ad while the day's count lasts; a skipped ad gives nothing, a watched
+        // The winner is offered the diamond ad while the day's count lasts; a skipped ad gives nothing, a watched
         // one the server's reward, and the offer is spent.
         [Fact]
         public void WinnerWatchesAnAdForExtraDiamonds()
@@ -63,7 +63,7 @@ namespace BoardGame.Tests
             Assert.False(session.Find(Double).GetComponent<Button>().interactable);
         }
 
-        // J27, the day's limit spent: no ad offered. J28: the result is shared as a picture of the screen; with no
+        // The day's limit spent: no ad offered. The result is shared as a picture of the screen; with no
         // client installed the share fails, with WeChat it succeeds and the server's reward is claimed.
         [Fact]
         public void ShareTheResultForAReward()
@@ -89,7 +89,7 @@ namespace BoardGame.Tests
             Assert.True(File.Exists(image));
         }
 
-        // J42 in the game: a tap on Bob lists the server's gifts; the one chosen is sent to him and flies from the list
+        // In the game: a tap on Bob lists the server's gifts; the one chosen is sent to him and flies from the list
         // (my 107); Bob's gift to me flies too.
         [Fact]
         public void SendAGiftInTheGame()

@@ -10,7 +10,7 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // Competitions in the hall (J76-J80): list and details, sign up, schedule, my match, watching, the live score, rewards.
+    // Competitions in the hall: list and details, sign up, schedule, my match, watching, the live score, rewards.
     public class CompetitionTests
     {
         const string Item = "/Canvas/Competition/Loop Vertical Scroll Rect/Content/CompetitionItem ";
@@ -51,7 +51,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J76: the competition page lists the races with progress, time left, my status and the action; a race's details show
+        // The competition page lists the races with progress, time left, my status and the action; a race's details show
         // its winners, rewards, steps and rule; return closes the details, then leaves for the hall.
         [Fact]
         public void CompetitionPageListsRacesAndTheirDetails()
@@ -88,7 +88,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Competition"));
         }
 
-        // J76: a race whose current step is not listed has not begun: its sign-up is disabled and a race in sign-up shows no
+        // A race whose current step is not listed has not begun: its sign-up is disabled and a race in sign-up shows no
         // results; pulling the list down asks for it again.
         [Fact]
         public void RaceNotBegunCannotBeJoinedAndTheListRefreshes()
@@ -105,7 +105,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetRaceListService") == 2));
         }
 
-        // J77: signing up asks with the diamond fee; confirming signs up with the fee's currency and shows my new status.
+        // Signing up asks with the diamond fee; confirming signs up with the fee's currency and shows my new status.
         [Fact]
         public void SignUpAsksForTheFeeThenSignsUp()
         {
@@ -122,7 +122,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Competition/AskSignUp"));
         }
 
-        // J77: a gold fee is paid in gold, a free race in nothing; cancel asks nothing; the server's refusal is shown and
+        // A gold fee is paid in gold, a free race in nothing; cancel asks nothing; the server's refusal is shown and
         // leaves my status as it was.
         [Fact]
         public void SignUpFeeDecidesTheCurrencyAndARefusalIsShown()
@@ -142,7 +142,7 @@ namespace BoardGame.Tests
             Assert.Equal("我的状态：未参赛", Text(session, Item + "0/TextMyStatus"));
         }
 
-        // J78: the schedule lists the groups: a match under way with its score, a finished one with the winner marked, my
+        // The schedule lists the groups: a match under way with its score, a finished one with the winner marked, my
         // name in red; with no groups yet it says so; return closes it.
         [Fact]
         public void ScheduleShowsTheGroupsOrSaysTheyAreNotSet()
@@ -172,7 +172,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("等待其他选手报名中，当前对阵未安排"));
         }
 
-        // J79: "开始比赛" asks the server for my match's room and joins it in the hall; the room asks for the score (119) and
+        // "开始比赛" asks the server for my match's room and joins it in the hall; the room asks for the score (119) and
         // shows the server's answer (118); a score for another player is not mine and is ignored.
         [Fact]
         public void StartingMyMatchJoinsItsRoomWithTheLiveScore()
@@ -198,8 +198,8 @@ namespace BoardGame.Tests
                 Text(session, "/Canvas/Room/CompetitionInfo/Text"));
         }
 
-        // J79: "赛场观战" shows the competition's rooms in the hall; a room in play is joined to watch, which goes on through
-        // Switch to the game scene (the Stones scene is another issue's: the test stops at the switch).
+        // "赛场观战" shows the competition's rooms in the hall; a room in play is joined to watch, which goes on through
+        // Switch to the game scene (the test stops at the switch).
         [Fact]
         public void WatchingShowsTheRaceRoomsAndJoinsAGameInPlay()
         {
@@ -218,7 +218,7 @@ namespace BoardGame.Tests
             Assert.True(NetManager.Instance().userData.competitionMode);
         }
 
-        // J80: a placed player claims the reward of the race; then the profile is reloaded.
+        // A placed player claims the reward of the race; then the profile is reloaded.
         [Fact]
         public void PlacedPlayerClaimsTheReward()
         {
@@ -232,7 +232,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Services.Contains("QueryUserInfoService")));
         }
 
-        // J80: a player in the race but not placed cannot claim, nor can one who did not take part; neither asks the server.
+        // A player in the race but not placed cannot claim, nor can one who did not take part; neither asks the server.
         [Fact]
         public void NoRewardWithoutAPlace()
         {
@@ -256,7 +256,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J76 from the menu: the PK page's competition button checks that I am in no room, then shows the competitions
+        // From the menu: the PK page's competition button checks that I am in no room, then shows the competitions
         // in the menu instead of entering a hall.
         [Fact]
         public void MenuCompetitionButtonShowsTheCompetitions()

@@ -9,7 +9,7 @@ using static BoardGame.Tests.RankTests;
 namespace BoardGame.Tests
 {
     // The Login scene's discovery pages: the PK game list, the encyclopedia, the information feed, search, a game's
-    // details and the loudspeaker (J30-J35).
+    // details and the loudspeaker.
     public class DiscoveryTests
     {
         const string UIRoot = "/Canvas/UIRoot";
@@ -60,7 +60,7 @@ namespace BoardGame.Tests
             return GameObject.Find(path).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith(name));
         }
 
-        // J34: the bottom bar shows one page at a time and marks its tab; the encyclopedia lists the games, its
+        // The bottom bar shows one page at a time and marks its tab; the encyclopedia lists the games, its
         // filter drop-down covers the page while open; the information page lists the news under the ads in their order.
         [Fact]
         public void BottomBarSwitchesToTheEncyclopediaAndTheInformationFeed()
@@ -92,7 +92,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(Up + "/Encyclopedia"));
         }
 
-        // J34, error path: a failed information request shows the empty page; a tap on it asks again. Paging: a swipe up
+        // Error path: a failed information request shows the empty page; a tap on it asks again. Paging: a swipe up
         // at the end asks for the encyclopedia's next page once a page is full.
         [Fact]
         public void FeedAndEncyclopediaRetryAndPage()
@@ -113,7 +113,7 @@ namespace BoardGame.Tests
             Assert.Equal("2", session.Field("encyclopaedia/GetBoardGamesInfo", "page"));
         }
 
-        // J30: the PK list shows the online games; a login asks for it again with the user (a game he owns is unlocked);
+        // The PK list shows the online games; a login asks for it again with the user (a game he owns is unlocked);
         // an unlocked one checks for a running game and enters the hall (a locked one: UnlockALockedGameThenEnterItsHall).
         [Fact]
         public void PKListUnlocksOrStartsAGame()
@@ -132,7 +132,7 @@ namespace BoardGame.Tests
             Assert.Equal(1, NetManager.Instance().userData.DescribeData.gameLaunchId);
         }
 
-        // J26: a locked game is bought with diamonds (refused by the server: its message, nothing unlocked) or with
+        // A locked game is bought with diamonds (refused by the server: its message, nothing unlocked) or with
         // gold (unlocked, the money updated, then the game's hall).
         [Fact]
         public void UnlockALockedGameThenEnterItsHall()
@@ -166,7 +166,7 @@ namespace BoardGame.Tests
             Assert.Equal(1, NetManager.Instance().userData.gameid);
         }
 
-        // J30, the list's rules: a server refusal shows its message and the empty page, whose tap asks again; a full
+        // The list's rules: a server refusal shows its message and the empty page, whose tap asks again; a full
         // page makes a swipe up ask for the next one; an empty answer says so.
         [Fact]
         public void PKListRetriesPagesAndReportsAnEmptyList()
@@ -187,7 +187,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("FightDlg 未检索到数据"));
         }
 
-        // J31: a blank query is refused; the encyclopedia's search lists games, the information page's lists news,
+        // A blank query is refused; the encyclopedia's search lists games, the information page's lists news,
         // whose tap opens its page; returning comes back to the results, then to the main menu.
         [Fact]
         public void SearchFindsGamesAndInformation()
@@ -227,7 +227,7 @@ namespace BoardGame.Tests
             Assert.NotNull(GameObject.Find(Up + "/Info"));
         }
 
-        // J32, J33: a game's details, its rules and (landscape) video pages; recommending needs a login, then
+        // A game's details, its rules and (landscape) video pages; recommending needs a login, then
         // recommend and not recommend move the counts between them.
         [Fact]
         public void GameDetailsOpenRulesVideoAndRecommend()
@@ -268,7 +268,7 @@ namespace BoardGame.Tests
                 .Select(r => (string)r.Body["recommend"]).ToArray());
         }
 
-        // J35: the loudspeaker shows its price from the config; sending needs a login and refuses an empty text; a
+        // The loudspeaker shows its price from the config; sending needs a login and refuses an empty text; a
         // broadcast shows in the dialog, in the banner and, when the PK page shows again, in its marquee.
         [Fact]
         public void LoudspeakerSendsAndShowsBroadcasts()

@@ -25,7 +25,7 @@ namespace BoardGame.Tests
         }
 
 
-        // J15, J16: the page shows my profile for this game; a new nickname is sent and shown; return goes back to
+        // The page shows my profile for this game; a new nickname is sent and shown; return goes back to
         // the room list.
         [Fact]
         public void HallPersonalPageShowsAndRenames()
@@ -50,7 +50,7 @@ namespace BoardGame.Tests
             Assert.NotNull(GameObject.Find("/Canvas/Hall"));
         }
 
-        // J18 in the hall: the titles list, a choice confirmed and shown on the page.
+        // In the hall: the titles list, a choice confirmed and shown on the page.
         [Fact]
         public void HallTitleIsChosenAndShown()
         {
@@ -68,7 +68,7 @@ namespace BoardGame.Tests
             Assert.Equal("宝石新手", Text(session, Info + "ButtonTitle/Text"));
         }
 
-        // J11: music and effects switch off and on, are saved, and the buttons show the saved state when the hall is
+        // Music and effects switch off and on, are saved, and the buttons show the saved state when the hall is
         // entered again.
         [Fact]
         public void SoundSwitchesAreSavedAndRestored()
@@ -97,7 +97,7 @@ namespace BoardGame.Tests
             Assert.True(GameObject.Find("/Canvas/Personal/Setting/ButtonAudio").GetComponent<ToggleButtonController>().isOn);
         }
 
-        // J17, J23 in the hall: the avatar is confirmed in the page's own dialog; diamonds to gold with the
+        // In the hall: the avatar is confirmed in the page's own dialog; diamonds to gold with the
         // page refreshed.
         [Fact]
         public void HallAvatarAndExchange()
@@ -132,7 +132,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find("/Canvas/Personal/StoneExchangeGoldDlg"));
         }
 
-        // J19: a player's head in the rank list opens his profile with his unlocked games; adding him as a friend
+        // A player's head in the rank list opens his profile with his unlocked games; adding him as a friend
         // goes through GangSDK; a profile without a user id is refused; return shows the rank list again; the reused
         // dialog shows a title once a player has one.
         [Fact]

@@ -8,7 +8,7 @@ using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
-    // The hall of a game (J43-J47): from Splash with a saved account, on the server stand-in's answers.
+    // The hall of a game: from Splash with a saved account, on the server stand-in's answers.
     public class HallTests
     {
         internal const string Members = "{\"code\":101,\"fromserver\":true,\"timestamp\":1,\"body\":\"{\\\"playerlist\\\":["
@@ -72,7 +72,7 @@ namespace BoardGame.Tests
             Assert.Equal("房间" + (roomid - 2000), session.Find("/Canvas/Room/ImageTop/Title").GetComponent<Text>().text);
         }
 
-        // J44: the hall lists the first page; "next page" asks for page 2 and appends it; past the last page it says so.
+        // The hall lists the first page; "next page" asks for page 2 and appends it; past the last page it says so.
         [Fact]
         public void RoomListShowsPagesUntilTheLast()
         {
@@ -95,7 +95,7 @@ namespace BoardGame.Tests
             Assert.Equal(2, session.Services.Count(s => s == "GetRoomListService"));
         }
 
-        // J46: a room without a password is joined at once: the server's answer names the XMPP room, the Room panel shows its members.
+        // A room without a password is joined at once: the server's answer names the XMPP room, the Room panel shows its members.
         [Fact]
         public void ClickingAnOpenRoomJoinsIt()
         {
@@ -109,7 +109,7 @@ namespace BoardGame.Tests
             Assert.Equal("", (string)join["password"]);
         }
 
-        // J46: a locked room asks for its password; a wrong one shows the server's message and reloads the list;
+        // A locked room asks for its password; a wrong one shows the server's message and reloads the list;
         // a second click within 2.5 s is refused; the right one joins.
         [Fact]
         public void LockedRoomAsksForThePasswordAndShowsTheServersRefusal()
@@ -141,7 +141,7 @@ namespace BoardGame.Tests
             Assert.Equal("1", session.Field("JoinRoomService", "password"));
         }
 
-        // J45: the create dialog shows the prices of the system config and checks the name; a good name creates and joins the room.
+        // The create dialog shows the prices of the system config and checks the name; a good name creates and joins the room.
         [Fact]
         public void CreateRoomChecksTheNameThenCreatesAndJoins()
         {
@@ -175,7 +175,7 @@ namespace BoardGame.Tests
             Assert.Equal(new[] { 4, 1, 60 }, new[] { "maxnum", "teammode", "timeout" }.Select(f => (int)create[f]));
         }
 
-        // J47: quick join asks the server for a room and joins the one it names.
+        // Quick join asks the server for a room and joins the one it names.
         [Fact]
         public void QuickJoinJoinsTheRoomTheServerNames()
         {
@@ -186,7 +186,7 @@ namespace BoardGame.Tests
             Assert.Contains("FastJoinRoomService", session.Services);
         }
 
-        // J43: a user still in a room of this game re-joins it from the hall (then the game is recovered via Switch).
+        // A user still in a room of this game re-joins it from the hall (then the game is recovered via Switch).
         [Fact]
         public void UserStillInARoomOfThisGameRejoinsIt()
         {
@@ -199,7 +199,7 @@ namespace BoardGame.Tests
             Assert.Equal("Stones", SwitchScene.nextSceneName);
         }
 
-        // J43, another game (and J12 in the hall: the back key asks, then leaves the hall for the menu); there the user turns out to be in a room of
+        // Another game (and in the hall: the back key asks, then leaves the hall for the menu); there the user turns out to be in a room of
         // another game (the menu's start button is not in a view yet, so the test sends its request); the dialog
         // offers that room and "进入" re-joins it in that game's hall.
         [Fact]
@@ -222,7 +222,7 @@ namespace BoardGame.Tests
             Assert.Equal(1, NetManager.Instance().userData.gameid);
         }
 
-        // J43 at auto-login: a saved account in a room of another game leaves the splash for the menu, which offers that room.
+        // At auto-login: a saved account in a room of another game leaves the splash for the menu, which offers that room.
         [Fact]
         public void SavedAccountInARoomOfAnotherGameIsOfferedItInTheMenu()
         {

@@ -15,7 +15,7 @@ namespace BoardGame.Tests
             + "\"gold\":100,\"stone\":10,\"isgameopen\":true,\"isvip\":false,\"gamedatas\":[]}}";
         internal const string Empty = Ok + "null}";
 
-        // J01: the splash asks for the system config, then shows the login scene after welcome_pic_delay.
+        // The splash asks for the system config, then shows the login scene after welcome_pic_delay.
         [Fact]
         public void LaunchLoadsTheConfigThenTheLoginScene()
         {
@@ -33,7 +33,7 @@ namespace BoardGame.Tests
             Assert.Equal(5, NetManager.Instance().systemConfigData.createRoomPwdCost);
         }
 
-        // J01, error path: without the server's answer the splash shows its reload button; a click asks again.
+        // Error path: without the server's answer the splash shows its reload button; a click asks again.
         [Fact]
         public void LaunchWithoutConfigShowsReloadAndRetries()
         {
@@ -48,7 +48,7 @@ namespace BoardGame.Tests
             Assert.Equal(2, session.Services.Count(s => s == "GetSysConfigService"));
         }
 
-        // J01: a welcome picture that the server fails to send is not kept in the image cache, so a later start asks again.
+        // A welcome picture that the server fails to send is not kept in the image cache, so a later start asks again.
         [Fact]
         public void FailedWelcomePictureIsNotCached()
         {
@@ -61,7 +61,7 @@ namespace BoardGame.Tests
             Assert.False(System.IO.File.Exists(MemoryCacheManager.Instance().path + Url.GetHashCode()));
         }
 
-        // J02: a saved account logs in in the background and the app arrives in the hall; a password that an earlier
+        // A saved account logs in in the background and the app arrives in the hall; a password that an earlier
         // version saved as it was typed is kept as its MD5 from then on.
         [Fact]
         public void SavedAccountLogsInAndEntersTheHall()
@@ -88,7 +88,7 @@ namespace BoardGame.Tests
             Assert.Equal(3, NetManager.Instance().userData.gameid);
         }
 
-        // J02, error path: an unreachable loudspeaker server closes the loading mask and says so.
+        // Error path: an unreachable loudspeaker server closes the loading mask and says so.
         [Fact]
         public void UnreachableLoudspeakerServerSaysSo()
         {
@@ -98,7 +98,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find("/Canvas/LoadingDlg"));
         }
 
-        // J02, error path: a refused login shows the server's message and goes to the login scene.
+        // Error path: a refused login shows the server's message and goes to the login scene.
         [Fact]
         public void RefusedSavedLoginGoesToTheLoginScene()
         {

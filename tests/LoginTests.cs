@@ -52,7 +52,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => NetManager.Instance().userData.userid == 1001 && GameObject.Find(LoginPanel) == null));
         }
 
-        // J03: a tap that needs a login opens the login panel; a refused login shows the server's message and keeps
+        // A tap that needs a login opens the login panel; a refused login shows the server's message and keeps
         // the panel; an accepted one saves the account for the next start and brings the PK page back with the user.
         [Fact]
         public void LoginFromThePKPageSavesTheAccount()
@@ -76,7 +76,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Services.Contains("ChangeActiveService")));
         }
 
-        // J04, the register form's checks, each with its message, in the order the code asks them.
+        // The register form's checks, each with its message, in the order the code asks them.
         [Fact]
         public void RegisterChecksTheFormBeforeCommittingTheCode()
         {
@@ -115,7 +115,7 @@ namespace BoardGame.Tests
             Assert.DoesNotContain("mns/CheckCode", session.Services);
         }
 
-        // J04: code, check, register; the new account is saved and filled into the login panel.
+        // Code, check, register; the new account is saved and filled into the login panel.
         [Fact]
         public void RegisterWithAnSmsCodeFillsTheLoginPanel()
         {
@@ -144,7 +144,7 @@ namespace BoardGame.Tests
             Assert.Equal(MD5Encrypt.Encrypt("pw1"), PlayerPrefs.GetString("password"));
         }
 
-        // J05: a WeChat user the server does not know sets a nickname (empty and too long refused) and is registered.
+        // A WeChat user the server does not know sets a nickname (empty and too long refused) and is registered.
         [Fact]
         public void UnknownThirdPartyUserSetsANicknameAndRegisters()
         {
@@ -179,7 +179,7 @@ namespace BoardGame.Tests
             }
         }
 
-        // J06: a refused code clears it and resets nothing; an accepted one resets the password and closes the dialog.
+        // A refused code clears it and resets nothing; an accepted one resets the password and closes the dialog.
         [Fact]
         public void FindPasswordChecksTheCodeThenResetsThePassword()
         {
@@ -222,7 +222,7 @@ namespace BoardGame.Tests
             Assert.NotNull(GameObject.Find(UIRoot + "/ReUseUI/SetupDlg"));
         }
 
-        // J07, J08: binding a phone asks for a password (the third-party default is the old one) and the saved
+        // Binding a phone asks for a password (the third-party default is the old one) and the saved
         // password follows it; a bound phone is shown masked; the password can be changed again.
         [Fact]
         public void BindPhoneThenSetAndChangeThePassword()
@@ -271,7 +271,7 @@ namespace BoardGame.Tests
             Assert.Equal(MD5Encrypt.Encrypt("pw2"), PlayerPrefs.GetString("password"));
         }
 
-        // J09: without an inviter the dialog binds the typed code; with one, the bound code is shown.
+        // Without an inviter the dialog binds the typed code; with one, the bound code is shown.
         [Fact]
         public void BindTheInvitersCodeOnce()
         {

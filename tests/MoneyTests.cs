@@ -35,7 +35,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J15: the personal page asks for my profile and shows it with my games.
+        // The personal page asks for my profile and shows it with my games.
         [Fact]
         public void PersonalPageShowsMyProfileAndGames()
         {
@@ -48,7 +48,7 @@ namespace BoardGame.Tests
             Assert.Equal("战力：1600", games[0].transform.Find("TextStandings").GetComponent<Text>().text);
         }
 
-        // J21: the packages come from the server; a payment the payer cancels changes nothing, a paid one (set by
+        // The packages come from the server; a payment the payer cancels changes nothing, a paid one (set by
         // this test alone) closes the dialog and refreshes the diamonds.
         [Fact]
         public void BuyDiamondsOnlyWhenThePaymentSucceeds()
@@ -87,7 +87,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Text(session, UserInfo + "/TextDiamond") == "310"));
         }
 
-        // J23: the exchange's checks, then an exchange that refreshes the page and the PK page.
+        // The exchange's checks, then an exchange that refreshes the page and the PK page.
         [Fact]
         public void ExchangeDiamondsForGold()
         {
@@ -112,7 +112,7 @@ namespace BoardGame.Tests
             Assert.Equal(150, NetManager.Instance().userData.gold);
         }
 
-        // J22: the VIP packages from the server; cancelled, nothing changes; paid (set by this test alone), the
+        // The VIP packages from the server; cancelled, nothing changes; paid (set by this test alone), the
         // profile is asked again and the PK page shows the VIP mark.
         [Fact]
         public void BuyVipOnlyWhenThePaymentSucceeds()

@@ -14,7 +14,7 @@ namespace BoardGame.Tests
     {
         const string UserInfo = UIRoot + "/MainPanel/UpPanel/Personal/NavigationBar/PersonalData/ImageBG/UserInfo";
 
-        // J16: the price comes from the system config and is checked against my diamonds; an empty name is refused;
+        // The price comes from the system config and is checked against my diamonds; an empty name is refused;
         // a changed name is shown on the page.
         [Fact]
         public void NicknameChangeChecksNameAndPrice()
@@ -39,7 +39,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(Dlg));
         }
 
-        // J18: my titles and "none"; closing sends nothing; a chosen title is set and shown on both pages.
+        // My titles and "none"; closing sends nothing; a chosen title is set and shown on both pages.
         [Fact]
         public void ChooseATitle()
         {
@@ -64,7 +64,7 @@ namespace BoardGame.Tests
             Assert.Equal("宝石大亨", GameObject.Find(UserInfo + "/ButtonTitle/Text").GetComponent<Text>().text);
         }
 
-        // J20: my invitation code is copied to the clipboard, and shared with the download link when a client is
+        // My invitation code is copied to the clipboard, and shared with the download link when a client is
         // installed; without one nothing is shared.
         [Fact]
         public void CopyAndShareMyInvitationCode()
@@ -97,7 +97,7 @@ namespace BoardGame.Tests
             Assert.Contains("AL1001", (string)ShareSDK.Shared.Last()["comment"]);
         }
 
-        // J17: the picked image is scaled and offered with the price; confirmed, it is uploaded and becomes my avatar;
+        // The picked image is scaled and offered with the price; confirmed, it is uploaded and becomes my avatar;
         // an image the picker cannot read, or a failed upload, leaves the avatar alone.
         [Fact]
         public void ChangeMyAvatar()

@@ -8,7 +8,7 @@ using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
-    // The hall's rank lists (J75) and its notices: the first-visit rank prompt, the achievement red dot, the system loudspeaker text (J82).
+    // The hall's rank lists and its notices: the first-visit rank prompt, the achievement red dot, the system loudspeaker text.
     public class RankTests
     {
         // The server's rank list of a sort type: the users in order, values falling from 2000.
@@ -45,7 +45,7 @@ namespace BoardGame.Tests
             return session.Server.Requests.Count(r => r.Service == "GetGameSortedListService" && (int)r.Body["sorttype"] == sorttype);
         }
 
-        // J75: the bottom bar's rank button shows the power list over the hall, cups for the top three, then numbers, and my place;
+        // The bottom bar's rank button shows the power list over the hall, cups for the top three, then numbers, and my place;
         // the return button goes back to the hall.
         [Fact]
         public void RankButtonShowsThePowerListWithMyPlace()
@@ -68,7 +68,7 @@ namespace BoardGame.Tests
             ReturnToHall(session, "/Canvas/Rank", "/ImageTop/ButtonReturn");
         }
 
-        // J75, the tabs: each asks for its sort type and shows the list the answer names; not on a list says "未上榜";
+        // The tabs: each asks for its sort type and shows the list the answer names; not on a list says "未上榜";
         // the charm list, once loaded, is shown again without asking.
         [Fact]
         public void TabsAskForTheirListAndCharmIsAskedOnce()
@@ -96,7 +96,7 @@ namespace BoardGame.Tests
             Assert.Equal(1, Asked(session, 2));
         }
 
-        // J82: the first visit to the hall asks to see the rank list; confirming shows the power list and is remembered.
+        // The first visit to the hall asks to see the rank list; confirming shows the power list and is remembered.
         [Fact]
         public void FirstVisitAsksToShowTheRankList()
         {
@@ -112,7 +112,7 @@ namespace BoardGame.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("isShowRankList"));
         }
 
-        // J82: cancel closes the prompt and asks nothing; a user who confirmed before is not asked; a user who is
+        // Cancel closes the prompt and asks nothing; a user who confirmed before is not asked; a user who is
         // re-joining a room is not asked either.
         [Fact]
         public void PromptIsCancelledOrNotShown()
@@ -139,7 +139,7 @@ namespace BoardGame.Tests
             }
         }
 
-        // J82: the hall shows the system loudspeaker text of the config (its trumpet opens the loudspeaker dialog, J35) and the
+        // The hall shows the system loudspeaker text of the config (its trumpet opens the loudspeaker dialog) and the
         // achievement red dot as the room list says.
         [Fact]
         public void HallShowsTheSystemLoudspeakerTextAndTheAchievementRedDot()

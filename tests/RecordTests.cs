@@ -10,7 +10,7 @@ using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
 {
-    // Records and replays (J70-J74): my records on the hall's personal page, collecting and recommending them, the
+    // Records and replays: my records on the hall's personal page, collecting and recommending them, the
     // replay of a record file the server serves, and the menu's recommended records.
     public class RecordTests
     {
@@ -48,7 +48,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J70-J72: the list shows my games (me marked, my place, the new list), a swipe loads page 2, the next one page 3; collecting asks for
+        // The list shows my games (me marked, my place, the new list), a swipe loads page 2, the next one page 3; collecting asks for
         // its price and is sent, an owned or unsaved record is refused; recommending needs a title and is sent with it.
         [Fact]
         public void MyRecordsPageCollectAndRecommend()
@@ -92,7 +92,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find(Page + "OnListDlg"));
         }
 
-        // J73: watching my record downloads its file, replays it in History mode message by message to its end; exit
+        // Watching my record downloads its file, replays it in History mode message by message to its end; exit
         // returns to the hall. A record of mine has no likes or comments.
         [Fact]
         public void MyRecordReplaysToTheEndAndExitsToTheHall()
@@ -109,7 +109,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Scene == "Hall" && session.Find("/Canvas/Hall") != null));
         }
 
-        // J74 (and J73 from it): the menu's recommended records, newest then hottest; watching asks for the record's
+        // The menu's recommended records, newest then hottest; watching asks for the record's
         // details (a bad address is refused, a fast second tap too), then replays it with its comments and likes; mine
         // are sent; exit goes back to the menu, not to a game's hall.
         [Fact]

@@ -9,7 +9,7 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // The room (J48-J54): from Splash with a saved account into the hall, a room joined, the room server's messages posted.
+    // The room: from Splash with a saved account into the hall, a room joined, the room server's messages posted.
     public class RoomTests
     {
         // A room message of the game's server: body is a JSON object written with single quotes.
@@ -46,7 +46,7 @@ namespace BoardGame.Tests
             return XMPP.RoomServer.Outbox("2001").Any(m => m.Contains("\"code\":" + code + ","));
         }
 
-        // J48: the seat button leaves the seat, the server's member list (101) empties it; not seated, ready is refused and a
+        // The seat button leaves the seat, the server's member list (101) empties it; not seated, ready is refused and a
         // 1v1 room's empty seat is not chosen; the button takes it again.
         [Fact]
         public void SeatButtonLeavesAndTakesTheSeat()
@@ -74,7 +74,7 @@ namespace BoardGame.Tests
             Assert.True((bool)session.Server.Requests.Last(r => r.Service == "SeatService").Body["isseat"]);
         }
 
-        // J48, 2v2: four seats; a click on an empty seat chooses it, on a taken one it does not.
+        // 2v2: four seats; a click on an empty seat chooses it, on a taken one it does not.
         [Fact]
         public void TwoVsTwoRoomChoosesAnEmptySeat()
         {
@@ -102,7 +102,7 @@ namespace BoardGame.Tests
 
         }
 
-        // J52 and J42 in a 2v2 room: a member's voice shows his speaking mark on his 2v2 seat; his gift to me and mine to him fly.
+        // In a 2v2 room: a member's voice shows his speaking mark on his 2v2 seat; his gift to me and mine to him fly.
         [Fact]
         public void TwoVsTwoRoomShowsWhoSpeaksAndGiftsFly()
         {
@@ -120,7 +120,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/ImageGift2(Clone)") != null));
         }
 
-        // J49: ready is sent, the server's 102 marks me ready, its 105 switches via Switch to Stones, which tells the room it is in (110).
+        // Ready is sent, the server's 102 marks me ready, its 105 switches via Switch to Stones, which tells the room it is in (110).
         [Fact]
         public void ReadyThenGameStartSwitchesToStones()
         {
@@ -145,7 +145,7 @@ namespace BoardGame.Tests
             Assert.Equal(GameMode.Online, Stones.GameRuleSetting.instance().mode);
         }
 
-        // J50: the watch button asks for the room's lookers and shows at most five; close hides them; a refusal shows the server's message.
+        // The watch button asks for the room's lookers and shows at most five; close hides them; a refusal shows the server's message.
         [Fact]
         public void WatchListShowsAtMostFiveLookers()
         {
@@ -167,7 +167,7 @@ namespace BoardGame.Tests
             Assert.Null(session.Find("/Canvas/Room/Watch/Looker0"));
         }
 
-        // J51: the return button leaves the room: the XMPP room and the voice room are left, the hall's list is asked for again.
+        // The return button leaves the room: the XMPP room and the voice room are left, the hall's list is asked for again.
         [Fact]
         public void ReturnLeavesTheRoomForTheHallList()
         {
@@ -183,7 +183,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Services.Count(s => s == "GetRoomListService") == 2));
         }
 
-        // J51, back key: it first closes the room's open pop-up (the chat), then leaves the room.
+        // Back key: it first closes the room's open pop-up (the chat), then leaves the room.
         [Fact]
         public void BackKeyClosesThePopUpThenLeavesTheRoom()
         {
@@ -198,7 +198,7 @@ namespace BoardGame.Tests
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
         }
 
-        // J52: joining the voice room tells the room my member id (117); mic and speaker switch; a member's voice shows his speaking mark.
+        // Joining the voice room tells the room my member id (117); mic and speaker switch; a member's voice shows his speaking mark.
         [Fact]
         public void VoiceSwitchesAndShowsWhoSpeaks()
         {
@@ -225,7 +225,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => session.Find("/Canvas/Room/PlayerInfoRoot/Seat1/ImageSpeak") == null));
         }
 
-        // J53: what I send goes to the room (120) and shows from its echo; loudspeaker messages land in their list (J35: and in the
+        // What I send goes to the room (120) and shows from its echo; loudspeaker messages land in their list (and in the
         // dialog the room's trumpet opens, which sends); a message while the chat is closed lights the alert; an empty one is dropped.
         [Fact]
         public void ChatShowsTheEchoTheLoudspeakerAndTheAlert()
@@ -265,7 +265,7 @@ namespace BoardGame.Tests
             Assert.Equal("Bob：准备吧", items.GetChild(1).GetComponent<Text>().text);
         }
 
-        // J54: kicking Bob shows the config's price and asks the server; its refusal is shown. Kicked myself (103), I am back in the hall.
+        // Kicking Bob shows the config's price and asks the server; its refusal is shown. Kicked myself (103), I am back in the hall.
         [Fact]
         public void KickShowsThePriceAndBeingKickedReturnsToTheHall()
         {
@@ -290,7 +290,7 @@ namespace BoardGame.Tests
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
         }
 
-        // J54 in a game: 180 s without a message the idle warning shows; the server's 104 asks the app to quit (the process
+        // In a game: 180 s without a message the idle warning shows; the server's 104 asks the app to quit (the process
         // goes on); its kick (103) says why and returns to the hall.
         [Fact]
         public void IdleInTheGameWarnsThenTheKickReturnsToTheHall()

@@ -11,7 +11,7 @@ namespace BoardGame.Tests
     {
         const string Setup = UIRoot + "/ReUseUI/SetupDlg/Setting";
 
-        // J10: push flips each time and is saved; clear cache says so; a confirmed log-out forgets the account,
+        // Push flips each time and is saved; clear cache says so; a confirmed log-out forgets the account,
         // so the next start stays in the Login scene.
         [Fact]
         public void SettingsTogglePushClearCacheAndLogOut()
@@ -50,7 +50,7 @@ namespace BoardGame.Tests
                 + url + "\",\"ismust\":" + ismust + "},\"welcome_pic_delay\"");
         }
 
-        // J13: a newer version is offered in the Login scene; without an address the code's message, with one the
+        // A newer version is offered in the Login scene; without an address the code's message, with one the
         // address is opened; later closes it.
         [Fact]
         public void NewerVersionIsOfferedInTheLoginScene()
@@ -70,7 +70,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(UIRoot + "/UpdateDlg"));
         }
 
-        // J13, forced: a saved account does not log in past it, and the dialog offers no way to put it off.
+        // Forced: a saved account does not log in past it, and the dialog offers no way to put it off.
         [Fact]
         public void ForcedUpdateStopsTheAutoLogin()
         {
@@ -88,7 +88,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(UIRoot + "/UpdateDlg/BtnClose"));
         }
 
-        // J12 in Login and Shop: the back key closes the top pop-up, then the top page, then the shop; on the main
+        // In Login and Shop: the back key closes the top pop-up, then the top page, then the shop; on the main
         // menu it asks before quitting, and a confirmed quit marks the user away.
         [Fact]
         public void BackKeyClosesTheTopPanelThenAsksBeforeQuitting()
@@ -126,7 +126,7 @@ namespace BoardGame.Tests
             session.RunFor(0.1f);
         }
 
-        // J14: the position is reported after the auto-login; the app tells the server when it leaves and comes back;
+        // The position is reported after the auto-login; the app tells the server when it leaves and comes back;
         // a dropped connection shows its dialog and is made again after a long pause (the splash's connect callback then
         // checks the room again), but not when the account logged in elsewhere.
         [Fact]

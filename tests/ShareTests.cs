@@ -7,10 +7,10 @@ using static BoardGame.Tests.LoginTests;
 
 namespace BoardGame.Tests
 {
-    // Sharing the download link (J29).
+    // Sharing the download link.
     public class ShareTests
     {
-        // J29: with no share client installed the room's share does nothing; with WeChat it shares the official site's
+        // With no share client installed the room's share does nothing; with WeChat it shares the official site's
         // link and says so; the PK page offers its share button only when both WeChat and QQ are installed.
         [Fact]
         public void ShareTheInviteLinkFromTheRoomAndThePKPage()

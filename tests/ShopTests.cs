@@ -17,7 +17,7 @@ namespace BoardGame.Tests
             return File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "data", "waoapi", service + ".json"));
         }
 
-        // J24, J25: the goods list, a purchase asked first (cancel, then confirm), my bag, wear and take off, and
+        // The goods list, a purchase asked first (cancel, then confirm), my bag, wear and take off, and
         // the back button returns to the page the shop was opened from.
         [Fact]
         public void BuyASkinThenWearItAndReturn()
@@ -63,7 +63,7 @@ namespace BoardGame.Tests
             Assert.NotNull(GameObject.Find(UIRoot + "/MainPanel/UpPanel/Personal"));
         }
 
-        // J21 in the shop: the packages; Wechat is refused with the code's message and no order is made.
+        // In the shop: the packages; Wechat is refused with the code's message and no order is made.
         [Fact]
         public void ShopRefusesWechatPay()
         {

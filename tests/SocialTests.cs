@@ -8,7 +8,7 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // Social (J36-J42): friends and chat over the GangSDK friend API, follow, invitations, push, gifts in the room.
+    // Social: friends and chat over the GangSDK friend API, follow, invitations, push, gifts in the room.
     public class SocialTests
     {
         const string ReUseUI = UIRoot + "/ReUseUI";
@@ -33,7 +33,7 @@ namespace BoardGame.Tests
         }
 
 
-        // J36: recent chats (an unsupported message type named so), the friend list grouped by letter, its search.
+        // Recent chats (an unsupported message type named so), the friend list grouped by letter, its search.
         [Fact]
         public void FriendsShowRecentChatsAndTheGroupedListWithItsSearch()
         {
@@ -63,7 +63,7 @@ namespace BoardGame.Tests
             Assert.Equal("C", Text(session, Groups + "FriendTagItem 0/TiTle/Text"));
         }
 
-        // J36: the bottom bar's 社群 tab holds the friends page (no return button), which a pull refreshes in place. Error paths: an empty chat list
+        // The bottom bar's 社群 tab holds the friends page (no return button), which a pull refreshes in place. Error paths: an empty chat list
         // says so; a refused request shows the server's message.
         [Fact]
         public void EmptyOrRefusedFriendListsSaySo()
@@ -87,7 +87,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("好友服务维护中"));
         }
 
-        // J37: a recent chat opens the messages with that friend; a sent message is added once the server takes it,
+        // A recent chat opens the messages with that friend; a sent message is added once the server takes it,
         // an empty one is not sent, a refused one shows the server's message; return goes back to the chats.
         [Fact]
         public void ChatWithAFriendShowsAndSendsMessages()
@@ -127,7 +127,7 @@ namespace BoardGame.Tests
                 + "{\"pushtype\":\"1001\",\"inviteid\":\"7\",\"gameid\":\"3\",\"roomid\":\"2001\",\"password\":\"pw\"}}}");
         }
 
-        // J40 in the hall: the pushed invitation shows the inviter; go checks the unlock first: locked, it says so and
+        // In the hall: the pushed invitation shows the inviter; go checks the unlock first: locked, it says so and
         // stays; unlocked, it accepts the invitation and joins the room.
         [Fact]
         public void InvitationInTheHallChecksTheUnlockThenJoinsTheRoom()
@@ -153,7 +153,7 @@ namespace BoardGame.Tests
             Assert.Equal("pw", session.Field("JoinRoomService", "password"));
         }
 
-        // J40 on the Login scene: before the login an invitation shows nothing; after it, it is a pop-up; declined, the
+        // On the Login scene: before the login an invitation shows nothing; after it, it is a pop-up; declined, the
         // server is told (state 2) and the pop-up closes.
         [Fact]
         public void InvitationOnTheLoginSceneWaitsForTheLoginAndCanBeDeclined()
@@ -174,7 +174,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => GameObject.Find(UIRoot + "/PopWindow/ReceiveInviteDlg") == null));
         }
 
-        // J41: the push service registers at start (alias = the device), the previous account is unset, the logged-in
+        // The push service registers at start (alias = the device), the previous account is unset, the logged-in
         // user's id becomes the account and is kept for the next start.
         [Fact]
         public void PushRegistrationSetsTheUserAsTheAccount()
@@ -206,7 +206,7 @@ namespace BoardGame.Tests
             return session;
         }
 
-        // J39, community friends: none picked is refused; a picked one is invited with the room's data and the panel closes.
+        // Community friends: none picked is refused; a picked one is invited with the room's data and the panel closes.
         [Fact]
         public void InviteCommunityFriendsIntoMyRoom()
         {
@@ -222,7 +222,7 @@ namespace BoardGame.Tests
             Assert.Null(GameObject.Find(Invite));
         }
 
-        // J39, error paths and recent players: no community friends says so; no recent players says so; a picked recent
+        // Error paths and recent players: no community friends says so; no recent players says so; a picked recent
         // player is invited.
         [Fact]
         public void InviteRecentPlayersWhenThereAreNoFriends()
@@ -245,7 +245,7 @@ namespace BoardGame.Tests
             Assert.Equal(new[] { "1006", "2" }, new[] { "targetuserids", "invitetype" }.Select(f => session.Field("InviteUserService", f)));
         }
 
-        // J39, calling the room's members: done, the button waits out the server's cool-down; a refusal shows the message.
+        // Calling the room's members: done, the button waits out the server's cool-down; a refusal shows the message.
         [Fact]
         public void CallRoomMembersCoolsDown()
         {
@@ -267,7 +267,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("召集太频繁"));
         }
     
-        // J38: following a friend asks for his room: none, or a game this version lacks, says so; in a room, the hall
+        // Following a friend asks for his room: none, or a game this version lacks, says so; in a room, the hall
         // opens and joins it.
         [Fact]
         public void FollowAFriendIntoHisRoom()
@@ -296,7 +296,7 @@ namespace BoardGame.Tests
                 + ",\\\"targetuserid\\\":" + to + ",\\\"giftid\\\":" + giftid + "}\"}");
         }
 
-        // J42 in the room: a tap on a member lists the server's gifts with their prices; a tap on one sends it to him
+        // In the room: a tap on a member lists the server's gifts with their prices; a tap on one sends it to him
         // and closes the list; the room's 107 plays the gift flying (mine and another's); a refused send shows the message.
         [Fact]
         public void SendAGiftInTheRoom()

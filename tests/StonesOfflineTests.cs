@@ -8,7 +8,7 @@ using static BoardGame.Tests.StonesTests;
 
 namespace BoardGame.Tests
 {
-    // Stones offline (J68, J69): the guide on a new user's first start and a single game against the AI from the Login scene.
+    // Stones offline: the guide on a new user's first start and a single game against the AI from the Login scene.
     public class StonesOfflineTests
     {
         const string Guide = "/Canvas/Root/GuideView/";
@@ -25,7 +25,7 @@ namespace BoardGame.Tests
             session.RunFor(3);
         }
 
-        // J68: the first start runs the guide page by page, a tap outside the step is ignored; it ends with the result screen (no sharing) and the hall.
+        // The first start runs the guide page by page, a tap outside the step is ignored; it ends with the result screen (no sharing) and the hall.
         [Fact]
         public void TheFirstStartRunsTheGuideToTheResultAndTheHall()
         {
@@ -117,7 +117,7 @@ namespace BoardGame.Tests
             return session.Find("/Canvas/Root/GameOver/Panel/Results/Row" + row + "/Score").GetComponent<UnityEngine.UI.Text>().text;
         }
 
-        // J69: the offline entry needs a login; logged in, a game against the AI runs to its result, again starts a new one, exit returns.
+        // The offline entry needs a login; logged in, a game against the AI runs to its result, again starts a new one, exit returns.
         // The deal and the seats are random: a fixed seed gives a game that this simple player finishes.
         [Fact]
         public void ASingleGameAgainstTheAIRunsToItsEndAgainAndExit()

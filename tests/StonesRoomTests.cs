@@ -8,7 +8,7 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // Stones online beside the plain game (J55-J57): with the server's bots, watching a running game, recovering a game.
+    // Stones online beside the plain game: with the server's bots, watching a running game, recovering a game.
     public class StonesRoomTests
     {
         static int Sent(string message)
@@ -27,7 +27,7 @@ namespace BoardGame.Tests
             Assert.True(session.RunUntil(() => Text(session, "/Canvas/Root/PlayersLayer/Player0/Info/Score/Text") == "得分:10"));
         }
 
-        // J55: the hall's 人机对战 quick-joins a room and asks the server for bots (ReadyService with isbot) behind the loading
+        // The hall's 人机对战 quick-joins a room and asks the server for bots (ReadyService with isbot) behind the loading
         // mask instead of showing the room; the server seats a bot and starts the game, and the bot has the turn.
         [Fact]
         public void AIGameAsksForBotsAndRuns()
@@ -54,7 +54,7 @@ namespace BoardGame.Tests
             Assert.True(session.Shows("等待2号玩家选!"));
         }
 
-        // J55: a robot game whose quick join finds no room leaves the next join a plain one: the room shows, no bots asked.
+        // A robot game whose quick join finds no room leaves the next join a plain one: the room shows, no bots asked.
         [Fact]
         public void AIGameWithoutARoomLeavesTheNextJoinPlain()
         {
@@ -68,7 +68,7 @@ namespace BoardGame.Tests
             Assert.DoesNotContain("ReadyService", session.Services);
         }
 
-        // J56: a room whose game runs (status 1) is watched: the game scene loads at once and asks for the data; the board and
+        // A room whose game runs (status 1) is watched: the game scene loads at once and asks for the data; the board and
         // both players come from the sync, nothing is offered to me (no surrender, no move sent on a tap).
         [Fact]
         public void WatchARunningGame()
@@ -88,7 +88,7 @@ namespace BoardGame.Tests
             Assert.Empty(Sent9());
         }
 
-        // J56/J57: the room's game has ended meanwhile (113 status 2): "游戏已结束", the room is left, back to the hall.
+        // The room's game has ended meanwhile (113 status 2): "游戏已结束", the room is left, back to the hall.
         [Fact]
         public void EndedGameGoesBackToTheHall()
         {
@@ -102,7 +102,7 @@ namespace BoardGame.Tests
             Assert.Empty(XMPP.RoomServer.JoinedRooms);
         }
 
-        // J57: more than two game messages waiting reload the game and ask the server for its data, whose sync rebuilds the
+        // More than two game messages waiting reload the game and ask the server for its data, whose sync rebuilds the
         // board and gives me my turn; a lost connection that the library restores recovers the game the same way.
         [Fact]
         public void BacklogAndReconnectRecoverTheGame()

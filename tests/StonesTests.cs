@@ -10,8 +10,8 @@ using static BoardGame.Tests.RankTests;
 
 namespace BoardGame.Tests
 {
-    // The Stones game online (J58-J67): from Splash with a saved account through the hall and room 2001 into the game;
-    // the game's server is played by posting its messages (network.md §4c: Alice 1001 = me on seat 0, Bob 1002 on seat 1).
+    // The Stones game online: from Splash with a saved account through the hall and room 2001 into the game;
+    // the game's server is played by posting its messages (Alice 1001 = me on seat 0, Bob 1002 on seat 1).
     public class StonesTests
     {
         static long stamp = 1700000000000;
@@ -29,7 +29,7 @@ namespace BoardGame.Tests
                 + ",'green':" + green + ",'red':" + red + ",'brown':" + brown + ",'isspecial':false}";
         }
 
-        // The deal of §4c: slots 0-3 = 301-304, 4-7 = 201-204, 8-11 = 101-104; decks left L3 [307, 306, 305], L2 [205].
+        // The deal: slots 0-3 = 301-304, 4-7 = 201-204, 8-11 = 101-104; decks left L3 [307, 306, 305], L2 [205].
         internal static readonly string Deal = "{'cardList':{'levelThree':[" + string.Join(",", Card(307, 3, 3, 2, 3, 0, 3, 3, 5), Card(306, 3, 4, 1, brown: 7),
             Card(305, 3, 4, 4, green: 7), Card(304, 3, 3, 5, 3, 3, 5, 3), Card(303, 3, 5, 3, green: 1), Card(302, 3, 5, 2, blue: 1), Card(301, 3, 5, 1, white: 1))
             + "],'levelTwo':[" + string.Join(",", Card(205, 2, 2, 3, blue: 5), Card(204, 2, 2, 1, red: 5), Card(203, 2, 1, 5, 2, 3, brown: 2),
@@ -102,7 +102,7 @@ namespace BoardGame.Tests
             return XMPP.RoomServer.Outbox("2001").Where(m => m.Contains("\"code\":9,")).Select(m => (string)LitJson.JsonMapper.ToObject(m)["body"]).ToList();
         }
 
-        // J58-J60, J63, J66, J67: a whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round
+        // A whole short game: the deal, my turn (stones, then showcase cards, a noble, the final round
         // at 15), the server's game over shows the results, exit goes back to the hall.
         [Fact]
         public void WholeGameFromTheDealToTheHall()
@@ -209,7 +209,7 @@ namespace BoardGame.Tests
             return session.Find("/Canvas/Root").GetComponentsInChildren<Stones.Stone>().Count(s => s.index == index && s.choosed);
         }
 
-        // J59 rules (JudgeStone): two of one colour only from a pile of four, then no third stone; from a pile of two, one.
+        // Rules (JudgeStone): two of one colour only from a pile of four, then no third stone; from a pile of two, one.
         [Fact]
         public void APairOnlyFromAPileOfFour()
         {
@@ -270,7 +270,7 @@ namespace BoardGame.Tests
             session.RunFor(2.5f);
         }
 
-        // J61 and J60 rules: an unaffordable showcase card and a deck's top card are reserved, each with a gold stone; a fourth
+        // Rules: an unaffordable showcase card and a deck's top card are reserved, each with a gold stone; a fourth
         // reservation is refused; gold covers what an affordable card lacks and goes back to its pile.
         [Fact]
         public void ReservationsTakeGoldAndGoldPaysAShortfall()
@@ -310,7 +310,7 @@ namespace BoardGame.Tests
             Submit(session, sent);
         }
 
-        // J62: with twelve stones the server asks me to return two: taps on a pile I hold none of do nothing, two taps on
+        // With twelve stones the server asks me to return two: taps on a pile I hold none of do nothing, two taps on
         // my piles bring me to ten, a third is not taken, and the submit sends the returned stones (action 6).
         [Fact]
         public void StonesAboveTenAreReturned()
@@ -346,7 +346,7 @@ namespace BoardGame.Tests
                 + ",'nobleList':[],'chips':{" + chips + "},'book':[" + book + "]}";
         }
 
-        // The server's data sync (100) for me (1001): the board of §4c with seat 0 (`first`) holding 301, 302, three red and three brown
+        // The server's data sync (100) for me (1001): the board of the deal with seat 0 (`first`) holding 301, 302, three red and three brown
         // cards (score 10) and seat 1 (`second`) Bob's stones and reservation; `action` 8 pick, 10 noble, 11 return stones for seat 0.
         internal static string Sync(int action, int first = 1001, int second = 1002)
         {
@@ -363,7 +363,7 @@ namespace BoardGame.Tests
                 + "],'player':{'userid':" + first + ",'seatnum':0},'timeout':40,'action':" + action + ",'firstseat':0,'userid':1001}";
         }
 
-        // J58 resync and J63 by choice: after the scene loads, the server's data sync (100) rebuilds the board and both panels;
+        // A resync, then a noble by choice: after the scene loads, the server's data sync (100) rebuilds the board and both panels;
         // its action 10 asks me to choose between the two nobles my cards reach; the one I tap is mine (action 5).
         [Fact]
         public void DataSyncRebuildsTheBoardAndAsksForANoble()
@@ -386,7 +386,7 @@ namespace BoardGame.Tests
         }
     
 
-        // J64: the turn ring runs down the room's 45 s; 5 s before the end a warning; at the end my chosen stone goes back
+        // The turn ring runs down the room's 45 s; 5 s before the end a warning; at the end my chosen stone goes back
         // and nothing is sent. The cancel button puts a chosen card back.
         [Fact]
         public void TurnTimerWarnsThenCancelsMyChoice()
@@ -413,7 +413,7 @@ namespace BoardGame.Tests
             Assert.Empty(Sent9());
         }
 
-        // J65: in a two-player game the surrender button shows (the exit button does not); it sends 13; the server's refusal
+        // In a two-player game the surrender button shows (the exit button does not); it sends 13; the server's refusal
         // says how long to wait; its game over with my surrender says so on the result screen.
         [Fact]
         public void SurrenderIsSentAndItsAnswersShown()
@@ -434,7 +434,7 @@ namespace BoardGame.Tests
         }
     
 
-        // Another player's moves update his model, not only the animation (network.md §3.1): Bob takes stones (2), buys a
+        // Another player's moves update his model, not only the animation: Bob takes stones (2), buys a
         // showcase card (1), reserves one with gold (3), buys it (4) and reserves a deck's top card (7); offline (31), his
         // seat is marked.
         [Fact]
@@ -466,7 +466,7 @@ namespace BoardGame.Tests
         }
     
 
-        // J67: a watcher (not seated) has the exit button; its question can be cancelled; confirmed, he leaves the room and
+        // A watcher (not seated) has the exit button; its question can be cancelled; confirmed, he leaves the room and
         // is back in the hall with his data asked for again.
         [Fact]
         public void WatcherExitsTheGameToTheHall()
