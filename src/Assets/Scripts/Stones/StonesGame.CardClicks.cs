@@ -613,7 +613,7 @@ namespace Stones
 
             Dictionary<string, object> param = new Dictionary<string, object>()
             {
-                {"code", 9}
+                {"code", (int)ReceiveMessageType.MessageType_POST_PICKCARD}
                 ,{"fromserver", false},
                 {
                     "body", JsonMapper.ToJson(new ChooseResult

@@ -307,7 +307,7 @@ namespace Stones
                 // 贵族选择完成
                 FinishChooseNoble();
                 Dictionary<string, object> tempDic = new Dictionary<string, object>();
-                tempDic.Add("code", 9);
+                tempDic.Add("code", (int)ReceiveMessageType.MessageType_POST_PICKCARD);
                 tempDic.Add("fromserver", false);
                 ChooseResult res = new ChooseResult() { action = 5, userid = NetManager.Instance().userData.userid, cardid = nobleScript.index };
                 tempDic.Add("body", JsonMapper.ToJson(res));

@@ -611,7 +611,7 @@ namespace Stones {
                             }
                             coverPlayer(true, lastPlayer);
                         }
-                        if (synData.action == 8 || synData.action == 11)
+                        if (synData.action == (int)ReceiveMessageType.MessageType_PRO_PICKCARD || synData.action == (int)ReceiveMessageType.MessageType_PRO_PUllSTONE)
                         {
                             coverPlayer(true, currentPlayer);
                         }
@@ -624,17 +624,17 @@ namespace Stones {
                         switch (synData.action)
                         {
                             //选牌
-                            case 8:
+                            case (int)ReceiveMessageType.MessageType_PRO_PICKCARD:
                                 ShowToast("该你选了");
                                 state = GameState.PlayerTurn;
                                 HandleCardHighlight(true);
                                 break;
                             //选成就
-                            case 10:
+                            case (int)ReceiveMessageType.MessageType_PRO_PICKNOBEL:
                                 ChooseNoble(PlayerMatchedNobles(me));
                                 break;
                             //退石头
-                            case 11:
+                            case (int)ReceiveMessageType.MessageType_PRO_PUllSTONE:
                                 ShowToast("请退还多余的宝石");
                                 state = GameState.PullStones;
                                 showBackStoneArrow();

@@ -772,7 +772,7 @@ namespace Stones
             state = GameState.Wait;
             //协议类
             Dictionary<string,object> msg = new Dictionary<string, object>();
-            msg.Add("code",9);
+            msg.Add("code",(int)ReceiveMessageType.MessageType_POST_PICKCARD);
             msg.Add("fromserver",false);
             
             if (chooseAction.isWanted)

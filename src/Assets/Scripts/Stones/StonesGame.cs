@@ -561,7 +561,7 @@ namespace Stones
         public void Btn_Surrender_Click()
         {
             var msg = new Dictionary<string, object>();
-            msg.Add("code", 13);
+            msg.Add("code", (int)ReceiveMessageType.MessageType_SURRENDER);
             msg.Add("body", $"{NetManager.Instance().userData.userid}");
             NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(msg));
         }
