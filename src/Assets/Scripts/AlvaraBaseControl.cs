@@ -4,16 +4,16 @@ using UnityEngine.EventSystems;
 
 public class AlvaraBaseControl : MonoBehaviour {
 	
-	private Camera mCanera;
+	private Camera mCamera;
     public Camera MainCamera
 	{
 		get
 		{
-			if (mCanera == null)
+			if (mCamera == null)
 			{
-                mCanera = Camera.main;
+                mCamera = Camera.main;
 			}
-			return mCanera;
+			return mCamera;
 		}
     }
     private Vector2 touchDownPosition;

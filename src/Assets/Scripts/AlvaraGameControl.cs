@@ -150,7 +150,7 @@ public class AlvaraGameControl : AlvaraBaseControl {
     }
     #endregion
 
-    public void FitMainCarmeraSizeToScreen()
+    public void FitMainCameraSizeToScreen()
     {
     }
 
