@@ -236,17 +236,17 @@ namespace Stones
             {
                 if (noble != null)
                 {
-                    Noble nobleScrip = noble.GetComponent<Noble>();
+                    Noble nobleScript = noble.GetComponent<Noble>();
                     int tempWhiteNum = playerScript.bean.whiteCards.Count;
                     int tempBlueNum = playerScript.bean.blueCards.Count;
                     int tempGreenNum = playerScript.bean.greenCards.Count;
                     int tempRedNum = playerScript.bean.redCards.Count;
                     int tempBrownNum = playerScript.bean.brownCards.Count;
-                    bool lowerWhite = tempWhiteNum >= nobleScrip.bean.white;
-                    bool lowerBlue = tempBlueNum >= nobleScrip.bean.blue;
-                    bool lowerGreen = tempGreenNum >= nobleScrip.bean.green;
-                    bool lowerRed = tempRedNum >= nobleScrip.bean.red;
-                    bool lowerBrown = tempBrownNum >= nobleScrip.bean.brown;
+                    bool lowerWhite = tempWhiteNum >= nobleScript.bean.white;
+                    bool lowerBlue = tempBlueNum >= nobleScript.bean.blue;
+                    bool lowerGreen = tempGreenNum >= nobleScript.bean.green;
+                    bool lowerRed = tempRedNum >= nobleScript.bean.red;
+                    bool lowerBrown = tempBrownNum >= nobleScript.bean.brown;
                     if (lowerWhite && lowerBlue && lowerGreen && lowerRed && lowerBrown)
                     {
                         if (matchedNobles == null)
@@ -504,7 +504,7 @@ namespace Stones
             // 隐藏所有玩家的遮罩
             coverPlayer(false, null);
             // 取消当前玩家高亮
-            HighlightTurePlayer(null);
+            HighlightTurnPlayer(null);
             // 游戏时长显示
             string strTime = null;
             if (GameRuleSetting.instance().mode == GameMode.Single)

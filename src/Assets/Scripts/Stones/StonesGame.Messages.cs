@@ -57,7 +57,7 @@ namespace Stones {
                         if (script.bean.userid == theBean.userid)
                         {
                             candidate.transform.SetAsLastSibling();
-                            HighlightTurePlayer(candidate);
+                            HighlightTurnPlayer(candidate);
                             break;
                         }
                     }
@@ -121,7 +121,7 @@ namespace Stones {
                         Player script = a.GetComponent<Player>();
                         if (script.bean.userid == userId) {
                             thePlayer = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                              break;
                         }
                     }
@@ -483,7 +483,7 @@ namespace Stones {
                         if (script.bean.userid == int.Parse(bean.body))
                         {
                             thePlayer2 = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                             break;
                         }
                     }
@@ -513,7 +513,7 @@ namespace Stones {
                         if (script.bean.userid == int.Parse(bean.body))
                         {
                             thePlayer3 = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                             break;
                         }
                     }
@@ -552,7 +552,7 @@ namespace Stones {
                     {
                         GameObject synPlayer = players[playerData.seatnum];
                         if (playerData.userid == synData.player.userid) {
-                            HighlightTurePlayer(synPlayer);
+                            HighlightTurnPlayer(synPlayer);
                         }
                         SynPlayerData(synPlayer, playerData);
                     }

@@ -605,7 +605,7 @@ namespace Stones
             panel.transform.DOLocalMove(endPos, AnimationTime);
         }
 
-        Transform GetAimPisitionFromUserId(int userId)
+        Transform GetAimPositionFromUserId(int userId)
         {
             if (players != null)
             {
@@ -627,10 +627,10 @@ namespace Stones
                 GiftDlg giftDlg = view_sendGift.GetComponent<GiftDlg>();
                 if (giftDlg != null)
                 {
-                    Transform startPisition = GetAimPisitionFromUserId(receiveGiftData.targetuserid);
-                    if (startPisition != null)
+                    Transform startPosition = GetAimPositionFromUserId(receiveGiftData.targetuserid);
+                    if (startPosition != null)
                     {
-                        giftDlg.StartStonesSendGiftAnim(startPisition.position, receiveGiftData.giftid);
+                        giftDlg.StartStonesSendGiftAnim(startPosition.position, receiveGiftData.giftid);
                     }
                 }
             }
@@ -639,8 +639,8 @@ namespace Stones
         public void PlayStonesGiftAnim(ReceiveGiftData receiveGiftData)
         {
             //动画
-            Transform targetPos = GetAimPisitionFromUserId(receiveGiftData.userid);
-            Transform originPos = GetAimPisitionFromUserId(receiveGiftData.targetuserid);
+            Transform targetPos = GetAimPositionFromUserId(receiveGiftData.userid);
+            Transform originPos = GetAimPositionFromUserId(receiveGiftData.targetuserid);
 
             if (targetPos != null && originPos != null)
             {

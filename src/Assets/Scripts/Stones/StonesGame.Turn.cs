@@ -24,7 +24,7 @@ namespace Stones
             player_turn.transform.SetAsLastSibling();
 
             //把正在进行的玩家高亮显示，即显示人物的高亮背景图
-            HighlightTurePlayer(player_turn);
+            HighlightTurnPlayer(player_turn);
 
             if (me == player_turn)
             {
@@ -235,7 +235,7 @@ namespace Stones
         /// <summary>
         /// 将当前轮到的玩家头像设置为高亮
         /// </summary>
-        private void HighlightTurePlayer(GameObject thePlayer)
+        private void HighlightTurnPlayer(GameObject thePlayer)
         {
             foreach (GameObject player in players)
             {
@@ -507,15 +507,15 @@ namespace Stones
             cardObj.transform.SetAsLastSibling();
 
             //卡组的动画效果
-            Sequence cardMoveSequnce = DOTween.Sequence();
-            cardMoveSequnce.Join(cardObj.transform.DORotate(new Vector3(0, 0, 0), AnimationTime));
+            Sequence cardMoveSequence = DOTween.Sequence();
+            cardMoveSequence.Join(cardObj.transform.DORotate(new Vector3(0, 0, 0), AnimationTime));
 
             var a = cardObj.transform.localPosition;
             a.x += 70;
-            cardMoveSequnce.Join(cardObj.transform.DOMove(showCardsLayer.transform.TransformPoint(a), AnimationTime));
-            cardMoveSequnce.Append(cardObj.transform.DOMove(showTrans.position, AnimationTime));
+            cardMoveSequence.Join(cardObj.transform.DOMove(showCardsLayer.transform.TransformPoint(a), AnimationTime));
+            cardMoveSequence.Append(cardObj.transform.DOMove(showTrans.position, AnimationTime));
             // 返回值是个动画，可以在函数调用时使用。
-            return cardMoveSequnce;
+            return cardMoveSequence;
         }
 
         /// <summary>

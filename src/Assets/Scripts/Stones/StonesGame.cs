@@ -349,7 +349,7 @@ namespace Stones
         /// </summary>
         void DelayStartGuide()
         {
-            PrepareGuideScence(0);
+            PrepareGuideScene(0);
             btn_speak.SetActive(false);
             GuideView.SetActive(true);
             btn_Chat.SetActive(false);
@@ -360,7 +360,7 @@ namespace Stones
         /// 准备教学场景
         /// </summary>
         /// <param name="guidePage">对应页码</param>
-        private void PrepareGuideScence(int guidePage)
+        private void PrepareGuideScene(int guidePage)
         {
             ResetGame();
             PlayerBean playerBean = new PlayerBean
@@ -390,7 +390,7 @@ namespace Stones
                 var playerGameObject = players[player.seatnum];
                 if (player.userid == data.player.userid)
                 {
-                    HighlightTurePlayer(playerGameObject);
+                    HighlightTurnPlayer(playerGameObject);
                 }
                 SynPlayerData(playerGameObject, player);
             }
@@ -439,7 +439,7 @@ namespace Stones
             guidePageStep = 0;
             if (guidePageIndex == 3)
             {
-                PrepareGuideScence(1);
+                PrepareGuideScene(1);
             }
             GuideView.transform.GetChild(guidePageIndex).gameObject.SetActive(true);
             state = GameState.PlayerTurn;
