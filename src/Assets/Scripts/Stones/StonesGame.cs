@@ -26,7 +26,7 @@ namespace Stones
 		public GameObject btn_exit;
 
         //跳过按钮
-        public GameObject btn_skipGuid;
+        public GameObject btn_skipGuide;
         // 说话按钮
         public GameObject btn_speak;
         // 听声按钮
@@ -274,7 +274,7 @@ namespace Stones
             }
             else if (GameRuleSetting.instance().mode == GameMode.Guide)
             {
-                btn_skipGuid.SetActive(true);
+                btn_skipGuide.SetActive(true);
                 btn_speak.SetActive(false);
                 btn_listen.SetActive(false);
                 btn_Chat.SetActive(false);
