@@ -151,7 +151,7 @@ namespace Stones
                     }
                 }
             }
-            var meWin = false;
+            var meInGame = false;
             var firstIsMe = false;
 
             Transform child = null;
@@ -165,7 +165,7 @@ namespace Stones
 
                 if (script.bean.userid == NetManager.Instance().userData.userid)
                 {
-                    meWin = true;
+                    meInGame = true;
                     firstIsMe = i == 0;
                     var playerIcon = child.GetChild(0).gameObject;
                     var async = playerIcon.GetComponent<AsyncImageDownload>();
@@ -214,7 +214,7 @@ namespace Stones
                 brownNum.text = script.bean.brownCards.Count.ToString();
             }
 
-            if (firstIsMe || !meWin)
+            if (firstIsMe || !meInGame)
             {
                 audioPlayer.playSound(audioPlayer.sounds[0]);
             }
@@ -244,20 +244,20 @@ namespace Stones
                 default:
                     break;
             }
-            bool meWin = false;
+            bool meInGame = false;
             bool firstIsMe = false;
 
             Transform child = null;
-            PlayerBean culr = null;
+            PlayerBean curBean = null;
             for (var i = 0; i < playerBeans.Count; i++)
             {
-                culr = playerBeans[i];
+                curBean = playerBeans[i];
 
                 Player player = null;
                 foreach (var item in players)
                 {
                     player = item.GetComponent<Player>();
-                    if (player.bean.userid == culr.userid)
+                    if (player.bean.userid == curBean.userid)
                         break;
                 }
                 child = playerResultGroup.transform.GetChild(i == 2 && players.Length == 3 ? 3 : i);
@@ -265,7 +265,7 @@ namespace Stones
 
                 if (player.bean.userid == NetManager.Instance().userData.userid)
                 {
-                    meWin = true;
+                    meInGame = true;
                     firstIsMe = i == 0;
                     var playerIcon = child.GetChild(0).gameObject;
                     var async = playerIcon.GetComponent<AsyncImageDownload>();
@@ -315,7 +315,7 @@ namespace Stones
 
             }
 
-            if (firstIsMe || !meWin)
+            if (firstIsMe || !meInGame)
             {
                 audioPlayer.playSound(audioPlayer.sounds[0]);
                 //自己赢，才会展示
