@@ -322,17 +322,17 @@ namespace Stones
         private Sequence PlayerOrderInCards(GameObject thePlayer, int theLevel)
         {
             UserActionBean actionBean = thePlayer.GetComponent<Player>().actionBean;
-            GameObject level_1_card = null;
-            GameObject level_2_card = null;
+            GameObject topCard = null;
+            GameObject nextCard = null;
             if (theLevel == 3)
             {
                 if (level3Cards.Count > 0)
                 {
-                    level_1_card = level3Cards[level3Cards.Count - 1];
+                    topCard = level3Cards[level3Cards.Count - 1];
                     level3Cards.RemoveAt(level3Cards.Count - 1);
                     if (level3Cards.Count > 0)
                     {
-                        level_2_card = level3Cards[level3Cards.Count - 1];
+                        nextCard = level3Cards[level3Cards.Count - 1];
                     }
                 }
             }
@@ -340,11 +340,11 @@ namespace Stones
             {
                 if (level2Cards.Count > 0)
                 {
-                    level_1_card = level2Cards[level2Cards.Count - 1];
+                    topCard = level2Cards[level2Cards.Count - 1];
                     level2Cards.RemoveAt(level2Cards.Count - 1);
                     if (level2Cards.Count > 0)
                     {
-                        level_2_card = level2Cards[level2Cards.Count - 1];
+                        nextCard = level2Cards[level2Cards.Count - 1];
                     }
                 }
             }
@@ -352,28 +352,28 @@ namespace Stones
             {
                 if (level1Cards.Count > 0)
                 {
-                    level_1_card = level1Cards[level1Cards.Count - 1];
+                    topCard = level1Cards[level1Cards.Count - 1];
                     level1Cards.RemoveAt(level1Cards.Count - 1);
                     if (level1Cards.Count > 0)
                     {
-                        level_2_card = level1Cards[level1Cards.Count - 1];
+                        nextCard = level1Cards[level1Cards.Count - 1];
                     }
                 }
             }
-            if (level_1_card == null)
+            if (topCard == null)
             {
                 return null;
             }
-            if (level_2_card != null)
+            if (nextCard != null)
             {
-                Vector3 newLevel2CardPos = level_2_card.transform.localPosition;
-                newLevel2CardPos.x += 4;
-                newLevel2CardPos.y -= 4;
-                level_2_card.transform.localPosition = newLevel2CardPos;
+                Vector3 newNextCardPos = nextCard.transform.localPosition;
+                newNextCardPos.x += 4;
+                newNextCardPos.y -= 4;
+                nextCard.transform.localPosition = newNextCardPos;
             }
             GameObject order_card = GameObject.Instantiate(Resources.Load("Prefabs/Stones/card") as GameObject);
-            Card level_1_card_card = level_1_card.GetComponent<Card>();
-            CardBean bean = level_1_card_card.bean;
+            Card topCardScript = topCard.GetComponent<Card>();
+            CardBean bean = topCardScript.bean;
             Image image = order_card.GetComponent<Image>();
             switch (bean.level)
             {
@@ -395,9 +395,9 @@ namespace Stones
             Transform order_cardPanel = thePlayer.transform.GetChild(1);
             Transform orderPos = order_cardPanel.GetChild(0);
             order_card.transform.SetParent(order_cardPanel, false);
-            order_card.transform.localPosition = order_cardPanel.InverseTransformPoint(level_1_card.transform.position);
+            order_card.transform.localPosition = order_cardPanel.InverseTransformPoint(topCard.transform.position);
             order_card.transform.SetAsLastSibling();
-            GameObject.Destroy(level_1_card);
+            GameObject.Destroy(topCard);
             actionBean.index_click = orderCard.index;
             actionBean.card_click = order_card;
             actionBean.position_click = actionBean.card_click.transform.position;

@@ -239,11 +239,11 @@ namespace Stones
             Transform cardSpriteGroup = thePlayer.transform.GetChild(2).GetChild(2);
             for (int i = 0; i < 6; i++)
             {
-                Transform num_ready = cardSpriteGroup.GetChild(i);
+                Transform colorSlot = cardSpriteGroup.GetChild(i);
 
                 if (i < 5)
                 {
-                    cardGroupChild = num_ready.GetChild(0);
+                    cardGroupChild = colorSlot.GetChild(0);
                     cardSprite = cardGroupChild.GetComponent<Image>();
                     elementChild = cardGroupChild.GetChild(0);
                     cardNum = elementChild.GetComponent<Text>();
@@ -267,14 +267,14 @@ namespace Stones
                         cardGroupChild.gameObject.SetActive(false);
                     }
 
-                    cardGroupChild = num_ready.GetChild(1);
+                    cardGroupChild = colorSlot.GetChild(1);
                 }
                 else
                 {
-                    cardGroupChild = num_ready.GetChild(0);
+                    cardGroupChild = colorSlot.GetChild(0);
                     for (int k = 0; k < 3; k++)
                     {
-                        Transform cardSpriteBack = num_ready.GetChild(k + 1); //依次拿取3个底片
+                        Transform cardSpriteBack = colorSlot.GetChild(k + 1); //依次拿取3个底片
                         if (k < thePlayerScript.bean.wanteds.Count)
                         {
                             CardBean bean = thePlayerScript.bean.wanteds[k];

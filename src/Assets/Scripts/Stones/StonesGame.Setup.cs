@@ -485,21 +485,21 @@ namespace Stones
                         score_img.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/num"+nobleCard.score + "_stone")
                                             .GetComponent<SpriteRenderer>().sprite;                   
                     }
-                    Transform tengPosition = null;
+                    Transform needPosition = null;
                     Transform stoneImage = null;
                     Transform stoneNum = null;
                     //  白 蓝 绿 红 棕
                     var nobleCardNum = new int[]{nobleCard.white, nobleCard.blue, nobleCard.green, nobleCard.red, nobleCard.brown};
-                    var tengIndex = 1;
+                    var needIndex = 1;
                     for (int j = 0; j < nobleCardNum.Length; j++)
                     {
                         var num = nobleCardNum[j];
                         if(num > 0)
                         {
-                            tengPosition = noble.transform.GetChild(tengIndex);
-                            tengPosition.gameObject.SetActive(true);
-                            stoneImage = tengPosition.GetChild(0);
-                            stoneNum = tengPosition.GetChild(1);
+                            needPosition = noble.transform.GetChild(needIndex);
+                            needPosition.gameObject.SetActive(true);
+                            stoneImage = needPosition.GetChild(0);
+                            stoneNum = needPosition.GetChild(1);
                             var stoneCN = stoneNum.GetComponent<Text>();
                             stoneCN.text = num.ToString();
                             var stoneImg = stoneImage.GetComponent<Image>();
@@ -526,7 +526,7 @@ namespace Stones
                                     stoneCN.color = CommonFunc.HexToColor("FFB866FF");
                                     break;
                             }
-                            tengIndex ++;
+                            needIndex ++;
                         }
                     }
                     Noble theNoble = noble.GetComponent<Noble>();
