@@ -251,7 +251,7 @@ namespace Stones
                 game = game,
                 players = new List<PlayerData>() { me, robot },
                 player = new PlayerBean() { userid = me.userid, seatnum = me.seatnum },
-                action = 8,
+                action = (int)ReceiveMessageType.MessageType_PRO_PICKCARD,
                 firstseat = me.seatnum,
                 userid = me.userid,
             };
