@@ -1,1005 +1,616 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
+using System;
+using DG.Tweening;
 using LitJson;
-
+using System.Linq;
 namespace Stones
 {
-    public partial class StonesGame : AlvaraGameControl 
+    public partial class StonesGame : AlvaraGameControl
     {
-        private Tweener playerChooseStone(GameObject thePlayer, int theIndex)
+        //动画过渡时间
+        private const float AnimationTime_Init = 0.03f;
+
+        //动画过渡时间
+        private const float AnimationTime = 0.2f;
+
+        //动画过渡时间
+        private const float AnimationTime_openChooseBox = 0.1f;
+
+        //认输按钮
+		public GameObject btn_surrender;
+
+        //退出按钮
+		public GameObject btn_exit;
+
+        //跳过按钮
+        public GameObject btn_skipGuide;
+        // 说话按钮
+        public GameObject btn_speak;
+        // 听声按钮
+        public GameObject btn_listen;
+        [SerializeField]
+        private GameObject btn_Chat;
+
+        // 音频管理
+        public AlvaraAudioPlayer audioPlayer;
+
+        //开卡区间
+		public GameObject cardGroup;
+
+        //显示牌的区间
+		public GameObject showCardsLayer;
+
+        //玩家显示区
+		public GameObject stonesLayer;
+
+        //玩家显示区
+		public GameObject playersLayer;
+
+        //提交交易的按钮
+		public GameObject btn_submit;
+
+        //白色的宝石盘
+		public GameObject stoneBox_white;
+
+        //蓝色的宝石盘
+		public GameObject stoneBox_blue;
+
+        //绿色的宝石盘
+		public GameObject stoneBox_green;
+
+        //红色的宝石盘
+		public GameObject stoneBox_red;
+
+        //棕色的宝石盘
+		public GameObject stoneBox_brown;
+
+        //金色的宝石盘
+		public GameObject stoneBox_gold;
+
+        //游戏结束弹窗
+		public GameObject view_gameOver;
+
+        //结算界面最大筹码数字
+        public GameObject label_stonesNum;
+
+        //选择贵族弹窗
+		public GameObject view_chooseNoble;
+
+        //确认退出界面
+		public GameObject view_SureExit;
+
+        //结算界面-再来一局按钮
+        public GameObject btn_again;
+
+        //结算界面-分享记录按钮
+        public GameObject btn_shareRecord;
+
+        //赠送界面
+        public GameObject view_sendGift;
+        public GameObject watchPosition;
+        public GameObject gameObject_whiteNum;
+        public GameObject gameObject_blueNum;
+        public GameObject gameObject_greenNum;
+        public GameObject gameObject_redNum;
+        public GameObject gameObject_brownNum;
+        public GameObject gameObject_goldNum;
+
+        private List<GameObject> cards_order = new List<GameObject>();
+        private int firstSeat = -1;
+
+
+        //3级牌池数据
+        private List<CardBean> cardBeans3;
+
+        //2级牌池数据
+        private List<CardBean> cardBeans2;
+
+        //1级牌池数据
+        private List<CardBean> cardBeans1;
+
+        //宝石数据
+        private StonesBean stoneBeans;
+
+        //贵族数据
+        private List<NobleCardBean> nobleBeans;
+
+        // 当前出牌钮是否转换为Go
+        private bool animated = false;
+
+        private GameState state;
+
+        private GameObject[] players;
+        private GameObject me;
+
+        //3级牌池
+        private List<GameObject> level3Cards;
+
+        //2级牌池
+        private List<GameObject> level2Cards;
+
+        //1级牌池
+        private List<GameObject> level1Cards;
+
+        //白色的宝石list
+        private List<GameObject> whiteStones;
+
+        //蓝色的宝石list
+        private List<GameObject> blueStones;
+
+        //绿色的宝石list
+        private List<GameObject> greenStones;
+
+        //红色的宝石list
+        private List<GameObject> redStones;
+
+        //棕色的宝石list
+        private List<GameObject> brownStones;
+
+        //金色的宝石list
+        private List<GameObject> goldStones;
+
+        private int meSeat = -1;
+
+        //当前场上3个给大家看的牌
+        private GameObject[] showCards;
+
+        //当前场上3个给大家看的贵族牌
+        private GameObject[] showNobles;
+
+        //选择的贵族牌
+        private List<GameObject> nobles_choose;
+
+        //今天的日期
+        private long timeStamp = 0;
+        //当前用户交易完宝的返回结果
+        private bool forbidClick = false;
+
+        //当前玩家是否可以继续换牌（规定1个回合中，最多可以换2张牌）
+        private bool oneReach = false;
+
+        //记录当前换牌的次数
+        private int stepCount = 0;
+
+        //游戏开始计时
+        private DateTime dateStart;
+
+        private int index_turn = 0;
+
+        //turn倒计时
+        private float timeNow = 0f;
+        private Image img_turn;
+
+        //以下部分是关于新手指导的程序
+        public GameObject GuideView;
+        public GameObject GuideView_downArrow;
+        private int guidePageIndex = 0;
+        private int guidePageStep = 0;
+
+        public Sprite micOffSpr;
+
+        #region 动作让玩家在桌面停顿5秒
+        void Update()
         {
-            UserActionBean userActionBean = thePlayer.GetComponent<Player>().actionBean;
-            GameObject stone_click = null;
-            switch (theIndex)
+            if (timeNow > 0)
             {
-                case 15:
-                    //取白色宝石
-                    stone_click = whiteStones[whiteStones.Count - 1];
-                    whiteStones.Remove(stone_click);
-                    showStonesNum(15);
-                    break;
-                case 16:
-                    //取蓝色宝石
-                    stone_click = blueStones[blueStones.Count - 1];
-                    blueStones.Remove(stone_click);
-                    showStonesNum(16);
-                    break;
-                case 17:
-                    //取绿色宝石
-                    stone_click = greenStones[greenStones.Count - 1];
-                    greenStones.Remove(stone_click);
-                    showStonesNum(17);
-                    break;
-                case 18:
-                    //取红色宝石
-                    stone_click = redStones[redStones.Count - 1];
-                    redStones.Remove(stone_click);
-                    showStonesNum(18);
-                    break;
-                case 19:
-                    //取棕色宝石
-                    stone_click = brownStones[brownStones.Count - 1];
-                    brownStones.Remove(stone_click);
-                    showStonesNum(19);
-                    break;
-                case 20:
-                    //取金色宝石
-                    stone_click = goldStones[goldStones.Count - 1];
-                    goldStones.Remove(stone_click);
-                    showStonesNum(20);
-                    break;
-                default:
-                    break;
-            }
-
-            var stoneScript = stone_click.GetComponent<Stone>();
-            stoneScript.choosed = true;
-            if (theIndex == 20)
-            {
-                userActionBean.stone_gold = stone_click;
-            }
-            else
-            {
-                userActionBean.stones_click.Add(stone_click);
-                stoneScript.index_choose = userActionBean.stones_click.Count;
-            }
-            
-            int pos = userActionBean.stones_click.Count;
-            if (theIndex == 20)
-            pos = 3;
-
-            if (me == thePlayer)
-            {
-                ShowSelfStonesNum(true);
-            }
-            
-            var playerTransform = thePlayer.transform.GetChild(1);
-            var chooseBox = playerTransform.GetChild(pos);
-            
-            stone_click.transform.SetParent(playerTransform, true);
-            stone_click.transform.localPosition = playerTransform.InverseTransformPoint(stone_click.transform.position);
-            stone_click.transform.SetAsLastSibling();
-
-            Tweener tweener = stone_click.transform.DOMove(chooseBox.position, AnimationTime);
-            tweener.onComplete += () =>
-            {
-                var audioSource = stone_click.GetComponent<AlvaraAudioPlayer>();
-                audioSource.playSound(audioSource.sounds[0]);
-
-                if (me == thePlayer && theIndex != 20)
+                if (players == null)
                 {
-                    if (stoneScript.choosed)
-                    {
-                        stoneScript.transform.GetChild(0).gameObject.SetActive(true);
-                        stoneScript.transform.GetChild(0).DOShakeScale(AnimationTime, new Vector3(AnimationTime, AnimationTime, AnimationTime), 10, 90,true);
-                    }
+                    timeNow = 0;
+                    return;
                 }
-            };
-            return tweener;
-        }
-        
-        private bool judgeCard(GameObject thePlayer,CardBean cardBean)
-        {
-            Player playerScript = thePlayer.GetComponent<Player>();
-            int goldBonus = playerScript.bean.stones.gold;
-            int whiteCard = playerScript.bean.whiteCards.Count;
-            int blueCard = playerScript.bean.blueCards.Count;
-            int greenCard = playerScript.bean.greenCards.Count;
-            int redCard = playerScript.bean.redCards.Count;
-            int brownCard = playerScript.bean.brownCards.Count;
-
-            if (playerScript.bean.stones.white + whiteCard >= cardBean.white)
-            {
-                //白色宝石够
-                goldBonus -= 0;
-            }
-            else if(goldBonus > 0 && (playerScript.bean.stones.white + whiteCard + goldBonus) >= cardBean.white)
-            {
-                //白色宝石不够 使用黄金卡
-                goldBonus -= (cardBean.white - playerScript.bean.stones.white - whiteCard);
-            }else
-            {
-                return false;
-            }
-            //蓝色
-            if (playerScript.bean.stones.blue + blueCard >= cardBean.blue)
-            {
-                goldBonus -= 0;
-            }
-            else if(goldBonus > 0 && (playerScript.bean.stones.blue + blueCard + goldBonus) >= cardBean.blue)
-            {
-                goldBonus -= (cardBean.blue - playerScript.bean.stones.blue - blueCard);
-            }else
-            {
-                return false;
-            }
-            //绿色
-            if (playerScript.bean.stones.green + greenCard >= cardBean.green)
-            {
-                goldBonus -= 0;
-            }
-            else if(goldBonus > 0 && (playerScript.bean.stones.green + greenCard + goldBonus) >= cardBean.green)
-            {
-                goldBonus -= (cardBean.green - playerScript.bean.stones.green - greenCard);
-            }else
-            {
-                return false;
-            }
-            //红色
-            if (playerScript.bean.stones.red + redCard >= cardBean.red)
-            {
-                goldBonus -= 0;
-            }
-            else if(goldBonus > 0 && (playerScript.bean.stones.red + redCard + goldBonus) >= cardBean.red)
-            {
-                goldBonus -= (cardBean.red - playerScript.bean.stones.red - redCard);
-            }else
-            {
-                return false;
-            }
-            //褐色
-            if (playerScript.bean.stones.brown + brownCard >= cardBean.brown)
-            {
-                goldBonus -= 0;
-            }
-            else if(goldBonus > 0 && (playerScript.bean.stones.brown + brownCard + goldBonus) >= cardBean.brown)
-            {
-                goldBonus -= (cardBean.brown - playerScript.bean.stones.brown - brownCard);
-            }else
-            {
-                return false;
-            }
-
-            return true;
-        }
-        
-        private Tweener playerChooseCard(GameObject thePlayer,int theIndex)
-        {
-            UserActionBean userActionBean = thePlayer.GetComponent<Player>().actionBean;
-
-            userActionBean.index_click = theIndex;
-            userActionBean.card_click = showCards[theIndex];
-            showCards[theIndex] = null;
-            userActionBean.position_click = userActionBean.card_click.transform.position;
-            userActionBean.card_click.transform.localScale = new Vector3(0.8857143f, 0.8888889f, 1.0f);
-            var cardAudioSource = userActionBean.card_click.GetComponent<AlvaraAudioPlayer>();
-            cardAudioSource.playSound(cardAudioSource.sounds[0]);
-            var playerTransform = thePlayer.transform.GetChild(1);
-            var chooseBox = playerTransform.GetChild(0);
-            userActionBean.card_click.transform.SetParent(playerTransform, true);
-            userActionBean.card_click.transform.localPosition = playerTransform.InverseTransformPoint(userActionBean.card_click.transform.position);
-            userActionBean.card_click.transform.SetAsLastSibling();
-            return userActionBean.card_click.transform.DOMove(chooseBox.position, AnimationTime);
-        }
-        
-        private void playerChoosed(GameObject thePlayer)
-        {
-            UserActionBean playerAction = thePlayer.GetComponent<Player>().actionBean;
-            Sequence s = DOTween.Sequence();
-            if (thePlayer != me || GameRuleSetting.instance().mode == GameMode.History)
-            {
-                if (playerAction.stones_click.Count > 0)
+                if (img_turn != null)
                 {
-                    s.AppendInterval(0.3f);
+                    //5秒时playsound提示
+                    if (timeNow > 5 && timeNow - Time.deltaTime <= 5)
+                    {
+                        ShowToast("只剩5秒执行时间了!");
+                        audioPlayer.playSound(audioPlayer.sounds[2]);
+                    }
+                    timeNow -= Time.deltaTime;
+                    //倒计时结束后，取消选择
+                    if (timeNow <= 0)
+                    {
+                        timeNow = 0;
+                        if (state == GameState.PlayerTurn)
+                        {
+                            state = GameState.Wait;
+                            CancelChoose();
+                        }
+                    }
+                    img_turn.fillAmount = timeNow / GameRuleSetting.instance().room.timeout;
+                }
+            }
+        }
+        #endregion
+        void Start()
+        {
+            //调用初始化
+            GVoiceController.Instance().InitCallback(RefreshSpeakerStatus);
+            mode = GameRuleSetting.instance().mode;
+            if (GameRuleSetting.instance().mode == GameMode.Single) //单机游戏，使用多用户流程
+            {
+                //自身退出
+                btn_exit.SetActive(true);
+                btn_speak.SetActive(false);
+                btn_listen.SetActive(false);
+                if (NetManager.Instance().userData.isFromBaike)
+                {
+                    btn_Chat.SetActive(false);
+                }
+                //单机游戏不走UI刷新
+            }
+            else if (GameRuleSetting.instance().mode == GameMode.Online)
+            {
+                //语音
+                if (GVoiceController.Instance().GetMicStatus())
+                {
+                    btn_speak.GetComponent<Image>().sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/btnMicOn").GetComponent<SpriteRenderer>().sprite;
                 }
                 else
                 {
-                    s.AppendInterval(1.0f);
+                    btn_speak.GetComponent<Image>().sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/btnMicOff").GetComponent<SpriteRenderer>().sprite;
+                }
+                if (GVoiceController.Instance().GetSpeakerStatus())
+                {
+                    btn_listen.GetComponent<Image>().sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/btnSpeakerOn").GetComponent<SpriteRenderer>().sprite;
+                }
+                else
+                {
+                    btn_listen.GetComponent<Image>().sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/btnSpeakerOff").GetComponent<SpriteRenderer>().sprite;
+                }
+
+            }
+            else if (GameRuleSetting.instance().mode == GameMode.History)
+            {
+                btn_exit.SetActive(false);
+                btn_speak.SetActive(false);
+                btn_listen.SetActive(false);
+                btn_Chat.SetActive(false);
+                // 先隐藏语言发送相关按钮
+
+            }
+            else if (GameRuleSetting.instance().mode == GameMode.Guide)
+            {
+                btn_skipGuide.SetActive(true);
+                btn_speak.SetActive(false);
+                btn_listen.SetActive(false);
+                btn_Chat.SetActive(false);
+
+            }
+            DelayStart();
+        }
+        void DelayStart()
+        {
+            FitSpecialPhonesOfTransform(transform);
+            initGame();
+            if (GameRuleSetting.instance().mode == GameMode.Single)
+            {
+                StartSingleGame();
+            }
+            else if (GameRuleSetting.instance().mode == GameMode.Online)
+            {
+                foreach (RoomMemberData bean in NetManager.Instance().userData.roomMemberDataList)
+                {
+                    PlayerBean playerBean = new PlayerBean
+                    {
+                        userid = bean.userid,
+                        nickname = bean.nickName,
+                        iconurl = bean.iconUrl,
+                        seatnum = bean.seatNum,
+                        isonline = !bean.offLine,
+                        isready = bean.readyStatus,
+                    };
+                    RefreshplayerState(playerBean);
+                }
+
+                btn_exit.SetActive(me == null);
+                btn_surrender.SetActive(GameRuleSetting.instance().mode == GameMode.Online && GameRuleSetting.instance().room.maxnum == 2 && me != null);
+                //在线模式下，如果你是旁观者，进来的时候，应该把声音开关设为关闭
+                if (me == null)
+                {
+                    btn_speak.GetComponent<Image>().sprite = micOffSpr;
                 }
             }
-            
-            s.onComplete += () =>
+            else if (GameRuleSetting.instance().mode == GameMode.History)
             {
-                Player playerScript = thePlayer.GetComponent<Player>();
-                
-                if (playerAction.isWanted)
+                foreach (RoomMemberData bean in NetManager.Instance().userData.roomMemberDataList)
                 {
-                    //预购卡
-                    var cardScript = playerAction.card_click.GetComponent<Card>();
-                    cardScript.longTapCallBack = null;
-                    cardScript.state = CardState.IsOrder;
-                    cardScript.index = 26+playerScript.bean.wanteds.Count;
-                    playerScript.bean.wanteds.Add(cardScript.bean);
-                    if (playerAction.stone_gold != null)
+                    PlayerBean playerBean = new PlayerBean
                     {
-                        playerScript.bean.stones.gold++;
-                    }
+                        userid = bean.userid,
+                        nickname = bean.nickName,
+                        iconurl = bean.iconUrl,
+                        seatnum = bean.seatNum,
+                        isonline = !bean.offLine,
+                        isready = bean.readyStatus,
+                    };
+                    RefreshplayerState(playerBean);
                 }
-                else if (playerAction.card_click != null)
+            }  
+            else if (GameRuleSetting.instance().mode == GameMode.Guide)
+            {
+                Invoke("DelayStartGuide", AnimationTime);
+            }
+        }
+        /// <summary>
+        /// 返回游戏回放的动画时长
+        /// </summary>
+        /// <returns></returns>
+        public override float GetHistoryDuration()
+        {
+            return 2f;
+        }
+        #region 新手相关
+        /// <summary>
+        /// 进入界面的调用
+        /// </summary>
+        void DelayStartGuide()
+        {
+            PrepareGuideScene(0);
+            btn_speak.SetActive(false);
+            GuideView.SetActive(true);
+            btn_Chat.SetActive(false);
+            GuideView.transform.GetChild(guidePageIndex).gameObject.SetActive(true);
+            state = GameState.PlayerTurn;
+        }
+        /// <summary>
+        /// 准备教学场景
+        /// </summary>
+        /// <param name="guidePage">对应页码</param>
+        private void PrepareGuideScene(int guidePage)
+        {
+            ResetGame();
+            PlayerBean playerBean = new PlayerBean
+            {
+                userid = NetManager.Instance().userData.userid,
+                nickname = NetManager.Instance().userData.nickname,
+                isonline = true,
+                isready = true,
+                iconurl = NetManager.Instance().userData.iconurl,
+                seatnum = 0,
+            };
+            RefreshplayerState(playerBean);
+            playerBean = new PlayerBean
+            {
+                userid = 10001,                                   
+                nickname = "机器人1号",
+                isonline = true,
+                isready = true,
+                iconurl = "",
+                seatnum = 1,
+            };
+            RefreshplayerState(playerBean);
+            SynData data = JsonMapper.ToObject<SynData>(DataResources.instance().guideStrings[guidePage]);
+            firstSeat = data.firstseat;
+            foreach (PlayerData player in data.players)
+            {
+                var playerGameObject = players[player.seatnum];
+                if (player.userid == data.player.userid)
                 {
-                    //购买卡牌
-                    PlayerPayBackStones(thePlayer, playerAction.card_click);
-                    
-                    var cardScript = playerAction.card_click.GetComponent<Card>();
-                    switch (cardScript.bean.fcolor)
+                    HighlightTurnPlayer(playerGameObject);
+                }
+                SynPlayerData(playerGameObject, player);
+            }
+            cardBeans3 = data.game.cardList.levelThree;
+            cardBeans2 = data.game.cardList.levelTwo;
+            cardBeans1 = data.game.cardList.levelOne;
+            stoneBeans = new StonesBean()
+            {
+                white = data.game.chips.white,
+                blue = data.game.chips.blue,
+                green = data.game.chips.green,
+                red = data.game.chips.red,
+                brown = data.game.chips.brown,
+                gold = data.game.chips.gold,
+            };
+            nobleBeans = data.game.nobleList;
+
+            animated = false;
+
+            initStoneCards();
+            initStones();
+            initShowNobles();
+            SynShowCards(data.game.frontCard);
+            showStonesNum(15);
+            showStonesNum(16);
+            showStonesNum(17);
+            showStonesNum(18);
+            showStonesNum(19);
+            showStonesNum(20);
+            ShowSelfStonesNum(false);
+        }
+        /// <summary>
+        /// 新手页面点击
+        /// </summary>
+        public void Btn_click_guide()
+        {
+            StartNextGuideStep();
+        }
+        /// <summary>
+        /// 进入下一个教学页面了
+        /// </summary>
+        private void StartNextGuidePage()
+        {
+            GuideView.transform.GetChild(guidePageIndex).gameObject.SetActive(false);
+            guidePageIndex++;
+            guidePageStep = 0;
+            if (guidePageIndex == 3)
+            {
+                PrepareGuideScene(1);
+            }
+            GuideView.transform.GetChild(guidePageIndex).gameObject.SetActive(true);
+            state = GameState.PlayerTurn;
+            HandleCardHighlight(true);
+        }
+        /// <summary>
+        /// 执行教学当前页面内的下一个步
+        /// </summary>
+        private void StartNextGuideStep()
+        {
+            HandleCardHighlight(true); 
+            guidePageStep++;
+            var pageSelf = GuideView.transform.GetChild(guidePageIndex);
+            switch (guidePageIndex)
+            {
+                case 0:
+                    StartNextGuidePage();
+                    break;
+                case 1:
+                    switch (guidePageStep)
                     {
+                        case 0:
+                            break;
                         case 1:
-                            playerScript.bean.whiteCards.Add(cardScript.bean);
+                            pageSelf.GetChild(1).gameObject.SetActive(false);
+                            pageSelf.GetChild(2).gameObject.SetActive(true);
                             break;
                         case 2:
-                            playerScript.bean.blueCards.Add(cardScript.bean);
+                            pageSelf.GetChild(2).gameObject.SetActive(false);
+                            pageSelf.GetChild(3).gameObject.SetActive(true);
                             break;
                         case 3:
-                            playerScript.bean.greenCards.Add(cardScript.bean);
+                            pageSelf.GetChild(0).gameObject.SetActive(false);
+                            pageSelf.GetChild(3).gameObject.SetActive(false);
+                            pageSelf.GetChild(4).gameObject.SetActive(true);
+                            GuideView_downArrow.SetActive(true);
                             break;
                         case 4:
-                            playerScript.bean.redCards.Add(cardScript.bean);
+                            pageSelf.GetChild(4).gameObject.SetActive(false);
+                            GuideView_downArrow.SetActive(false);
+                            pageSelf.GetChild(5).gameObject.SetActive(true);
                             break;
                         case 5:
-                            playerScript.bean.brownCards.Add(cardScript.bean);
+                            StartNextGuidePage();
+                            break;
+                    }
+                    break;
+                case 2:
+                    switch (guidePageStep)
+                    {
+                        case 0:
+                            break;
+                        case 1:
+                            pageSelf.GetChild(0).gameObject.SetActive(false);
+                            pageSelf.GetChild(1).gameObject.SetActive(true);
+                            pageSelf.GetChild(5).gameObject.SetActive(true);
+                            GuideView_downArrow.SetActive(true);
+                            break;
+                        case 2:
+                            pageSelf.GetChild(5).gameObject.SetActive(false);
+                            pageSelf.GetChild(1).gameObject.SetActive(false);
+                            GuideView_downArrow.SetActive(false);
+                            pageSelf.GetChild(2).gameObject.SetActive(true);
+                            break;
+                        case 3:
+                            pageSelf.GetChild(2).gameObject.SetActive(false);
+                            pageSelf.GetChild(3).gameObject.SetActive(true);
+                            pageSelf.GetChild(5).gameObject.SetActive(true);
+                            GuideView_downArrow.SetActive(true);
+                            break;
+                        case 4:
+                            pageSelf.GetChild(3).gameObject.SetActive(false);
+                            pageSelf.GetChild(5).gameObject.SetActive(false);
+                            GuideView_downArrow.SetActive(false);
+                            pageSelf.GetChild(4).gameObject.SetActive(true);
+                            break;
+                        case 5:
+                            StartNextGuidePage();
                             break;
                     }
 
-                    playerScript.bean.score += cardScript.bean.score;
-                    //移除预购卡
-                    if (cardScript.index > 12)
+                    break;
+                case 3:
+                    switch (guidePageStep)
                     {
-                        playerScript.bean.wanteds.Remove(cardScript.bean);
-                        if (me == thePlayer)
-                        {
-                            cards_order.Remove(playerAction.card_click);
-                        }
-                    }
-                }
-                else
-                {
-                    //拿宝石
-                    foreach (GameObject g in playerAction.stones_click)
-                    {
-                        var stoneScript = g.GetComponent<Stone>();
-                        switch (stoneScript.index)
-                        {
-                            case 15:
-                                playerScript.bean.stones.white++;
-                                break;
-                            case 16:
-                                playerScript.bean.stones.blue++;
-                                break;
-                            case 17:
-                                playerScript.bean.stones.green++;
-                                break;
-                            case 18:
-                                playerScript.bean.stones.red++;
-                                break;
-                            case 19:
-                                playerScript.bean.stones.brown++;
-                                break;
-                        }
-                    }
-                }
+                        case 0:
+                            break;
+                        case 1:
+                            pageSelf.GetChild(0).gameObject.SetActive(false);
+                            GuideView_downArrow.SetActive(true);
+                            break;
+                        case 2:
+                            GuideView_downArrow.SetActive(false);
+                            pageSelf.GetChild(1).gameObject.SetActive(true);
+                            break;
+                        case 3:
+                            pageSelf.GetChild(1).gameObject.SetActive(false);
+                            pageSelf.GetChild(2).gameObject.SetActive(true);
+                            pageSelf.GetChild(3).gameObject.SetActive(true);
+                            break;
+                        case 4:
+                            pageSelf.GetChild(3).gameObject.SetActive(false);
+                            pageSelf.GetChild(2).gameObject.SetActive(false);
+                            GuideView_downArrow.SetActive(true);
+                            break;
+                        case 5:
+                            GuideView.SetActive(false);
+                            break;
 
-                Tweener tweener = CloseChooseBox(thePlayer);
-                
-                tweener.onComplete = () =>
-                {
-                    if (playerAction.card_click != null)
-                    {
-                        if (playerAction.isWanted)
-                        {
-                            if (thePlayer == me)
-                            {
-                                if (playerAction.index_click < 12)
-                                {
-                                    //牌库的牌
-                                    playerAction.card_click.transform.localScale = new Vector3(39 / 70.0f, 50 / 90.0f, 1.0f);
-                                    playerAction.card_click.transform.SetParent(playersLayer.transform, true);
-                                    playerAction.card_click.transform.localPosition =
-                                        playersLayer.transform.InverseTransformPoint(playerAction.card_click.transform.position);
-                                    var cardGroupPosition = cardGroup.transform.GetChild(26 + playerScript.bean.wanteds.Count - 1);
-                                    playerAction.card_click.transform.DOMove(cardGroupPosition.position, AnimationTime);
-                                }
-                                else
-                                {
-                                    //创建副本替换
-                                    GameObject nc = GameObject.Instantiate(Resources.Load("Prefabs/Stones/card") as GameObject);
-                                    Card playerCard = nc.GetComponent<Card>();
-                                    Card gameCard = playerAction.card_click.GetComponent<Card>();
-                                    playerCard.bean = gameCard.bean;
-                                    playerCard.index = gameCard.index;
-                                    playerCard.state = gameCard.state;
-                                    playerCard.clickCallBack = gameCard.clickCallBack;
-
-                                    nc.transform.SetParent(playersLayer.transform, false);
-                                    nc.transform.localPosition = playersLayer.transform.InverseTransformPoint(playerAction.card_click.transform.position);
-                                    GameObject.Destroy(playerAction.card_click);
-                                    playerAction.card_click = nc;
-
-                                    CardBean cardBean = playerCard.bean;
-                                    var image = nc.GetComponent<Image>();
-                                    switch (cardBean.fcolor)
-                                    {
-                                        case 1:
-                                            image.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_white" + cardBean.level).GetComponent<SpriteRenderer>().sprite;
-                                            break;
-                                        case 2:
-                                            image.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_blue" + cardBean.level).GetComponent<SpriteRenderer>().sprite;
-                                            break;
-                                        case 3:
-                                            image.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_green" + cardBean.level).GetComponent<SpriteRenderer>().sprite;
-                                            break;
-                                        case 4:
-                                            image.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_red" + cardBean.level).GetComponent<SpriteRenderer>().sprite;
-                                            break;
-                                        case 5:
-                                            image.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_brown" + cardBean.level).GetComponent<SpriteRenderer>().sprite;
-                                            break;
-                                    }
-
-                                    //score
-                                    if (cardBean.score > 0)
-                                    {
-                                        var scoreLocation = nc.transform.GetChild(0);
-                                        scoreLocation.gameObject.SetActive(true);
-                                        Image numImage = scoreLocation.GetComponent<Image>();
-                                        numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/num" +cardBean.score+ "_stone").GetComponent<SpriteRenderer>().sprite;
-                                    }
-        
-                                    Transform stoneGroup = null;
-                                    Transform numGroup = null;
-                                    Transform textLocation = null;
-                                    //need
-                                    int[] needs = {cardBean.white,cardBean.blue,cardBean.green,cardBean.red,cardBean.brown};
-                                    int index = 1;
-                                    for (int i = 0; i < needs.Length; i++)
-                                    {
-                                        int need = needs[i];
-                                        if (need > 0)
-                                        {
-                                            stoneGroup = nc.transform.GetChild(index);
-                                            stoneGroup.gameObject.SetActive(true);
-                                            numGroup = stoneGroup.GetChild(0);
-                                            textLocation = stoneGroup.GetChild(1);
-                                            
-                                            Text numText = textLocation.GetComponent<Text>();
-                                            numText.text = "" + need;
-                                            Image numImage = numGroup.GetComponent<Image>();
-                                            switch (i)
-                                            {
-                                                case 0:
-                                                    numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_whiteStoneNum").GetComponent<SpriteRenderer>().sprite;
-                                                    numText.color = CommonFunc.HexToColor("717171FF");
-                                                    break;
-                                                case 1:
-                                                    numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_blueStoneNum").GetComponent<SpriteRenderer>().sprite;
-                                                    numText.color = CommonFunc.HexToColor("AEFCFFFF");
-                                                    break;
-                                                case 2:
-                                                    numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_greenStoneNum").GetComponent<SpriteRenderer>().sprite;
-                                                    numText.color = CommonFunc.HexToColor("E3FFBCFF");
-                                                    break;
-                                                case 3:
-                                                    numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_redStoneNum").GetComponent<SpriteRenderer>().sprite;
-                                                    numText.color = CommonFunc.HexToColor("FFD7B6FF");
-                                                    break;
-                                                case 4:
-                                                    numImage.sprite = Resources.Load<GameObject>("Prefabs/Stones/Image/bg_brownStoneNum").GetComponent<SpriteRenderer>().sprite;
-                                                    numText.color = CommonFunc.HexToColor("FFB866FF");
-                                                    break;
-                                            }
-                                            ++index;
-                                        }
-                                    }
-
-                                    playerAction.card_click.transform.localScale = new Vector3(39 / 70.0f, 50 / 90.0f, 1.0f);
-                                    var cardGroupPosition = cardGroup.transform.GetChild(26 + playerScript.bean.wanteds.Count - 1);
-                                    playerAction.card_click.transform.DOMove(cardGroupPosition.position, AnimationTime);
-                                }
-                                cards_order.Add(playerAction.card_click);
-                            }
-                            else
-                            {
-                                playerAction.card_click.SetActive(false);
-                            }
-                            if (playerAction.stone_gold != null)
-                            {
-                                playerAction.stone_gold.SetActive(false);
-                            }
-                            AfterPlayerChoosed(thePlayer);
-                        }
-                        else
-                        {
-                            //购买卡牌
-                            
-                            playerAction.card_click.SetActive(false);
-                            if (playerAction.index_click > 12 && me == thePlayer)
-                            {
-                                //调整牌组位置
-                                for (int j = 0; j < cards_order.Count; j++)
-                                {
-                                    GameObject card = cards_order[j];
-                                    if(card == null)
-                                        continue;
-                                    var scriptA = card.GetComponent<Card>();
-                                    if (scriptA.index != (26 + j))
-                                    {
-                                        scriptA.index = 26 + j;
-                                        Transform transformA = cardGroup.transform.GetChild(26+j);
-                                        card.transform.DOMove(transformA.position, AnimationTime);
-                                    }
-                                }
-                            }
-                            AfterPlayerChoosed(thePlayer);
-                        }
-                        
                     }
-                    else
-                    {
-                        foreach (GameObject g in playerAction.stones_click)
-                        {
-                            g.SetActive(false);
-                        }
-
-                        AfterPlayerChoosed(thePlayer);
-                    }
-
-                    
-                };
-                
-            };
-        }
-        
-        private void AfterPlayerChoosed(GameObject thePlayer)
-        {
-            if (me == thePlayer)
-            {
-                HandleCardHighlight(false);
-            }
-            RefreshPlayerView(thePlayer);
-            var playerScript = thePlayer.GetComponent<Player>();
-            if (GameRuleSetting.instance().mode == GameMode.Online)
-            {
-                if (me == thePlayer)
-                {
-                    if (state == GameState.PlayerTurn)
-                    {
-                        PostSelfChoose(thePlayer);
-                    }
-                }
-                Sequence ss = judgeGameResult(thePlayer);
-                if (ss != null)
-                {
-                    ss.onComplete += () => {
-                        ClearChoose(thePlayer);
-                    };
-                }
-                else
-                {
-                    ClearChoose(thePlayer);
-                }
-            }
-            else if (GameRuleSetting.instance().mode == GameMode.History)
-            {
-                Sequence s2 = judgeGameResult(thePlayer);
-                if (s2 != null)
-                {
-                    s2.onComplete += () =>
-                    {
-                        ClearChoose(thePlayer);
-                    };
-                }
-                else
-                {
-                    ClearChoose(thePlayer);
-                }
-            }
-            else
-            {
-                if (playerScript.bean.stones.allStoneNum() > 10)
-                {
-                    //NOTE: 玩家需要丢弃宝石，local播放提示动画
-                    if (me == thePlayer)
-                    {
-                        ClearChoose(thePlayer);
-                        ShowToast("请退还多余的宝石");
-                        if (GameRuleSetting.instance().mode == GameMode.Hotseat)
-                        {
-                            state = GameState.PullStones;
-                            showBackStoneArrow();
-                        }
-                    }
-                    //NOTE: 其他玩家需要丢弃宝石，用动画代替提示
-                    else
-                    {
-                        Sequence s1 = judgeGameResult(thePlayer);
-                        if (s1 != null)
-                        {
-                            s1.onComplete += () =>
-                            {
-                                Sequence ClearAction = ClearChoose(thePlayer);
-                                if (ClearAction != null)
-                                {
-                                    ClearAction.onComplete += () =>
-                                    {
-                                        PlayerAutoPullStones(thePlayer);
-                                        if (state != GameState.End && state != GameState.ChooseNoble &&
-                                            GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                        {
-                                            nextTurn();
-                                        }
-                                    };
-                                }
-                                else
-                                {
-                                    PlayerAutoPullStones(thePlayer);
-                                    if (state != GameState.End && state != GameState.ChooseNoble &&
-                                        GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                    {
-                                        nextTurn();
-                                    }
-                                }
-                            };
-                        }
-                        else
-                        {
-                            Sequence s = ClearChoose(thePlayer);
-                            if (s != null)
-                            {
-                                s.onComplete += () =>
-                                {
-                                    PlayerAutoPullStones(thePlayer);
-                                    if (state != GameState.End && state != GameState.ChooseNoble &&
-                                        GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                    {
-                                        nextTurn();
-                                    }
-                                };
-                            }
-                            else
-                            {
-                                PlayerAutoPullStones(thePlayer);
-                                if (state != GameState.End && state != GameState.ChooseNoble &&
-                                    GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                {
-                                    nextTurn();
-                                }
-                            }
-                        }
-                    }
-                }
-                else
-                {
-                    Sequence s1 = judgeGameResult(thePlayer);
-                    if (s1 != null)
-                    {
-                        s1.onComplete += () =>
-                        {
-                            Sequence ClearAction = ClearChoose(thePlayer);
-                            if (ClearAction != null)
-                            {
-                                ClearAction.onComplete += () =>
-                                {
-                                    if (state != GameState.End && state != GameState.ChooseNoble &&
-                                        GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                    {
-                                        nextTurn();
-                                    }
-                                };
-                            }
-                            else if (state != GameState.End && state != GameState.ChooseNoble &&
-                                     GameRuleSetting.instance().mode == GameMode.Hotseat)
-                            {
-                                nextTurn();
-                            }
-                        };
-                    }
-                    else
-                    {
-                        Sequence s = ClearChoose(thePlayer);
-                        if (s != null)
-                        {
-                            s.onComplete += () =>
-                            {
-                                if (state != GameState.End && state != GameState.ChooseNoble &&
-                                    GameRuleSetting.instance().mode == GameMode.Hotseat)
-                                {
-                                    nextTurn();
-                                }
-                            };
-                        }
-                        else if (state != GameState.End && state != GameState.ChooseNoble &&
-                                 GameRuleSetting.instance().mode == GameMode.Hotseat)
-                        {
-                            nextTurn();
-                        }
-                    }
-                }
+                    break;
             }
         }
-        
-        private void PlayerAutoPullStones(GameObject thePlayer)
+        #endregion
+        #region 认输相关业务
+        /// <summary>
+        /// 认输
+        /// </summary>
+        public void Btn_Surrender_Click()
         {
-            Player playerScript = thePlayer.GetComponent<Player>();
-            
-            //找到所需宝石最少的一张牌
-            GameObject targetCard = showCards[0];
-            for (int i = 0; i < showCards.Length; i++)
-            {
-                var showCard = showCards[i];
-                if (showCard != null)
-                {
-                    if (targetCard == null)
-                        targetCard = showCard;
-                    Card targetScript = targetCard.GetComponent<Card>();
-                    Card nowScript = showCard.GetComponent<Card>();
-
-                    if (targetScript.bean.stonesNeed() > nowScript.bean.stonesNeed())
-                    {
-                        targetCard = showCard;
-                    }
-                }
-            }
-            Card cardScript = targetCard != null ? targetCard.GetComponent<Card>() : null;
-            //玩家自动丢宝石
-            int stone = 15;
-            //一轮没丢掉宝石（或没有展示的卡牌）时，不再留下这张牌所需的宝石
-            bool keepNeed = cardScript != null;
-            int stonesNum = playerScript.bean.stones.allStoneNum();
-            while (playerScript.bean.stones.allStoneNum() > 10)
-            {
-                switch (stone)
-                {
-                    case 15:
-                        if ((!keepNeed || playerScript.bean.stones.white > cardScript.bean.white) && playerScript.bean.stones.white > 0)
-                        {
-                            PayStone(thePlayer, 15);
-                        }
-                        break;
-                    case 16:
-                        if ((!keepNeed || playerScript.bean.stones.blue > cardScript.bean.blue) && playerScript.bean.stones.blue > 0)
-                        {
-                            PayStone(thePlayer, 16);
-                        }
-                        break;
-                    case 17:
-                        if ((!keepNeed || playerScript.bean.stones.green > cardScript.bean.green) && playerScript.bean.stones.green > 0)
-                        {
-                            PayStone(thePlayer, 17);
-                        }
-                        break;
-                    case 18:
-                        if ((!keepNeed || playerScript.bean.stones.red > cardScript.bean.red) && playerScript.bean.stones.red > 0)
-                        {
-                            PayStone(thePlayer, 18);
-                        }
-                        break;
-                    case 19:
-                        if ((!keepNeed || playerScript.bean.stones.brown > cardScript.bean.brown) && playerScript.bean.stones.brown > 0)
-                        {
-                            PayStone(thePlayer, 19);
-                        }
-                        break;
-                    default:
-                        break;
-                }
-
-                ++stone;
-                if (stone == 20)
-                {
-                    stone = 15;
-                    keepNeed = keepNeed && playerScript.bean.stones.allStoneNum() < stonesNum;
-                    stonesNum = playerScript.bean.stones.allStoneNum();
-                }
-            }
-        }
-
-        
-        private Sequence ClearChoose(GameObject thePlayer)
-        {
-            UserActionBean playerAction = thePlayer.GetComponent<Player>().actionBean;
-            Sequence result = null;
-            if (playerAction.card_click != null)
-            {
-                if (playerAction.index_click < 12)
-                {
-                    result = addCard(playerAction.index_click);
-                }
-
-                if (playerAction.isWanted)
-                {
-                    playerAction.isWanted = false;
-                }
-                else
-                {
-                    GameObject.Destroy(playerAction.card_click);
-                }
-
-                playerAction.card_click = null;
-            }
-
-            if (playerAction.stone_gold != null)
-            {
-                GameObject.Destroy(playerAction.stone_gold);
-                playerAction.stone_gold = null;
-            }
-
-            foreach (GameObject g in playerAction.stones_click)
-            {
-                GameObject.Destroy(g);
-            }
-
-            playerAction.stones_click.RemoveRange(0, playerAction.stones_click.Count);
-
-            playerAction.index_click = -1;
-            
-            if (GameRuleSetting.instance().mode == GameMode.Online)
-            {
-                InvokeCompleteMessage(0f);
-            }
-            else if (GameRuleSetting.instance().mode == GameMode.History)
-            {
-                InvokeCompleteMessage(1.0f);
-            }
-
-            return result;
-        }
-        
-        private void nextTurn()
-        {
-            index_turn++;
-            if (index_turn == GameRuleSetting.instance().gameRule.num)
-                index_turn = 0;
-
-
-            Invoke("startTurn", 0.5f);
-        }
-        
-        private void PostSelfChoose(GameObject thePlayer)
-        {
-            UserActionBean chooseAction = thePlayer.GetComponent<Player>().actionBean;
-            state = GameState.Wait;
-            //协议类
-            Dictionary<string,object> msg = new Dictionary<string, object>();
-            msg.Add("code",9);
-            msg.Add("fromserver",false);
-            
-            if (chooseAction.isWanted)
-            {
-                //预订卡牌
-                Card cardScript = chooseAction.card_click.GetComponent<Card>();
-                int isGold = 0;
-                if (chooseAction.stone_gold)
-                {
-                    isGold = 1;
-                }
-                int command = 3;
-                int cardId = chooseAction.index_click;
-                if (chooseAction.index_click == 100)
-                {
-                    command = 7;
-                    cardId = cardScript.bean.level;
-                }
-                msg.Add("body",
-                    JsonMapper.ToJson(new ChooseResult()
-                    {
-                        action = command,
-                        userid = thePlayer.GetComponent<Player>().bean.userid,
-                        cardid = cardId,
-                        id = cardScript.bean.id,
-                        gold = isGold
-                    }));
-            }
-            else if (chooseAction.card_click != null)
-            {
-                //购买卡牌
-                Card cardScript = chooseAction.card_click.GetComponent<Card>();
-                int command = 1;
-                int cardId = chooseAction.index_click;
-                if (cardScript.state == CardState.IsOrder)
-                {
-                    command = 4;
-                }
-                if (cardId != 100 && cardId > 11)
-                {
-                    cardId -= 26;
-                }
-             
-                msg.Add("body",
-                    JsonMapper.ToJson(new ChooseResult()
-                    {
-                        action = command,
-                        userid = thePlayer.GetComponent<Player>().bean.userid,
-                        id = cardScript.bean.id,
-                        cardid = cardId
-                    }));
-            }
-            else
-            {
-                //拿宝石
-                int white = 0;
-                int blue = 0;
-                int green = 0;
-                int red = 0;
-                int brown = 0;
-                foreach(GameObject g in chooseAction.stones_click)
-                {
-                    Stone stoneScript = g.GetComponent<Stone>();
-
-                    switch (stoneScript.index)
-                    {
-                        case 15:
-                            white++;
-                            break;
-                        case 16:
-                            blue++;
-                            break;
-                        case 17:
-                            green++;
-                            break;
-                        case 18:
-                            red++;
-                            break;
-                        case 19:
-                            brown++;
-                            break;
-                    }
-                }
-                msg.Add("body",
-                    JsonMapper.ToJson(new ChooseResult()
-                    {
-                        action = 2,
-                        userid = thePlayer.GetComponent<Player>().bean.userid,
-                        white = white,
-                        blue = blue,
-                        green = green,
-                        red = red,
-                        brown = brown
-                    }));
-            }
-            
+            var msg = new Dictionary<string, object>();
+            msg.Add("code", (int)ReceiveMessageType.MessageType_SURRENDER);
+            msg.Add("body", $"{NetManager.Instance().userData.userid}");
             NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(msg));
-            chooseAction.hasPost = true;
         }
-        
-        private void PlayerPayBackStones(GameObject thePlayer, GameObject theCard)
+
+        #endregion
+        #region 原先DelayStart相关方法
+        public void RefreshOnlineGamePlayers()
         {
-            Card cardScript = theCard.GetComponent<Card>();
-            Player playerScript = thePlayer.GetComponent<Player>();
-
-            //将bonus拆解成颜色
-            int whiteCards = playerScript.bean.whiteCards.Count;
-            int blueCards = playerScript.bean.blueCards.Count;
-            int greenCards = playerScript.bean.greenCards.Count;
-            int redCards = playerScript.bean.redCards.Count;
-            int brownCards = playerScript.bean.brownCards.Count;
-
-            //扣除卡牌给的折扣 最终计算栏
-            //白色
-            int need = cardScript.bean.white-whiteCards;
-            if (need <= playerScript.bean.stones.white)
+            foreach (RoomMemberData bean in NetManager.Instance().userData.roomMemberDataList)
             {
-                for (int i = 0; i < need; i++)
+                PlayerBean playerBean = new PlayerBean
                 {
-                    PayStone(thePlayer, 15);
-                }
-            }
-            else
-            {
-                int needGold = need - playerScript.bean.stones.white;
-                int WhiteStone = playerScript.bean.stones.white;
-                for (int i = 0; i < WhiteStone; i++)
-                {
-                    PayStone(thePlayer, 15);
-                }
-                for (int i = 0; i < needGold; i++)
-                {
-                    PayStone(thePlayer, 20);
-                }
-            }
-            
-            //蓝色
-            need = cardScript.bean.blue-blueCards;
-            if (need <= playerScript.bean.stones.blue)
-            {
-                for (int i = 0; i < need; i++)
-                {
-                    PayStone(thePlayer, 16);
-                }
-            }
-            else
-            {
-                int needGold = need - playerScript.bean.stones.blue;
-                int BlueStone = playerScript.bean.stones.blue;
-                for (int i = 0; i < BlueStone; i++)
-                {
-                    PayStone(thePlayer, 16);
-                }
-                for (int i = 0; i < needGold; i++)
-                {
-                    PayStone(thePlayer, 20);
-                }
-            }
-            
-            //绿色
-            need = cardScript.bean.green-greenCards;
-            if (need <= playerScript.bean.stones.green)
-            {
-                for (int i = 0; i < need; i++)
-                {
-                    PayStone(thePlayer, 17);
-                }
-            }
-            else
-            {
-                int needGold = need - playerScript.bean.stones.green;
-                int GreenStone = playerScript.bean.stones.green;
-                for (int i = 0; i < GreenStone; i++)
-                {
-                    PayStone(thePlayer, 17);
-                }
-                for (int i = 0; i < needGold; i++)
-                {
-                    PayStone(thePlayer, 20);
-                }
-            }
-            
-            //红色
-            need = cardScript.bean.red-redCards;
-            if (need <= playerScript.bean.stones.red)
-            {
-                for (int i = 0; i < need; i++)
-                {
-                    PayStone(thePlayer, 18);
-                }
-            }
-            else
-            {
-                int needGold = need - playerScript.bean.stones.red;
-                int RedStone = playerScript.bean.stones.red;
-                for (int i = 0; i < RedStone; i++)
-                {
-                    PayStone(thePlayer, 18);
-                }
-                for (int i = 0; i < needGold; i++)
-                {
-                    PayStone(thePlayer, 20);
-                }
-            }
-            
-            //褐色
-            need = cardScript.bean.brown-brownCards;
-            if (need <= playerScript.bean.stones.brown)
-            {
-                for (int i = 0; i < need; i++)
-                {
-                    PayStone(thePlayer, 19);
-                }
-            }
-            else
-            {
-                int needGold = need - playerScript.bean.stones.brown;
-                int BrownStone = playerScript.bean.stones.brown;
-                for (int i = 0; i < BrownStone; i++)
-                {
-                    PayStone(thePlayer, 19);
-                }
-                for (int i = 0; i < needGold; i++)
-                {
-                    PayStone(thePlayer, 20);
-                }
+                    userid = bean.userid,
+                    nickname = bean.nickName,
+                    iconurl = bean.iconUrl,
+                    seatnum = bean.seatNum,
+                    isonline = !bean.offLine,
+                    isready = bean.readyStatus,
+                    isvip = bean.isvip,
+                };
+                RefreshplayerState(playerBean);
             }
         }
+
+        public void ReceiveMessage(string message)
+        {
+            if (!message.StartsWith("{") || !message.EndsWith("}")) {
+                return;
+            }
+            var message_ = JsonUtility.FromJson<ReceiveMessageBean>(message);
+            if (message_ == null)
+            {
+                return;
+            }
+            if (!message_.fromserver)
+            {
+                return;
+            }
+            if (message_.code == ReceiveMessageType.MessageType_DATASYN)
+            {
+                var data = JsonMapper.ToObject<SynData>(message_.body);
+                if (data.userid != NetManager.Instance().userData.userid)
+                {
+                    return;
+                }
+                base.ResetMessagesHolder();
+            }
+            base.HoldAMessage(message);
+        }
+        #endregion
     }
 }

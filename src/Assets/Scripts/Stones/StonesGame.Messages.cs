@@ -57,7 +57,7 @@ namespace Stones {
                         if (script.bean.userid == theBean.userid)
                         {
                             candidate.transform.SetAsLastSibling();
-                            HighlightTurePlayer(candidate);
+                            HighlightTurnPlayer(candidate);
                             break;
                         }
                     }
@@ -121,7 +121,7 @@ namespace Stones {
                         Player script = a.GetComponent<Player>();
                         if (script.bean.userid == userId) {
                             thePlayer = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                              break;
                         }
                     }
@@ -483,7 +483,7 @@ namespace Stones {
                         if (script.bean.userid == int.Parse(bean.body))
                         {
                             thePlayer2 = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                             break;
                         }
                     }
@@ -513,7 +513,7 @@ namespace Stones {
                         if (script.bean.userid == int.Parse(bean.body))
                         {
                             thePlayer3 = a;
-                            HighlightTurePlayer(a);
+                            HighlightTurnPlayer(a);
                             break;
                         }
                     }
@@ -552,7 +552,7 @@ namespace Stones {
                     {
                         GameObject synPlayer = players[playerData.seatnum];
                         if (playerData.userid == synData.player.userid) {
-                            HighlightTurePlayer(synPlayer);
+                            HighlightTurnPlayer(synPlayer);
                         }
                         SynPlayerData(synPlayer, playerData);
                     }
@@ -611,7 +611,7 @@ namespace Stones {
                             }
                             coverPlayer(true, lastPlayer);
                         }
-                        if (synData.action == 8 || synData.action == 11)
+                        if (synData.action == (int)ReceiveMessageType.MessageType_PRO_PICKCARD || synData.action == (int)ReceiveMessageType.MessageType_PRO_PUllSTONE)
                         {
                             coverPlayer(true, currentPlayer);
                         }
@@ -624,17 +624,17 @@ namespace Stones {
                         switch (synData.action)
                         {
                             //选牌
-                            case 8:
+                            case (int)ReceiveMessageType.MessageType_PRO_PICKCARD:
                                 ShowToast("该你选了");
                                 state = GameState.PlayerTurn;
                                 HandleCardHighlight(true);
                                 break;
                             //选成就
-                            case 10:
+                            case (int)ReceiveMessageType.MessageType_PRO_PICKNOBEL:
                                 ChooseNoble(PlayerMatchedNobles(me));
                                 break;
                             //退石头
-                            case 11:
+                            case (int)ReceiveMessageType.MessageType_PRO_PUllSTONE:
                                 ShowToast("请退还多余的宝石");
                                 state = GameState.PullStones;
                                 showBackStoneArrow();
