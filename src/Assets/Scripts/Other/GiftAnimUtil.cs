@@ -35,9 +35,9 @@ public class GiftAnimUtil
         Image targetimage = imagegift.GetComponent<Image>();
         targetimage.sprite = imagegift.GetComponent<AnimGiftEffect>().startIcon;
         imagegift.transform.SetParent(GameObject.Find("Canvas").transform);
-        Transform cavans = GameObject.Find("Canvas").transform;
-        imagegift.transform.localScale = new Vector3(imagegift.transform.localScale.x * cavans.localScale.x,
-            imagegift.transform.localScale.y  * cavans.localScale.y, imagegift.transform.localScale.z * cavans.localScale.z);
+        Transform canvas = GameObject.Find("Canvas").transform;
+        imagegift.transform.localScale = new Vector3(imagegift.transform.localScale.x * canvas.localScale.x,
+            imagegift.transform.localScale.y  * canvas.localScale.y, imagegift.transform.localScale.z * canvas.localScale.z);
         imagegift.transform.position = startPosition;
 
 
@@ -71,9 +71,9 @@ public class GiftAnimUtil
         Image targetimage = imagegift.GetComponent<Image>();
         targetimage.sprite = imagegift.GetComponent<AnimGiftEffect>().startIcon;
         imagegift.transform.SetParent(GameObject.Find("Canvas").transform);
-        Transform cavans = GameObject.Find("Canvas").transform;
-        imagegift.transform.localScale = new Vector3(imagegift.transform.localScale.x * cavans.localScale.x,
-            imagegift.transform.localScale.y * cavans.localScale.y, imagegift.transform.localScale.z * cavans.localScale.z);
+        Transform canvas = GameObject.Find("Canvas").transform;
+        imagegift.transform.localScale = new Vector3(imagegift.transform.localScale.x * canvas.localScale.x,
+            imagegift.transform.localScale.y * canvas.localScale.y, imagegift.transform.localScale.z * canvas.localScale.z);
         imagegift.transform.position = startPosition;
         
         Vector3 [] path = new Vector3[3];

@@ -89,7 +89,7 @@ public class GiftDlg : MonoBehaviour
         GiftAnimUtil.Instance().PlaySendGiftAnim(transform.GetChild(0).position, startPosition, giftid);
     }
 
-    public void StopSendAinm()
+    public void StopSendAnim()
     {
         GiftAnimUtil.Instance().StopSendGiftAnim();
     }

@@ -246,15 +246,15 @@ public class RoomDlg : MonoBehaviour
     {
         AudioManager.Instance().PlayBtnClick();
 
-        Transform spekerTransform = transform.Find("ImageBottomBg/ButtonSpeaker");
+        Transform speakerTransform = transform.Find("ImageBottomBg/ButtonSpeaker");
         if (GVoiceController.Instance().SwitchSpeaker())
         {
-            Image btnImg = spekerTransform.GetComponent<Image>();
+            Image btnImg = speakerTransform.GetComponent<Image>();
             btnImg.sprite = sprSpeakerOn;
         }
         else
         {
-            Image btnImg = spekerTransform.GetComponent<Image>();
+            Image btnImg = speakerTransform.GetComponent<Image>();
             btnImg.sprite = sprSpeakerOff;
         }
     }
@@ -363,7 +363,7 @@ public class RoomDlg : MonoBehaviour
     }
 
     // 根据座位序号重新排列座位上的玩家
-    private List<RoomMemberData> GetArrangeRoomMemeberDataList(int maxSeat)
+    private List<RoomMemberData> GetArrangeRoomMemberDataList(int maxSeat)
     {
         List<RoomMemberData> sourceList = NetManager.Instance().userData.roomMemberDataList;
         List<RoomMemberData> targetList = new List<RoomMemberData>();
@@ -392,16 +392,16 @@ public class RoomDlg : MonoBehaviour
             return;
         }
 
-        List<RoomMemberData> dataList = GetArrangeRoomMemeberDataList(curRoomData.maxNum);
+        List<RoomMemberData> dataList = GetArrangeRoomMemberDataList(curRoomData.maxNum);
 
         // 在房间中是否显示两个人
         Transform root = transform.Find("PlayerInfoRoot");
-        Transform rootMulty = transform.Find("Player2VS2Root");
+        Transform rootMulti = transform.Find("Player2VS2Root");
         root.gameObject.SetActive(curRoomData.teamMode == 0);
-        rootMulty.gameObject.SetActive(curRoomData.teamMode != 0);
+        rootMulti.gameObject.SetActive(curRoomData.teamMode != 0);
         if (curRoomData.teamMode != 0)
         {
-            root = rootMulty.Find("PlayerInfoRoot");
+            root = rootMulti.Find("PlayerInfoRoot");
         }
 
         //刷新座位
@@ -644,14 +644,14 @@ public class RoomDlg : MonoBehaviour
             for (int j = 0; j < account.childCount; j++)
             {
                 Transform content = account.GetChild(j);
-                RoomMemberItem mememberItem = content.GetComponent<RoomMemberItem>();
-                if (mememberItem != null)
+                RoomMemberItem memberItem = content.GetComponent<RoomMemberItem>();
+                if (memberItem != null)
                 {
-                    if (mememberItem.IsMySelf(receiveGiftData.userid))
+                    if (memberItem.IsMySelf(receiveGiftData.userid))
                     {
                         source = content;
                     }
-                    if (mememberItem.IsMySelf(receiveGiftData.targetuserid))
+                    if (memberItem.IsMySelf(receiveGiftData.targetuserid))
                     {
                         target = content;
                     }
@@ -683,7 +683,7 @@ public class RoomDlg : MonoBehaviour
                         GiftDlg dlg = canvas.GetComponent<GiftDlg>();
                         if (dlg != null)
                         {
-                            dlg.StopSendAinm();
+                            dlg.StopSendAnim();
                         }
                     }
                 }
