@@ -113,10 +113,10 @@ public class MainUI_PersonalDlg : ChangeAvatar
 			}
 		}
 		//推广码
-		Transform pomotionTransform = this.transform.Find("NavigationBar/PersonalData/Text");
-		if (pomotionTransform != null)
+		Transform promotionTransform = this.transform.Find("NavigationBar/PersonalData/Text");
+		if (promotionTransform != null)
 		{
-			pomotionTransform.GetComponent<Text>().text = string.Format("邀请码：{0}", NetManager.Instance().userData.promotioncode);
+			promotionTransform.GetComponent<Text>().text = string.Format("邀请码：{0}", NetManager.Instance().userData.promotioncode);
 		}
 		//装扮
 		if (userData.wearedUrlList.Count != 0)

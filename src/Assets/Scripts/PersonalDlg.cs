@@ -7,7 +7,7 @@ public class PersonalDlg : ChangeAvatar {
     [SerializeField]
     private RectangleImage userHead;
     [SerializeField]
-    private Image userAvator;
+    private Image userAvatar;
     [SerializeField]
     private GameObject musicBtn;
     [SerializeField]
@@ -129,8 +129,8 @@ public class PersonalDlg : ChangeAvatar {
         Transform personalPage = canvasTransform.Find("Personal");
         personalPage.gameObject.SetActive(false);
 
-        Transform infoTansform = canvasTransform.Find("RecordInfo");
-        infoTansform.gameObject.SetActive(true);
+        Transform infoTransform = canvasTransform.Find("RecordInfo");
+        infoTransform.gameObject.SetActive(true);
     }
 
 
@@ -141,14 +141,14 @@ public class PersonalDlg : ChangeAvatar {
         ChangeAvatarRequest();
        
     }
-    internal override void CreatUpdataAvatar(Texture2D texture2D)
+    internal override void CreatUpdateAvatar(Texture2D texture2D)
     {
         if (texture2D != null)
         {
-            var chagneAvatarObj = transform.Find("ChangeHead").gameObject;
-            chagneAvatarObj.SetActive(true);
+            var changeAvatarObj = transform.Find("ChangeHead").gameObject;
+            changeAvatarObj.SetActive(true);
             int cost = NetManager.Instance().systemConfigData.changeIconCost;
-            AvatarChangeDlg ctrl = chagneAvatarObj.GetComponent<AvatarChangeDlg>();
+            AvatarChangeDlg ctrl = changeAvatarObj.GetComponent<AvatarChangeDlg>();
             ctrl.diamondCost.GetComponent<Text>().text = string.Format("修改头像需消耗  <color=#ff0000ff>{0}</color> \n确认修改", cost.ToString());
             ctrl.texture2D = texture2D;
         }
@@ -160,10 +160,10 @@ public class PersonalDlg : ChangeAvatar {
 
     void Start() {
         ToggleButtonController musicBtnConrol = musicBtn.GetComponent<ToggleButtonController>();
-        ToggleButtonController audioBtnConrol = AudioBtn.GetComponent<ToggleButtonController>();
+        ToggleButtonController audioBtnControl = AudioBtn.GetComponent<ToggleButtonController>();
 
         if (musicBtnConrol._toggleButtonClickCallBack == null) musicBtnConrol._toggleButtonClickCallBack += musicBtnConrol.ChangeButtonImage;
-        if (audioBtnConrol._toggleButtonClickCallBack == null) audioBtnConrol._toggleButtonClickCallBack += audioBtnConrol.ChangeButtonImage;
+        if (audioBtnControl._toggleButtonClickCallBack == null) audioBtnControl._toggleButtonClickCallBack += audioBtnControl.ChangeButtonImage;
         if (PlayerPrefs.HasKey("music"))
         {
             if (PlayerPrefs.GetInt("music") == 0)
@@ -178,9 +178,9 @@ public class PersonalDlg : ChangeAvatar {
         {
             if (PlayerPrefs.GetInt("audio") == 0)
             {
-                if (audioBtnConrol.isOn == true)
+                if (audioBtnControl.isOn == true)
                 {
-                    audioBtnConrol.ToggleButtonClick();
+                    audioBtnControl.ToggleButtonClick();
                 }
 
             }
@@ -198,7 +198,7 @@ public class PersonalDlg : ChangeAvatar {
         if (data.wearedUrlList.Count > 0)
         {
             string url = data.wearedUrlList[0];
-            userAvator.GetComponent<AsyncImageDownload>().SetAsyncImage(url, userAvator);
+            userAvatar.GetComponent<AsyncImageDownload>().SetAsyncImage(url, userAvatar);
         }
         userData[0].text = data.nickname;
         userData[2].text = data.meili.ToString();
@@ -262,10 +262,10 @@ public class PersonalDlg : ChangeAvatar {
         {
             Texture2D tex = CommonFunc.Base64StringToTexture2D(base64);
 
-            var chagneAvatarObj = transform.Find("ChangeHead").gameObject;
-            chagneAvatarObj.SetActive(true);
+            var changeAvatarObj = transform.Find("ChangeHead").gameObject;
+            changeAvatarObj.SetActive(true);
             int cost = NetManager.Instance().systemConfigData.changeIconCost;
-            AvatarChangeDlg ctrl = chagneAvatarObj.GetComponent<AvatarChangeDlg>();
+            AvatarChangeDlg ctrl = changeAvatarObj.GetComponent<AvatarChangeDlg>();
             ctrl.diamondCost.GetComponent<Text>().text = string.Format("修改头像需消耗  <color=#ff0000ff>{0}</color> \n确认修改", cost.ToString());
             ctrl.texture2D = tex;
             
@@ -312,10 +312,10 @@ public class PersonalDlg : ChangeAvatar {
             }
 
             TextureUtility.ScaleBilinear(texture2D, changeWidth, changeHeight);
-            var chagneAvatarObj = transform.Find("ChangeHead").gameObject;
-            chagneAvatarObj.SetActive(true);
+            var changeAvatarObj = transform.Find("ChangeHead").gameObject;
+            changeAvatarObj.SetActive(true);
             int cost = NetManager.Instance().systemConfigData.changeIconCost;
-            AvatarChangeDlg ctrl = chagneAvatarObj.GetComponent<AvatarChangeDlg>();
+            AvatarChangeDlg ctrl = changeAvatarObj.GetComponent<AvatarChangeDlg>();
             ctrl.diamondCost.GetComponent<Text>().text = string.Format("修改头像需消耗  <color=#ff0000ff>{0}</color> \n确认修改", cost.ToString());
             ctrl.texture2D = texture2D;
         }

@@ -52,8 +52,8 @@ public class RecordInfoDlg : MonoBehaviour
         Transform personalPage = canvasTransform.Find("Personal");
         personalPage.gameObject.SetActive(true);
 
-        Transform infoTansform = canvasTransform.Find("RecordInfo");
-        infoTansform.gameObject.SetActive(false);
+        Transform infoTransform = canvasTransform.Find("RecordInfo");
+        infoTransform.gameObject.SetActive(false);
         
     }
 

@@ -60,10 +60,10 @@ public class StoneExchangeGoldDlg : MonoBehaviour
     public void LoginStoneToGoldExchangeSuccess(UserData userData)
     {
         CommonFunc.ShowMessage("金币兑换成功");
-        Transform transPersonel = UIRootManager.Instance.transMainPanel.Find("UpPanel/Personal");
-        if (transPersonel != null)
+        Transform transPersonal = UIRootManager.Instance.transMainPanel.Find("UpPanel/Personal");
+        if (transPersonal != null)
         {
-            transPersonel.GetComponent<MainUI_PersonalDlg>().Refresh(userData);
+            transPersonal.GetComponent<MainUI_PersonalDlg>().Refresh(userData);
         }
         Transform transPK = UIRootManager.Instance.transMainPanel.Find("UpPanel/PK");
         if (transPK != null)

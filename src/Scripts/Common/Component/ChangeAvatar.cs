@@ -114,7 +114,7 @@ public class ChangeAvatar : MonoBehaviour
             }
             Texture2D resultTexture = TextureUtility.ScaleBilinear(texture2D, scaleX, scaleY);
             Destroy(texture2D);
-            CreatUpdataAvatar(resultTexture);
+            CreatUpdateAvatar(resultTexture);
         }
         else
         {
@@ -122,7 +122,7 @@ public class ChangeAvatar : MonoBehaviour
         }
     }
 
-    internal virtual void CreatUpdataAvatar(Texture2D texture2D)
+    internal virtual void CreatUpdateAvatar(Texture2D texture2D)
     {
         if(NetManager.Instance().systemConfigData != null)
         {
