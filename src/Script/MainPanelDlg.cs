@@ -96,6 +96,6 @@ public class MainPanelDlg : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		CanvasController.DestoryObjImmediate(SG.ResourceManager.Instance.gameObject);
+		CanvasController.DestroyObjImmediate(SG.ResourceManager.Instance.gameObject);
 	}
 }

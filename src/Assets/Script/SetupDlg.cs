@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 public class SetupDlg : MonoBehaviour
 {
     public GameObject pushBtn;
-    public GameObject prefabBindMoblie;
+    public GameObject prefabBindMobile;
     public GameObject prefabChangePassword;
     public GameObject prefabClearCache;
     public GameObject prefabBindInvitor;
@@ -61,15 +61,15 @@ public class SetupDlg : MonoBehaviour
     }
 
     //绑定手机
-    public void OnClick_BindMoblie()
+    public void OnClick_BindMobile()
     {
         if (!string.IsNullOrEmpty(NetManager.Instance().userData.phonenum))
         {
             CommonFunc.ShowMessage("已绑定手机：" + Regex.Replace(NetManager.Instance().userData.phonenum, @"(\d{3})\d{4}(\d{4})", "$1****$2"), 2);
             return;
         }
-        if (prefabBindMoblie)
-            CreatDlg(prefabBindMoblie);
+        if (prefabBindMobile)
+            CreatDlg(prefabBindMobile);
     }
 
     //绑定邀请人

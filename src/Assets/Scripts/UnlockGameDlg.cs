@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 public class UnlockGameDlg : MonoBehaviour {	
-	public Text textlebal;//弹框描述
+	public Text textLabel;//弹框描述
 	public Text stoneDiscountPrice;//钻石购买价格
 	public Text stoneDiscount;//钻石打折信息
 	public Text stoneButtonOriginPrice;//钻石原价
@@ -45,7 +45,7 @@ public class UnlockGameDlg : MonoBehaviour {
 
 		if (!string.IsNullOrEmpty(data.discountcontent)) {
             Debug.Log("data.discountcontent"+data.discountcontent);
-			dlg.textlebal.text =data.discountcontent;
+			dlg.textLabel.text =data.discountcontent;
 		}
 
 		if (data.golddiscount >= 0 && data.golddiscount < 1) {

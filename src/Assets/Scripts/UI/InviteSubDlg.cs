@@ -37,24 +37,24 @@ public class InviteSubDlg : MonoBehaviour
         Transform trans = this.transform.Find("Info/ScrollView");
         trans.GetComponent<InitOnStart>().ClearScrollView();
 
-        Transform transToggleGrou = this.transform.Find("Info/ToggleGroup");
+        Transform transToggleGroup = this.transform.Find("Info/ToggleGroup");
 
-        if (transToggleGrou.GetChild(0).GetComponent<Toggle>().isOn)
+        if (transToggleGroup.GetChild(0).GetComponent<Toggle>().isOn)
         {
             userType = 1;
             GetFriendList();
 
-            transToggleGrou.GetChild(0).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("ffffffff");
-            transToggleGrou.GetChild(1).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("0f739dff");
+            transToggleGroup.GetChild(0).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("ffffffff");
+            transToggleGroup.GetChild(1).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("0f739dff");
         }
 
-        if (transToggleGrou.GetChild(1).GetComponent<Toggle>().isOn)
+        if (transToggleGroup.GetChild(1).GetComponent<Toggle>().isOn)
         {
             userType = 2;
             WebSendMessage.Instance().SendQueryRecentOnlineUsers();
 
-            transToggleGrou.GetChild(0).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("0f739dff");
-            transToggleGrou.GetChild(1).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("ffffffff");
+            transToggleGroup.GetChild(0).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("0f739dff");
+            transToggleGroup.GetChild(1).Find("Label").GetComponent<Text>().color = CommonFunc.HexToColor("ffffffff");
         }
     }
 

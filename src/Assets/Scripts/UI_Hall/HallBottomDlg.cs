@@ -61,7 +61,7 @@ public class HallBottomDlg : MonoBehaviour
     }
 
     // 成就按钮上的红点
-    public void ShowAchivementRedDot(bool visible)
+    public void ShowAchievementRedDot(bool visible)
     {
         transform.Find("ButtonAchievement/ImageRedDot").gameObject.SetActive(visible);
     }

@@ -133,7 +133,7 @@ public class CanvasController : MonoBehaviour
         }
     }
 
-    public static void DestoryObjImmediate(GameObject obj)
+    public static void DestroyObjImmediate(GameObject obj)
     {
         DestroyImmediate(obj);
     }

@@ -1069,7 +1069,7 @@ public class WebManager
         GameObject dlg_HallBottom = GameObject.Find("/Canvas/HallBottom");
         if (dlg_HallBottom != null)
         {
-            dlg_HallBottom.GetComponent<HallBottomDlg>().ShowAchivementRedDot(bIsAchievementIconVisible);
+            dlg_HallBottom.GetComponent<HallBottomDlg>().ShowAchievementRedDot(bIsAchievementIconVisible);
         }
     }
 
