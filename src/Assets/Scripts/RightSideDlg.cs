@@ -11,7 +11,7 @@ public class RightSideDlg : MonoBehaviour
         bool isShow = true;
         int personGameID = NetManager.Instance().userData.gameid;
 
-        if(personGameID == 2 || personGameID == 9)
+        if(personGameID == (int)GameType.Manila || personGameID == (int)GameType.Art)
         {
             isShow = false;
         }

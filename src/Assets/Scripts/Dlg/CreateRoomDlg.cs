@@ -93,7 +93,7 @@ public class CreateRoomDlg : MonoBehaviour
 
     private void InitGameMode()
     {
-        this.btnMode.interactable = (NetManager.Instance().userData.gameid == 2) ? false : true;
+        this.btnMode.interactable = (NetManager.Instance().userData.gameid == (int)GameType.Manila) ? false : true;
     }
 
 
