@@ -23,7 +23,7 @@ public class FriendChatItemDlg : MonoBehaviour
         RestItemSize();
         TextName.text = itemData.fromnickname;
         TextContent.gameObject.SetActive(true);
-        if (itemData.messagetype == 1)
+        if (itemData.messagetype == (int)FriendData.MsgTypeEnum.Str)
         {
             TextContent.text = itemData.message;
         }

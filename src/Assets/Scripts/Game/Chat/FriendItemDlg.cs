@@ -28,7 +28,7 @@ public class FriendItemDlg : MonoBehaviour, IPointerClickHandler
 
 		transform.GetComponent<Image>().sprite = obj.GetComponent<FriendDlg>().itemBgs[idx % 5];
 		transform.Find("TextName").GetComponent<Text>().text = list[idx].nickname;
-        if (list[idx].messagetype == 1)
+        if (list[idx].messagetype == (int)FriendData.MsgTypeEnum.Str)
             transform.Find("TextLastMessage").GetComponent<Text>().text = list[idx].message;
         else
             transform.Find("TextLastMessage").GetComponent<Text>().text = "[暂不支持的消息]";
