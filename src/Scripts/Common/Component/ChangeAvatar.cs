@@ -91,12 +91,12 @@ public class ChangeAvatar : MonoBehaviour
                 if (textureY > textureX)
                 {
                     scaleY = maxSize;
-                    scaleX = (int)textureX * maxSize / textureY;
+                    scaleX = textureX * maxSize / textureY;
                 }
                 else
                 {
                     scaleX = maxSize;
-                    scaleY = (int)textureY * maxSize / textureX;
+                    scaleY = textureY * maxSize / textureX;
                 }
             }
             else
@@ -104,12 +104,12 @@ public class ChangeAvatar : MonoBehaviour
                 if (textureY > textureX)
                 {
                     scaleY = maxSize;
-                    scaleX = (int)textureX * maxSize / textureY;
+                    scaleX = textureX * maxSize / textureY;
                 }
                 else
                 {
                     scaleX = maxSize;
-                    scaleY = (int)textureY * maxSize / textureX;
+                    scaleY = textureY * maxSize / textureX;
                 }
             }
             Texture2D resultTexture = TextureUtility.ScaleBilinear(texture2D, scaleX, scaleY);
