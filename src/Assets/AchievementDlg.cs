@@ -31,27 +31,27 @@ public class AchievementDlg : MonoBehaviour
 	{
 		AudioManager.Instance().PlayBtnClick();
 		base.gameObject.SetActive(false);
-		Transform transform = GameObject.Find("Canvas").transform;
-		Transform transform2 = transform.Find("Hall");
-		transform2.gameObject.SetActive(true);
-		Transform transform3 = transform.Find("HallBottom");
-		transform3.gameObject.SetActive(true);
+		Transform canvas = GameObject.Find("Canvas").transform;
+		Transform hall = canvas.Find("Hall");
+		hall.gameObject.SetActive(true);
+		Transform hallBottom = canvas.Find("HallBottom");
+		hallBottom.gameObject.SetActive(true);
 	}
 
 	public void Refresh()
 	{
 		List<AchievementItemData> achievementItemDataList = NetManager.Instance().userData.achievementItemDataList;
-		int num = 0;
+		int finishedCount = 0;
 		for (int i = 0; i < achievementItemDataList.Count; i++)
 		{
 			if (achievementItemDataList[i].isfinished)
 			{
-				num++;
+				finishedCount++;
 			}
 		}
-		total.text = $"达成的成就：<color=#00FF2AFF>{num}/{achievementItemDataList.Count}</color>";
-		Transform transform = base.transform.Find("ImageBg/Loop Vertical Scroll Rect");
-		transform.GetComponent<LoopVerticalScrollRect>().totalCount = achievementItemDataList.Count;
-		transform.GetComponent<InitOnStart>().Refresh();
+		total.text = $"达成的成就：<color=#00FF2AFF>{finishedCount}/{achievementItemDataList.Count}</color>";
+		Transform scrollRect = base.transform.Find("ImageBg/Loop Vertical Scroll Rect");
+		scrollRect.GetComponent<LoopVerticalScrollRect>().totalCount = achievementItemDataList.Count;
+		scrollRect.GetComponent<InitOnStart>().Refresh();
 	}
 }
