@@ -121,8 +121,8 @@ public class RoomDlg : MonoBehaviour
         {
         }
 
-        Transform notificationDlg = GameObject.Find("Canvas").transform;
-        notificationDlg.Find("NotificationDlg").gameObject.SetActive(true);
+        Transform canvas = GameObject.Find("Canvas").transform;
+        canvas.Find("NotificationDlg").gameObject.SetActive(true);
     }
 
     public void OnClick_Return()
