@@ -93,7 +93,7 @@ public class SearchDlg : MonoBehaviour
         m_view.SetListItemCount(0, false);
         m_view.RefreshAllShownItem();
         m_view.mListViewInited = false;
-        int totalCount = (int)jsonData["data"]["content"].Count;
+        int totalCount = jsonData["data"]["content"].Count;
         if (totalCount == 0)
         {
             return;

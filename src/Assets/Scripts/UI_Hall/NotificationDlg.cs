@@ -120,8 +120,7 @@ public class NotificationDlg : MonoBehaviour
 		}
 
 		LoopListViewItem2 item = null;
-		int itemIndex = index;
-		string rowData = m_list[itemIndex];
+		string rowData = m_list[index];
 		if (rowData == null)
 		{
 			return null;
