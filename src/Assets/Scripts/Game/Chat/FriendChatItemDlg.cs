@@ -20,7 +20,7 @@ public class FriendChatItemDlg : MonoBehaviour
 
     public void SetItemData(FriendData.ChatMsgBean itemData, int itemIndex)
     {
-        RestItemSize();
+        ResetItemSize();
         TextName.text = itemData.fromnickname;
         TextContent.gameObject.SetActive(true);
         if (itemData.messagetype == (int)FriendData.MsgTypeEnum.Str)
@@ -60,7 +60,7 @@ public class FriendChatItemDlg : MonoBehaviour
         }
     }
 
-    public void RestItemSize()
+    public void ResetItemSize()
     {
         transform.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, friendChatDlg.ChatItemSize.y);
 
