@@ -19,14 +19,14 @@ public class GameDetailsDlg : MonoBehaviour
     private Button buttonRecommend;
     [SerializeField]
     private Sprite[] recommendImage;
-    bool recommendHighted;
-    bool RecommendHighted
+    bool recommendHighlighted;
+    bool RecommendHighlighted
     {
-        get { return recommendHighted; }
+        get { return recommendHighlighted; }
         set
         {
-            recommendHighted = value;
-            buttonRecommend.GetComponent<Image>().sprite = recommendImage[recommendHighted ? 1 : 0];
+            recommendHighlighted = value;
+            buttonRecommend.GetComponent<Image>().sprite = recommendImage[recommendHighlighted ? 1 : 0];
         }
     }
 
@@ -35,14 +35,14 @@ public class GameDetailsDlg : MonoBehaviour
     private Button buttonNotRecommend;
     [SerializeField]
     private Sprite[] notRecommendImage;
-    bool notRecommendHighted;
-    bool NotRecommendHighted
+    bool notRecommendHighlighted;
+    bool NotRecommendHighlighted
     {
-        get { return notRecommendHighted; }
+        get { return notRecommendHighlighted; }
         set
         {
-            notRecommendHighted = value;
-            buttonNotRecommend.GetComponent<Image>().sprite = notRecommendImage[notRecommendHighted ? 1 : 0];
+            notRecommendHighlighted = value;
+            buttonNotRecommend.GetComponent<Image>().sprite = notRecommendImage[notRecommendHighlighted ? 1 : 0];
         }
     }
 
@@ -209,11 +209,11 @@ public class GameDetailsDlg : MonoBehaviour
                 break;
             case 1:
                 SetRecommendButton();
-                recommendHighted = true;
+                recommendHighlighted = true;
                 break;
             case 2:
                 SetNotRecommendButton();
-                notRecommendHighted = true;
+                notRecommendHighlighted = true;
                 break;
         }
 
@@ -304,7 +304,7 @@ public class GameDetailsDlg : MonoBehaviour
         {
             UIRootManager.Instance.CreatLogin(transform);
         }
-        else if (recommendHighted)
+        else if (recommendHighlighted)
         {
             SendRecommendRequest(0);
         }
@@ -322,7 +322,7 @@ public class GameDetailsDlg : MonoBehaviour
         {
             UIRootManager.Instance.CreatLogin(transform);
         }
-        else if (notRecommendHighted)
+        else if (notRecommendHighlighted)
         {
             SendRecommendRequest(0);
         }
@@ -384,7 +384,7 @@ public class GameDetailsDlg : MonoBehaviour
         switch (requestType)
         {
             case 1:
-                if (RecommendHighted)
+                if (RecommendHighlighted)
                 {
                     data.recommendStatus = 0;
                     MinusCount(numRecommend);
@@ -397,13 +397,13 @@ public class GameDetailsDlg : MonoBehaviour
                     SetRecommendButton();
                 }
 
-                if (notRecommendHighted)
+                if (notRecommendHighlighted)
                 {
                     ResetNotRecommendButton();
                 }
                 break;
             case 2:
-                if (notRecommendHighted)
+                if (notRecommendHighlighted)
                 {
                     data.recommendStatus = 0;
                     MinusCount(numNotRecommend);
@@ -416,7 +416,7 @@ public class GameDetailsDlg : MonoBehaviour
                     SetNotRecommendButton();
                 }
 
-                if (RecommendHighted)
+                if (RecommendHighlighted)
                 {
                     ResetRecommendButton();
                 }
@@ -444,7 +444,7 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void ResetRecommendButton()
     {
-        RecommendHighted = false;
+        RecommendHighlighted = false;
         textRecommend.color = CommonFunc.HexToColor("888888ff");
         if (data.recommendStatus != 0 && NetManager.Instance().userData.userid != -1)
         {
@@ -455,14 +455,14 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void SetRecommendButton()
     {
-        RecommendHighted = true;
+        RecommendHighlighted = true;
         textRecommend.color = CommonFunc.HexToColor("ffad23ff");
         numRecommend.color = CommonFunc.HexToColor("ffad23ff");
     }
 
     public void ResetNotRecommendButton()
     {
-        NotRecommendHighted = false;
+        NotRecommendHighlighted = false;
         textNotRecommend.color = CommonFunc.HexToColor("888888ff");
         if (data.recommendStatus != 0 && NetManager.Instance().userData.userid != -1)
         {
@@ -473,7 +473,7 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void SetNotRecommendButton()
     {
-        NotRecommendHighted = true;
+        NotRecommendHighlighted = true;
         textNotRecommend.color = CommonFunc.HexToColor("ff1043ff");
         numNotRecommend.color = CommonFunc.HexToColor("ff1043ff");
     }
