@@ -136,32 +136,32 @@ public class GameDetailsDlg : MonoBehaviour
 
         if (starYellowRoot)
         {
-            float num1 = (float)data.gameGrade / 2;
+            float starCount = (float)data.gameGrade / 2;
             if (Mathf.Approximately(-1f, (float)data.gameGrade))
             {
-                num1 = 0;
+                starCount = 0;
             }
-            int num2 = Mathf.FloorToInt(num1);
+            int fullStarCount = Mathf.FloorToInt(starCount);
             foreach (Transform star in starYellowRoot)
             {
                 int index = int.Parse(star.gameObject.name);
 
-                if (index > num2)
+                if (index > fullStarCount)
                 {
                     star.gameObject.SetActive(false);
                 }
             }
 
-            float num3 = (float)data.gameGrade - num2 * 2;
-            if (num2 < 5)
+            float gradeLeft = (float)data.gameGrade - fullStarCount * 2;
+            if (fullStarCount < 5)
             {
-                Transform trans = starYellowRoot.GetChild(num2);
+                Transform trans = starYellowRoot.GetChild(fullStarCount);
 
-                if (num3 < 0.5f)
+                if (gradeLeft < 0.5f)
                 {
                     trans.gameObject.SetActive(false);
                 }
-                else if (num3 >= 0.5f && num3 <= 1.5f)
+                else if (gradeLeft >= 0.5f && gradeLeft <= 1.5f)
                 {
                     trans.gameObject.SetActive(true);
                     trans.GetComponent<Image>().sprite = halfStar;

@@ -279,13 +279,13 @@ public class GameItem : MonoBehaviour
                 star.GetComponent<Image>().sprite = yellowStar;
             }
 
-            float num1 = (float)data.gameGrade / 2;
-            int num2 = Mathf.FloorToInt(num1);
+            float starCount = (float)data.gameGrade / 2;
+            int fullStarCount = Mathf.FloorToInt(starCount);
             foreach (Transform star in starRoot)
             {
                 int index = int.Parse(star.gameObject.name);
 
-                if (index > num2)
+                if (index > fullStarCount)
                 {
                     star.gameObject.SetActive(false);
                 }
@@ -296,16 +296,16 @@ public class GameItem : MonoBehaviour
                 return;
             }
 
-            float num3 = (float)data.gameGrade - num2 * 2;
-            if (num2 < 5)
+            float gradeLeft = (float)data.gameGrade - fullStarCount * 2;
+            if (fullStarCount < 5)
             {
-                Transform trans = starRoot.GetChild(num2);
+                Transform trans = starRoot.GetChild(fullStarCount);
 
-                if (num3 < 0.5f)
+                if (gradeLeft < 0.5f)
                 {
                     trans.gameObject.SetActive(false);
                 }
-                else if (num3 >= 0.5f && num3 <= 1.5f)
+                else if (gradeLeft >= 0.5f && gradeLeft <= 1.5f)
                 {
                     trans.gameObject.SetActive(true);
                     trans.GetComponent<Image>().sprite = halfStar;
