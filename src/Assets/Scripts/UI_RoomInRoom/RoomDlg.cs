@@ -577,12 +577,12 @@ public class RoomDlg : MonoBehaviour
 
     public void ShowGift()
     {
-        GameObject canvas = GameObject.Find("Canvas/Room");
-        if (canvas == null)
+        GameObject room = GameObject.Find("Canvas/Room");
+        if (room == null)
         {
             return;
         }
-        Transform t = canvas.transform.Find("ImageGift");
+        Transform t = room.transform.Find("ImageGift");
         t.gameObject.SetActive(true);
         GiftDlg dlg = t.GetComponent<GiftDlg>();
         dlg.Refresh();
@@ -615,10 +615,10 @@ public class RoomDlg : MonoBehaviour
         {
             return;
         }
-        GameObject canvas = GameObject.Find("Canvas/Room/ImageGift");
-        if (canvas != null)
+        GameObject giftPanel = GameObject.Find("Canvas/Room/ImageGift");
+        if (giftPanel != null)
         {
-            GiftDlg dlg = canvas.GetComponent<GiftDlg>();
+            GiftDlg dlg = giftPanel.GetComponent<GiftDlg>();
             if (dlg != null)
             {
                 dlg.StartHallSendGiftAnim(receiveGiftData);
@@ -677,10 +677,10 @@ public class RoomDlg : MonoBehaviour
             {
                 if (i != memberDataList[j].userid)
                 {
-                    GameObject canvas = GameObject.Find("Canvas/Room/ImageGift");
-                    if (canvas != null)
+                    GameObject giftPanel = GameObject.Find("Canvas/Room/ImageGift");
+                    if (giftPanel != null)
                     {
-                        GiftDlg dlg = canvas.GetComponent<GiftDlg>();
+                        GiftDlg dlg = giftPanel.GetComponent<GiftDlg>();
                         if (dlg != null)
                         {
                             dlg.StopSendAnim();

@@ -35,12 +35,12 @@ public class RoomMemberItem : MonoBehaviour
             return;
         }
 
-        GameObject canvas = GameObject.Find("Canvas/Room/ImageGift");
-        if (canvas == null)
+        GameObject giftPanel = GameObject.Find("Canvas/Room/ImageGift");
+        if (giftPanel == null)
         {
             return;
         }
-        GiftDlg dlg = canvas.GetComponent<GiftDlg>();
+        GiftDlg dlg = giftPanel.GetComponent<GiftDlg>();
         if (dlg != null)
         {
             dlg.ShowDialogGift(roomMemberData.userid);
