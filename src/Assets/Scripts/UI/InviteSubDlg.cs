@@ -223,14 +223,14 @@ public class InviteSubDlg : MonoBehaviour
         GangSDK.getFriendList(GangSDKGetFriendsSuccessCallback, GangSDKGetFriendsFailureCallback);
     }
 
-    public void GangSDKGetFriendsSuccessCallback(List<GangFriendBean> friends1)
+    public void GangSDKGetFriendsSuccessCallback(List<GangFriendBean> friends)
     {
         NetManager.Instance().userData.gangFriendList.Clear();
 
-        if (friends1 != null && friends1.Count > 0)
+        if (friends != null && friends.Count > 0)
         {
             // 将数据转为字典
-            foreach (var friend in friends1)
+            foreach (var friend in friends)
             {
                 XPGangFriendBean xpBean = new XPGangFriendBean();
                 xpBean.bean = friend;
