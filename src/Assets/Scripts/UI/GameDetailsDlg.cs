@@ -19,14 +19,14 @@ public class GameDetailsDlg : MonoBehaviour
     private Button buttonRecommend;
     [SerializeField]
     private Sprite[] recommendImage;
-    bool recommendHighted;
-    bool RecommendHighted
+    bool recommendHighlighted;
+    bool RecommendHighlighted
     {
-        get { return recommendHighted; }
+        get { return recommendHighlighted; }
         set
         {
-            recommendHighted = value;
-            buttonRecommend.GetComponent<Image>().sprite = recommendImage[recommendHighted ? 1 : 0];
+            recommendHighlighted = value;
+            buttonRecommend.GetComponent<Image>().sprite = recommendImage[recommendHighlighted ? 1 : 0];
         }
     }
 
@@ -35,14 +35,14 @@ public class GameDetailsDlg : MonoBehaviour
     private Button buttonNotRecommend;
     [SerializeField]
     private Sprite[] notRecommendImage;
-    bool notRecommendHighted;
-    bool NotRecommendHighted
+    bool notRecommendHighlighted;
+    bool NotRecommendHighlighted
     {
-        get { return notRecommendHighted; }
+        get { return notRecommendHighlighted; }
         set
         {
-            notRecommendHighted = value;
-            buttonNotRecommend.GetComponent<Image>().sprite = notRecommendImage[notRecommendHighted ? 1 : 0];
+            notRecommendHighlighted = value;
+            buttonNotRecommend.GetComponent<Image>().sprite = notRecommendImage[notRecommendHighlighted ? 1 : 0];
         }
     }
 
@@ -136,32 +136,32 @@ public class GameDetailsDlg : MonoBehaviour
 
         if (starYellowRoot)
         {
-            float num1 = (float)data.gameGrade / 2;
+            float starCount = (float)data.gameGrade / 2;
             if (Mathf.Approximately(-1f, (float)data.gameGrade))
             {
-                num1 = 0;
+                starCount = 0;
             }
-            int num2 = Mathf.FloorToInt(num1);
+            int fullStarCount = Mathf.FloorToInt(starCount);
             foreach (Transform star in starYellowRoot)
             {
                 int index = int.Parse(star.gameObject.name);
 
-                if (index > num2)
+                if (index > fullStarCount)
                 {
                     star.gameObject.SetActive(false);
                 }
             }
 
-            float num3 = (float)data.gameGrade - num2 * 2;
-            if (num2 < 5)
+            float gradeLeft = (float)data.gameGrade - fullStarCount * 2;
+            if (fullStarCount < 5)
             {
-                Transform trans = starYellowRoot.GetChild(num2);
+                Transform trans = starYellowRoot.GetChild(fullStarCount);
 
-                if (num3 < 0.5f)
+                if (gradeLeft < 0.5f)
                 {
                     trans.gameObject.SetActive(false);
                 }
-                else if (num3 >= 0.5f && num3 <= 1.5f)
+                else if (gradeLeft >= 0.5f && gradeLeft <= 1.5f)
                 {
                     trans.gameObject.SetActive(true);
                     trans.GetComponent<Image>().sprite = halfStar;
@@ -209,11 +209,11 @@ public class GameDetailsDlg : MonoBehaviour
                 break;
             case 1:
                 SetRecommendButton();
-                recommendHighted = true;
+                recommendHighlighted = true;
                 break;
             case 2:
                 SetNotRecommendButton();
-                notRecommendHighted = true;
+                notRecommendHighlighted = true;
                 break;
         }
 
@@ -304,7 +304,7 @@ public class GameDetailsDlg : MonoBehaviour
         {
             UIRootManager.Instance.CreatLogin(transform);
         }
-        else if (recommendHighted)
+        else if (recommendHighlighted)
         {
             SendRecommendRequest(0);
         }
@@ -322,7 +322,7 @@ public class GameDetailsDlg : MonoBehaviour
         {
             UIRootManager.Instance.CreatLogin(transform);
         }
-        else if (notRecommendHighted)
+        else if (notRecommendHighlighted)
         {
             SendRecommendRequest(0);
         }
@@ -384,7 +384,7 @@ public class GameDetailsDlg : MonoBehaviour
         switch (requestType)
         {
             case 1:
-                if (RecommendHighted)
+                if (RecommendHighlighted)
                 {
                     data.recommendStatus = 0;
                     MinusCount(numRecommend);
@@ -397,13 +397,13 @@ public class GameDetailsDlg : MonoBehaviour
                     SetRecommendButton();
                 }
 
-                if (notRecommendHighted)
+                if (notRecommendHighlighted)
                 {
                     ResetNotRecommendButton();
                 }
                 break;
             case 2:
-                if (notRecommendHighted)
+                if (notRecommendHighlighted)
                 {
                     data.recommendStatus = 0;
                     MinusCount(numNotRecommend);
@@ -416,7 +416,7 @@ public class GameDetailsDlg : MonoBehaviour
                     SetNotRecommendButton();
                 }
 
-                if (RecommendHighted)
+                if (RecommendHighlighted)
                 {
                     ResetRecommendButton();
                 }
@@ -444,7 +444,7 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void ResetRecommendButton()
     {
-        RecommendHighted = false;
+        RecommendHighlighted = false;
         textRecommend.color = CommonFunc.HexToColor("888888ff");
         if (data.recommendStatus != 0 && NetManager.Instance().userData.userid != -1)
         {
@@ -455,14 +455,14 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void SetRecommendButton()
     {
-        RecommendHighted = true;
+        RecommendHighlighted = true;
         textRecommend.color = CommonFunc.HexToColor("ffad23ff");
         numRecommend.color = CommonFunc.HexToColor("ffad23ff");
     }
 
     public void ResetNotRecommendButton()
     {
-        NotRecommendHighted = false;
+        NotRecommendHighlighted = false;
         textNotRecommend.color = CommonFunc.HexToColor("888888ff");
         if (data.recommendStatus != 0 && NetManager.Instance().userData.userid != -1)
         {
@@ -473,7 +473,7 @@ public class GameDetailsDlg : MonoBehaviour
 
     public void SetNotRecommendButton()
     {
-        NotRecommendHighted = true;
+        NotRecommendHighlighted = true;
         textNotRecommend.color = CommonFunc.HexToColor("ff1043ff");
         numNotRecommend.color = CommonFunc.HexToColor("ff1043ff");
     }

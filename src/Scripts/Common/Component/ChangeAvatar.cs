@@ -91,12 +91,12 @@ public class ChangeAvatar : MonoBehaviour
                 if (textureY > textureX)
                 {
                     scaleY = maxSize;
-                    scaleX = (int)textureX * maxSize / textureY;
+                    scaleX = textureX * maxSize / textureY;
                 }
                 else
                 {
                     scaleX = maxSize;
-                    scaleY = (int)textureY * maxSize / textureX;
+                    scaleY = textureY * maxSize / textureX;
                 }
             }
             else
@@ -104,17 +104,17 @@ public class ChangeAvatar : MonoBehaviour
                 if (textureY > textureX)
                 {
                     scaleY = maxSize;
-                    scaleX = (int)textureX * maxSize / textureY;
+                    scaleX = textureX * maxSize / textureY;
                 }
                 else
                 {
                     scaleX = maxSize;
-                    scaleY = (int)textureY * maxSize / textureX;
+                    scaleY = textureY * maxSize / textureX;
                 }
             }
             Texture2D resultTexture = TextureUtility.ScaleBilinear(texture2D, scaleX, scaleY);
             Destroy(texture2D);
-            CreatUpdataAvatar(resultTexture);
+            CreatUpdateAvatar(resultTexture);
         }
         else
         {
@@ -122,7 +122,7 @@ public class ChangeAvatar : MonoBehaviour
         }
     }
 
-    internal virtual void CreatUpdataAvatar(Texture2D texture2D)
+    internal virtual void CreatUpdateAvatar(Texture2D texture2D)
     {
         if(NetManager.Instance().systemConfigData != null)
         {
