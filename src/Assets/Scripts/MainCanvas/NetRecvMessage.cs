@@ -16,17 +16,17 @@ public class NetRecvMessage
 		if (!msgReceive.fromserver)
 		{
 			// 从客户端发出的消息
-			if (msgReceive.code != 120 && msgReceive.code != 117 && NetManager.Instance().userData.gameid != 5) {
+			if (msgReceive.code != MsgCode.CHAT_IN_ROOM && msgReceive.code != MsgCode.VOICE_MEMBERID_CHANGED && NetManager.Instance().userData.gameid != (int)GameType.CatanIsland) {
 				return;
 			}
 		}
 
-		if (msgReceive.code == 104) {
+		if (msgReceive.code == MsgCode.DESTROY) {
 			Recv_Destroy ();
 			return;
 		}
 
-        if(msgReceive.code == 109)
+        if(msgReceive.code == MsgCode.CANCEL_GAME)
         {
             Recv_CancelGame();
             return;
@@ -39,50 +39,50 @@ public class NetRecvMessage
 				JsonData jsonData = JsonMapper.ToObject(msgReceive.body);
 				switch (msgReceive.code)
                 {
-					case 100:
+					case MsgCode.DATA_SYNC:
 						Recv_DataSync(message, msgReceive, jsonData);
 						return;
-					case 101: // 刷新房间内玩家
+					case MsgCode.FLUSH_PLAYER: // 刷新房间内玩家
 						Recv_FlushRoomPlayers(jsonData);
 						return;
-					case 102: // 准备
+					case MsgCode.READY: // 准备
 						Recv_ReadyService(jsonData);
 						return;
-					case 103: // 踢出房间
+					case MsgCode.KICK: // 踢出房间
 						Recv_Kick(jsonData);
 						return;
-					case 107: // 发送礼物
+					case MsgCode.SEND_GIFT: // 发送礼物
 						Recv_SendGift (jsonData);
 						return;
-					case 108: // 服务器公告
+					case MsgCode.SHOW_SERVERMSG: // 服务器公告
 						Recv_ShowServerMsg (jsonData);
 						return;
-					case 110: // 恢复游戏
+					case MsgCode.ALREADY_IN_GAME: // 恢复游戏
 						return;
-					case 113:
+					case MsgCode.CHECK_ROOM_STATUS_SERVER:
 						Recv_CheckRoomStatus (jsonData);
 						return;
-					case 117: // 通知语音服务器成员ID变更
+					case MsgCode.VOICE_MEMBERID_CHANGED: // 通知语音服务器成员ID变更
 						Recv_VoiceMemberIDChange(jsonData);
 						return;
-					case 120:
+					case MsgCode.CHAT_IN_ROOM:
 						Recv_ChatInRoom (jsonData);
 						return;
-					case 118:
+					case MsgCode.COMPETITION_SCORE_SERVER:
 						Recv_CompetitionScore (jsonData);
 						return;
 				}
 			}
 		}
 
-		if (msgReceive.code == 105)
+		if (msgReceive.code == MsgCode.GAME_START)
         {
 			Recv_GameStart ();
 			return;
 		}
 
 		// 以下消息只传给游戏进程处理
-		if (NetManager.Instance().userData.gameid != 1) {
+		if (NetManager.Instance().userData.gameid != (int)GameType.Carcassonne) {
 			// 如果在游戏恢复中，之前的消息都不处理，但更新状态的消息除外
 			if (NetManager.Instance ().isInRecoverStatus) {
 				return;

@@ -46,7 +46,7 @@ public class NetSendMessage
 	private void Stones_Send_RequestRecover()
 	{
 		var jsonMessage = new Dictionary<string, object> ();
-		jsonMessage.Add ("code", (int)99);
+		jsonMessage.Add ("code", 99);
 		jsonMessage.Add ("body", NetManager.Instance ().userData.userid + string.Empty);
 		NetManager.Instance ().SendMsgByRoom (JsonMapper.ToJson (jsonMessage));
 	}
@@ -57,7 +57,7 @@ public class NetSendMessage
 		body ["action"] = string.Empty;
 		body ["userid"] = NetManager.Instance ().userData.userid;
 		var jsonMessage = new JsonData ();
-		jsonMessage ["code"] = 110;
+		jsonMessage ["code"] = MsgCode.ALREADY_IN_GAME;
 		jsonMessage ["body"] = JsonMapper.ToJson(body);
 		string json = JsonMapper.ToJson (jsonMessage);
 		NetManager.Instance().SendMsgByRoom(json);
@@ -69,7 +69,7 @@ public class NetSendMessage
 		body ["action"] = string.Empty;
 		body ["playerid"] = NetManager.Instance ().userData.userid;
 		var jsonMessage = new JsonData ();
-		jsonMessage ["code"] = 112;
+		jsonMessage ["code"] = MsgCode.CHECK_ROOM_STATUS_CLIENT;
 		jsonMessage ["body"] = JsonMapper.ToJson(body);
 		string json = JsonMapper.ToJson (jsonMessage);
 		NetManager.Instance().SendMsgByRoom(json);
@@ -82,7 +82,7 @@ public class NetSendMessage
 		body ["username"] = NetManager.Instance().userData.nickname;
 		body ["content"] = strChat;
 		var jsonMessage = new JsonData ();
-		jsonMessage ["code"] = 120;
+		jsonMessage ["code"] = MsgCode.CHAT_IN_ROOM;
 		jsonMessage ["body"] = JsonMapper.ToJson (body);
 		string json = JsonMapper.ToJson (jsonMessage);
 		NetManager.Instance ().SendMsgByRoom (json);
@@ -99,7 +99,7 @@ public class NetSendMessage
 		body ["userid"] = NetManager.Instance ().userData.userid;
 		body ["memberid"] = memberid;
 		var jsonMessage = new JsonData ();
-		jsonMessage ["code"] = 117;
+		jsonMessage ["code"] = MsgCode.VOICE_MEMBERID_CHANGED;
 		jsonMessage ["body"] = JsonMapper.ToJson (body);
 		string json = JsonMapper.ToJson (jsonMessage);
 		NetManager.Instance ().SendMsgByRoom (json);
@@ -111,7 +111,7 @@ public class NetSendMessage
 		body ["action"] = string.Empty;
 		body ["userid"] = NetManager.Instance ().userData.userid;
 		var jsonMessage = new JsonData ();
-		jsonMessage ["code"] = 119;
+		jsonMessage ["code"] = MsgCode.COMPETITION_SCORE_CLIENT;
 		jsonMessage ["body"] = JsonMapper.ToJson (body);
 		string json = JsonMapper.ToJson (jsonMessage);
 		NetManager.Instance ().SendMsgByRoom (json);
