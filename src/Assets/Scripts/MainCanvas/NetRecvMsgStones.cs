@@ -20,7 +20,7 @@ public class NetRecvMsgStones : NetRecvMsgBase
 		stonesGame.ReceiveMessage (message);
 	}
 
-	public void RecvFlushPlayersStatu()
+	public void RecvFlushPlayersStatus()
 	{
 		GameObject gameobject = GameObject.Find ("Root");
 		if (gameobject == null) {
@@ -40,7 +40,7 @@ public class NetRecvMsgStones : NetRecvMsgBase
 
 	public override void RefreshMembersInRoom()
 	{
-		RecvFlushPlayersStatu ();
+		RecvFlushPlayersStatus ();
 	}
 
 	public override void ReceiveGift(ReceiveGiftData receiveGiftData)

@@ -10,5 +10,5 @@ public class MsgCode_CCS
     public const int RECOVER_DATA = 212;//恢复牌局
     public const int SHOW_SCORE = 214;//牌局结束显示分数
     public const int GAME_ROUND_END = 220;//小局总结算
-    public const int GAME_ROUND_CRAD = 221;//比牌
+    public const int GAME_ROUND_CARD = 221;//比牌
 }

@@ -6,7 +6,7 @@ public class MsgCode_Duel
 	public const int CODE_GAME_START = 203;//游戏开始(进入第一纪元选择牌阶段)
 	public const int CODE_NEWERA_GAME_START = 204;//新一纪元开始
 	public const int CODE_CONFIRM_DEVELOP_SELECTED = 205;//发展卡选择确认
-	public const int CODE_CONFIRM_NEWEAR_PLAYER_COMPLETE = 206;//确认完成进入下一个纪元
+	public const int CODE_CONFIRM_NEWERA_PLAYER_COMPLETE = 206;//确认完成进入下一个纪元
 	public const int CODE_BUILD_ABANDON_ERACARD_COMPLETE = 208;// 已建设（弃用纪元卡后）
 	public const int CODE_ABANDON_OPPO_ERACARD_COMPLETE = 209;// 弃置对手纪元卡完成
 	public const int CODE_SELECT_CARD_COMPLETE = 210;//选择纪元牌完成
@@ -23,14 +23,14 @@ public class MsgCode_Duel
 	public const int CODE_SELECT_DEVELOPSIGN_START = 303;//开始选择发展卡（科技）
 	public const int CODE_SELECT_ABANDON_OPPO_ERACARD_START = 304;//选择弃置对手发展标记的纪元牌
 	public const int CODE_SELECT_ABANDON_ERACARD_BUILD_START = 305;//开始选择弃置军事牌建设
-	public const int CODE_CONFIRM_NEWEAR_PLAYER_START = 306;//点击确认开始新纪元（玩家点击)
+	public const int CODE_CONFIRM_NEWERA_PLAYER_START = 306;//点击确认开始新纪元（玩家点击)
 	public const int CODE_CONNECTED_DATA_SYN_START = 307;//游戏中中断开始信息
 	public const int CODE_ADMIT_GAME_DEFEAT = 308;//认输
 	public const int CODE_ERROR_MSG = 500;
 
-	public const int ACTION_TYEP_ABANDDON_OPPO_CARD = 1;//弃置对手发展标记的纪元牌
-	public const int ACTION_TYEP_SELECTED_DEVELOP_CARD = 2;//(客户端)选择科技发展标记牌动作
-	public const int ACTION_TYEP_BUILD_ABANDDON_CARD = 4;//(客户端)纪元卡建设动作
+	public const int ACTION_TYPE_ABANDON_OPPO_CARD = 1;//弃置对手发展标记的纪元牌
+	public const int ACTION_TYPE_SELECTED_DEVELOP_CARD = 2;//(客户端)选择科技发展标记牌动作
+	public const int ACTION_TYPE_BUILD_ABANDON_CARD = 4;//(客户端)纪元卡建设动作
 
 	//发送动作错误码
 //	       1：非该角色的回合。
