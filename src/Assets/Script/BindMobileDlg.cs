@@ -23,7 +23,7 @@ public class BindMobileDlg : VerificationCodeDlg
         CommitGetVerificationCode(GetInputText("InputFieldMobileNum"), GetInputText("VerificationCode"));
     }
 
-    public override void CommitCodeSeccuess()
+    public override void CommitCodeSuccess()
     {
         WebSendMessage.Instance().SendBindPhonenumService(GetInputText("InputFieldMobileNum"), GetInputText("VerificationCode"));
     }

@@ -38,7 +38,7 @@ public class FindPwdDlg : VerificationCodeDlg
         CommitGetVerificationCode(GetInputText("InputFieldMobileNum"), GetInputText("VerificationCode"));
     }
 
-    public override void CommitCodeSeccuess()
+    public override void CommitCodeSuccess()
     {
         WebSendMessage.Instance().SendForgetPwdService(GetInputText("InputFieldMobileNum"), GetInputText("InputFieldPwd"), GetInputText("VerificationCode"));
     }

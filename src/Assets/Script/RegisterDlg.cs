@@ -66,13 +66,13 @@ public class RegisterDlg : VerificationCodeDlg
 
         //两次密码
         string pwdInput = transform.Find("NavigationBar/InputField/InputFieldPwd").GetComponent<InputField>().text;
-        string pwdInputAa = transform.Find("NavigationBar/InputField/InputFieldPwdAg").GetComponent<InputField>().text;
-        if (pwdInput == string.Empty || pwdInputAa == string.Empty)
+        string pwdInputAgain = transform.Find("NavigationBar/InputField/InputFieldPwdAg").GetComponent<InputField>().text;
+        if (pwdInput == string.Empty || pwdInputAgain == string.Empty)
         {
             CommonFunc.ShowMessage("密码不能为空");
             return;
         }
-        if (pwdInput != pwdInputAa)
+        if (pwdInput != pwdInputAgain)
         {
             CommonFunc.ShowMessage("密码不一致");
             return;
@@ -110,13 +110,13 @@ public class RegisterDlg : VerificationCodeDlg
         }
     }
     ////回调
-    public override void TODOOnDisable()
+    public override void ClearOnDisable()
     {
         transform.Find("NavigationBar/InputField/InputFieldNickname").GetComponent<InputField>().text = string.Empty;
         transform.Find("NavigationBar/InputField/InputFieldPwd").GetComponent<InputField>().text = string.Empty;
         transform.Find("NavigationBar/InputField/InputFieldPwdAg").GetComponent<InputField>().text = string.Empty;
     }
-    public override void CommitCodeSeccuess()
+    public override void CommitCodeSuccess()
     {
         Register();
     }

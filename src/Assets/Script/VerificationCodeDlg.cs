@@ -14,20 +14,20 @@ public class VerificationCodeDlg : MonoBehaviour
 
     protected virtual void OnDisable()
     {
-        TODOOnDisable();
+        ClearOnDisable();
     }
 
     /// <summary>
     /// 界面关闭时清理
     /// </summary>
-    public virtual void TODOOnDisable()
+    public virtual void ClearOnDisable()
     {
     }
 
     /// <summary>
     /// 验证码校验通过后的操作
     /// </summary>
-    public virtual void CommitCodeSeccuess()
+    public virtual void CommitCodeSuccess()
     {
     }
 
@@ -101,7 +101,7 @@ public class VerificationCodeDlg : MonoBehaviour
 
     public void CommitVerificationCodeSuccess()
     {
-        CommitCodeSeccuess();
+        CommitCodeSuccess();
     }
 
     public void CommitVerificationCodeFailed()

@@ -177,7 +177,7 @@ public class NetManager
 		});
 		xmppClient.debug = false;
 		xmppClient.connectCallback = xmppClientConnectCallback;
-		xmppClient.disConnectCallback = BoaraGameClientConnectFailedCallback;
+		xmppClient.disConnectCallback = BoardGameClientConnectFailedCallback;
 		xmppClient.connect();
 	}
 
@@ -608,7 +608,7 @@ public class NetManager
         netLoudspeaker.RecvMessage(message);
     }
 
-    void BoaraGameClientConnectFailedCallback(XMPPClient client1, XMPPClient.DisConnType disConnType)
+    void BoardGameClientConnectFailedCallback(XMPPClient client1, XMPPClient.DisConnType disConnType)
     {
         CommonFunc.CloseLoadingDlg(LoadingDlg.ShowType.eNone);
         CommonFunc.ShowMessage("连接失败~！", 1.5f);
@@ -620,7 +620,7 @@ public class NetManager
 		//保证不同页面不执行多次
         pclient.connectCallback -= LoudspeakerConnectCallback;
         pclient.connectCallback += LoudspeakerConnectAgainCallback;
-        pclient.disConnectCallback -= BoaraGameClientConnectFailedCallback;
+        pclient.disConnectCallback -= BoardGameClientConnectFailedCallback;
         pclient.disConnectCallback -= BoardGameDisConnectCallback;
         pclient.disConnectCallback += BoardGameDisConnectCallback;
         pclient.reConnectingCallback -= reConnectingCallback;

@@ -319,8 +319,8 @@ public class CommonFunc
         Transform replayTransform = tf.Find("Replay");
         if (replayTransform != null)
         {
-            ReplayDlg replayrDlg = replayTransform.GetComponent<ReplayDlg>();
-            replayrDlg.PlayFinalReplayMsg();
+            ReplayDlg replayDlg = replayTransform.GetComponent<ReplayDlg>();
+            replayDlg.PlayFinalReplayMsg();
         }
     }
 
@@ -337,8 +337,8 @@ public class CommonFunc
         Transform replayTransform = tf.Find("Replay");
         if (replayTransform != null)
         {
-            ReplayDlg replayrDlg = replayTransform.GetComponent<ReplayDlg>();
-            return replayrDlg.GetReplayMsg();
+            ReplayDlg replayDlg = replayTransform.GetComponent<ReplayDlg>();
+            return replayDlg.GetReplayMsg();
         }
         return string.Empty;
     }
@@ -356,8 +356,8 @@ public class CommonFunc
         Transform replayTransform = tf.Find("Replay");
         if (replayTransform != null)
         {
-            ReplayDlg replayrDlg = replayTransform.GetComponent<ReplayDlg>();
-            replayrDlg.PlayReplayMsgByGame(fTime);
+            ReplayDlg replayDlg = replayTransform.GetComponent<ReplayDlg>();
+            replayDlg.PlayReplayMsgByGame(fTime);
         }
     }
     public static void ReturnSceneFromReplay()
@@ -620,13 +620,13 @@ public class CommonFunc
         float fGoalWidth = text.transform.GetComponent<RectTransform>().rect.width;
         if (fGoalWidth < float.Epsilon)
             return message;
-        char magiccDot = '.';
+        char magicDot = '.';
         Font font = text.font;
         int textWidth = 0;
         int dotWidth = 0;
-        font.RequestCharactersInTexture(message + magiccDot, text.fontSize, text.fontStyle);
+        font.RequestCharactersInTexture(message + magicDot, text.fontSize, text.fontStyle);
         CharacterInfo characterInfo = new CharacterInfo();
-        font.GetCharacterInfo(magiccDot,out characterInfo,text.fontSize);
+        font.GetCharacterInfo(magicDot,out characterInfo,text.fontSize);
         dotWidth = characterInfo.advance;
         int realGoalWidth = (int)fGoalWidth - (dotWidth * 3);
         char[] messageCharArray = message.ToCharArray();

@@ -145,13 +145,13 @@ public class NetRecvMessage
 	private void Recv_DataSync(string message, MessageBaseBean msg, JsonData jsonData)
 	{
 		if (jsonData.Keys.Contains ("userid")) {
-			int useid = -1;
+			int userid = -1;
 			if (jsonData ["userid"].GetJsonType () == JsonType.String) {
-				useid = System.Int32.Parse ((string)jsonData ["userid"]);
+				userid = System.Int32.Parse ((string)jsonData ["userid"]);
 			} else {
-				useid = (int)jsonData ["userid"];
+				userid = (int)jsonData ["userid"];
 			}
-			if (useid != NetManager.Instance ().userData.userid) {
+			if (userid != NetManager.Instance ().userData.userid) {
 				return;
 			}
 		}

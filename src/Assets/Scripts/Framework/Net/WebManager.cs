@@ -648,10 +648,10 @@ public class WebManager
                     Transform trans_PopWindow = UIRootManager.Instance.transPopWindow;
                     if (trans_PopWindow != null)
                     {
-                        Transform findPwd = trans_PopWindow.transform.Find("BindMobileDlg");
-                        if (findPwd != null)
+                        Transform bindMobile = trans_PopWindow.transform.Find("BindMobileDlg");
+                        if (bindMobile != null)
                         {
-                            findPwd.GetComponent<BindMobileDlg>().GetVerificationCodeSuccess();
+                            bindMobile.GetComponent<BindMobileDlg>().GetVerificationCodeSuccess();
                         }
                     }
                 }
@@ -694,10 +694,10 @@ public class WebManager
                         Transform trans_PopWindow = UIRootManager.Instance.transPopWindow;
                         if (trans_PopWindow != null)
                         {
-                            Transform findPwd = trans_PopWindow.transform.Find("BindMobileDlg");
-                            if (findPwd != null)
+                            Transform bindMobile = trans_PopWindow.transform.Find("BindMobileDlg");
+                            if (bindMobile != null)
                             {
-                                findPwd.GetComponent<BindMobileDlg>().CommitVerificationCodeSuccess();
+                                bindMobile.GetComponent<BindMobileDlg>().CommitVerificationCodeSuccess();
                             }
                         }
                     }
@@ -2002,10 +2002,10 @@ public class WebManager
         GameObject gameObject = GameObject.Find("Canvas");
         if (gameObject)
         {
-            Transform transfrom = gameObject.transform.Find("UIRoot/ReUseUI/SetupDlg");
-            if (transfrom)
+            Transform transform = gameObject.transform.Find("UIRoot/ReUseUI/SetupDlg");
+            if (transform)
             {
-                transfrom.GetComponent<SetupDlg>().QueryInvitationCodeCallback(jsData);
+                transform.GetComponent<SetupDlg>().QueryInvitationCodeCallback(jsData);
             }
         }
     }
@@ -2662,10 +2662,10 @@ public class WebManager
             if (go != null)
             {
                 Transform trans_Canvas = GameObject.Find("Canvas").transform;
-                Transform recieveInvite = trans_Canvas.Find("ReceiveInviteDlg");
-                if (recieveInvite != null)
+                Transform receiveInvite = trans_Canvas.Find("ReceiveInviteDlg");
+                if (receiveInvite != null)
                 {
-                    recieveInvite.GetComponent<ReceiveInviteDlg>().CheckGameUnlockedSuccess();
+                    receiveInvite.GetComponent<ReceiveInviteDlg>().CheckGameUnlockedSuccess();
                 }
                 else
                 {
@@ -3117,10 +3117,10 @@ public class WebManager
             Transform trans_PopWindow = UIRootManager.Instance.transPopWindow;
             if (trans_PopWindow != null)
             {
-                Transform findPwd = trans_PopWindow.transform.Find("BindMobileDlg");
-                if (findPwd != null)
+                Transform bindMobile = trans_PopWindow.transform.Find("BindMobileDlg");
+                if (bindMobile != null)
                 {
-                    findPwd.GetComponent<BindMobileDlg>().GetVerificationCodeFailed();
+                    bindMobile.GetComponent<BindMobileDlg>().GetVerificationCodeFailed();
                 }
             }
         }
@@ -3165,10 +3165,10 @@ public class WebManager
                 Transform trans_PopWindow = UIRootManager.Instance.transPopWindow;
                 if (trans_PopWindow != null)
                 {
-                    Transform findPwd = trans_PopWindow.transform.Find("BindMobileDlg");
-                    if (findPwd != null)
+                    Transform bindMobile = trans_PopWindow.transform.Find("BindMobileDlg");
+                    if (bindMobile != null)
                     {
-                        findPwd.GetComponent<BindMobileDlg>().CommitVerificationCodeFailed();
+                        bindMobile.GetComponent<BindMobileDlg>().CommitVerificationCodeFailed();
                     }
                 }
             }
@@ -3316,10 +3316,10 @@ public class WebManager
         if (go != null)
         {
             Transform trans_Canvas = GameObject.Find("Canvas").transform;
-            Transform recieveInvite = trans_Canvas.Find("ReceiveInviteDlg");
-            if (recieveInvite != null)
+            Transform receiveInvite = trans_Canvas.Find("ReceiveInviteDlg");
+            if (receiveInvite != null)
             {
-                recieveInvite.GetComponent<ReceiveInviteDlg>().CheckGameUnlockedFailure();
+                receiveInvite.GetComponent<ReceiveInviteDlg>().CheckGameUnlockedFailure();
             }
             else
             {
