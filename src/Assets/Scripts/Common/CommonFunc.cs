@@ -195,8 +195,8 @@ public class CommonFunc
         Transform tf = layer1.transform;
         if (tf == null)
             return;
-        Transform otherPlayerTransform = tf.Find("Chat");
-        if (otherPlayerTransform == null)
+        Transform chatTransform = tf.Find("Chat");
+        if (chatTransform == null)
         {
             GameObject prefab = Resources.Load("Prefabs/UI/Chat") as GameObject;
             GameObject go = UnityEngine.Object.Instantiate(prefab);
@@ -207,7 +207,7 @@ public class CommonFunc
         }
         else
         {
-            otherPlayerTransform.gameObject.SetActive(true);
+            chatTransform.gameObject.SetActive(true);
         }
     }
 
@@ -600,11 +600,11 @@ public class CommonFunc
     {
         if (sprite.rect.width != sprite.texture.width)
         {
-            Texture2D newText = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
+            Texture2D newTexture = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
             Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x, (int)sprite.textureRect.y, (int)sprite.textureRect.width, (int)sprite.textureRect.height);
-            newText.SetPixels(newColors);
-            newText.Apply();
-            return newText;
+            newTexture.SetPixels(newColors);
+            newTexture.Apply();
+            return newTexture;
         }
         else
             return sprite.texture;
@@ -707,9 +707,7 @@ public class CommonFunc
 
     public static string GetChannel()
     {
-        string strDevice = string.Empty;
-        strDevice = AndroidTool.GetChannel();
-        return strDevice;
+        return AndroidTool.GetChannel();
     }
 
     public static bool CompareGameType(int gameId)
@@ -920,10 +918,10 @@ public class CommonFunc
             }
             InstantiateAdRewardDlg(btn, bWin, nStanding);
         }
-        string placementId = NetManager.Instance().userData.userid.ToString();
-        string placementId2 = "getstanding";
-        if (bWin) placementId2 = "getstone";
-        UnityAdsHelper.ShowAd(placementId,placementId2,
+        string gamerSid = NetManager.Instance().userData.userid.ToString();
+        string placementId = "getstanding";
+        if (bWin) placementId = "getstone";
+        UnityAdsHelper.ShowAd(gamerSid,placementId,
             delegate(string placementId3)
             {
                 if(placementId3 == "getstone")
