@@ -57,8 +57,7 @@ public class WebSendMessage : MonoBehaviour {
 		if (NetManager.Instance().userData.curRoomData.roomid > 0 && CommonFunc.IsInGameScene() && NetManager.Instance().userData.GetCurRoomMemberData()!= null)
 		{
 			CancelInvoke("ShowSuspendedDlg");
-			float randomTime = 180;
-			Invoke("ShowSuspendedDlg", randomTime);
+			Invoke("ShowSuspendedDlg", 180);
 		}
 			
 	}
@@ -115,7 +114,7 @@ public class WebSendMessage : MonoBehaviour {
 		JsonData jsonData = new JsonData();
 		jsonData["roomclassid"] = 0L;
 		jsonData["page"] = page;
-   		jsonData["limit"] = 18;
+   		jsonData["limit"] = WebManager.CountInPage;
 		string postData = GenBaseRequestData(jsonData);
 		StartCoroutine(WebManager.Instance().SendWebRequest(postData,"GetRoomListService"));		
 	}
