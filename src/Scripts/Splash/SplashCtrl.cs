@@ -20,7 +20,7 @@ public class SplashCtrl : MonoBehaviour
         GetSystemConfig();
 
         GameObject temp = Resources.Load("Prefabs/UI/GlobalListener") as GameObject;
-        GameObject newGlobalListener = Instantiate(temp) as GameObject;
+        GameObject newGlobalListener = Instantiate(temp);
         newGlobalListener.name = "GlobalListener";
 
 
@@ -119,7 +119,7 @@ public class SplashCtrl : MonoBehaviour
         NetManager.Instance().LoudspeakerConnectCallback(client);
         NetManager.Instance().userData.DescribeData.gameLaunchId = 3;
         NetManager.Instance().userData.DescribeData.gameIcon = "http://assets.gamehost.example/gameinfo/1531366061998.png";
-        NetManager.Instance().userData.gameid = 3;
+        NetManager.Instance().userData.gameid = (int)GameType.Stones;
         WebSendMessage.Instance().SendCheckUserInRoomService();
     }
 

@@ -405,7 +405,7 @@ public class GlobalListener : MonoBehaviour
     {
         sharesdk.InitSDK("YOUR_SHARESDK_APP_KEY", "YOUR_SHARESDK_APP_SECRET");
 
-        sharesdk.shareHandler = ShareScroeResultHandler;
+        sharesdk.shareHandler = ShareScoreResultHandler;
         GameUISharePopUp GameUISharePopUp = gameObject.GetComponent<GameUISharePopUp>();
         GameUISharePopUp.Shareaction += Share;
         GameUISharePopUp.ScreenShot();
@@ -496,7 +496,7 @@ public class GlobalListener : MonoBehaviour
         }
     }
 
-    void ShareScroeResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable data)
+    void ShareScoreResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable data)
     {
         Debug.Log("ShareScroeResult");
         if (state == ResponseState.Success)
