@@ -2027,10 +2027,10 @@ public class WebManager
 
     private void Recv_BindPhonenumService(JsonData jsonData)
     {
-        Transform findPwd = UIRootManager.Instance.transPopWindow.Find("BindMobileDlg");
-        if (findPwd != null)
+        Transform bindMobile = UIRootManager.Instance.transPopWindow.Find("BindMobileDlg");
+        if (bindMobile != null)
         {
-            findPwd.GetComponent<BindMobileDlg>().RespondRequest(jsonData);
+            bindMobile.GetComponent<BindMobileDlg>().RespondRequest(jsonData);
         }
         JsonData jsData = GetJsonData(jsonData);
         if (jsData == null)

@@ -811,7 +811,7 @@ public class WebSendMessage : MonoBehaviour {
     }
 
     //发送SDK聊聊请求
-    public void SendGangsdkMessageRequestRequest(int friendid , int messagetype, string message = null , int voicetime = 0)
+    public void SendGangsdkMessageRequest(int friendid , int messagetype, string message = null , int voicetime = 0)
     {
         JsonData jsonData = new JsonData();
         jsonData["friendid"] = friendid;

@@ -50,7 +50,7 @@ public class FriendChatDlg : MonoBehaviour
             return;
         }
         sendingMessage = message;
-        WebSendMessage.Instance().SendGangsdkMessageRequestRequest(int.Parse(FriendData.Instance().msgFriend.gameuserid), (int)FriendData.MsgTypeEnum.Str, message);
+        WebSendMessage.Instance().SendGangsdkMessageRequest(int.Parse(FriendData.Instance().msgFriend.gameuserid), (int)FriendData.MsgTypeEnum.Str, message);
     }
 
     public void OnClick_Return()
