@@ -19,7 +19,7 @@ public class BindPhoneSetPwdDlg : MonoBehaviour
         WebSendMessage.Instance().SendModifyPwdService(WebManager.DefaultPassword, inputPwd.text);
     }
 
-    public void BindPasswordsuccess()
+    public void BindPasswordSuccess()
     {
         SavePassword(inputPwd.text);
         Destroy(this.gameObject);

@@ -25,7 +25,7 @@ public class ChangePasswordDlg : MonoBehaviour
         Destroy(this.gameObject);
     }
 
-    public void ChangePasswordsuccess()
+    public void ChangePasswordSuccess()
     {
         BindPhoneSetPwdDlg.SavePassword(inputNewPwd.text);
         OnClick_Close();

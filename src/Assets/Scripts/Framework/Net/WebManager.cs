@@ -2056,12 +2056,12 @@ public class WebManager
         Transform changePwd = UIRootManager.Instance.transPopWindow.Find("ChangePasswordDlg");
         if (changePwd != null)
         {
-            changePwd.GetComponent<ChangePasswordDlg>().ChangePasswordsuccess();
+            changePwd.GetComponent<ChangePasswordDlg>().ChangePasswordSuccess();
         }
         Transform bindPwd = UIRootManager.Instance.transPopWindow.Find("BindPhoneSetPwdDlg");
         if (bindPwd != null)
         {
-            bindPwd.GetComponent<BindPhoneSetPwdDlg>().BindPasswordsuccess();
+            bindPwd.GetComponent<BindPhoneSetPwdDlg>().BindPasswordSuccess();
         }
     }
 
