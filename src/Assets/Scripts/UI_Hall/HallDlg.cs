@@ -8,9 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 public class HallDlg : MonoBehaviour
 {
-    // 每页房间数（与 GetRoomListService 的 limit 一致）
-    const int PageSize = 18;
-
     // 上次点击进入房间的时间
     public float lastClickTime;
     // 点击的有密码的房间
@@ -75,7 +72,7 @@ public class HallDlg : MonoBehaviour
             CommonFunc.ShowMessage("没有更多房间了");
             return;
         }
-        WebSendMessage.Instance().SendGetRoomListService(count / PageSize + 1);
+        WebSendMessage.Instance().SendGetRoomListService(count / WebManager.CountInPage + 1);
     }
 
     /// <summary>

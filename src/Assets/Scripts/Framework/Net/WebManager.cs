@@ -2002,10 +2002,10 @@ public class WebManager
         GameObject gameObject = GameObject.Find("Canvas");
         if (gameObject)
         {
-            Transform transform = gameObject.transform.Find("UIRoot/ReUseUI/SetupDlg");
-            if (transform)
+            Transform setupDlg = gameObject.transform.Find("UIRoot/ReUseUI/SetupDlg");
+            if (setupDlg)
             {
-                transform.GetComponent<SetupDlg>().QueryInvitationCodeCallback(jsData);
+                setupDlg.GetComponent<SetupDlg>().QueryInvitationCodeCallback(jsData);
             }
         }
     }
