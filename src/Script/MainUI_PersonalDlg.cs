@@ -174,7 +174,7 @@ public class MainUI_PersonalDlg : ChangeAvatar
 			}
 		}
 		//游戏信息
-		ShowGameList((userData.gamedataList as List<UserGameData>).ToArray());
+		ShowGameList(userData.gamedataList.ToArray());
 	}
 
 	public void ShowGameList(UserGameData[] gameDatas)

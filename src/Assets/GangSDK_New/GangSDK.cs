@@ -491,8 +491,8 @@ namespace GangSDKUnity
             loginFailureCallBack = failure;
 
             string data = objectToJsonString(extParams);
-            loginGangSDK(userid, nickname, headIconUrl, gameLevel, gameRole, data,gangSDKLoginSuccessNativeCallback,(GangSDKLoginFailureNativeCallback)gangSDKLoginFailureNativeCallback);
-            registerReceiverGangSDK((GangSDKOnReceivedGangFriendFollowGameNative)gangSDKOnReceivedGangFriendFollowGameNative, (GangSDKOnReceivedGangFriendInviteNative)gangSDKOnReceivedGangFriendInviteNative, (GangSDKOnClickedGangFriendInviteNative)gangSDKOnClickedGangFriendInviteNative);
+            loginGangSDK(userid, nickname, headIconUrl, gameLevel, gameRole, data,gangSDKLoginSuccessNativeCallback,gangSDKLoginFailureNativeCallback);
+            registerReceiverGangSDK(gangSDKOnReceivedGangFriendFollowGameNative, gangSDKOnReceivedGangFriendInviteNative, gangSDKOnClickedGangFriendInviteNative);
         }
 
         public static void start(bool needPauseUnity , GangSDKStartedCallback started, GangSDKStopedCallback stoped)
@@ -592,14 +592,14 @@ namespace GangSDKUnity
         {
             getFriendsSuccessCallback = successCallback;
             getFriendsFailureCallback = failureCallback;
-            getFriends(gangSDKGetFriendsSuccessNativeCallback, (GangSDKGetFriendsFailureNativeCallback)gangSDKGetFriendsFailureNativeCallback);
+            getFriends(gangSDKGetFriendsSuccessNativeCallback, gangSDKGetFriendsFailureNativeCallback);
         }
 
         public static void addFriend(string friendid, GangSDKAddFriendSuccessCallback successCallback, GangSDKAddFriendFailureCallback failureCallback)
         {
             addFriendSuccessCallback = successCallback;
             addFriendFailureCallback = failureCallback;
-            addFriend(friendid, (GangSDKAddFriendSuccessNativeCallback)gangSDKAddFriendSuccessNativeCallback, (GangSDKAddFriendFailureNativeCallback)gangSDKAddFriendFailureNativeCallback);
+            addFriend(friendid, gangSDKAddFriendSuccessNativeCallback, gangSDKAddFriendFailureNativeCallback);
         }
 
         public static void sendMessage(List<string> userids, GangFriendInviteBean message, GangSDKSendInviteMessageSuccessCallback successCallback, GangSDKSendInviteMessageFailureCallback failureCallback)
@@ -621,7 +621,7 @@ namespace GangSDKUnity
 
             sendInviteMessageSuccessCallback = successCallback;
             sendInviteMessageFailureCallback = failureCallback;
-            sendInviteMessage(jsonString, msg, gangSDKSendInviteMessageSuccessNativeCallback, (GangSDKSendInviteMessageFailureNativeCallback)gangSDKSendInviteMessageFailureNativeCallback);
+            sendInviteMessage(jsonString, msg, gangSDKSendInviteMessageSuccessNativeCallback, gangSDKSendInviteMessageFailureNativeCallback);
        }
 
         public static void fixiPhoneX()

@@ -108,37 +108,37 @@ public class XLMiPush : MonoBehaviour
 	public static void initMiPush(string appId, string appKey)
 	{
 		plugin = new AndroidJavaClass ("com.xl.mipush.XLMiPush");
-		plugin.CallStatic ("initMiPush", (object)appId, (object)appKey);
+		plugin.CallStatic ("initMiPush", appId, appKey);
 	}
 
 	public static void setAlias(string alias)
 	{
-		plugin.CallStatic ("setAlias", (object)alias);
+		plugin.CallStatic ("setAlias", alias);
 	}
 
 	public static void unsetAlias(string alias)
 	{
-		plugin.CallStatic ("unsetAlias", (object)alias);
+		plugin.CallStatic ("unsetAlias", alias);
 	}
 
 	public static void setAccount(string account)
 	{
-		plugin.CallStatic ("setAccount", (object)account);
+		plugin.CallStatic ("setAccount", account);
 	}
 
 	public static void unsetAccount(string account)
 	{
-		plugin.CallStatic ("unsetAccount", (object)account);
+		plugin.CallStatic ("unsetAccount", account);
 	}
 
 	public static void subscribe(string topic)
 	{
-		plugin.CallStatic ("subscribe", (object)topic);
+		plugin.CallStatic ("subscribe", topic);
 	}
 
 	public static void unsubscribe(string topic)
 	{
-		plugin.CallStatic ("unsubscribe", (object)topic);
+		plugin.CallStatic ("unsubscribe", topic);
 	}
 
 	public static void showAppSetting(){

@@ -159,18 +159,18 @@ public class PersonalDlg : ChangeAvatar {
     }
 
     void Start() {
-        ToggleButtonController musicBtnConrol = musicBtn.GetComponent<ToggleButtonController>();
+        ToggleButtonController musicBtnControl = musicBtn.GetComponent<ToggleButtonController>();
         ToggleButtonController audioBtnControl = AudioBtn.GetComponent<ToggleButtonController>();
 
-        if (musicBtnConrol._toggleButtonClickCallBack == null) musicBtnConrol._toggleButtonClickCallBack += musicBtnConrol.ChangeButtonImage;
+        if (musicBtnControl._toggleButtonClickCallBack == null) musicBtnControl._toggleButtonClickCallBack += musicBtnControl.ChangeButtonImage;
         if (audioBtnControl._toggleButtonClickCallBack == null) audioBtnControl._toggleButtonClickCallBack += audioBtnControl.ChangeButtonImage;
         if (PlayerPrefs.HasKey("music"))
         {
             if (PlayerPrefs.GetInt("music") == 0)
             {
-                if (musicBtnConrol.isOn == true)
+                if (musicBtnControl.isOn == true)
                 {
-                    musicBtnConrol.ToggleButtonClick();
+                    musicBtnControl.ToggleButtonClick();
                 }
             }
         }

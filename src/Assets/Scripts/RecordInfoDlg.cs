@@ -237,7 +237,7 @@ public class RecordInfoDlg : MonoBehaviour
 
         for(int i = 0; i < count; ++i)
         {
-            GameObject gameObj = GameObject.Instantiate(recordInfoItemPrefab) as GameObject;
+            GameObject gameObj = GameObject.Instantiate(recordInfoItemPrefab);
             gameObj.transform.SetParent(content);
             gameObj.transform.localScale = new Vector3(1, 1, 1);
 

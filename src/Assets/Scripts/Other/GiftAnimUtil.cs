@@ -31,7 +31,7 @@ public class GiftAnimUtil
         }
         
         Tweener tweener = null;
-        GameObject imagegift = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/ImageGift" + giftid)) as GameObject;
+        GameObject imagegift = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/ImageGift" + giftid));
         Image targetimage = imagegift.GetComponent<Image>();
         targetimage.sprite = imagegift.GetComponent<AnimGiftEffect>().startIcon;
         imagegift.transform.SetParent(GameObject.Find("Canvas").transform);
@@ -67,7 +67,7 @@ public class GiftAnimUtil
             return;
         }
         Tweener tweener = null;
-        GameObject imagegift = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/ImageGift" + giftid)) as GameObject;
+        GameObject imagegift = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/ImageGift" + giftid));
         Image targetimage = imagegift.GetComponent<Image>();
         targetimage.sprite = imagegift.GetComponent<AnimGiftEffect>().startIcon;
         imagegift.transform.SetParent(GameObject.Find("Canvas").transform);

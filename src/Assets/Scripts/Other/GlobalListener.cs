@@ -498,7 +498,7 @@ public class GlobalListener : MonoBehaviour
 
     void ShareScoreResultHandler(int reqID, ResponseState state, PlatformType type, Hashtable data)
     {
-        Debug.Log("ShareScroeResult");
+        Debug.Log("ShareScoreResult");
         if (state == ResponseState.Success)
         {
             WebSendMessage.Instance().SendShareRewardService();
