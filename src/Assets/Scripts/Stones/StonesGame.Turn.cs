@@ -136,27 +136,22 @@ namespace Stones
                     // 1.己方筹码数量大于等于8 且预定的卡牌数量小于3 且有展示的卡牌时， 去预定展示的卡牌
                     if (playerScript.bean.stones.allStoneNum() >= 8 && playerScript.bean.wanteds.Count < 3 && cardScript != null)
                     {
-
-                        if (cardScript != null)
+                        actions.isWanted = true;
+                        Tweener openTweener = OpenChooseBox(player_turn);
+                        if (openTweener != null)
                         {
-                            actions.isWanted = true;
-                            Tweener openTweener = OpenChooseBox(player_turn);
-                            if (openTweener != null)
+                            openTweener.onComplete = () =>
                             {
-                                openTweener.onComplete = () =>
+                                Tweener chooseTweener = playerChooseCard(player_turn, cardScript.index);
+                                if (goldStones.Count > 0)
                                 {
-                                    Tweener chooseTweener = playerChooseCard(player_turn, cardScript.index);
-                                    if (goldStones.Count > 0)
-                                    {
-                                        playerChooseStone(player_turn, 20);
-                                    }
-                                    chooseTweener.onComplete = () =>
-                                    {
-                                        playerChoosed(player_turn);
-                                    };
+                                    playerChooseStone(player_turn, 20);
+                                }
+                                chooseTweener.onComplete = () =>
+                                {
+                                    playerChoosed(player_turn);
                                 };
-                            }
-
+                            };
                         }
 
                     }
@@ -167,30 +162,33 @@ namespace Stones
                         order.onComplete = () =>
                         {
                             Sequence sequence = DOTween.Sequence();
-                            if (hasChoose < 3 && whiteStones.Count > 0 && cardScript != null && playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn, 15))
+                            if (cardScript != null)
                             {
-                                sequence.Append(playerChooseStone(player_turn, 15));
-                                hasChoose++;
-                            }
-                            if (hasChoose < 3 && blueStones.Count > 0 && cardScript != null && playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn, 16))
-                            {
-                                sequence.Append(playerChooseStone(player_turn, 16));
-                                hasChoose++;
-                            }
-                            if (hasChoose < 3 && greenStones.Count > 0 && cardScript != null && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn, 17))
-                            {
-                                sequence.Append(playerChooseStone(player_turn, 17));
-                                hasChoose++;
-                            }
-                            if (hasChoose < 3 && redStones.Count > 0 && cardScript != null && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn, 18))
-                            {
-                                sequence.Append(playerChooseStone(player_turn, 18));
-                                hasChoose++;
-                            }
-                            if (hasChoose < 3 && brownStones.Count > 0 && cardScript != null && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn, 19))
-                            {
-                                sequence.Append(playerChooseStone(player_turn, 19));
-                                hasChoose++;
+                                if (hasChoose < 3 && whiteStones.Count > 0 && playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn, 15))
+                                {
+                                    sequence.Append(playerChooseStone(player_turn, 15));
+                                    hasChoose++;
+                                }
+                                if (hasChoose < 3 && blueStones.Count > 0 && playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn, 16))
+                                {
+                                    sequence.Append(playerChooseStone(player_turn, 16));
+                                    hasChoose++;
+                                }
+                                if (hasChoose < 3 && greenStones.Count > 0 && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn, 17))
+                                {
+                                    sequence.Append(playerChooseStone(player_turn, 17));
+                                    hasChoose++;
+                                }
+                                if (hasChoose < 3 && redStones.Count > 0 && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn, 18))
+                                {
+                                    sequence.Append(playerChooseStone(player_turn, 18));
+                                    hasChoose++;
+                                }
+                                if (hasChoose < 3 && brownStones.Count > 0 && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn, 19))
+                                {
+                                    sequence.Append(playerChooseStone(player_turn, 19));
+                                    hasChoose++;
+                                }
                             }
                             if (hasChoose < 3 && redStones.Count > 0 && JudgeStone(player_turn, 18))
                             {
